@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class DropMoneyIfKilled : MonoBehaviour {
+
+    public BaseDuty character;
+    bool dropped;
+    public float amount = 10;
+	void Start () {
+        dropped = false;
+	}
+	
+	void Update () {
+	
+	}
+    void OnDestroy() {
+        GameData.addPlayerMoney(amount);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class DropPoints : MonoBehaviour {
+
+    public List<GameObject> points;
+}

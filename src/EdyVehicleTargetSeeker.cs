@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EdyVehicleTargetSeeker : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

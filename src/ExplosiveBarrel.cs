@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ExplosiveBarrel : MonoBehaviour {
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

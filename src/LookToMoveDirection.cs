@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class LookToMoveDirection : MonoBehaviour 
+{
+	Vector3 lastPos;
+	internal Vector3 ddd;
+	// Use this for initialization
+	void Start ()
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		Vector3 d = transform.position - lastPos;
+		d.y = 0;
+		if(d.magnitude > 0.01f)
+		{
+			ddd = d;
+			transform.LookAt(transform.position + d, Vector3.up);
+		}
+		lastPos = transform.position;
+
+	}
+}

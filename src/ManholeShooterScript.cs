@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ManholeShooterScript : MonoBehaviour 
+{
+	public Desert_AttackCar go;
+
+	// Use this for initialization
+	void Start () 
+	{	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+
+	public void theGunnerHasGottenOut()
+	{
+		go.theGunnerHasGottenOut();
+	}
+
+}

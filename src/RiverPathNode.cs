@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RiverPathNode : MonoBehaviour 
+{
+	public	float	speed	;
+
+	void	Start 			()							{}
+	void	Update 			()							{}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RoadStageGraphic : MonoBehaviour 
+{
+
+	void	Start 			(){}
+	void	Update 			(){}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SetMeshToBlink : MonoBehaviour {
+
+	void Start () {
+		GetComponent<Animator>().SetTrigger("fadingWhite");
+		GetComponent<Animator>().SetBool("hardDisableFade",false);
+	}
+
+	void Update () {
+		GetComponent<Animator>().SetTrigger("fadingWhite");
+		
+
+	}
+}

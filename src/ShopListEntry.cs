@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ShopListEntry {
+	public GameObject turretPrefabRef;
+	public float price = 100f;
+}

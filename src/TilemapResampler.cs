@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class TilemapResampler : MonoBehaviour
+{
+
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    public void resampleTilemapUnder()
+    {
+        TilemapData tilemapToReCheck= TilemapUtilities.getTilemapUnder(transform.position);
+        tilemapToReCheck.lateRefreshLocationGround();
+        Debug.Log("resample asked");
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TrainBoss_car : BaseSoldier {
+
+	public Enemy_BasePatrol boss;
+	// Use this for initialization
+	public override void Start () {
+		base.Start();
+	}
+	
+	// Update is called once per frame
+	public override void Update () {
+		base.Update();
+	}
+}

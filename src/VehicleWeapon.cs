@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class VehicleWeapon : MonoBehaviour {
+	
+	public float minimunDistanceToFire = 21f;
+	public float shootInterval = 3.5f;
+	public GameObject paraBomb;
+	public GameObject gunMuzzle;
+	
+	float f = 2;
+	VehicleDriver driver;
+
+	void Start () {
+		
+	}
+
+	void Update () {
+	
+	}
+
+	public void updateFireAtWill() {
+		f -= Time.deltaTime;
+		if (f < 0) {
+			f = shootInterval;
+			attack();
+		}
+	}
+	
+	void attack() {
+		GameObject go = Instantiate(paraBomb) as GameObject;
+		DutyCommando dc = CommandoControl.getComando(Random.Range(0, 4));
+		if (dc == null) {
+			return;
+		}
+		Vector3 target = dc.transform.position;
+		target.y += 20;
+		go.transform.position = transform.position;
+		Vector3 diff = target - transform.position;		
+		diff.Normalize();		
+		diff *= -1;
+		transform.LookAt(transform.position + (diff * 2 + Vector3.up * 5));
+		GameObject cloneMuzzle = Instantiate(gunMuzzle, transform.position + Vector3.up * 2, transform.rotation) as GameObject;
+		cloneMuzzle.transform.localScale = new Vector3(.5f, .5f, .5f);
+		go.GetComponent<ParaBomb>().init(target);
+	}
+
+	internal void init(VehicleDriver driver) {
+		this.driver = driver;
+	}
+}

@@ -1,0 +1,173 @@
+using Vectrosity;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class WindowListBasic : MonoBehaviour {
+
+    public GameObject thumbRef;
+    internal ItemSlot hoveredItemSlot;
+    public Image infoIcon;
+    public Text infoTitle;
+    public Text infoDescription;
+
+    [HideInInspector]
+    public List<GameObject> thumbs = new List<GameObject>();
+    int x = 0;
+    int y = 0; int xx = 0; int yy = 0;
+    int indexC = 0;
+    public RectTransform maskRect;
+    Vector2 maskSize = Vector2.zero;
+
+    public float maxElementsPerLine = 7f;
+    public bool horizonalLines = true;
+    float step = 112f;
+
+
+    public virtual void OnDisable()
+    {
+        clearThumbs();
+    }
+    public virtual void Awake()
+    {
+        thumbRef.SetActive(false);
+    }
+    public virtual void clearThumbs()
+    {
+
+        if (maskRect != null)
+        {
+            if (maskSize == Vector2.zero)
+                maskSize = maskRect.sizeDelta;
+            else
+                maskRect.sizeDelta = maskSize;
+        }
+
+        for (int i = thumbs.Count - 1; i >= 0; i--)
+            Destroy(thumbs[i]);
+        thumbs.Clear();
+        x = 0;
+        y = 0;
+        xx = 0; yy = 0; indexC = 0;
+    }
+    public virtual void showThumbInfo(ItemSlot itemSlot)
+    {
+       
+        if (infoIcon != null)
+        {
+            if (itemSlot.icon.sprite == null)
+                return;
+            hoveredItemSlot = itemSlot;
+            infoIcon.enabled = true;
+            infoIcon.sprite = itemSlot.icon.sprite;
+            infoTitle.text = StringMap.getText(itemSlot.currentItem.name);
+            infoDescription.text = StringMap.getText(itemSlot.currentItem.name + "_DESCRIPTION");
+        }
+        
+    }
+
+    public virtual void addThumbsFromList(List<ItemID> list)
+    {
+        addThumbsFromList(list, -1);
+    }
+    public virtual void addThumbsFromList(List<ItemID> list, int idc)
+    {
+        for (int i = 0; i < list.Count; i++)
+            addThumb(list[i], idc);
+    }
+    public virtual void addThumbsFromList(List<GameObject> list)
+    {
+        addThumbsFromList(list, -1);
+    }
+    public virtual void addThumbsFromList(List<GameObject> list, int idc)
+    {
+        for (int i = 0; i < list.Count; i++)
+            addThumb(list[i].GetComponent<ItemID>(), idc);
+    }
+    public virtual GameObject addThumb(ItemID itemid, int idc)
+    {
+        GameObject thumb = Instantiate(thumbRef);
+        thumb.name = thumbRef.name;
+        thumb.transform.SetParent(thumbRef.transform.parent, false);
+        thumb.SetActive(true);
+        thumbs.Add(thumb);
+
+        if (idc < 0)
+        {
+            thumb.GetComponent<ItemSlot>().flag = indexC;
+            thumb.GetComponent<ItemSlot>().index = indexC;
+            indexC++;
+        }
+        else
+        {
+            thumb.GetComponent<ItemSlot>().flag = idc;
+            thumb.GetComponent<ItemSlot>().index = idc;
+        }
+        thumb.GetComponent<ItemSlot>().updateValues(itemid.gameObject, itemid.name, itemid.icon);
+        thumb.GetComponent<ItemSlot>().updateNoValues(itemid.name, itemid.itemDescription, itemid.icon);
+        thumb.GetComponent<ItemSlot>().isWeapon = true;
+        thumb.GetComponent<ItemSlot>().currentItem = itemid;
+
+        RectTransform rr = thumb.GetComponent<RectTransform>();
+        if (horizonalLines)
+        {
+            if (x >= maxElementsPerLine)
+            {
+                x = 0;
+                y++;
+                if (maskRect != null)
+                {
+                    Vector2 vx = maskRect.sizeDelta;
+                    vx.y += rr.sizeDelta.y * rr.localScale.y;
+                    maskRect.sizeDelta = vx;
+                }
+            }
+        }
+        else
+        {
+            if (y >= maxElementsPerLine)
+            {
+                y = 0;
+                x++;
+                if (maskRect != null)
+                {
+                    Vector2 vx = maskRect.sizeDelta;
+                    vx.x += rr.sizeDelta.x * rr.localScale.x;
+                    maskRect.sizeDelta = vx;
+                }
+            }
+        }
+        RectTransform rt = thumb.GetComponent<RectTransform>();
+        rt.anchoredPosition = rt.anchoredPosition + new Vector2(rr.sizeDelta.x * x, y * -rr.sizeDelta.y);
+        thumb.GetComponent<ItemSlot>().saveOriginPos();
+        if (horizonalLines)
+            x++;
+        else
+            y++;
+        return thumb;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    internal void hoverOn(Vector3 v, RectTransform UI_Element, RectTransform CanvasRect)
+    {
+        Vector2 ViewportPosition = Camera.main.ScreenToViewportPoint(v);
+
+		Vector2 WorldObject_ScreenPosition = new Vector2(
+		((ViewportPosition.x * CanvasRect.sizeDelta.x) - (CanvasRect.sizeDelta.x * 0.5f)) - (UI_Element.sizeDelta.x * 0.5f),
+		((ViewportPosition.y * CanvasRect.sizeDelta.y) - (CanvasRect.sizeDelta.y * 0.5f)) + (UI_Element.sizeDelta.y * 0.5f));
+
+		UI_Element.localPosition = WorldObject_ScreenPosition;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class gobutton : MonoBehaviour {
+	
+	public HudControl hc;	
+	
+    void Start () {}
+    void Update () {}
+}
