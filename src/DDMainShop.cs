@@ -1,5 +1,4 @@
 using UnityEngine;
-using TSM_Text;
 
 public class DDMainShop : MonoBehaviour
 {

@@ -59,11 +59,11 @@ public class Location : MonoBehaviour
 	
 	public float startReinforcementPower = 0.25f;
 
-	[System.SerializeField]
+	[SerializeField]
 	[HideInInspector]
 	public List<RoadNode> roadNodes = new List<RoadNode>();
 
-	[System.SerializeField]
+	[SerializeField]
 	public List<string> roadNodesNames = new List<string>();
 
 	internal string levelName = "Desert Stage";

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class PunkCopRat_Heavy : DutyCommando
 {

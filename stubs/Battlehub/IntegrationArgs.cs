@@ -1,0 +1,5 @@
+// Stand-in for the Battlehub asset: IntegrationArgs, which IntegrationHandler.cs only names.
+namespace Battlehub.Integration
+{
+	public class IntegrationArgs { }
+}
