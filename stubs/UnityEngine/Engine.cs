@@ -77,7 +77,6 @@ namespace UnityEngine
 			invokes = new List<InvokeEntry>();
 			destroyQueue = new List<KeyValuePair<Object, float>>();
 			pendingLoads = new List<SceneData>();
-			SceneData.count = 0;
 			dontDestroyScene = new SceneData("DontDestroyOnLoad", "", -1) { isLoaded = true };
 			activeScene = new SceneData("", "", -1) { isLoaded = true };
 			scenes = new List<SceneData> { activeScene };
@@ -114,6 +113,15 @@ namespace UnityEngine
 				g.asset = true;
 				objects.Remove(g);
 			}
+		}
+
+		// Awake and OnEnable for the components of an object that became part of the running game.
+		internal static void AwakeAll(GameObject root)
+		{
+			foreach (GameObject g in Hierarchy(root).ToList())
+				foreach (Component c in g.components.ToArray())
+					if (g.activeInHierarchy && !c.awoken)
+						Activate(c);
 		}
 
 		internal static void MakeLive(GameObject go)
@@ -525,10 +533,8 @@ namespace UnityEngine
 				return (Object)map[original];
 			root.sceneHandle = Engine.CreationScene().handle;
 			Engine.MakeLive(root);
-			foreach (GameObject g in Engine.Hierarchy(root).ToList())
-				foreach (Component c in g.components.ToArray())
-					if (g.activeInHierarchy)
-						Engine.Activate(c);
+			if (Engine.loadingScene == null)
+				Engine.AwakeAll(root);
 			return (Object)map[original];
 		}
 
@@ -565,7 +571,7 @@ namespace UnityEngine
 				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(Fields))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
 						continue;
 					if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
 						continue;

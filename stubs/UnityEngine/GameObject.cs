@@ -100,7 +100,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.ownerObject = this;
 			components.Add(c);
-			if (activeInHierarchy)
+			if (activeInHierarchy && Engine.loadingScene == null)
 				Engine.Activate(c);
 			return c;
 		}

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Object
 	{
 		[NonSerialized] internal bool destroyed;
-		[NonSerialized] internal bool destroyQueued;
 		[NonSerialized] string objectName = "";
 
 		public virtual string name

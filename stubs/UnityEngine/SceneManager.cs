@@ -274,6 +274,8 @@ namespace UnityEngine.SceneManagement
 				{
 					Engine.loadingScene = previous;
 				}
+				foreach (GameObject root in new Scene(d.handle).GetRootGameObjects())
+					Engine.AwakeAll(root);
 			}
 		}
 
