@@ -51,7 +51,6 @@ namespace UnityEngine
 		static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static event Action onReset;
-		internal static event Action fixedStep;
 		internal static bool inFixed;
 
 		internal static List<SceneData> scenes = new List<SceneData>();
@@ -295,8 +294,7 @@ namespace UnityEngine
 				Time.fixedTime += Time.fixedDeltaTime;
 				inFixed = true;
 				Pass("FixedUpdate");
-				if (fixedStep != null)
-					fixedStep();
+				Physics.Step();
 				inFixed = false;
 				RunCoroutines(r => r.waitingOn is WaitForFixedUpdate);
 			}

@@ -350,7 +350,6 @@ namespace UnityEngine
 
 		static Physics()
 		{
-			Engine.fixedStep += Step;
 			Engine.onReset += () =>
 			{
 				triggers.Clear();
@@ -358,8 +357,6 @@ namespace UnityEngine
 				queriesHitTriggers = true;
 			};
 		}
-
-		internal static void Init() { }
 
 		static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction q)
 		{
@@ -434,7 +431,7 @@ namespace UnityEngine
 			return OverlapSphere(position, radius, layerMask).Length > 0;
 		}
 
-		static void Step()
+		internal static void Step()
 		{
 			foreach (GameObject go in Engine.objects.ToArray())
 				if (go.activeInHierarchy)

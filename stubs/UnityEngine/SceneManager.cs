@@ -139,6 +139,16 @@ namespace UnityEngine.SceneManagement
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityAction<Scene> sceneUnloaded;
 
+		static SceneManager()
+		{
+			Engine.onReset += () =>
+			{
+				buildScenes = new string[0];
+				sceneLoaded = null;
+				sceneUnloaded = null;
+			};
+		}
+
 		// Host: the scenes in the build, by index (a name, or a path such as Assets/Scenes/Name.unity).
 		public static void SetBuildScenes(params string[] scenePaths)
 		{
