@@ -167,7 +167,7 @@ public class DD_WorldManager : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		GameData.initGame();
+		GameData.initGame(null);
 
 	}
 

@@ -627,7 +627,7 @@ public class Location : MonoBehaviour
 				hasEletricEnergy = true;
 				currentPower += startPower * 2;
 
-			}else if (receivingProduction[i].type == ProductionElement.Type.Defense)
+			}else if (receivingProduction[i].type == ProductionElement.Type.Reinforcement)
 			{
 				if (receivingProduction[i].intensity <= 0)
 				{

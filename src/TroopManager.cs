@@ -34,7 +34,7 @@ public class TroopManager : MonoBehaviour {
 			go = Instantiate(instance.TankAttackRef) as GameObject;
 		} else if(type == EnemyUnit.Type.TankSupport) {
 			go = Instantiate(instance.TankSupportRef) as GameObject;
-		} else if(type == EnemyUnit.Type.TroopTranspor) {
+		} else if(type == EnemyUnit.Type.TroopTransport) {
 			go = Instantiate(instance.TroopTransportRef) as GameObject;
 		} else if(type == EnemyUnit.Type.ScoutVehicle) {
 			go = Instantiate(instance.ScoutVehicleRef) as GameObject;

@@ -226,7 +226,7 @@ public class WorldMap : MonoBehaviour
                         gg.GetComponent<MapSmallIcon>().getData(
                             location.exportingProduction[i].itemSlot.GetComponent<UpgradePack>().icon,
                         string.Empty);
-                    else if (location.exportingProduction[i].type == ProductionElement.Type.EnemyReinforcement)
+                    else if (location.exportingProduction[i].type == ProductionElement.Type.Reinforcement)
                         gg.GetComponent<MapSmallIcon>().getData(
                             IconMap.instance.reinforcementIcon, string.Empty);
 
@@ -253,7 +253,7 @@ public class WorldMap : MonoBehaviour
                         missionDetailList.Add(gg);
                         xx++;
                     }
-                    else if (location.receivingProduction[i].type == ProductionElement.Type.EnemyReinforcement)
+                    else if (location.receivingProduction[i].type == ProductionElement.Type.Reinforcement)
                         reinforcementImport++;
                 }
 

@@ -1,0 +1,8 @@
+// SCAFFOLD: compile-only, to be replaced by the real class.
+using UnityEngine;
+using System.Collections.Generic;
+
+public class HullBouncer : MonoBehaviour
+{
+    public void getBounce() { }
+}

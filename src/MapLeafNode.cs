@@ -1,0 +1,13 @@
+// SCAFFOLD: compile-only, to be replaced by the real class.
+using UnityEngine;
+using System.Collections.Generic;
+
+public class MapLeafNode : MonoBehaviour
+{
+    public ItemChance_GUESS[] enemyEquipment;
+    public ItemChance_GUESS[] possibleGifts;
+    public bool onLine;
+    public float currentPower;
+    public string levelName;
+    public string rewardMoney;
+}

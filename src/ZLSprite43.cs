@@ -1,0 +1,9 @@
+// SCAFFOLD: compile-only, to be replaced by the real class.
+using UnityEngine;
+using System.Collections.Generic;
+
+public class ZLSprite43 : MonoBehaviour
+{
+    public int currentFrame;
+    public int numFrames;
+}
