@@ -1,11 +1,27 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
 using System.Collections.Generic;
 
-public class AssaultQuadrantScriptTrain : MonoBehaviour
-{
-    public List<AssaultRectTrain_GUESS> rects;
+/// <summary>
+/// The assault positions of one boss train car (BossTrain_EnemyDrop), grouped in rects.
+/// </summary>
+public class AssaultQuadrantScriptTrain : MonoBehaviour {
 
-    public int getNumBusy() { return default(int); }
-    public void Update() { }
+	public List<AssaultRectTrain> rects = new List<AssaultRectTrain>();
+
+	/// <summary>
+	/// Frees the positions whose soldier is gone or dead.
+	/// </summary>
+	public void Update() {
+		for (int i = 0; i < rects.Count; i++) {
+			rects[i].Update();
+		}
+	}
+
+	public int getNumBusy() {
+		int num = 0;
+		for (int i = 0; i < rects.Count; i++) {
+			num += rects[i].getNumBusy();
+		}
+		return num;
+	}
 }

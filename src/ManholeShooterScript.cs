@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class ManholeShooterScript : MonoBehaviour 
 {
-	public Desert_AttackCar go;
+	public ShaftSoldier_Bazooka go;
 
 	// Use this for initialization
 	void Start () 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 public class MapLeafNode : MonoBehaviour
 {
-    public ItemChance_GUESS[] enemyEquipment;
-    public ItemChance_GUESS[] possibleGifts;
+    public MapEquipmentData[] enemyEquipment;
+    public MapEquipmentData[] possibleGifts;
     public bool onLine;
     public float currentPower;
     public string levelName;

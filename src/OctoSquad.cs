@@ -1,10 +1,20 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class OctoSquad : MonoBehaviour
-{
-    public Waypoint[] waypoints;
+/// <summary>
+/// A patrol squad: its members (Enemy_BasePatrol) march along its waypoints in turn.
+/// </summary>
+public class OctoSquad : MonoBehaviour {
 
-    public Vector3 getWaypoint(int a0) { return default(Vector3); }
+	/// <summary>The patrol route; when left empty, the Waypoints under the squad, in order.</summary>
+	public Waypoint[] waypoints = new Waypoint[0];
+
+	void Awake() {
+		if (waypoints == null || waypoints.Length == 0) {
+			waypoints = GetComponentsInChildren<Waypoint>();
+		}
+	}
+
+	internal Vector3 getWaypoint(int index) {
+		return waypoints[index % waypoints.Length].transform.position;
+	}
 }

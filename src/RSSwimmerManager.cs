@@ -1,8 +1,28 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class RSSwimmerManager : MonoBehaviour
-{
-    public static void triggerSwimmers() { }
+/// <summary>
+/// River stage swimmers: triggerSwimmers sends a group of swimmers at the boat through the
+/// player base's SwimmerGroup (a random SwimmerManager), scaled by the difficulty.
+/// </summary>
+public class RSSwimmerManager : MonoBehaviour {
+
+	public static RSSwimmerManager instance;
+
+	public int numSwimmers = 3;
+	public float swimInterval = 1f;
+
+	void Awake() {
+		instance = this;
+	}
+
+	public static void triggerSwimmers() {
+		int num = 3;
+		float interval = 1f;
+		if (instance != null) {
+			num = instance.numSwimmers;
+			interval = instance.swimInterval;
+		}
+		num *= (int)Mathf.Ceil(0.5f * GameData.difficultyLevel);
+		PlayerBase.getPlayerBase().GetComponent<SwimmerGroup>().requestRandomSwimmerAssault(num, interval);
+	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class RoadPatrolMember : MonoBehaviour {
 	public float viewFrustum = 60;
 	public float frustumRange = 40;
-	VehicleBoid vehicleBoid;
+	Boid vehicleBoid;
 
 	BaseSoldier soldier;
 
@@ -12,7 +12,7 @@ public class RoadPatrolMember : MonoBehaviour {
 
 	void Awake () {
 		soldier = GetComponent<BaseSoldier>();
-		vehicleBoid = GetComponent<VehicleBoid>();
+		vehicleBoid = GetComponent<Boid>();
 	}
 
 	bool frustomCalculated = false;

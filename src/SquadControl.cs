@@ -1,11 +1,18 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
+/// <summary>
+/// One squad of a PlatoonControl timetable: showTime seconds after the previous squad,
+/// initSquad brings the squad prefab in on the front or the back of the player's base.
+/// </summary>
 [System.Serializable]
-public class SquadControl
-{
-    public float showTime;
+public class SquadControl {
 
-    public void initSquad() { }
+	public float showTime = 5;
+	public GameObject squad;
+	public bool frontalAttack = true;
+
+	internal void initSquad() {
+		GameObject go = Object.Instantiate(squad) as GameObject;
+		go.GetComponent<Squad>().initAttack(frontalAttack);
+	}
 }

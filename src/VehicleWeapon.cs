@@ -8,7 +8,7 @@ public class VehicleWeapon : MonoBehaviour {
 	public GameObject gunMuzzle;
 	
 	float f = 2;
-	VehicleDriver driver;
+	Vehicle driver;
 
 	void Start () {
 		
@@ -44,7 +44,7 @@ public class VehicleWeapon : MonoBehaviour {
 		go.GetComponent<ParaBomb>().init(target);
 	}
 
-	internal void init(VehicleDriver driver) {
+	internal void init(Vehicle driver) {
 		this.driver = driver;
 	}
 }
