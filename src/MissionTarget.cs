@@ -1,21 +1,51 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class MissionTarget : MonoBehaviour
-{
-    public DutyCommando assignedWorker;
-    public MissionTarget targetToActivate;
-    public GameObject timer;
-    public bool activated;
-    public float maxTime;
-    public float timeLeft;
+//a stage object that a commando works on (lock-pick, install, talk...) for maxTime seconds until it is activated
+public class MissionTarget : MonoBehaviour {
 
-    public virtual void CommandoWorkingOn() { }
-    public virtual void hardActivate() { }
-    public virtual void Awake() { }
-    public virtual void activate() { }
-    public virtual void unassignCommando() { }
-    public virtual void init(DutyCommando dutyCommando) { }
-    public virtual void reset() { }
+	public GameObject timer;
+	public float maxTime = 5;
+	public float timeLeft;
+	public MissionTarget targetToActivate;
+	public bool activated;
+	[HideInInspector]
+	public DutyCommando assignedWorker;
+
+	public virtual void Awake () {
+		timeLeft = maxTime;
+	}
+
+	public virtual void init (DutyCommando dutyCommando) {
+		assignedWorker = dutyCommando;
+	}
+
+	//called each frame the assigned commando works on it: the subclass counts its work down
+	public virtual void CommandoWorkingOn () {
+	}
+
+	public virtual void activate () {
+		activated = true;
+		timeLeft = 0;
+	}
+
+	//activated without the work, as the saved game had it
+	public virtual void hardActivate () {
+		activated = true;
+		timeLeft = 0;
+	}
+
+	public virtual void unassignCommando () {
+		assignedWorker = null;
+		reset();
+	}
+
+	//the work left undone is lost
+	public virtual void reset () {
+		if(!activated){
+			timeLeft = maxTime;
+			if(timer != null){
+				timer.SetActive(false);
+			}
+		}
+	}
 }

@@ -1,14 +1,26 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class NeutralCover : MonoBehaviour
-{
-    public BaseBar healthBar;
-    public float currentEnergy;
-    public float maxEnergy;
+//a cover that stands between both sides and takes the bullets of either; running out of energy doesn't destroy it
+public class NeutralCover : BaseDuty {
 
-    public virtual void OnTriggerEnter(Collider other) { }
+	public override void Awake () {
+		base.Awake();
+		isAlive = true;
+		dontDie = true;
+		currentEnergy = maxEnergy;
+	}
 
-    public void getDamage(Damageable a0) { }
+	public virtual void OnTriggerEnter (Collider other) {
+		if(other.gameObject.layer != LayerData.layerBulletsPlayer && other.gameObject.layer != LayerData.layerBulletsEnemy){
+			return;
+		}
+		Damageable bullet = other.gameObject.GetComponent<Damageable>();
+		if(bullet == null){
+			return;
+		}
+		if(bullet.isActive){
+			getDamage(bullet);
+			bullet.hasHit();
+		}
+	}
 }

@@ -1,13 +1,35 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class PerkBase : MonoBehaviour
-{
-    public BaseSoldier baseSoldier;
+public class PerkBase : MonoBehaviour {
 
-    public virtual void didCriticatHit() { }
-    public virtual void applyPerk() { }
-    public virtual void removePerk() { }
-    public virtual void killedEnemy() { }
+	public BaseSoldier baseSoldier;
+
+	//called by the PerksSystem when the perk is given to baseSoldier
+	public virtual void applyPerk () {
+	}
+
+	//called when the perk goes away (the perk object is destroyed)
+	public virtual void removePerk () {
+	}
+
+	public virtual void didCriticatHit () {
+	}
+
+	public virtual void killedEnemy () {
+	}
+
+	public virtual void killedEnemyWithTurret () {
+	}
+
+	public virtual void healedAlly () {
+	}
+
+	public virtual void equipWeapon (BaseWeapon newWeapon) {
+	}
+
+	void OnDestroy () {
+		if(baseSoldier != null){
+			removePerk();
+		}
+	}
 }

@@ -1,8 +1,23 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class Sandbags : MonoBehaviour
-{
-    public void hasHit(float a0) { }
+//a piece of terrain cover that bullets wear down until it breaks
+public class Sandbags : MonoBehaviour {
+
+	public float energy = 20;
+	public GameObject destroyEffect;
+	private bool destroyed;
+
+	public void hasHit (float damage) {
+		if(destroyed){
+			return;
+		}
+		energy -= damage;
+		if(energy <= 0){
+			destroyed = true;
+			if(destroyEffect != null){
+				Instantiate(destroyEffect, transform.position, Quaternion.identity);
+			}
+			Destroy(gameObject);
+		}
+	}
 }

@@ -1,8 +1,5 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class Waypoint : MonoBehaviour
-{
-
+//a point of a patrol route: squads march to its position
+public class Waypoint : MonoBehaviour {
 }
