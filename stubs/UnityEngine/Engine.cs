@@ -544,6 +544,8 @@ namespace UnityEngine
 			copy.tag = source.tag;
 			copy.layer = source.layer;
 			copy.active = source.active;
+			if (source.transform is RectTransform)
+				copy.transform.ReplaceWith(new RectTransform());
 			map[source] = copy;
 			map[source.transform] = copy.transform;
 			foreach (Component c in source.components.Skip(1))

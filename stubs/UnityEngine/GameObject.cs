@@ -97,6 +97,8 @@ namespace UnityEngine
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1 })
 					if (req != null && GetComponent(req) == null)
 						AddComponent(req);
+			if (type == typeof(RectTransform) && !(transform is RectTransform))
+				return transform.ReplaceWith(new RectTransform());
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.ownerObject = this;
 			components.Add(c);

@@ -187,6 +187,26 @@ namespace UnityEngine
 			Engine.ActivationChanged(gameObject, before);
 		}
 
+		// A UI object's RectTransform takes the place of its Transform, keeping its place in the hierarchy.
+		internal Transform ReplaceWith(Transform t)
+		{
+			t.ownerObject = ownerObject;
+			t.m_LocalPosition = m_LocalPosition;
+			t.m_LocalRotation = m_LocalRotation;
+			t.m_LocalScale = m_LocalScale;
+			t.parentTransform = parentTransform;
+			if (parentTransform != null)
+				parentTransform.children[parentTransform.children.IndexOf(this)] = t;
+			foreach (Transform c in children)
+			{
+				c.parentTransform = t;
+				t.children.Add(c);
+			}
+			children.Clear();
+			ownerObject.components[0] = t;
+			return t;
+		}
+
 		static float Div(float a, float b)
 		{
 			return b == 0f ? a : a / b;
