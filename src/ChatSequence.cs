@@ -47,7 +47,7 @@ public class ChatSequence : MonoBehaviour {
         } else if (chat[originalBaloonIndex].chatType == ChatBaloonScript.ChatType.followCommando) {
             DutyCommando soldier = CommandoControl.getComando(chat[originalBaloonIndex].comandoIndexToFollow);
 
-            b.GetComponent<ChatBaloon>().followThis(soldier, IngameHud.getCamera(), GameHud.getCanvasRect());
+            b.GetComponent<ChatBaloon>().followThis(soldier, GameHud.getCamera(), GameHud.getCanvasRect());
             b.GetComponent<ChatBaloon>().initTalkConfig();
         }
         currentBaloon = b;

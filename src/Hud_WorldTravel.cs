@@ -1,10 +1,29 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class Hud_WorldTravel : MonoBehaviour
-{
-    public static Hud_WorldTravel instance;
+// the world travel hud's deploy order: the squad leaves the vehicle, or, once out and idle, boards it again
+public class Hud_WorldTravel : MonoBehaviour {
+	public static Hud_WorldTravel instance;
 
-    public void askToDeploy() { }
+	internal bool deployed;
+
+	void Awake()
+	{
+		if (instance == null) {
+			instance = this;
+		}
+	}
+
+	public void askToDeploy()
+	{
+		if (PlayerBase.instance == null) {
+			return;
+		}
+		if (!deployed) {
+			PlayerBase.setCommandosOut();
+			deployed = true;
+		} else if (PlayerBase.commandosAreIddleAndReady()) {
+			PlayerBase.sendSoldiersToEnterVehicle();
+			deployed = false;
+		}
+	}
 }

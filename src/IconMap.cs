@@ -1,15 +1,20 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class IconMap : MonoBehaviour
-{
-    public static IconMap instance;
-    public Sprite missionAlarm;
-    public Sprite missionDestroy;
-    public Sprite missionEnemiesLeft;
-    public Sprite missionLoot;
-    public Sprite missionMisc;
-    public Sprite missionRescue;
-    public Sprite reinforcementIcon;
+public class IconMap : MonoBehaviour {
+	public static IconMap instance;
+
+	public Sprite missionDestroy;
+	public Sprite missionAlarm;
+	public Sprite missionLoot;
+	public Sprite missionRescue;
+	public Sprite missionMisc;
+	public Sprite missionEnemiesLeft;
+	public Sprite reinforcementIcon;
+
+	void Awake()
+	{
+		if (instance == null) {
+			instance = this;
+		}
+	}
 }

@@ -1,8 +1,13 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
+using UnityEngine.UI;
 
-public class MapSmallIcon : MonoBehaviour
-{
-    public void getData(Sprite a0, string a1) { }
+public class MapSmallIcon : MonoBehaviour {
+	public Image icon;
+	public Text text;
+
+	public void getData(Sprite sprite, string txt)
+	{
+		icon.sprite = sprite;
+		text.text = txt;
+	}
 }
