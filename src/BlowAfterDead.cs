@@ -1,8 +1,13 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class BlowAfterDead : MonoBehaviour
-{
+public class BlowAfterDead : MonoBehaviour {
 
+	public GameObject explosion;
+
+	//sent by the object's own script as it is destroyed (BarricadeToExplode)
+	void triggerDestruction () {
+		if (explosion != null) {
+			Instantiate(explosion, transform.position, Quaternion.identity);
+		}
+	}
 }

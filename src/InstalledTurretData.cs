@@ -1,11 +1,8 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
 [System.Serializable]
-public class InstalledTurretData
-{
-    public Vector3 position;
-    public VehicleData vehicleData;
-    public string turretName;
+public class InstalledTurretData {
+	public string turretName;
+	public Vec3 position;//local position on the vehicle (Vector3 does not serialize)
+	public VehicleData vehicleData;
 }

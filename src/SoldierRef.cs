@@ -1,9 +1,6 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class SoldierRef : MonoBehaviour
-{
-    public DutyCommando soldier;
-    public int index;
+public class SoldierRef : MonoBehaviour {
+	public int index;
+	public DutyCommando soldier;
 }

@@ -1,8 +1,5 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class SpecialSpawner : MonoBehaviour
-{
-    public GameObject spawnObj;
+public class SpecialSpawner : MonoBehaviour {
+	public GameObject spawnObj;//what the discharge throws
 }
