@@ -1,14 +1,33 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
-public class GeneralValues : MonoBehaviour
-{
-    public static GeneralValues instance;
-    public static bool animationSkipFrames;
-    public float ingameCameraSize;
-    public int sellValueRatio;
+public class GeneralValues : MonoBehaviour {
 
-    public static void exitApp() { }
-    public static void returnToMainMenu() { }
+	public static GeneralValues instance;
+	public static bool animationSkipFrames = false;	//low fps look for the animators (LowFpsController)
+
+	public float ingameCameraSize = 14f;
+	public float sellValueRatio = 0.5f;		//part of the price paid back when the player sells an item
+
+	const int mainMenuSceneIndex = 0;			//first scene of the build, the game starts there (the old pause screen loaded "intro")
+
+	void Awake(){
+		instance = this;
+	}
+
+	void OnDestroy(){
+		if(instance == this){
+			instance = null;
+		}
+	}
+
+	public static void returnToMainMenu(){
+		Time.timeScale = 1;
+		SceneManager.LoadScene(mainMenuSceneIndex);
+	}
+
+	public static void exitApp(){
+		Time.timeScale = 1;
+		Application.Quit();
+	}
 }

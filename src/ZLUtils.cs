@@ -1,8 +1,12 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
-public class ZLUtils : MonoBehaviour
-{
-    public static float getRatio(float a0, float a1) { return default(float); }
+public class ZLUtils : MonoBehaviour {
+
+	//ratio of value over max, from 0 to 1 (bar fills)
+	public static float getRatio(float value, float max){
+		if(max <= 0){
+			return 0;
+		}
+		return Mathf.Clamp01(value / max);
+	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animator (keeps its parameters and triggers), AnimationCurve, AudioSource and AudioClip,
+// Stand-in for the Unity engine: Animator (keeps its parameters and triggers), AnimationCurve, AudioListener, AudioSource and AudioClip,
 // UnityEngine.Video.VideoPlayer and UnityEngine.AI.NavMeshAgent (steers straight at its destination; there is no navmesh).
 using System;
 using System.Collections.Generic;
@@ -164,6 +164,10 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length = 1f;
+	}
+
+	public class AudioListener : Behaviour
+	{
 	}
 
 	public class AudioSource : Behaviour
