@@ -1,8 +1,28 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
+using UnityEngine.UI;
 
 public class AreYouSureToLoadWindow : MonoBehaviour
 {
-    public void setLoadFile(PlayerData a0) { }
+	public Text questionText;
+	public Text locationText;
+	public Text playtimeText;
+
+	public void setLoadFile(PlayerData playerData)
+	{
+		if (playerData == null)
+		{
+			questionText.text = "Start a new game?";
+			locationText.text = string.Empty;
+			playtimeText.text = string.Empty;
+			return;
+		}
+
+		questionText.text = "Load this game?";
+		locationText.text = StringMap.getText(playerData.startLocationName);
+
+		float minutes = Mathf.Floor(playerData.totalPlayTime / 60);
+		float hours = Mathf.Floor(minutes / 60);
+		minutes -= hours * 60;
+		playtimeText.text = hours + "H " + minutes + "Min";
+	}
 }

@@ -2,7 +2,13 @@ using UnityEngine;
 
 public class CreditsScreen : MonoBehaviour
 {
-	public MainTitleScreen mts;
+	public ScreenMainMenu mts;
+
+	void getme(GameObject menu)
+	{
+		mts = menu.GetComponent<ScreenMainMenu>();
+	}
+
 	// Use this for initialization
 	void Start()
 	{
@@ -13,7 +19,7 @@ public class CreditsScreen : MonoBehaviour
 	{
 		if (ZLInput.pressedCancel() || ZLInput.pressedConfirm())
 		{
-			mts.hideCredits();
+			mts.returnCall();
 		}
 	}
 }

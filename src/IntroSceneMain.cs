@@ -1,8 +1,13 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 public class IntroSceneMain : MonoBehaviour
 {
-    public static void ZLinitGameLoad() { }
+	//leaves the load game screen: the game itself is the build scene that follows it
+	public static void ZLinitGameLoad()
+	{
+		int gameSceneIndex = SceneManager.GetActiveScene().buildIndex + 1;
+		Debug.Log("loading game scene " + gameSceneIndex);
+		SceneManager.LoadScene(gameSceneIndex);
+	}
 }

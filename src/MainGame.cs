@@ -1,23 +1,242 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
 using System.Collections.Generic;
 
 public class MainGame : MonoBehaviour
 {
-    public static int aliveEnemies;
+	public static MainGame instance;
 
-    public static TilemapData getBaseTilemapData() { return default(TilemapData); }
-    public static GameObject callNewBalloon(string a0, string a1, bool a2, Vector3 a3) { return default(GameObject); }
-    public static int getAliveEnemies() { return default(int); }
-    public static void askCamFollow(GameObject a0, Vector3 a1, float a2) { }
-    public static void callNewChatBalloon(object a0, string a1, bool a2, Vector3 a3, string a4) { }
-    public static void criticalHappenedAt(Vector3 a0) { }
-    public static void dropItem(Vector3 a0, TilemapData a1) { }
-    public static void dropItemAt(Vector3 a0) { }
-    public static void enemyAdded() { }
-    public static void enemyKilled() { }
-    public static void registerEnemyDeath(object a0) { }
-    public static void setCamPos(Vector3 a0) { }
-    public static void setCamSize(float a0) { }
-    public void closeRewards() { }
+	public static int aliveEnemies;
+
+	public Camera cam;
+	public float camDistance = 40f;
+	public float camFollowSpeed = 3f;
+	public float camSizeSpeed = 2f;
+
+	public GameObject pickupRef;
+	public GameObject criticalEffect;
+	public AudioClip criticalSound;
+
+	GameObject camTarget;
+	Vector3 camOffset;
+	Vector3 camPoint;
+	bool camHasPoint;
+	float camSize;
+
+	List<BaseSoldier> deadBodies = new List<BaseSoldier>();
+	AudioSource audioSource;
+
+	void Awake()
+	{
+		instance = this;
+		aliveEnemies = 0;
+		audioSource = GetComponent<AudioSource>();
+
+		if (cam == null)
+		{
+			cam = Camera.main;
+		}
+		if (cam != null)
+		{
+			camSize = cam.orthographicSize;
+		}
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+
+	public static TilemapData getBaseTilemapData()
+	{
+		if (PlayerBase.instance == null)
+		{
+			return null;
+		}
+		return PlayerBase.instance.getMainTilemap();
+	}
+
+	public static int getAliveEnemies()
+	{
+		return aliveEnemies;
+	}
+
+	public static void enemyAdded()
+	{
+		aliveEnemies++;
+	}
+
+	public static void enemyKilled()
+	{
+		aliveEnemies--;
+		if (aliveEnemies < 0)
+		{
+			aliveEnemies = 0;
+		}
+	}
+
+	public static void registerEnemyDeath(BaseSoldier soldier)
+	{
+		enemyKilled();
+
+		//enemy commandos remove their own bodies, simple soldiers are taken away here
+		if (instance != null && soldier != null && !(soldier is DutyCommando) && !instance.deadBodies.Contains(soldier))
+		{
+			instance.deadBodies.Add(soldier);
+		}
+	}
+
+	public static void criticalHappenedAt(Vector3 position)
+	{
+		if (instance == null)
+		{
+			return;
+		}
+		if (instance.criticalEffect != null)
+		{
+			Instantiate(instance.criticalEffect, position, Quaternion.identity);
+		}
+		if (instance.criticalSound != null && instance.audioSource != null)
+		{
+			instance.audioSource.PlayOneShot(instance.criticalSound);
+		}
+	}
+
+	public static void dropItem(Vector3 position, TilemapData tilemap)
+	{
+		if (tilemap == null || PlayerBase.instance == null)
+		{
+			dropItemAt(position);
+			return;
+		}
+		GameObject pickup = newPickup(position);
+		if (pickup != null)
+		{
+			pickup.GetComponent<Pickup>().initParachute();
+		}
+	}
+
+	public static void dropItemAt(Vector3 position)
+	{
+		newPickup(position);
+	}
+
+	static GameObject newPickup(Vector3 position)
+	{
+		if (instance == null || instance.pickupRef == null)
+		{
+			return null;
+		}
+		return Instantiate(instance.pickupRef, position, Quaternion.identity) as GameObject;
+	}
+
+	public static GameObject callNewBalloon(string spriteName, string text, bool moveLips, Vector3 screenPos)
+	{
+		GameObject b = newBalloon(screenPos);
+		b.GetComponent<ChatBaloon>().showText(spriteName, text, moveLips);
+		b.SetActive(true);
+		return b;
+	}
+
+	public static void callNewChatBalloon(Sprite[] faces, string text, bool moveLips, Vector3 screenPos, string charName)
+	{
+		GameObject b = newBalloon(screenPos);
+		b.GetComponent<ChatBaloon>().showText(faces, text, moveLips, charName);
+		b.SetActive(true);
+	}
+
+	static GameObject newBalloon(Vector3 screenPos)
+	{
+		GameObject b = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
+		b.SetActive(false);
+		//add to hud layer
+		GameHud.getChat(b);
+		b.transform.localPosition = screenPos;
+		return b;
+	}
+
+	public static void askCamFollow(GameObject target, Vector3 offset, float size)
+	{
+		if (instance == null)
+		{
+			return;
+		}
+		instance.camTarget = target;
+		instance.camOffset = offset;
+		instance.camHasPoint = false;
+		instance.camSize = size;
+	}
+
+	public static void setCamPos(Vector3 position)
+	{
+		if (instance == null)
+		{
+			return;
+		}
+		instance.camTarget = null;
+		instance.camPoint = position;
+		instance.camHasPoint = true;
+	}
+
+	public static void setCamSize(float size)
+	{
+		if (instance == null)
+		{
+			return;
+		}
+		instance.camSize = size;
+	}
+
+	public void closeRewards()
+	{
+		MainManager.exitStage();
+	}
+
+	void Update()
+	{
+		for (int i = deadBodies.Count - 1; i >= 0; i--)
+		{
+			if (deadBodies[i] == null)
+			{
+				deadBodies.RemoveAt(i);
+				continue;
+			}
+			deadBodies[i].deadCount -= Time.deltaTime;
+			if (deadBodies[i].deadCount <= 0)
+			{
+				Destroy(deadBodies[i].gameObject);
+				deadBodies.RemoveAt(i);
+			}
+		}
+	}
+
+	void LateUpdate()
+	{
+		if (cam == null)
+		{
+			return;
+		}
+
+		cam.orthographicSize = Mathf.Lerp(cam.orthographicSize, camSize, Mathf.Clamp01(Time.deltaTime * camSizeSpeed));
+
+		Vector3 focus;
+		if (camTarget != null)
+		{
+			focus = camTarget.transform.position + camOffset;
+		}
+		else if (camHasPoint)
+		{
+			focus = camPoint;
+		}
+		else
+		{
+			return;
+		}
+
+		Vector3 camPos = focus - cam.transform.forward * camDistance;
+		float t = Mathf.Clamp01(Time.deltaTime * camFollowSpeed);
+		cam.transform.position = Vector3.Lerp(cam.transform.position, camPos, t);
+	}
 }

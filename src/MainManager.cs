@@ -1,12 +1,55 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
+using UnityEngine.SceneManagement;
 
 public class MainManager : MonoBehaviour
 {
-    public static bool isLoadingFromStage() { return default(bool); }
-    public static void exitStage() { }
-    public static void loadScene(string a0) { }
-    public static void loadScene(string a0, bool a1) { }
-    public static void setStageComplete() { }
+	//the scene a stage returns to when it is left
+	static string returnSceneName = "Management Scene";
+	static bool loadingFromStage;
+	static bool stageComplete;
+
+	public static void loadScene(string sceneName)
+	{
+		loadScene(sceneName, false);
+	}
+
+	public static void loadScene(string sceneName, bool additive)
+	{
+		string current = SceneManager.GetActiveScene().name;
+		if (!string.IsNullOrEmpty(current))
+		{
+			returnSceneName = current;
+		}
+		loadingFromStage = false;
+		stageComplete = false;
+		Debug.Log("load scene: " + sceneName);
+		SceneManager.LoadScene(sceneName, additive ? LoadSceneMode.Additive : LoadSceneMode.Single);
+	}
+
+	public static bool isLoadingFromStage()
+	{
+		return loadingFromStage;
+	}
+
+	public static void setStageComplete()
+	{
+		stageComplete = true;
+		if (GameData.instance != null)
+		{
+			GameData.instance.stageSucess = true;
+		}
+		Debug.Log("stage complete");
+	}
+
+	public static void exitStage()
+	{
+		if (!stageComplete && GameData.instance != null)
+		{
+			GameData.saveMapDefeatData();
+		}
+		Time.timeScale = 1;
+		loadingFromStage = true;
+		Debug.Log("exit stage, back to " + returnSceneName);
+		SceneManager.LoadScene(returnSceneName, LoadSceneMode.Single);
+	}
 }

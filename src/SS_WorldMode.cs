@@ -1,8 +1,48 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
 public class SS_WorldMode : StageScript
 {
-    public static void enterRoadCombat() { }
+	public static SS_WorldMode instance;
+
+	public SS_RoadCombat roadCombat;
+
+	bool onRoadCombat;
+
+	public override void Awake()
+	{
+		base.Awake();
+		instance = this;
+	}
+
+	//the player drives the world map
+	public override void init()
+	{
+		base.init();
+		instance = this;
+		onRoadCombat = false;
+		MapPlayerVehicle.worldMode = true;
+	}
+
+	//a patrol caught the player's vehicle: the world map gives way to road combat
+	public static void enterRoadCombat()
+	{
+		if (instance == null || instance.onRoadCombat || instance.roadCombat == null || MapPlayerVehicle.currentVehicle == null)
+		{
+			return;
+		}
+		instance.onRoadCombat = true;
+		MapPlayerVehicle.worldMode = false;
+		instance.roadCombat.init();
+	}
+
+	public override void Update()
+	{
+		base.Update();
+		if (onRoadCombat && roadCombat.isDone)
+		{
+			onRoadCombat = false;
+			roadCombat.disable();
+			MapPlayerVehicle.worldMode = true;
+		}
+	}
 }

@@ -1,13 +1,26 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
 public class ScreenBase : MonoBehaviour
 {
-    public Camera cam;
-    public bool screenActive;
+	public Camera cam;
+	public bool screenActive;
 
-    public void disable() { }
-    public void enable() { }
-    public void initScreen(Camera a0) { }
+	//called by ScreenManager when this screen is switched on, before it fades out of black
+	public void initScreen(Camera cam)
+	{
+		this.cam = cam;
+		screenActive = false;
+	}
+
+	//the fade is over: the screen takes input
+	public void enable()
+	{
+		screenActive = true;
+	}
+
+	//the screen is being left: no more input
+	public void disable()
+	{
+		screenActive = false;
+	}
 }
