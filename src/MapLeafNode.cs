@@ -1,13 +1,15 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
 using UnityEngine;
-using System.Collections.Generic;
 
+/// <summary>
+/// A stage on the map travel window: what the popup shows when the player's pin stops on it,
+/// and the scene that loads when the player goes in.
+/// </summary>
 public class MapLeafNode : MonoBehaviour
 {
-    public ItemChance_GUESS[] enemyEquipment;
-    public ItemChance_GUESS[] possibleGifts;
-    public bool onLine;
-    public float currentPower;
-    public string levelName;
-    public string rewardMoney;
+	public string levelName;
+	public bool onLine = true;
+	public float currentPower = 1;
+	public float rewardMoney = 100;
+	public MapEquipmentData[] enemyEquipment = new MapEquipmentData[0];
+	public MapEquipmentData[] possibleGifts = new MapEquipmentData[0];
 }

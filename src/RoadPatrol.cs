@@ -24,7 +24,7 @@ public class RoadPatrol : MonoBehaviour {
 	public RoadNode nodeTo;
 
 
-	BezierRoad currentBezierRoad;
+	BezierMesh currentBezierRoad;
 	public float actionRadius =  150f;
 	public bool forceElementsToStayOnRoad;
 	public bool AlwaysDrawOnEditor;

@@ -1,8 +1,0 @@
-// SCAFFOLD: compile-only, to be replaced by the real class.
-using UnityEngine;
-using System.Collections.Generic;
-
-public class WorldLocationData_GUESS : MonoBehaviour
-{
-    public Location location;
-}
