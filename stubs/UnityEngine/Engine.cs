@@ -585,6 +585,13 @@ namespace UnityEngine
 		static bool TryCopy(object v, Dictionary<object, object> map, bool engine, int depth, out object result)
 		{
 			result = v;
+			Delegate call = v as Delegate;
+			object target;
+			if (call != null && call.Target is Object && map.TryGetValue(call.Target, out target))
+			{
+				result = Delegate.CreateDelegate(call.GetType(), target, call.Method);
+				return true;
+			}
 			if (v == null || v is string || v is Delegate || v.GetType().IsValueType)
 				return true;
 			if (v is Object)
