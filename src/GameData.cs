@@ -31,7 +31,7 @@ public class GameData : MonoBehaviour {
 	public static List<Vector3> savedSoldierPos;
 	public List<GameObject> currentSquad = new List<GameObject>(3);
 	public List<TurretSavedData> turretSavedData;
-	public GameObject[] currentWeapons = new GameObject[3];
+	public GameObject[] currentWeapons = new GameObject[4];
 	public List<GameObject> playerWeapons = new List<GameObject>();
 	public GameObject[] currentEquipment = new GameObject[4];
 	public List<GameObject> playerEquipment = new List<GameObject>();
@@ -80,6 +80,7 @@ public class GameData : MonoBehaviour {
 	}
 
 	public void loadFromGameFile(PlayerData pd){//load game, from load menu
+		updatePlayerData (pd);
 		initGame(pd, true);
 	}
 
@@ -421,7 +422,7 @@ public class GameData : MonoBehaviour {
 		instance.playerData.totalPlayTime += instance.playTime;
 		instance.playerData.lastPlayTime = System.DateTime.Now.ToBinary().ToString();
 		instance.playTime = 0;
-		FileStream file = File.Create (Application.persistentDataPath + "/" + instance.currentSaveName);
+		FileStream file = File.Create (Application.persistentDataPath + "/" + saveCode);
 		Debug.Log ("salvando arquivo de jogo "+instance.currentSaveName+" em "+Application.persistentDataPath);
 		bf.Serialize (file, instance.playerData);
 		file.Close ();
@@ -570,7 +571,7 @@ public class GameData : MonoBehaviour {
 		}
 		playerConsumables.Clear ();
 		for (int i = 0; i < playerData.consumables.Count; i++) {
-			playerConsumables.Add ( Resources.Load("GameData/Consumables/"+instance.playerData.consumables[i]) as GameObject);
+			playerConsumables.Add ( Resources.Load("GameData/Consumables/"+instance.playerData.consumables[i].name) as GameObject);
 		}
 		instance.playerTurrets.Clear ();
 		for (int i = 0; i < playerData.turrets.Count; i++) {

@@ -118,8 +118,8 @@ public class LoadGameScreen : ScreenBehavior {
 
 				lgr.rectT.anchoredPosition = posi;
 				gameLoadButtons.Add(lgr);
+				i++;
 			}
-			i++;
 		}
 
 		gameLoadButtons[0].GetComponent<Button>().Select();
