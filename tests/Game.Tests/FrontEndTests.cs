@@ -9,12 +9,18 @@ using UnityEngine.UI;
 using Xunit;
 
 // The boot flow: load screen (J3), saves (J4), the world booted from a save (J5).
-public class FrontEndTests
+public class FrontEndTests : IDisposable
 {
 	public FrontEndTests()
 	{
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("saves").FullName;
 		Restart();
+	}
+
+	public void Dispose()
+	{
+		Directory.Delete(Application.persistentDataPath, true);
+		Application.persistentDataPath = null;
 	}
 
 	// the game quits and starts again: the save files stay
