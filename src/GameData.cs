@@ -796,7 +796,7 @@ public class GameData : MonoBehaviour {
 	}
 
 	internal static void addToPlayerTray(ItemID itemID){
-		Debug.Log ("please review this");
+		addToPlayerInventory (itemID.gameObject);
 	}
 
 	internal static List<GameObject> getPlayerWeaponList(){

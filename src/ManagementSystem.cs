@@ -64,6 +64,8 @@ public class ManagementSystem : MonoBehaviour
 			if(windows[i].name=="Window Map Travel"){
 			    windowMapSystem=windows[i];
             }
+			if(windows[i].GetComponent<SquadManagementSystem>())windowSquadManagement=windows[i];
+			if(windows[i].GetComponent<MainShopSystem>())windowShop=windows[i];
         }
 
 		enableWindow(windows[a]);

@@ -24,7 +24,7 @@ public class SquadManagementSystem : ManagementWindow {
     public Canvas canvas;
 
     // Use this for initialization
-    void Start()
+    void Awake()
     {
         gameData = GameObject.Find("GameData").GetComponent<GameData>();
     }
@@ -149,6 +149,8 @@ public class SquadManagementSystem : ManagementWindow {
 
         if (toDrag.isWeapon)
         {
+            if (charTabs[index].dragWeapon != null)
+            {
             ItemDrag i = charTabs[index].dragWeapon.GetComponent<ItemDrag>();
             if (toDrag.GetComponent<ItemDrag>().lastCharTab != null)//apenas verificando se o item arrastado vem de uma tab ou do inventario
             {
@@ -158,6 +160,7 @@ public class SquadManagementSystem : ManagementWindow {
             else
             {
                 returnToWeaponsShelf(i);//colocando o item de volta no inventario
+            }
             }
             placeWeaponAtChar(toDrag.gameObject, charTab);
         }
