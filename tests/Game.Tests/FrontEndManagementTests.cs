@@ -120,7 +120,14 @@ public class FrontEndManagementTests
 	static ManagementSystem Hub(params GameObject[] windows)
 	{
 		GeneralHud general = new GameObject("GeneralHud").AddComponent<GeneralHud>();
-		general.pausePopup = new GameObject("Pause").AddComponent<PausePopup>();
+		PausePopup pause = general.pausePopup = new GameObject("Pause").AddComponent<PausePopup>();
+		pause.pausePopup = new GameObject("Popup");
+		pause.menuPopup = new GameObject("Menu");
+		pause.sureToMap = new GameObject("SureToMap");
+		pause.sureToQuit = new GameObject("SureToQuit");
+		pause.sureToExit = new GameObject("SureToExit");
+		pause.firstToSelect = new GameObject("Resume").AddComponent<Button>();
+		pause.gameObject.SetActive(false);
 		GameObject go = new GameObject("Management");
 		go.SetActive(false);
 		ManagementSystem hub = go.AddComponent<ManagementSystem>();
@@ -236,6 +243,21 @@ public class FrontEndManagementTests
 		new GameObject("Squad Setup Button").AddComponent<MainManagement>().LoadSquadSetupScene();
 		Host.Frame();
 		Assert.Equal("SquadSetup_Desert", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void OptionsShowThePauseMenuAndHoldTheWindowUntilReturn()
+	{
+		FrontEndTests.Data();
+		ManagementSystem hub = Hub(MapWindow());
+		ManagementWindow map = hub.windows[0].GetComponent<ManagementWindow>();
+
+		hub.pressedGameoptions();
+		PausePopup pause = GeneralHud.instance.pausePopup;
+		Assert.True(pause.gameObject.activeSelf && pause.pausePopup.activeSelf && pause.menuPopup.activeSelf);
+		Assert.False(map.activated);
+		hub.returnFromOptions();
+		Assert.True(map.activated);
 	}
 
 	// the squad tab opened on a squad of two and two spare weapons, seen by an orthographic camera
