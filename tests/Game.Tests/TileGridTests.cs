@@ -270,4 +270,25 @@ public class TileGridTests
 		float walked = walker.transform.position.x - Tile(dry, 0, 0).x, waded = wader.transform.position.x - Tile(wet, 0, 0).x;
 		Assert.InRange(waded / walked, 0.45f, 0.55f);
 	}
+
+	[Fact]
+	public void CircularEffectRipplesTwoRingsOfTilesAroundItsTileAndGoes()
+	{
+		TilemapData map = Grid(7, 7);
+		TileCircularEffect effect = new GameObject("TileCircularEffect").AddComponent<TileCircularEffect>();
+		effect.transform.position = Tile(map, 3, 3) + new Vector3(0.2f, 0, 0.1f);
+
+		effect.init(map);
+		HashSet<int> drawn = new HashSet<int>();
+		for (int i = 0; i < 30; i++)
+		{
+			Host.Frame();
+			drawn.Add(GLCamera.getFrameLines().Count);
+		}
+
+		Assert.Equal(Tile(map, 3, 3), effect.transform.position);
+		Assert.Contains(16, drawn);
+		Assert.Contains(48, drawn);
+		Assert.True(effect == null);
+	}
 }
