@@ -17,6 +17,15 @@ public class MapScreenTests
 		GameData.isNight = false;
 		GameData.instance = null;
 		GeneralHud.instance = null;
+		GameHud.instance = null;
+		IconMap.instance = null;
+		CommandoControl.instance = null;
+		DD_WorldManager.instance = null;
+		WorldSection.currentSection = null;
+		WorldSectionTravelNode.travelNodes.Clear();
+		MapPlayerVehicle.currentVehicle = null;
+		StringMap.language = StringMap.Language.English;
+		Time.timeScale = 1;
 		typeof(MainManager).GetField("loadingFromStage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
@@ -199,5 +208,174 @@ public class MapScreenTests
 		travel.loadMap();
 		Assert.True(management.stageLoadPopup.activeSelf);
 		Assert.False(travel.activated);
+	}
+
+	static T Ui<T>(string name, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		go.transform.SetParent(parent, false);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static GameObject SmallIcon(string name, Transform parent)
+	{
+		MapSmallIcon small = Ui<MapSmallIcon>(name, parent);
+		small.icon = small.gameObject.AddComponent<Image>();
+		small.text = Ui<Text>("Amount", small.transform);
+		return small.gameObject;
+	}
+
+	// A location of the world section: its stage (tile grid, stage script, mission list with two radars to destroy).
+	static Location Outpost(string name, Vector3 at, bool onLine)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = at;
+		Location location = go.AddComponent<Location>();
+		location.onLine = onLine;
+		location.exportingProduction = new[] { new ProductionElement { type = ProductionElement.Type.Reinforcement } };
+		location.receivingProduction = new List<ProductionElement> { new ProductionElement { type = ProductionElement.Type.Reinforcement }, new ProductionElement { type = ProductionElement.Type.Reinforcement } };
+		GameObject stage = new GameObject("Stage");
+		stage.transform.SetParent(go.transform, false);
+		stage.AddComponent<TilemapData>();
+		stage.AddComponent<SS_LocationBase>();
+		MissionList missions = Ui<MissionList>("Missions", stage.transform);
+		Ui<MissionObjective>("Radar", missions.transform);
+		Ui<MissionObjective>("Radar", missions.transform);
+		go.SetActive(true);
+		return location;
+	}
+
+	// The world scene with the hud's world map panel (closed), a world section with a travel node, the outpost and the truck.
+	static WorldMap WorldMapPanel(bool onLine)
+	{
+		new GameObject("StringMap").AddComponent<StringMap>();
+		GameObject data = new GameObject("GameData");
+		data.SetActive(false);
+		data.AddComponent<GameData>().playerData = new PlayerData { money = 1500, enemyCasualties = 42 };
+		data.SetActive(true);
+		DD_WorldManager.instance = Host.Asset("WorldManager").AddComponent<DD_WorldManager>();
+		new GameObject("GeneralHud").AddComponent<GeneralHud>().hudCamera = new GameObject("Hud camera").AddComponent<Camera>();
+		GameObject hud = new GameObject("GameHud");
+		hud.SetActive(false);
+		GameHud gameHud = hud.AddComponent<GameHud>();
+		gameHud.healthBarLayer = Ui<RectTransform>("Health bars");
+		gameHud.charHud = Ui<RectTransform>("Char hud");
+		gameHud.objectiveRef = SmallIcon("Objective", gameHud.healthBarLayer);
+		gameHud.itemFoundPopupRef = new GameObject("Item found");
+		hud.SetActive(true);
+		IconMap icons = new GameObject("IconMap").AddComponent<IconMap>();
+		icons.reinforcementIcon = new Sprite();
+		icons.missionDestroy = new Sprite();
+		Ui<MouseCursorSprite>("MouseCursor");
+		new GameObject("Control").AddComponent<CommandoControl>();
+
+		GameObject go = new GameObject("Desert section");
+		go.SetActive(false);
+		WorldSection section = go.AddComponent<WorldSection>();
+		section.cameraMapRef = new GameObject("Map view").AddComponent<Camera>();
+		section.cameraMapRef.orthographic = true;
+		section.cameraMapRef.orthographicSize = 60;
+		section.cameraMapRef.transform.position = new Vector3(0, 100, 0);
+		section.cameraMapRef.transform.rotation = Quaternion.Euler(90, 0, 0);
+		section.mapMask = new GameObject("Mask");
+		section.locationData = new[] { new LocationData { location = Outpost("Outpost", new Vector3(20, 0, 20), onLine) } };
+		go.SetActive(true);
+		new GameObject("To Swamp").AddComponent<WorldSectionTravelNode>().worldSectionToTravelName = "Swamp";
+		GameObject truck = new GameObject("Truck");
+		truck.AddComponent<Rigidbody>();
+		truck.AddComponent<MapPlayerVehicle>().mapIcon = new[] { new Sprite(), new Sprite() };
+		MapPlayerVehicle.initializeMainVehicle(truck.GetComponent<MapPlayerVehicle>());
+
+		GameObject panel = new GameObject("World map");
+		panel.SetActive(false);
+		WorldMap map = panel.AddComponent<WorldMap>();
+		map.mapCamera = new GameObject("Map camera").AddComponent<Camera>();
+		map.mapCamera.orthographic = true;
+		map.mapRect = Ui<RectTransform>("Map", panel.transform);
+		map.mapRect.sizeDelta = new Vector2(400, 400);
+		map.mapIconRef = Ui<MapIcon>("Icon").gameObject;
+		map.mapIconRef.GetComponent<MapIcon>().image = map.mapIconRef.AddComponent<Image>();
+		map.mapIconRef.AddComponent<Button>();
+		map.descriptionText = Ui<Text>("Description", panel.transform);
+		map.infoTextField = Ui<Text>("Info", Ui<RectTransform>("Info page", panel.transform));
+		map.infoButtonText = new[] { Ui<Text>("Info button", panel.transform) };
+		map.enemyFlag = new[] { new Sprite() };
+		map.heroFlag = new[] { new Sprite() };
+		map.travelNode = new Sprite();
+		map.evilFlahRef = new Sprite();
+		map.heroFlahRef = new Sprite();
+		map.locationSideIcon = Ui<Image>("Side icon", panel.transform);
+		map.title = Ui<Text>("Title", panel.transform);
+		map.select_Mark = Ui<RectTransform>("Selected", panel.transform);
+		RectTransform details = Ui<RectTransform>("Details", panel.transform);
+		map.importRef = SmallIcon("Import", details);
+		map.exportRef = SmallIcon("Export", details);
+		map.missionRef = SmallIcon("Mission", details);
+		Host.Frame();
+		return map;
+	}
+
+	static List<MapIcon> Icons(WorldMap map)
+	{
+		return new List<MapIcon>(map.mapRect.GetComponentsInChildren<MapIcon>());
+	}
+
+	[Fact]
+	public void OpeningTheWorldMapPausesAndPinsEachNodeLocationAndVehicle()
+	{
+		WorldMap map = WorldMapPanel(true);
+
+		map.gameObject.SetActive(true);
+		Host.Frame();
+
+		List<MapIcon> icons = Icons(map);
+		Assert.Equal(new[] { MapIcon.IconType.TravelNode, MapIcon.IconType.Location, MapIcon.IconType.PlayerVehicle }, icons.ConvertAll(i => i.iconType));
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(WorldSection.currentSection.mapMask.activeSelf);
+		Assert.False(GameHud.instance.healthBarLayer.gameObject.activeSelf);
+		Assert.Equal("You", map.descriptionText.text);
+		Assert.True(icons[0].GetComponent<RectTransform>().anchoredPosition.magnitude < 0.01f);
+		Assert.Equal(66.7f, icons[1].GetComponent<RectTransform>().anchoredPosition.y, 1);
+
+		icons[1].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Lv.0\n-------\nExports:\n\nImports:\n\nTargets:", map.descriptionText.text);
+		List<MapSmallIcon> rows = new List<MapSmallIcon>(map.importRef.transform.parent.GetComponentsInChildren<MapSmallIcon>());
+		Assert.Equal(new[] { "", "x2", "x2" }, rows.ConvertAll(r => r.text.text));
+		Assert.Same(IconMap.instance.missionDestroy, rows[2].icon.sprite);
+		Host.Run(0.7f);
+		Assert.False(map.mapCamera.gameObject.activeSelf);
+
+		map.closeMap();
+		Assert.Equal(1, Time.timeScale);
+		Assert.False(map.gameObject.activeSelf);
+		Assert.False(WorldSection.currentSection.mapMask.activeSelf);
+	}
+
+	[Fact]
+	public void WorldMapFlagsALiberatedLocationAndPagesThroughIconsAndGameInfo()
+	{
+		WorldMap map = WorldMapPanel(false);
+		map.gameObject.SetActive(true);
+		Host.Frame();
+		List<MapIcon> icons = Icons(map);
+
+		Assert.Same(map.heroFlag[0], icons[1].image.sprite);
+		map.showNextInfo(false);
+		Assert.Equal("Liberated", map.descriptionText.text);
+		Assert.Same(map.heroFlahRef, map.locationSideIcon.sprite);
+		map.showNextInfo(true);
+		map.showNextInfo(true);
+		Assert.Equal("*: Swamp", map.title.text);
+
+		map.showGameInfo();
+		Assert.Contains("Enemy casualties: </color>42", map.infoTextField.text);
+		Assert.Contains("<color=green>1500</color>", map.infoTextField.text);
+		Assert.Equal("MAP", map.infoButtonText[0].text);
+		Assert.False(map.mapRect.gameObject.activeSelf);
+		map.showGameInfo();
+		Assert.Equal("INFO", map.infoButtonText[0].text);
+		Assert.True(map.mapRect.gameObject.activeSelf);
 	}
 }
