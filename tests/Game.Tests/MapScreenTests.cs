@@ -378,4 +378,65 @@ public class MapScreenTests
 		Assert.Equal("INFO", map.infoButtonText[0].text);
 		Assert.True(map.mapRect.gameObject.activeSelf);
 	}
+
+	// The strategy map scene: a 20 x 20 tile grid with two enemy bases (the second stronger) and the location prefab.
+	static MapStrategyLayer Strategy()
+	{
+		TilemapData map = TileGridTests.Grid(20, 20);
+		GameObject prefab = new GameObject("Satellite");
+		prefab.transform.SetParent(map.transform, false);
+		prefab.AddComponent<MapLocation>();
+		prefab.AddComponent<TilemapBoid>();
+		GameObject go = new GameObject("Strategy");
+		go.SetActive(false);
+		MapStrategyLayer layer = go.AddComponent<MapStrategyLayer>();
+		layer.tilemap = map;
+		layer.mapLocationPrefab = prefab;
+		layer.enemyBases = new MapLocation[2];
+		for (int i = 0; i < 2; i++)
+		{
+			layer.enemyBases[i] = new GameObject("Base " + i).AddComponent<MapLocation>();
+			layer.enemyBases[i].gameObject.AddComponent<TilemapBoid>();
+			layer.enemyBases[i].isBase = true;
+			layer.enemyBases[i].basePower = 2 + i;
+			layer.enemyBases[i].transform.SetParent(map.transform, false);
+			layer.enemyBases[i].transform.localPosition = new Vector3(i * 10 - 5, 0, 0);
+		}
+		go.SetActive(true);
+		return layer;
+	}
+
+	[Fact]
+	public void StrategyMapSpreadsSatellitesAroundEachBaseAndSavesThem()
+	{
+		GameObject data = new GameObject("GameData");
+		data.SetActive(false);
+		data.AddComponent<GameData>().playerData = new PlayerData();
+		data.SetActive(true);
+		MapStrategyLayer layer = Strategy();
+
+		Host.Run(1.1f);
+
+		List<MapLocationSaveData> saved = GameData.getSavedMapLocations();
+		Assert.Equal(2 + 3 + 4 + 15, saved.Count);
+		Assert.Equal(3, saved[0].linkedMaps.Count);
+		Assert.Equal(4, saved[4].linkedMaps.Count);
+		Assert.Equal(7, layer.enemyBases[1].getPower());
+		Assert.True(MapStrategyLayer.getHeatAt(layer.enemyBases[1].transform.position) >= 7);
+		Assert.False(layer.enemyBases[0].GetComponent<TilemapBoid>().enabled);
+
+		Vector3 satellite = saved[5].pos;
+		Host.Reset();
+		data = new GameObject("GameData");
+		data.SetActive(false);
+		data.AddComponent<GameData>().playerData = new PlayerData();
+		data.GetComponent<GameData>().savedMapLocations = saved;
+		data.SetActive(true);
+		layer = Strategy();
+		Host.Frame();
+		MapLocation[] rebuilt = layer.tilemap.GetComponentsInChildren<MapLocation>();
+		Assert.Equal(24, rebuilt.Length);
+		Assert.Contains(rebuilt, m => m.transform.position == satellite);
+		Assert.Equal(4, layer.enemyBases[1].satelliteLocations.Count);
+	}
 }
