@@ -76,6 +76,29 @@ public class TileGridTests
 	}
 
 	[Fact]
+	public void SamplingReadsEachTerrainTagAndLooksThroughForeignTerrain()
+	{
+		GameObject roof = new GameObject("Other stage roof");
+		roof.layer = LayerMask.NameToLayer("Terrain");
+		roof.transform.position = new Vector3(30 * grids + 2, 3, 0);
+		roof.AddComponent<BoxCollider>();
+		TilemapData map = Grid(5, 1, (0, 0, 0.5f, "terrainNoTilemap"), (1, 0, 0.5f, "RoadTerrain"), (2, 0, 0.5f, "noTurret"), (3, 0, 0.5f, "TileGroup"));
+
+		Assert.Null(map.getTileAt(Tile(map, 0, 0)));
+		Assert.False(map.getTileAt(Tile(map, 1, 0)).isWalkable());
+		Assert.Null(map.getNearestTurretTile(Tile(map, 1, 0)));
+		Assert.True(map.getTileAt(Tile(map, 2, 0)).isWalkable());
+		Assert.Null(map.getNearestTurretTile(Tile(map, 2, 0)));
+		Assert.Equal(0, map.getTileAt(Tile(map, 4, 0)).vector3.y);
+		Assert.NotNull(map.getNearestTurretTile(Tile(map, 4, 0)));
+
+		Transform lift = map.transform.GetChild(4);
+		lift.position += Vector3.up;
+		map.resampleTileGroupHeight(lift.name);
+		Assert.Equal(1.5f, map.getTileAt(Tile(map, 3, 0)).vector3.y);
+	}
+
+	[Fact]
 	public void PathRefusesAnEnclosedTileAndCutsNoCornerPastAWall()
 	{
 		var walls = new List<(int, int, float, string)>();
