@@ -191,6 +191,7 @@ public class MapPlayerVehicle : Vehicle
 			outOfParking = true;
 			return;
 		}
+		parking.drawParkingArea(true);
 		if (outOfParking && Mathf.Abs(speed) <= parkingSpeed)
 		{
 			outOfParking = false;
@@ -208,7 +209,7 @@ public class MapPlayerVehicle : Vehicle
 		for (int i = 0; i < locations.Length; i++)
 		{
 			Location location = locations[i] == null ? null : locations[i].location;
-			if (location != null && location.parkingAreas != null && location.isParkable(this))
+			if (location != null && location.parkingAreas != null && location.getParkData(transform.position) != null)
 			{
 				return location;
 			}
