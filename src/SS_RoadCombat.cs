@@ -28,6 +28,7 @@ public class SS_RoadCombat : StageScript
 			}
 			attackers.Add(current[i]);
 			combatValue += current[i].getCombatValue();
+			current[i].disablePatrol();
 			if (current[i].bgElements == null)
 			{
 				continue;
@@ -108,6 +109,7 @@ public class SS_RoadCombat : StageScript
 		{
 			if (attackers[i] != null)
 			{
+				attackers[i].renablePatrol();
 				attackers[i].dismissAttackToCombat();
 			}
 		}

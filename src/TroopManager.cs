@@ -16,6 +16,7 @@ public class TroopManager : MonoBehaviour {
 
 
 	public float waveLevel;
+	void Awake() { instance = this; }
 	
 	internal static BoxCollider getSpawnCollider(bool frontalAttack) {
 		if(frontalAttack) {

@@ -16,6 +16,7 @@ public class WorldTests
 	{
 		GameData.instance = null;
 		GameData.gameFullyLoaded = false;
+		GameData.difficultyLevel = 1;
 		DD_WorldManager.instance = null;
 		WorldSection.currentSection = null;
 		Location.currentLocation = null;
@@ -119,10 +120,12 @@ public class WorldTests
 	}
 
 	// The player's vehicle driving the world map.
-	internal static MapPlayerVehicle Car(Vector3 position)
+	internal static MapPlayerVehicle Car(Vector3 position, PlayerBase playerBase = null)
 	{
 		GameObject go = new GameObject("Truck");
 		go.transform.position = position;
+		if (playerBase != null)
+			playerBase.transform.SetParent(go.transform, false);
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<Rigidbody>();
 		MapPlayerVehicle car = go.AddComponent<MapPlayerVehicle>();
