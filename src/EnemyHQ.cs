@@ -203,7 +203,7 @@ public class EnemyHQ : MonoBehaviour {
 
     void Update()
     {
-        
+        if (!turnedOn) return;
         updateTauntRoutines();
         
         if (alarmList.Count > 0)

@@ -41,6 +41,10 @@ public class SS_LocationBase : StageScript
 	{
 		base.init();
 		refreshVehicles();
+		if (reinforcementSystem != null)
+		{
+			reinforcementSystem.initAmbush();
+		}
 		if (currentMission == null || location == null)
 		{
 			return;

@@ -38,6 +38,7 @@ public class WorldTravelSystem : MonoBehaviour
 		}
 		enteredLocation = location;
 		location.enterThisLocation();
+		location.getLocationStageScript().init();
 		MapPlayerVehicle.worldMode = false;
 
 		if (GameData.instance == null)

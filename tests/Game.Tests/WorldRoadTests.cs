@@ -23,6 +23,8 @@ public class WorldRoadTests
 	// What every soldier and enemy vehicle needs from the scene: the main camera and the health bar prefab.
 	internal static void Stage()
 	{
+		new GameObject("LayerData").AddComponent<LayerData>();
+		new GameObject("TilemapUtilities").AddComponent<TilemapUtilities>();
 		GameObject cam = new GameObject("Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();

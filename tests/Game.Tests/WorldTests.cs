@@ -44,7 +44,13 @@ public class WorldTests
 	}
 
 	// A location as its scene holds it: the Location, its stage (stage script on a tile grid) and a parking area.
-	internal static Location Place(string name, Vector3 position)
+	internal static Location Place(string name, Vector3 position, params System.Type[] stageParts)
+	{
+		return Place(name, position, 0, stageParts);
+	}
+
+	// With tiles > 0 the stage stands on a flat ground of tiles x tiles tiles of 2 units.
+	internal static Location Place(string name, Vector3 position, int tiles, params System.Type[] stageParts)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
@@ -53,7 +59,15 @@ public class WorldTests
 		location.parkingAreas = new[] { new PlayerParkingData() };
 		GameObject stage = new GameObject(name + " stage");
 		stage.transform.SetParent(go.transform, false);
-		stage.AddComponent<TilemapData>();
+		TilemapData grid = stage.AddComponent<TilemapData>();
+		grid.mapWidth = grid.mapHeight = tiles;
+		grid.tileSize = 2;
+		GameObject ground = new GameObject("Ground");
+		ground.transform.SetParent(stage.transform, false);
+		ground.layer = LayerMask.NameToLayer("Terrain");
+		ground.AddComponent<BoxCollider>().size = new Vector3(tiles * 2, 1, tiles * 2);
+		foreach (System.Type part in stageParts)
+			stage.AddComponent(part);
 		stage.AddComponent<SS_LocationBase>();
 		go.SetActive(true);
 		return location;
