@@ -247,6 +247,9 @@ public class WorldRoadTests
 		Host.Run(1.5f);
 		Assert.False(buggy.lockedToSquadControl);
 		Assert.True(Mathf.Abs(buggy.transform.position.z) < 40);
+		Object.Destroy(buggy.gameObject);
+		Host.Run(0.1f);
+		Assert.Null(Object.FindObjectOfType<Squad>());
 	}
 
 	[Fact]
@@ -280,5 +283,25 @@ public class WorldRoadTests
 		Assert.True(MapPlayerVehicle.worldMode && !combat.gameObject.activeSelf);
 		Assert.True(patrol.leadMember.gameObject.activeSelf && member.activeSelf);
 		Assert.Equal(5, patrol.state);
+	}
+
+	[Fact]
+	public void ChasingPatrolPassesTheLeadToAMemberAndDisbandsWhenNoVehicleIsLeft()
+	{
+		Stage();
+		RoadNode a, b;
+		Road(out a, out b);
+		RoadPatrol patrol = Patrol(a, b);
+		Vehicle member = Object.Instantiate(EnemyCar("Truck"), new Vector3(10, 0, 0), Quaternion.identity).GetComponent<Vehicle>();
+		patrol.members.Add(member);
+		WorldTests.Car(new Vector3(50, 0, 0));
+		Host.Frame();
+
+		Object.Destroy(patrol.leadMember.gameObject);
+		Host.Run(0.1f);
+		Assert.Equal(member, patrol.leadMember);
+		Object.Destroy(member.gameObject);
+		Host.Run(0.1f);
+		Assert.True(patrol == null);
 	}
 }

@@ -346,6 +346,42 @@ public class WorldTests
 		Assert.Equal(1f, c.currentPower);
 	}
 
+	[Fact]
+	public void OffLineLocationsExportNothingAndLoseTheirEnemiesAndConditionalExportsWait()
+	{
+		WorldRoadTests.Stage();
+		GameObject world = new GameObject("Section");
+		world.SetActive(false);
+		WorldSection section = world.AddComponent<WorldSection>();
+		RoadNode a1 = Node("A1", new Vector3(0, 0, 0), world.transform), b1 = Node("B1", new Vector3(80, 0, 0), world.transform), c1 = Node("C1", new Vector3(160, 0, 0), world.transform);
+		Connect(a1, 2, b1);
+		Connect(c1, 3, b1);
+		world.SetActive(true);
+		Location a = Place("A", new Vector3(0, 0, -20), 4), b = Place("B", new Vector3(80, 0, -20), 4), c = Place("C", new Vector3(160, 0, -20));
+		a.roadNodesNames.Add("A1");
+		b.roadNodesNames.Add("B1");
+		c.roadNodesNames.Add("C1");
+		a.onLine = false;
+		a.exportingProduction = new[] { new ProductionElement { type = ProductionElement.Type.Energy } };
+		c.exportingProduction = new[] { new ProductionElement { type = ProductionElement.Type.Reinforcement }, new ProductionElement { type = ProductionElement.Type.Energy, typeToExist = ProductionElement.Type.Ore } };
+		GameObject guard = WorldEnemyTests.Soldier("Guard");
+		BaseChar aGuard = Object.Instantiate(guard, a.transform.position, Quaternion.identity).GetComponent<BaseChar>();
+		BaseChar bGuard = Object.Instantiate(guard, b.transform.position, Quaternion.identity).GetComponent<BaseChar>();
+		a.GetComponentInChildren<TilemapData>().plantSoldierOnBoid(aGuard);
+		b.GetComponentInChildren<TilemapData>().plantSoldierOnBoid(bGuard);
+		section.locationData = new[] { new LocationData { location = a }, new LocationData { location = b }, new LocationData { location = c } };
+		Host.Frame();
+
+		section.PostLoad();
+		Host.Frame();
+
+		Assert.Single(b.receivingProduction);
+		Assert.Equal(1f, b.currentPower);
+		Assert.Equal(1.25f, b.currentReinforcementPower);
+		Assert.Equal(1, b.numSoldiers);
+		Assert.True(aGuard == null && bGuard != null);
+	}
+
 	static GameObject Pack(params string[] kinds)
 	{
 		GameObject slot = Host.Asset("Pack");
