@@ -39,6 +39,9 @@ public class WorldTests
 		GameData data = go.AddComponent<GameData>();
 		data.playerData = new PlayerData();
 		data.playerTurrets = new List<GameObject>();
+		data.weaponsOnSale = new List<GameObject>();
+		data.consumablesOnSale = new List<GameObject>();
+		data.turretsOnSale = new List<GameObject>();
 		go.SetActive(true);
 		return data;
 	}
