@@ -91,7 +91,7 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
             GameData.getCurrentWeaponList()[currentIndex] = clickedSlot.objRef;
         }
         else {
-            GameData.getPlayerWeaponList().Add(GameData.getCurrentWeaponList()[currentIndex]);
+            if (GameData.getCurrentWeapon(currentIndex)) GameData.getPlayerWeaponList().Add(GameData.getCurrentWeaponList()[currentIndex]);
             GameData.getCurrentWeaponList()[currentIndex] = clickedSlot.objRef;
             GameData.getPlayerWeaponList().Remove(clickedSlot.objRef);
         }

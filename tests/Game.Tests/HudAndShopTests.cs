@@ -1,0 +1,347 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HudAndShopTests
+{
+	GameData data;
+	CommandoControl control;
+	CombatHud hud;
+
+	public HudAndShopTests()
+	{
+		Host.Reset();
+		GameData.instance = null; CommandoControl.instance = null; CombatHud.instance = null; GameHud.instance = null;
+		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
+		new GameObject("LayerData").AddComponent<LayerData>();
+		Camera cam = Make<Camera>("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0, 20, -20);
+		cam.transform.LookAt(Vector3.zero);
+	}
+
+	static T Make<T>(string name, Transform parent = null) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go.AddComponent<T>();
+	}
+
+	static GameObject Item(string name, ItemID.ItemType type = ItemID.ItemType.weapon, float price = 100)
+	{
+		GameObject go = Host.Asset(name);
+		ItemID id = go.AddComponent<ItemID>();
+		id.itemType = type;
+		id.price = price;
+		id.icon = new Sprite { name = name };
+		if (type == ItemID.ItemType.weapon) go.AddComponent<BaseWeapon>();
+		return go;
+	}
+
+	static GameObject Commando(string name)
+	{
+		GameObject go = Host.Asset(name);
+		go.AddComponent<TilemapBoid>();
+		go.AddComponent<BaseShooter>();
+		DutyCommando dc = go.AddComponent<DutyCommando>();
+		dc.cameo = new[] { new Sprite(), new Sprite(), new Sprite() };
+		dc.mainMesh = new GameObject("mesh");
+		dc.mainMesh.transform.SetParent(go.transform, false);
+		dc.specialItem = Host.Asset("special");
+		dc.specialItem.AddComponent<SpecialWeapon>();
+		new GameObject("gun").AddComponent<BaseWeapon>().transform.SetParent(go.transform, false);
+		return go;
+	}
+
+	static ItemSlot Thumb(Transform parent)
+	{
+		GameObject go = new GameObject("thumb");
+		go.AddComponent<RectTransform>();
+		go.transform.SetParent(parent, false);
+		ItemSlot slot = go.AddComponent<ItemSlot>();
+		slot.nameText = Make<Text>("name", go.transform);
+		slot.descriptionText = Make<Text>("desc", go.transform);
+		slot.extraText = Make<Text>("badge", go.transform);
+		slot.icon = Make<Image>("icon", go.transform);
+		return slot;
+	}
+
+	static CharPanelScript Panel()
+	{
+		GameObject go = new GameObject("CharPanel");
+		go.SetActive(false);
+		CharPanelScript p = go.AddComponent<CharPanelScript>();
+		p.charPanel = Make<Image>("cameo", go.transform);
+		p.healthBar = Make<Image>("health", go.transform);
+		p.armorBar = Make<Image>("armor", go.transform);
+		p.edcBarFill = Make<Image>("edc", go.transform);
+		p.specialIcon = Make<Image>("special", go.transform);
+		p.bgUI = Make<Image>("Bg", go.transform);
+		p.bgUI.gameObject.AddComponent<SoldierRef>();
+		p.numExtras2 = Make<Text>("extras", go.transform);
+		p.whiteBg = new GameObject("white");
+		go.SetActive(true);
+		return p;
+	}
+
+	// the squad's prefabs, GameData holding them, the soldiers on the field and the combat hud
+	void Squad(params GameObject[] squad)
+	{
+		foreach (string path in new[] { "interface/warningHelpNeeded", "_effects/Effect_HealUp" })
+			Resources.Add(path, Host.Asset(path));
+		GameObject bar = Host.Asset("NwHealthBar");
+		bar.AddComponent<HealthBarSprite>().healthBar = bar.AddComponent<Image>();
+		Resources.Add("HUD/player signs/NwHealthBar", bar);
+		Resources.Add("_misc/WatchArea", Host.Asset("WatchArea").AddComponent<SphereWatch>().gameObject);
+
+		data = Make<GameData>("GameData");
+		data.playerData = new PlayerData();
+		data.currentWeapons = new GameObject[4];
+		data.weaponsOnSale = new List<GameObject>();
+		data.consumablesOnSale = new List<GameObject>();
+		data.turretsOnSale = new List<GameObject>();
+		data.playerTurrets = new List<GameObject>();
+		data.currentSquad.AddRange(squad);
+		data.totalRooster.AddRange(squad);
+
+		GameObject cursor = new GameObject("MouseCursor");
+		cursor.AddComponent<RectTransform>();
+		cursor.AddComponent<MouseCursorSprite>();
+		control = Make<CommandoControl>("CommandoControl");
+		hud = Make<CombatHud>("CombatHud");
+		for (int i = 0; i < 4; i++) hud.charPanels[i] = Panel();
+		for (int i = 0; i < 2; i++)
+		{
+			hud.itemSlots[i] = Make<HudItemSlot>("slot" + i);
+			hud.itemSlots[i].icon = Make<Image>("icon", hud.itemSlots[i].transform);
+			hud.itemSlots[i].quantityText = Make<Text>("quantity", hud.itemSlots[i].transform);
+		}
+		for (int i = 0; i < squad.Length; i++)
+			control.comandos[i] = Object.Instantiate(squad[i], new Vector3(i * 2, 0, 0), Quaternion.identity).GetComponent<DutyCommando>();
+	}
+
+	SquadSetupWindow Setup()
+	{
+		GameObject root = new GameObject("SquadSetupWindow");
+		root.SetActive(false);
+		SquadSetupWindow w = root.AddComponent<SquadSetupWindow>();
+		w.highlight = new GameObject("highlight");
+		w.hudCamera = Make<Camera>("HudCamera");
+		w.hudCamera.transform.position = new Vector3(100, 0, -10);
+		w.turretThumbRef = Thumb(root.transform).gameObject;
+		ItemSlotSigns signs = w.turretThumbRef.AddComponent<ItemSlotSigns>();
+		signs.sign1 = new GameObject("placed");
+		signs.sign2 = new GameObject("current");
+		w.turretsScreen = Make<TurretSetup>("turrets").gameObject;
+		w.showTile = Host.Asset("showTile");
+
+		SquadSetup_Consumables c = Make<SquadSetup_Consumables>("consumables");
+		c.thumbRef = Thumb(c.transform).gameObject;
+		c.thumbRef.SetActive(false);
+		c.descriptionTab = new GameObject("description");
+		c.titleText = Make<Text>("title");
+		c.descriptionText = Make<Text>("text");
+		c.descriptionIcon = Make<Image>("icon");
+		w.consumableScreen = c.gameObject;
+		w.consumableButtons = new[] { new GameObject("pickup0"), new GameObject("pickup1") };
+
+		GameObject s = new GameObject("squadScreen");
+		s.SetActive(false);
+		SquadSetup_SquadScreen screen = s.AddComponent<SquadSetup_SquadScreen>();
+		screen.charPanels = new[] { Panel() };
+		screen.charPreviewCamera = Make<Camera>("preview");
+		screen.weaponSlot = Thumb(s.transform);
+		screen.equipmentSlot = Thumb(s.transform);
+		screen.tabs = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			SquadSetupInvTab tab = Make<SquadSetupInvTab>("tab" + i, s.transform);
+			tab.tabCategory = (SquadSetupInvTab.TabCategory)i;
+			tab.thumbRef = Thumb(tab.transform).gameObject;
+			screen.tabs[i] = tab.gameObject;
+		}
+		s.SetActive(true);
+		w.squadScreen = s;
+		root.SetActive(true);
+		Make<SS_SquadSetup>("SS_SquadSetup").squadSetupWindow = w;
+		return w;
+	}
+
+	// the player's vehicle with its deck: a 4x4 tile map on the terrain layer
+	static PlayerBase Vehicle()
+	{
+		GameObject deck = new GameObject("Deck");
+		deck.SetActive(false);
+		TilemapData tilemap = deck.AddComponent<TilemapData>();
+		tilemap.mapWidth = tilemap.mapHeight = 4;
+		BoxCollider floor = Make<BoxCollider>("floor", deck.transform);
+		floor.size = new Vector3(4, 1, 4);
+		floor.gameObject.layer = LayerData.layerTerrain;
+		deck.SetActive(true);
+		MapPlayerVehicle vehicle = Make<MapPlayerVehicle>("Truck");
+		vehicle.playerBase = Make<PlayerBase>("Base", vehicle.transform);
+		vehicle.playerBase.tilemap = tilemap;
+		deck.transform.SetParent(vehicle.transform, false);
+		MapPlayerVehicle.initializeMainVehicle(vehicle);
+		return vehicle.playerBase;
+	}
+
+	// a turret prefab: a mount with a weapon, its gun places and a health bar
+	static GameObject Turret(string name)
+	{
+		GameObject go = Host.Asset(name);
+		BaseTurret turret = go.AddComponent<BaseTurret>();
+		turret.weapon = new GameObject("weapon");
+		turret.weapon.AddComponent<BaseWeapon>();
+		turret.weapon.transform.SetParent(go.transform, false);
+		turret.guns1 = new[] { new GameObject("gun place") };
+		turret.guns1[0].transform.SetParent(go.transform, false);
+		turret.GoWeapons = new List<GameObject>();
+		turret.smokeObj = Host.Asset("smoke");
+		turret.healthBar = Make<HealthBarSprite>("bar", go.transform);
+		((HealthBarSprite)turret.healthBar).healthBar = turret.healthBar.gameObject.AddComponent<Image>();
+		return go;
+	}
+
+	static GameObject Module(string name)
+	{
+		GameObject go = Item(name, ItemID.ItemType.turretUnlock);
+		go.AddComponent<BaseWeapon>().bullet = Host.Asset("bullet");
+		go.GetComponent<BaseWeapon>().bullet.AddComponent<BaseBullet>();
+		return go;
+	}
+
+	static List<ItemSlot> Thumbs(GameObject list)
+	{
+		return list.GetComponentsInChildren<ItemSlot>().Where(t => t.gameObject.activeSelf).ToList();
+	}
+
+	// a left click released over a hud object, seen through the hud camera
+	static void ClickHud(Camera hudCamera, GameObject target)
+	{
+		Input.mousePosition = hudCamera.WorldToScreenPoint(target.transform.position);
+		Input.SetMouseButton(0, true);
+		Host.Frame();
+		Input.SetMouseButton(0, false);
+		Host.Frame();
+	}
+
+	[Fact]
+	public void SquadSetupGivesTheClickedSoldierAWeaponFromTheInventory()
+	{
+		GameObject rambo = Commando("Rambo"), duke = Commando("Duke");
+		Squad(rambo, duke);
+		GameObject m16 = Item("M16"), shotgun = Item("Shotgun"), laser = Item("Laser");
+		data.currentWeapons[0] = m16;
+		data.currentWeapons[1] = shotgun;
+		data.playerWeapons.Add(laser);
+		SquadSetupWindow window = Setup();
+		SS_SquadSetup stage = SS_SquadSetup.instance;
+		stage.usesTurret = false;
+		stage.init();
+		GameObject bg = Make<BoxCollider>("Bg").gameObject;
+		bg.layer = LayerData.layerHud;
+		bg.transform.position = new Vector3(100, 0, 0);
+		bg.AddComponent<SoldierRef>().index = 1;
+
+		ClickHud(window.hudCamera, bg);
+		SquadSetup_SquadScreen screen = window.squadScreen.GetComponent<SquadSetup_SquadScreen>();
+		Assert.Equal("Shotgun", screen.weaponSlot.nameText.text);
+		screen.openSelect(1);
+		Host.Frame();
+		List<ItemSlot> weapons = Thumbs(screen.tabs[1]);
+		Assert.Equal(new[] { "Laser", "M16" }, weapons.Select(t => t.objRef.name));
+		screen.selectWeapon(weapons[0]);
+		window.endSetup();
+
+		Assert.Same(laser, data.currentWeapons[1]);
+		Assert.Equal(new[] { shotgun }, data.playerWeapons);
+		Assert.Equal("Laser(Clone)", control.comandos[1].baseShooter.currentWeapon.name);
+		Assert.True(stage.isDone);
+	}
+
+	[Fact]
+	public void SquadSetupSwapsWeaponsBetweenSoldiersAndStoresNoEmptyHand()
+	{
+		Squad(Commando("Rambo"), Commando("Duke"));
+		GameObject m16 = Item("M16"), laser = Item("Laser");
+		data.currentWeapons[0] = m16;
+		data.playerWeapons.Add(laser);
+		SquadSetupWindow window = Setup();
+		window.init(false);
+		GameObject bg = Make<BoxCollider>("Bg").gameObject;
+		bg.layer = LayerData.layerHud;
+		bg.transform.position = new Vector3(100, 0, 0);
+		bg.AddComponent<SoldierRef>().index = 1;
+		ClickHud(window.hudCamera, bg);
+		SquadSetup_SquadScreen screen = window.squadScreen.GetComponent<SquadSetup_SquadScreen>();
+		screen.openSelect(1);
+		Host.Frame();
+
+		screen.selectWeapon(Thumbs(screen.tabs[1])[0]);
+		Assert.Equal(new GameObject[] { m16, laser }, data.currentWeapons.Take(2));
+		Assert.Empty(data.playerWeapons);
+		Host.Frame();
+		screen.selectWeapon(Thumbs(screen.tabs[1]).Single(t => t.flag == 0));
+		Assert.Equal(new GameObject[] { laser, m16 }, data.currentWeapons.Take(2));
+	}
+
+	[Fact]
+	public void ConsumableSetupPutsTheChosenItemInTheQuickSlotAndSwapsSlots()
+	{
+		Squad();
+		GameData.addToPlayerConsumablesTray(Item("Grenade", ItemID.ItemType.consumable));
+		GameData.addToPlayerConsumablesTray(Item("Mine", ItemID.ItemType.consumable));
+		GameData.addToPlayerConsumablesTray(Item("Medkit", ItemID.ItemType.consumable), 3);
+		SquadSetupWindow window = Setup();
+		window.init(false);
+		SquadSetup_Consumables screen = window.consumableScreen.GetComponent<SquadSetup_Consumables>();
+
+		window.initConsumableSelection(1);
+		List<ItemSlot> items = Thumbs(screen.gameObject);
+		Assert.Equal(new[] { "x3", "x1" }, items.Select(t => t.descriptionText.text));
+		screen.selectConsumable(items[0]);
+		Assert.Equal("Medkit", screen.titleText.text);
+		screen.applyConsumable();
+		Assert.Equal(new[] { "Grenade", "Medkit" }, data.currentPickupItems.Select(i => i.name));
+		Assert.Equal(new[] { "Mine" }, data.playerConsumables.Select(i => i.name));
+		Assert.Equal("x3", hud.itemSlots[1].quantityText.text);
+
+		Host.Frame();
+		screen.selectConsumable(Thumbs(screen.gameObject).Single(t => t.flag == 0));
+		screen.applyConsumable();
+		Assert.Equal(new[] { "Medkit", "Grenade" }, data.currentPickupItems.Select(i => i.name));
+		Assert.Equal("x3", hud.itemSlots[0].quantityText.text);
+	}
+
+	[Fact]
+	public void TurretSetupPlacesTheChosenTurretOnTheTileUnderTheMouse()
+	{
+		Squad();
+		PlayerBase deck = Vehicle();
+		Resources.Add("GameData/turrets/weaponModules/Tripod Base", Turret("Tripod Base"));
+		data.playerTurrets.Add(Module("Minigun"));
+		SquadSetupWindow window = Setup();
+		SS_SquadSetup.instance.init();
+		ItemSlot thumb = Thumbs(window.turretThumbRef.transform.parent.gameObject).Single(t => t.objRef != null);
+
+		window.initTurretPlacement(thumb);
+		Tiledata tile = deck.getMainTiles()[5];
+		Vector3 place = deck.getMainTilemap().transform.TransformPoint(tile.vector3);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(place);
+		Input.SetMouseButton(0, true);
+		Host.Frame();
+		Input.SetMouseButton(0, false);
+		Host.Frame();
+		Assert.Equal(16, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "showTile(Clone)"));
+		Assert.True(thumb.GetComponent<ItemSlotSigns>().sign2.activeSelf);
+		window.endSetup();
+
+		BaseTurret turret = tile.installedTurret.GetComponent<BaseTurret>();
+		Assert.Equal(place, turret.transform.position);
+		Assert.Equal("Minigun", turret.getModuleName(0));
+		Assert.True(window.turretsScreen.GetComponent<TurretSetup>().isPlaced(0));
+	}
+}
