@@ -15,6 +15,7 @@ public class HudAndShopTests
 		Host.Reset();
 		GameData.instance = null; CommandoControl.instance = null; CombatHud.instance = null; GameHud.instance = null;
 		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
+		GeneralHud.instance = null; StageManag.instance = null;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		Camera cam = Make<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -213,6 +214,51 @@ public class HudAndShopTests
 		return go;
 	}
 
+	// the stage's shop window: a weapon tab and the player's inventory beside it
+	static DDMainShop Shop()
+	{
+		GameObject go = new GameObject("DDMainShop");
+		go.SetActive(false);
+		DDMainShop shop = go.AddComponent<DDMainShop>();
+		shop.areYouSureToBuyScreen = new GameObject("sure");
+		shop.notEnoughMoneyScreen = new GameObject("no money");
+		ShopTabWindow tab = Make<ShopTabWindow>("weapons", go.transform);
+		tab.thumbRef = Thumb(tab.transform).gameObject;
+		tab.thumbRef.AddComponent<ShopItemSlot>();
+		tab.playerInv = Make<ShopTabWindow>("inventory", go.transform);
+		tab.playerInv.tabCategory = ShopTabWindow.TabCategory.none;
+		tab.playerInv.thumbRef = Thumb(tab.playerInv.transform).gameObject;
+		tab.playerInv.thumbRef.AddComponent<ShopItemSlot>();
+		shop.tabs = new[] { tab.gameObject };
+		go.SetActive(true);
+		return shop;
+	}
+
+	// the armory: the shop window and its buy/sell quantity popup
+	static MainShopSystem Armory()
+	{
+		Make<GeneralValues>("GeneralValues");
+		Make<StringMap>("StringMap");
+		MainShopSystem armory = Make<MainShopSystem>("Armory");
+		armory.activated = true;
+		WindowConfirmPurchase w = Make<WindowConfirmPurchase>("ConfirmPurchase");
+		w.quantityText = Make<Text>("quantity");
+		w.nameText = Make<Text>("name");
+		w.finalPrice = Make<Text>("price");
+		w.thumb = Thumb(w.transform);
+		w.sellWindow = new GameObject("sell window");
+		w.gameObject.SetActive(false);
+		armory.confirmPurchaseWindow = w;
+		return armory;
+	}
+
+	static GameObject SlotOf(GameObject item)
+	{
+		ItemSlot slot = Thumb(null);
+		slot.updateValues(item, item.name, null);
+		return slot.gameObject;
+	}
+
 	static List<ItemSlot> Thumbs(GameObject list)
 	{
 		return list.GetComponentsInChildren<ItemSlot>().Where(t => t.gameObject.activeSelf).ToList();
@@ -343,5 +389,106 @@ public class HudAndShopTests
 		Assert.Equal(place, turret.transform.position);
 		Assert.Equal("Minigun", turret.getModuleName(0));
 		Assert.True(window.turretsScreen.GetComponent<TurretSetup>().isPlaced(0));
+	}
+
+	[Fact]
+	public void HelicopterShopSellsAWeaponAndTheStageMovesOn()
+	{
+		Squad();
+		Make<GeneralHud>("GeneralHud").pausePopup = Make<PausePopup>("PausePopup");
+		data.playerData.money = 500;
+		GameObject rifle = Item("Rifle", ItemID.ItemType.weapon, 300);
+		data.weaponsOnSale.Add(rifle);
+		GameObject stage = new GameObject("StageShop");
+		stage.SetActive(false);
+		StageShop heli = stage.AddComponent<StageShop>();
+		stage.AddComponent<AudioSource>();
+		heli.hely = new GameObject("hely");
+		heli.hely_in = new AudioClip { name = "in" };
+		heli.hely_stay = new AudioClip { name = "stay" };
+		StageManag manager = Make<StageManag>("StageManag");
+		manager.stageScripts = new List<GameObject> { stage, Make<StageScript>("next").gameObject };
+		manager.stageScripts[1].SetActive(false);
+		DDMainShop shop = Shop();
+
+		Host.Run(8);
+		Assert.True(heli.hely.transform.position.y < 2);
+		Assert.Equal("stay", stage.GetComponent<AudioSource>().clip.name);
+		shop.initShopScreen();
+		shop.buyItem(Thumbs(shop.tabs[0]).Single().gameObject);
+		shop.confirmPurchase();
+		Assert.Equal(200, GameData.getPlayerMoney());
+		Assert.Equal(new[] { rifle }, data.playerWeapons);
+		Assert.Empty(data.weaponsOnSale);
+		Host.Frame();
+		Assert.Equal("Rifle", Thumbs(shop.tabs[0].GetComponent<ShopTabWindow>().playerInv.gameObject).Single().objRef.name);
+		heli.closeShop();
+		Host.Run(6);
+		Assert.False(stage.activeSelf);
+		Assert.True(manager.stageScripts[1].activeSelf);
+		shop.closeShop();
+		Assert.False(shop.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void HelicopterShopRefusesAnItemThePlayerCannotAfford()
+	{
+		Squad();
+		data.playerData.money = 100;
+		data.weaponsOnSale.Add(Item("Rifle", ItemID.ItemType.weapon, 300));
+		DDMainShop shop = Shop();
+		shop.initShopScreen();
+
+		shop.buyItem(Thumbs(shop.tabs[0]).Single().gameObject);
+		Assert.True(shop.notEnoughMoneyScreen.activeSelf);
+		shop.hideNotEnoughMoneyScreen();
+		Assert.False(shop.areYouSureToBuyScreen.activeSelf);
+		Assert.Equal(100, GameData.getPlayerMoney());
+		Assert.Single(data.weaponsOnSale);
+	}
+
+	[Fact]
+	public void ArmoryBuysTheChosenQuantityWhenThePlayerCanPay()
+	{
+		Squad();
+		data.playerData.money = 300;
+		GameObject rifle = Item("Rifle", ItemID.ItemType.weapon, 120);
+		MainShopSystem armory = Armory();
+		WindowConfirmPurchase window = armory.confirmPurchaseWindow;
+
+		armory.buyItem(SlotOf(rifle));
+		window.increaseQuantity(2);
+		Assert.Equal("360", window.finalPrice.text);
+		Assert.Equal(Color.red, window.finalPrice.color);
+		window.confirmPurchase();
+		Assert.Equal(300, GameData.getPlayerMoney());
+		window.increaseQuantity(-1);
+		Assert.Equal(Color.white, window.finalPrice.color);
+		window.confirmPurchase();
+
+		Assert.Equal(60, GameData.getPlayerMoney());
+		Assert.Equal(new[] { rifle, rifle }, data.playerWeapons);
+		Assert.False(window.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ArmorySellsAtMostTheItemsHeldForPartOfThePrice()
+	{
+		Squad();
+		data.playerData.money = 0;
+		GameObject mine = Item("Mine", ItemID.ItemType.consumable, 50);
+		mine.GetComponent<ItemID>().quantity = 5;
+		data.playerConsumables.Add(mine);
+		MainShopSystem armory = Armory();
+		WindowConfirmPurchase window = armory.confirmPurchaseWindow;
+
+		armory.sellItem(SlotOf(mine));
+		window.increaseQuantity(10);
+		Assert.Equal("5", window.quantityText.text);
+		window.confirmPurchase();
+
+		Assert.Equal(125, GameData.getPlayerMoney());
+		Assert.Empty(data.playerConsumables);
+		Assert.True(window.sellWindow.activeSelf);
 	}
 }
