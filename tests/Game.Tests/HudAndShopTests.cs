@@ -15,7 +15,7 @@ public class HudAndShopTests
 		Host.Reset();
 		GameData.instance = null; CommandoControl.instance = null; CombatHud.instance = null; GameHud.instance = null;
 		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
-		GeneralHud.instance = null; StageManag.instance = null;
+		GeneralHud.instance = null; StageManag.instance = null; StringMap.instance = null;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		Camera cam = Make<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -259,6 +259,30 @@ public class HudAndShopTests
 		return slot.gameObject;
 	}
 
+	// the canvas with the in-stage hud's layers
+	static GameHud Layers()
+	{
+		Make<RectTransform>("Canvas").gameObject.AddComponent<MainCanvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
+		GameObject go = new GameObject("GameHud");
+		go.SetActive(false);
+		GameHud h = go.AddComponent<GameHud>();
+		h.healthBarLayer = Make<RectTransform>("bars", go.transform);
+		h.chatLayer = Make<RectTransform>("chat", go.transform);
+		h.charHud = Make<RectTransform>("chars", go.transform);
+		h.objectivesTab = new GameObject("objectives");
+		h.objectivesText = Make<Text>("text", h.objectivesTab.transform);
+		h.objectiveRef = Make<RectTransform>("objective", h.objectivesTab.transform).gameObject;
+		MapSmallIcon icon = h.objectiveRef.AddComponent<MapSmallIcon>();
+		icon.icon = Make<Image>("icon", icon.transform);
+		icon.text = Make<Text>("text", icon.transform);
+		h.itemFoundPopupRef = new GameObject("popup");
+		h.wantedLevel = new GameObject("wanted");
+		h.wantedLevelBar = Make<Image>("bar", h.wantedLevel.transform);
+		h.realityCheckSign = new GameObject("rc sign");
+		go.SetActive(true);
+		return h;
+	}
+
 	static List<ItemSlot> Thumbs(GameObject list)
 	{
 		return list.GetComponentsInChildren<ItemSlot>().Where(t => t.gameObject.activeSelf).ToList();
@@ -490,5 +514,67 @@ public class HudAndShopTests
 		Assert.Equal(125, GameData.getPlayerMoney());
 		Assert.Empty(data.playerConsumables);
 		Assert.True(window.sellWindow.activeSelf);
+	}
+
+	[Fact]
+	public void CharPanelShowsItsCommandoAndDropsTheSelectionWhenHeDies()
+	{
+		Squad(Commando("Rambo"));
+		DutyCommando rambo = control.comandos[0];
+		Host.Frame();
+		hud.updateChars();
+		hud.selectAt(0, true);
+		rambo.currentEnergy = 1;
+		rambo.getArmor(4);
+		rambo.currentArmor = 1;
+		rambo.edc = rambo.edcMax / 2;
+		rambo.extraItemID = Item("Stim", ItemID.ItemType.equipment).GetComponent<ItemID>();
+		rambo.numSpecialExtras = 2;
+		Host.Run(0.5f);
+
+		CharPanelScript panel = hud.charPanels[0];
+		Assert.Same(rambo.cameo[2], panel.charPanel.sprite);
+		Assert.Equal(0.2f, panel.healthBar.fillAmount, 2);
+		Assert.Equal(MainCon.colorHealthLow, panel.healthBar.color);
+		Assert.Equal(0.25f, panel.armorBar.fillAmount, 2);
+		Assert.Equal(0.5f, panel.edcBarFill.fillAmount, 1);
+		Assert.Equal("x2", panel.numExtras2.text);
+		Assert.False(hud.charPanels[1].gameObject.activeSelf);
+		rambo.isAlive = false;
+		Host.Run(0.5f);
+		Assert.False(panel.selected);
+		Assert.Same(rambo.cameo[0], panel.charPanel.sprite);
+		Assert.Equal(0, panel.edcBarFill.fillAmount);
+	}
+
+	[Fact]
+	public void HealthAndHeatBarsFollowTheirUnitsOnTheHudCanvas()
+	{
+		Squad();
+		GameHud layers = Layers();
+		GameObject bar = Host.Asset("NwHealthBar");
+		bar.AddComponent<RectTransform>();
+		bar.AddComponent<HealthBarSprite>().healthBar = bar.AddComponent<Image>();
+		Resources.Add("HUD/player signs/NwHealthBar", bar);
+		DutyCommando rambo = Object.Instantiate(Commando("Rambo"), new Vector3(3, 0, 2), Quaternion.identity).GetComponent<DutyCommando>();
+		GameObject gun = Turret("Gun");
+		HeatBar heat = Make<RectTransform>("heat", gun.transform).gameObject.AddComponent<HeatBar>();
+		heat.verticalBar = heat.gameObject.AddComponent<Image>();
+		gun.GetComponent<BaseTurret>().heatBar = gun.GetComponent<BaseTurret>().healthBar = heat;
+		BaseTurret turret = Object.Instantiate(gun).GetComponent<BaseTurret>();
+		heat = (HeatBar)turret.heatBar;
+		Host.Run(1);
+		rambo.currentEnergy = 2;
+		turret.currentEnergy = 2.5f;
+		Host.Frame();
+
+		HealthBarSprite health = (HealthBarSprite)rambo.healthBar;
+		Assert.Same(layers.healthBarLayer, health.transform.parent);
+		Vector3 vp = Camera.main.WorldToViewportPoint(rambo.transform.position);
+		Vector2 expected = new Vector2(vp.x * 1280 - 640, (vp.y + 0.0785f) * 720 - 360);
+		Assert.True((expected - health.GetComponent<RectTransform>().anchoredPosition).magnitude < 1);
+		Assert.Equal(0.4f, health.healthBar.fillAmount, 2);
+		Assert.Same(layers.healthBarLayer, heat.transform.parent);
+		Assert.Equal(0.5f, heat.verticalBar.fillAmount, 1);
 	}
 }
