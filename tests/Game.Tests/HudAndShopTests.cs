@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -16,6 +17,8 @@ public class HudAndShopTests
 		GameData.instance = null; CommandoControl.instance = null; CombatHud.instance = null; GameHud.instance = null;
 		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
 		GeneralHud.instance = null; StageManag.instance = null; StringMap.instance = null;
+		ScreenOp.clickables.Clear();
+		Time.timeScale = 1;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		Camera cam = Make<Camera>("Main Camera");
 		cam.tag = "MainCamera";
@@ -267,6 +270,7 @@ public class HudAndShopTests
 		go.SetActive(false);
 		GameHud h = go.AddComponent<GameHud>();
 		h.healthBarLayer = Make<RectTransform>("bars", go.transform);
+		h.healthBarLayer.sizeDelta = new Vector2(1280, 720);
 		h.chatLayer = Make<RectTransform>("chat", go.transform);
 		h.charHud = Make<RectTransform>("chars", go.transform);
 		h.objectivesTab = new GameObject("objectives");
@@ -286,6 +290,14 @@ public class HudAndShopTests
 	static List<ItemSlot> Thumbs(GameObject list)
 	{
 		return list.GetComponentsInChildren<ItemSlot>().Where(t => t.gameObject.activeSelf).ToList();
+	}
+
+	static GameObject Box(string name, int layer, Vector3 position)
+	{
+		GameObject go = Make<BoxCollider>(name).gameObject;
+		go.layer = layer;
+		go.transform.position = position;
+		return go;
 	}
 
 	// a left click released over a hud object, seen through the hud camera
@@ -311,9 +323,7 @@ public class HudAndShopTests
 		SS_SquadSetup stage = SS_SquadSetup.instance;
 		stage.usesTurret = false;
 		stage.init();
-		GameObject bg = Make<BoxCollider>("Bg").gameObject;
-		bg.layer = LayerData.layerHud;
-		bg.transform.position = new Vector3(100, 0, 0);
+		GameObject bg = Box("Bg", LayerData.layerHud, new Vector3(100, 0, 0));
 		bg.AddComponent<SoldierRef>().index = 1;
 
 		ClickHud(window.hudCamera, bg);
@@ -341,9 +351,7 @@ public class HudAndShopTests
 		data.playerWeapons.Add(laser);
 		SquadSetupWindow window = Setup();
 		window.init(false);
-		GameObject bg = Make<BoxCollider>("Bg").gameObject;
-		bg.layer = LayerData.layerHud;
-		bg.transform.position = new Vector3(100, 0, 0);
+		GameObject bg = Box("Bg", LayerData.layerHud, new Vector3(100, 0, 0));
 		bg.AddComponent<SoldierRef>().index = 1;
 		ClickHud(window.hudCamera, bg);
 		SquadSetup_SquadScreen screen = window.squadScreen.GetComponent<SquadSetup_SquadScreen>();
@@ -576,5 +584,119 @@ public class HudAndShopTests
 		Assert.Equal(0.4f, health.healthBar.fillAmount, 2);
 		Assert.Same(layers.healthBarLayer, heat.transform.parent);
 		Assert.Equal(0.5f, heat.verticalBar.fillAmount, 1);
+	}
+
+	static ScreenOp Unit(string name, ScreenOp.Kind kind, Vector3 position)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.position = position;
+		ScreenOp op = go.AddComponent<ScreenOp>();
+		op.kind = kind;
+		op.renderers = new Renderer[] { go.AddComponent<MeshRenderer>() };
+		go.SetActive(true);
+		return op;
+	}
+
+	[Fact]
+	public void ScreenOpOutlinesAHoveredUnitAndMarksMissionsDuringRealityCheck()
+	{
+		GameHud layers = Layers();
+		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
+		ScreenOp enemy = Unit("Enemy", ScreenOp.Kind.enemy, new Vector3(-4, 0, 0));
+		ScreenOp radar = Unit("Radar", ScreenOp.Kind.mission, new Vector3(4, 0, 2));
+		Host.Frame();
+
+		enemy.SendMessage("rollOver");
+		Material outline = enemy.renderers[0].material;
+		Assert.Equal(0.1f, outline.GetFloat("_outlineWidthh"));
+		Assert.Equal(Color.red, outline.GetColor("_outlineColorr"));
+		Host.Run(0.2f);
+		Assert.Equal(0f, outline.GetFloat("_outlineWidthh"));
+
+		ScreenOp.showIcons(true);
+		Host.Frame();
+		RectTransform icon = layers.healthBarLayer.GetComponentsInChildren<RectTransform>().Single(t => t != layers.healthBarLayer);
+		Vector3 vp = Camera.main.WorldToViewportPoint(radar.transform.position);
+		Assert.Equal(new Vector2(vp.x * 1280 - 640, vp.y * 720 - 360), icon.anchoredPosition);
+		Assert.Equal(Color.blue, radar.renderers[0].material.GetColor("_outlineColorr"));
+		Assert.True(radar.onScreen);
+		ScreenOp.showIcons(false);
+		Host.Frame();
+		Assert.Empty(layers.healthBarLayer.GetComponentsInChildren<RectTransform>(true).Where(t => t != layers.healthBarLayer));
+	}
+
+	[Fact]
+	public void RealityCheckButtonSlowsTheGameAndShowsTheMissionIcons()
+	{
+		Squad();
+		GameHud layers = Layers();
+		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
+		ScreenOp radar = Unit("Radar", ScreenOp.Kind.mission, Vector3.zero);
+		RealityCheckPauseButton button = Make<RealityCheckPauseButton>("RC button");
+		button.image = button.gameObject.AddComponent<Image>();
+		button.dnColor = Color.red;
+		button.upColor = Color.white;
+		layers.realityCheckButton = button;
+		Host.Frame();
+
+		button.pressedRealityCheckPauseButton();
+		Assert.Equal(0.1f, Time.timeScale);
+		Assert.Equal(Color.red, button.image.color);
+		Assert.True(layers.realityCheckSign.activeSelf);
+		Assert.Equal(1, layers.healthBarLayer.childCount);
+		button.pressedRealityCheckPauseButton();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(Color.white, button.image.color);
+		Assert.False(layers.realityCheckSign.activeSelf);
+	}
+
+	[Fact]
+	public void PauseMenuResumesTheGameOrLeavesForTheMapOrTheTitle()
+	{
+		SceneManager.SetBuildScenes("Title", "Stage", "Management Scene");
+		Squad();
+		GeneralHud general = Make<GeneralHud>("GeneralHud");
+		PausePopup pause = Make<PausePopup>("PausePopup");
+		pause.pausePopup = new GameObject("popup");
+		pause.menuPopup = new GameObject("menu");
+		pause.sureToMap = new GameObject("sure map");
+		pause.sureToQuit = new GameObject("sure quit");
+		pause.sureToExit = new GameObject("sure exit");
+		pause.firstToSelect = pause.selectOnConfirmToQuit = Make<Button>("resume");
+		general.pausePopup = pause;
+
+		control.togglePauseMenu();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(pause.menuPopup.activeSelf);
+		pause.setPause(false);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(CommandoControl.gameIsPaused());
+		pause.confirmMap();
+		pause.commitMap();
+		Host.Frame();
+		Assert.Equal("Management Scene", SceneManager.GetActiveScene().name);
+		pause.confirmQuit();
+		Assert.True(pause.sureToQuit.activeSelf);
+		pause.commitQuit();
+		Host.Frame();
+		Assert.Equal("Title", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void OldPauseScreenResumesOnItsResumeButtonAndQuitsToTheIntro()
+	{
+		SceneManager.SetBuildScenes("Stage", "intro");
+		Squad();
+		control.pauseGame(true);
+		PauseGameScreen screen = Make<PauseGameScreen>("PauseGameScreen");
+		screen.cam = Make<Camera>("ui camera");
+		screen.cam.transform.position = new Vector3(0, -50, -10);
+
+		ClickHud(screen.cam, Box("resumeButton", LayerData.layerUI, new Vector3(-2, -50, 0)));
+		Assert.False(CommandoControl.gameIsPaused());
+		Assert.Equal(1f, Time.timeScale);
+		ClickHud(screen.cam, Box("quitButton", LayerData.layerUI, new Vector3(2, -50, 0)));
+		Assert.Equal("intro", SceneManager.GetActiveScene().name);
 	}
 }
