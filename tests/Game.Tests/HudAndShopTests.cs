@@ -18,6 +18,8 @@ public class HudAndShopTests
 		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
 		GeneralHud.instance = null; StageManag.instance = null; StringMap.instance = null;
 		ScreenOp.clickables.Clear();
+		MapPlayerVehicle.currentVehicle = null;
+		MapPlayerVehicle.worldMode = false;
 		Time.timeScale = 1;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		Camera cam = Make<Camera>("Main Camera");
@@ -31,6 +33,11 @@ public class HudAndShopTests
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent, false);
 		return go.AddComponent<T>();
+	}
+
+	static T Ui<T>(string name, Transform parent) where T : Component
+	{
+		return Make<RectTransform>(name, parent).gameObject.AddComponent<T>();
 	}
 
 	static GameObject Item(string name, ItemID.ItemType type = ItemID.ItemType.weapon, float price = 100)
@@ -698,5 +705,82 @@ public class HudAndShopTests
 		Assert.Equal(1f, Time.timeScale);
 		ClickHud(screen.cam, Box("quitButton", LayerData.layerUI, new Vector3(2, -50, 0)));
 		Assert.Equal("intro", SceneManager.GetActiveScene().name);
+	}
+
+	// the speech balloon prefab, the hud camera and the chat layer
+	GameHud Chat()
+	{
+		GameObject b = Host.Asset("chat_balloon");
+		b.AddComponent<RectTransform>();
+		b.AddComponent<Image>();
+		ChatBaloon balloon = b.AddComponent<ChatBaloon>();
+		balloon.bg = Ui<Image>("bg", b.transform);
+		balloon.chatText = Ui<Text>("text", b.transform);
+		balloon.secondChatText = Ui<Text>("typed", b.transform);
+		balloon.charName = Ui<Text>("name", b.transform);
+		balloon.faceSprite = Ui<Image>("face", b.transform);
+		Resources.Add("HUD/chat/chat_balloon", b);
+		Make<GeneralHud>("GeneralHud").hudCamera = Make<Camera>("HudCamera");
+		return Layers();
+	}
+
+	[Fact]
+	public void SpeechBalloonTypesItsLineAboveTheUnitAndGoesAway()
+	{
+		GameHud layers = Chat();
+		GameObject truck = new GameObject("Truck");
+		truck.transform.position = new Vector3(5, 0, 3);
+
+		ChatSequence.showBaloon(truck, "Go go go!");
+		Host.Run(1);
+		ChatBaloon balloon = layers.chatLayer.GetComponentInChildren<ChatBaloon>();
+		Assert.Equal("Go go go!", balloon.secondChatText.text);
+		Vector3 vp = Camera.main.WorldToViewportPoint(truck.transform.position);
+		Assert.Equal(new Vector3(vp.x * 1280 - 640, vp.y * 720 - 360 + 64, 0), balloon.transform.localPosition);
+		Host.Run(3);
+		Assert.Equal(0, layers.chatLayer.childCount);
+	}
+
+	[Fact]
+	public void ChatSequenceShowsItsLinesOneAfterTheOtherThenEnds()
+	{
+		GameHud layers = Chat();
+		GameObject go = new GameObject("ChatSequence");
+		go.SetActive(false);
+		ChatSequence sequence = go.AddComponent<ChatSequence>();
+		foreach (string line in new[] { "Hi", "Bye" })
+			sequence.chat.Add(new ChatBaloonScript { text = line, charName = "Sarge", thumbImage = new Sprite[1], screenPos = new Vector2(10, 20) });
+		go.SetActive(true);
+
+		Host.Run(0.5f);
+		ChatBaloon first = layers.chatLayer.GetComponentInChildren<ChatBaloon>();
+		Assert.Equal("Hi", first.secondChatText.text);
+		Assert.Equal("Sarge", first.charName.text);
+		Assert.Equal(new Vector3(10, 20, 0), first.transform.localPosition);
+		Host.Run(2.5f);
+		Assert.Equal("Bye", layers.chatLayer.GetComponentInChildren<ChatBaloon>().secondChatText.text);
+		Host.Run(3);
+		Assert.True(sequence == null);
+		Assert.Equal(0, layers.chatLayer.childCount);
+	}
+
+	[Fact]
+	public void LandmarkSaysItsLineWhenThePlayersVehicleDrivesNear()
+	{
+		GameHud layers = Chat();
+		Make<StringMap>("StringMap");
+		MapPlayerVehicle truck = Make<MapPlayerVehicle>("Truck");
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		MapPlayerVehicle.worldMode = true;
+		truck.transform.position = new Vector3(50, 0, 0);
+		Make<WorldTextBox>("Capital").msg = "ID_CHAT_ALARM";
+
+		Host.Run(1);
+		Assert.Equal(0, layers.chatLayer.childCount);
+		truck.transform.position = new Vector3(10, 0, 0);
+		Host.Run(2.5f);
+		Assert.Equal("Alarm! Enemies in the area!", layers.chatLayer.GetComponentInChildren<ChatBaloon>().secondChatText.text);
+		Host.Run(2);
+		Assert.Equal(0, layers.chatLayer.childCount);
 	}
 }
