@@ -20,6 +20,8 @@ public class HudAndShopTests
 		ScreenOp.clickables.Clear();
 		MapPlayerVehicle.currentVehicle = null;
 		MapPlayerVehicle.worldMode = false;
+		IconMap.instance = null; Location.currentLocation = null;
+		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
 		Time.timeScale = 1;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		Camera cam = Make<Camera>("Main Camera");
@@ -273,6 +275,7 @@ public class HudAndShopTests
 	static GameHud Layers()
 	{
 		Make<RectTransform>("Canvas").gameObject.AddComponent<MainCanvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
+		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
 		GameObject go = new GameObject("GameHud");
 		go.SetActive(false);
 		GameHud h = go.AddComponent<GameHud>();
@@ -290,6 +293,7 @@ public class HudAndShopTests
 		h.wantedLevel = new GameObject("wanted");
 		h.wantedLevelBar = Make<Image>("bar", h.wantedLevel.transform);
 		h.realityCheckSign = new GameObject("rc sign");
+		h.saveWarning = new GameObject("saved");
 		go.SetActive(true);
 		return h;
 	}
@@ -609,7 +613,6 @@ public class HudAndShopTests
 	public void ScreenOpOutlinesAHoveredUnitAndMarksMissionsDuringRealityCheck()
 	{
 		GameHud layers = Layers();
-		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
 		ScreenOp enemy = Unit("Enemy", ScreenOp.Kind.enemy, new Vector3(-4, 0, 0));
 		ScreenOp radar = Unit("Radar", ScreenOp.Kind.mission, new Vector3(4, 0, 2));
 		Host.Frame();
@@ -638,7 +641,6 @@ public class HudAndShopTests
 	{
 		Squad();
 		GameHud layers = Layers();
-		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
 		ScreenOp radar = Unit("Radar", ScreenOp.Kind.mission, Vector3.zero);
 		RealityCheckPauseButton button = Make<RealityCheckPauseButton>("RC button");
 		button.image = button.gameObject.AddComponent<Image>();
@@ -782,5 +784,55 @@ public class HudAndShopTests
 		Assert.Equal("Alarm! Enemies in the area!", layers.chatLayer.GetComponentInChildren<ChatBaloon>().secondChatText.text);
 		Host.Run(2);
 		Assert.Equal(0, layers.chatLayer.childCount);
+	}
+
+	static MissionObjective Objective(string name, MissionObjective.ObjectiveType type, Transform list)
+	{
+		MissionObjective o = Make<MissionObjective>(name, list);
+		o.objectiveType = type;
+		return o;
+	}
+
+	[Fact]
+	public void LocationMissionCountsItsObjectivesAndCompletesTheLocationWithAnAutosave()
+	{
+		Squad();
+		GameHud layers = Layers();
+		IconMap icons = Make<IconMap>("IconMap");
+		icons.missionDestroy = new Sprite();
+		icons.missionAlarm = new Sprite();
+		GameObject outpost = new GameObject("Outpost");
+		outpost.SetActive(false);
+		Location location = outpost.AddComponent<Location>();
+		SS_LocationBase stage = Make<TilemapData>("Stage", outpost.transform).gameObject.AddComponent<SS_LocationBase>();
+		Transform list = Make<MissionList>("Missions", stage.transform).transform;
+		Objective("Radar", MissionObjective.ObjectiveType.ID_MISSION_DESTROY, list);
+		MissionObjective radar = Objective("Radar", MissionObjective.ObjectiveType.ID_MISSION_DESTROY, list);
+		MissionObjective alarm = Objective("Alarm", MissionObjective.ObjectiveType.ID_MISSION_DISABLE_ALARM, list);
+		outpost.SetActive(true);
+		GameObject world = new GameObject("World");
+		world.SetActive(false);
+		world.AddComponent<DD_WorldManager>().worldSections = new[] { new SceneData("Desert", true, true, null) { name = "Desert" } };
+		world.AddComponent<WorldSection>().locationData = new[] { new LocationData { location = location } };
+		world.SetActive(true);
+		LocationSaveData saved = new LocationSaveData { name = "Outpost" };
+		saved.missionData.Add(new MissionData { missionName = "Radar", isCompleted = true });
+		data.playerData.worldData.Add(new WorldData { name = "" });
+		data.playerData.worldData[0].locationData.Add(saved);
+		location.enterThisLocation();
+
+		stage.init();
+		Assert.True(layers.objectivesTab.activeSelf);
+		Assert.Equal(new[] { "<color=white>x1</color> \n", "<color=white>x1</color> \n" }, layers.objectives.Select(o => o.GetComponent<MapSmallIcon>().text.text));
+		Assert.Equal(2, layers.healthBarLayer.childCount);
+		radar.flagAsComplete();
+		Assert.Equal("<color=green>x0</color> \n", layers.objectives[1].GetComponent<MapSmallIcon>().text.text);
+		alarm.flagAsComplete();
+
+		Assert.False(location.onLine);
+		Assert.False(layers.objectivesTab.activeSelf);
+		Assert.True(layers.saveWarning.activeSelf);
+		Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/zeroFile.dat"));
+		Assert.All(data.playerData.worldData.Single(w => w.name == "Desert").locationData[0].missionData, m => Assert.True(m.isCompleted));
 	}
 }
