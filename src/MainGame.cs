@@ -15,6 +15,7 @@ public class MainGame : MonoBehaviour
 	public GameObject pickupRef;
 	public GameObject criticalEffect;
 	public AudioClip criticalSound;
+	public RewardsScreen rewardsScreen;
 
 	GameObject camTarget;
 	Vector3 camOffset;
@@ -68,12 +69,18 @@ public class MainGame : MonoBehaviour
 		aliveEnemies++;
 	}
 
+	//the last enemy is down: the body count is paid on the rewards screen
 	public static void enemyKilled()
 	{
 		aliveEnemies--;
 		if (aliveEnemies < 0)
 		{
 			aliveEnemies = 0;
+		}
+		if (aliveEnemies == 0 && instance != null && instance.rewardsScreen != null)
+		{
+			instance.rewardsScreen.gameObject.SetActive(true);
+			instance.rewardsScreen.showReport(instance);
 		}
 	}
 

@@ -158,7 +158,7 @@ public class RewardsScreen : MonoBehaviour
 			}
 		}																									else
 		if ( reportState == reportCritBonus )																{
-			if ( critBonusCurrentCount < critBonusTotal	)													{
+			if ( critBonusCurrentCount <= critBonusTotal	)													{
 				critBonusCurrentCount += Time.deltaTime * 50f;
 				playCountSound();
 				currentLine		= "Crit Bonus = " + Mathf.Ceil( critBonusCurrentCount );

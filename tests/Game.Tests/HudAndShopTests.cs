@@ -21,6 +21,7 @@ public class HudAndShopTests
 		MapPlayerVehicle.currentVehicle = null;
 		MapPlayerVehicle.worldMode = false;
 		IconMap.instance = null; Location.currentLocation = null;
+		BodyCounter.reset();
 		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
 		Time.timeScale = 1;
 		new GameObject("LayerData").AddComponent<LayerData>();
@@ -834,5 +835,66 @@ public class HudAndShopTests
 		Assert.True(layers.saveWarning.activeSelf);
 		Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/zeroFile.dat"));
 		Assert.All(data.playerData.worldData.Single(w => w.name == "Desert").locationData[0].missionData, m => Assert.True(m.isCompleted));
+	}
+
+	// a prototype stage: MainGame with its rewards screen and two enemies that register their kills
+	static List<BaseDuty> KillStage(float killValue)
+	{
+		SceneManager.SetBuildScenes("Stage", "Management Scene");
+		RewardsScreen rewards = Make<RewardsScreen>("Rewards");
+		rewards.text = rewards.gameObject.AddComponent<Text>();
+		rewards.goButton = new GameObject("go");
+		Make<MainGame>("MainGame").rewardsScreen = rewards;
+		List<BaseDuty> enemies = new List<BaseDuty>();
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject go = new GameObject("Enemy");
+			go.SetActive(false);
+			BaseDuty enemy = go.AddComponent<BaseDuty>();
+			enemy.isAlive = true;
+			enemy.healthBar = Make<HealthBarSprite>("bar", go.transform);
+			((HealthBarSprite)enemy.healthBar).healthBar = enemy.healthBar.gameObject.AddComponent<Image>();
+			go.AddComponent<KillRegister>().killValue = killValue;
+			go.SetActive(true);
+			enemies.Add(enemy);
+		}
+		Host.Frame();
+		return enemies;
+	}
+
+	[Fact]
+	public void BodyCountScreenPaysTheKillsAndTheCritBonusWhenTheLastEnemyDies()
+	{
+		Squad();
+		data.playerData.money = 0;
+		List<BaseDuty> enemies = KillStage(50);
+		RewardsScreen rewards = MainGame.instance.rewardsScreen;
+
+		enemies[0].isAlive = false;
+		Host.Run(1);
+		Assert.Equal(1, MainGame.getAliveEnemies());
+		Assert.Equal("", rewards.text.text);
+		enemies[1].isAlive = false;
+		Host.Run(6);
+		Assert.Equal(22, GameData.getPlayerMoney());
+		Assert.EndsWith("Kill level: more than Detective John Kimble", rewards.text.text);
+		Assert.True(rewards.goButton.activeSelf);
+		Assert.Equal(0, BodyCounter.getBodyCount());
+		rewards.close();
+		Host.Frame();
+		Assert.Equal("Management Scene", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void BodyCountScreenPaysTheKillsWhenThereIsNoCritBonus()
+	{
+		Squad();
+		data.playerData.money = 0;
+		List<BaseDuty> enemies = KillStage(0);
+
+		enemies.ForEach(e => e.isAlive = false);
+		Host.Run(6);
+		Assert.Equal(20, GameData.getPlayerMoney());
+		Assert.True(MainGame.instance.rewardsScreen.goButton.activeSelf);
 	}
 }
