@@ -54,14 +54,15 @@ public class HudAndShopTests
 		return go;
 	}
 
-	static GameObject Commando(string name)
+	static GameObject Commando(string name, System.Type type = null)
 	{
 		GameObject go = Host.Asset(name);
 		go.AddComponent<TilemapBoid>();
 		go.AddComponent<BaseShooter>();
-		DutyCommando dc = go.AddComponent<DutyCommando>();
+		DutyCommando dc = (DutyCommando)go.AddComponent(type ?? typeof(DutyCommando));
 		dc.cameo = new[] { new Sprite(), new Sprite(), new Sprite() };
-		dc.mainMesh = new GameObject("mesh");
+		dc.spriteType = BaseSoldier.SpriteType.Mesh;
+		dc.mainMesh = Make<Animator>("mesh").gameObject;
 		dc.mainMesh.transform.SetParent(go.transform, false);
 		dc.specialItem = Host.Asset("special");
 		dc.specialItem.AddComponent<SpecialWeapon>();
@@ -212,6 +213,7 @@ public class HudAndShopTests
 		turret.weapon.transform.SetParent(go.transform, false);
 		turret.guns1 = new[] { new GameObject("gun place") };
 		turret.guns1[0].transform.SetParent(go.transform, false);
+		turret.mountPoint = turret.guns1[0];
 		turret.GoWeapons = new List<GameObject>();
 		turret.smokeObj = Host.Asset("smoke");
 		turret.healthBar = Make<HealthBarSprite>("bar", go.transform);
@@ -896,5 +898,92 @@ public class HudAndShopTests
 		Host.Run(6);
 		Assert.Equal(20, GameData.getPlayerMoney());
 		Assert.True(MainGame.instance.rewardsScreen.goButton.activeSelf);
+	}
+
+	static GameObject Extra(string name, ItemID.ExtraItem kind)
+	{
+		GameObject go = Item(name, ItemID.ItemType.equipment);
+		go.GetComponent<ItemID>().extraItem = kind;
+		go.GetComponent<ItemID>().quantity = 2;
+		return go;
+	}
+
+	[Fact]
+	public void ArmourIsWornFromTheSpawnAndAStimpackRefillsHealth()
+	{
+		Squad(Commando("Rambo"));
+		data.currentWeapons[0] = Item("M16");
+		data.currentEquipment[0] = Item("Vest", ItemID.ItemType.equipment);
+		data.currentEquipment[0].AddComponent<BodyArmor>();
+		GameObject stim = Extra("Stim", ItemID.ExtraItem.oneUse);
+		stim.AddComponent<Stimpack>();
+
+		CommandoControl.createCommando(0, Vector3.zero);
+		DutyCommando rambo = control.comandos[0];
+		Assert.Equal(20, rambo.currentArmor);
+		Host.Frame();
+		rambo.currentEnergy = 1;
+		rambo.equipItem(stim);
+		rambo.astToReleaseExtraItem();
+		Assert.Equal(rambo.maxEnergy, rambo.currentEnergy);
+		Assert.Equal(1, rambo.numSpecialExtras);
+		Assert.Equal(2, rambo.GetComponentsInChildren<Transform>().Count(t => t.name == "_effects/Effect_HealUp(Clone)"));
+	}
+
+	[Fact]
+	public void PerksRewardKillsAndRaiseHealthAndAFreezeSlowsTheSoldierForAWhile()
+	{
+		GameObject prefab = Commando("Rambo");
+		prefab.AddComponent<PerksSystem>();
+		new GameObject("perk").AddComponent<KillBonus>().transform.SetParent(prefab.transform, false);
+		Squad(prefab);
+		DutyCommando rambo = control.comandos[0];
+		Host.Frame();
+		rambo.edc = 0;
+		Damageable bullet = Make<Damageable>("bullet");
+		bullet.owner = rambo;
+		GameObject mountain = Extra("Mountain", ItemID.ExtraItem.passive);
+		mountain.AddComponent<Mountain>();
+		FreezeEffect freeze = Host.Asset("Freeze").AddComponent<FreezeEffect>();
+
+		bullet.registerLastKill(1);
+		Assert.Equal(2f, rambo.edc, 1);
+		rambo.equipItem(mountain);
+		Assert.Equal(25f, rambo.maxEnergy);
+		Assert.Equal(25f, rambo.currentEnergy);
+		rambo.getFreeze(freeze);
+		Assert.Equal(0.7f, rambo.GetComponent<TilemapBoid>().speed, 3);
+		Assert.True(rambo.animator.GetBool("isFrozen"));
+		Host.Run(4.5f);
+		Assert.Equal(1f, rambo.GetComponent<TilemapBoid>().speed);
+		Assert.False(rambo.animator.GetBool("isFrozen"));
+	}
+
+	[Fact]
+	public void TurretCrewmanMountsTheTurretAndIsReplacedWhenKilled()
+	{
+		Squad();
+		TilemapData tilemap = Vehicle().getMainTilemap();
+		BaseTurret turret = Object.Instantiate(Turret("Gun"), tilemap.transform.TransformPoint(tilemap.tilemap[5].vector3), Quaternion.identity).GetComponent<BaseTurret>();
+		turret.transform.SetParent(tilemap.transform, true);
+		GameObject go = new GameObject("TurretShopPlacement");
+		go.SetActive(false);
+		TurretShopPlacement placement = go.AddComponent<TurretShopPlacement>();
+		placement.turret = turret.gameObject;
+		placement.soldierPrefab = Commando("Gunner", typeof(Enemy_BasePatrol));
+		placement.soldierPrefab.GetComponent<Enemy_BasePatrol>().objPath = new List<GameObject>();
+		placement.spawnPoint = new GameObject("spawn");
+		placement.spawnPoint.transform.position = turret.transform.position;
+		placement.tilemap = tilemap;
+		go.SetActive(true);
+
+		Host.Run(1.5f);
+		DutyCommando gunner = turret.mountedSoldier;
+		Assert.Equal("Gunner(Clone)", gunner.name);
+		Object.Destroy(gunner.gameObject);
+		Host.Run(4);
+		Assert.NotNull(turret.mountedSoldier);
+		Assert.NotSame(gunner, turret.mountedSoldier);
+		Assert.Equal(19, placement.numSoldiersLeft);
 	}
 }
