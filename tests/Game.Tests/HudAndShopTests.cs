@@ -986,4 +986,23 @@ public class HudAndShopTests
 		Assert.NotSame(gunner, turret.mountedSoldier);
 		Assert.Equal(19, placement.numSoldiersLeft);
 	}
+
+	[Fact]
+	public void MapShopHelicopterFliesToItsPathNode()
+	{
+		TilemapData tilemap = Vehicle().getMainTilemap();
+		GameObject go = new GameObject("HelyShop");
+		go.SetActive(false);
+		go.transform.position = tilemap.transform.TransformPoint(tilemap.tilemap[0].vector3);
+		TilemapBoid boid = go.AddComponent<TilemapBoid>();
+		boid.useSeparation = boid.separateIddle = boid.doCohesion = boid.useAligment = boid.usePathRegen = false;
+		Map_HelyShop heli = go.AddComponent<Map_HelyShop>();
+		heli.tilemap = tilemap;
+		heli.path = new[] { new GameObject("node") };
+		heli.path[0].transform.position = tilemap.transform.TransformPoint(tilemap.tilemap[15].vector3);
+		go.SetActive(true);
+
+		Host.Run(6);
+		Assert.True(Vector3.Distance(go.transform.position, heli.path[0].transform.position) < 1);
+	}
 }
