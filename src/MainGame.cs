@@ -16,6 +16,7 @@ public class MainGame : MonoBehaviour
 	public GameObject criticalEffect;
 	public AudioClip criticalSound;
 	public RewardsScreen rewardsScreen;
+	public Shop_Hely shopHely;
 
 	GameObject camTarget;
 	Vector3 camOffset;
@@ -39,6 +40,11 @@ public class MainGame : MonoBehaviour
 		if (cam != null)
 		{
 			camSize = cam.orthographicSize;
+		}
+		//the shop helicopter waits off screen until it is called in
+		if (shopHely != null)
+		{
+			shopHely.init(this);
 		}
 	}
 

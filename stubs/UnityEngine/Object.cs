@@ -157,7 +157,10 @@ namespace UnityEngine
 					if (!c.destroyed && type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// as in Unity, the array is of the type asked for, so (T[])FindObjectsOfType(typeof(T)) casts
+			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 	}
 

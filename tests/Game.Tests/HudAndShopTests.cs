@@ -22,6 +22,8 @@ public class HudAndShopTests
 		MapPlayerVehicle.worldMode = false;
 		IconMap.instance = null; Location.currentLocation = null;
 		BodyCounter.reset();
+		RiverStageManager.instance = null; Tooltip.instance = null;
+		GeneralValues.animationSkipFrames = false;
 		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
 		Time.timeScale = 1;
 		new GameObject("LayerData").AddComponent<LayerData>();
@@ -1004,5 +1006,280 @@ public class HudAndShopTests
 
 		Host.Run(6);
 		Assert.True(Vector3.Distance(go.transform.position, heli.path[0].transform.position) < 1);
+	}
+
+	[Fact]
+	public void InputTurnsToTheGamepadWhileOneIsPluggedAndLatchesAHeldAxis()
+	{
+		GameHud layers = Layers();
+		layers.mouseSigns = new[] { new GameObject("mouse") };
+		layers.gamepadSigns = new[] { new GameObject("pad") };
+		GameObject go = new GameObject("ZLInput");
+		go.SetActive(false);
+		go.AddComponent<ZLInput>().mouseONLY_Lock = false;
+		go.SetActive(true);
+
+		Input.SetJoystickNames("Pad");
+		Host.Run(1.1f);
+		Assert.True(layers.gamepadSigns[0].activeSelf && !layers.mouseSigns[0].activeSelf);
+		Assert.Equal(new Vector3(640, 360, 0), ZLInput.getMousePosition());
+		Input.SetAxis("Inventory", 1);
+		Assert.True(ZLInput.pressedInventory());
+		Host.Frame();
+		Assert.False(ZLInput.pressedInventory());
+		Input.SetAxis("Inventory", 0);
+		Host.Frame();
+		Input.SetAxis("Inventory", 1);
+		Assert.True(ZLInput.pressedInventory());
+		Input.SetJoystickNames();
+		Host.Run(1.1f);
+		Assert.True(ZLInput.isMouse() && layers.mouseSigns[0].activeSelf);
+	}
+
+	[Fact]
+	public void LowFpsLookPlaysOneFrameOfEachStep()
+	{
+		Animator animator = Make<Animator>("Soldier");
+		animator.gameObject.AddComponent<LowFpsController>();
+		GeneralValues.animationSkipFrames = true;
+		List<float> speeds = new List<float>();
+		for (int i = 0; i < 60; i++)
+		{
+			Host.Frame();
+			speeds.Add(animator.speed);
+		}
+		Assert.Equal(8, speeds.Count(v => v == 2));
+		Assert.Equal(52, speeds.Count(v => v == 0));
+		GeneralValues.animationSkipFrames = false;
+		Host.Frame();
+		Assert.Equal(1, animator.speed);
+	}
+
+	[Fact]
+	public void ImageAnimationCyclesItsSpritesAndPopupTextRisesThenGoes()
+	{
+		GameObject go = new GameObject("Blink");
+		go.SetActive(false);
+		Image image = go.AddComponent<Image>();
+		UI_Image_Animation blink = go.AddComponent<UI_Image_Animation>();
+		blink.sprites = new[] { new Sprite(), new Sprite() };
+		go.SetActive(true);
+		TextToDisappear text = Make<TextToDisappear>("+$10");
+
+		Host.Frame();
+		Assert.Same(blink.sprites[1], image.sprite);
+		Host.Run(0.26f);
+		Assert.Same(blink.sprites[0], image.sprite);
+		Assert.Equal(0.28f, text.transform.position.y, 2);
+		Host.Run(2);
+		Assert.True(text == null);
+	}
+
+	[Fact]
+	public void ClickToPlayLoadsTheTankerScene()
+	{
+		SceneManager.SetBuildScenes("Title", "scene_tanker2");
+		Make<clickToPlay>("clickToPlay");
+		Input.SetKey(KeyCode.Return, true);
+		Host.Frame();
+		Host.Frame();
+		Assert.Equal("scene_tanker2", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void OldShopHelicopterFliesInAndOut()
+	{
+		GameObject go = new GameObject("Shop_Hely");
+		go.AddComponent<AudioSource>();
+		Shop_Hely heli = go.AddComponent<Shop_Hely>();
+		heli.hely_in = new AudioClip();
+		heli.hely_stay = new AudioClip { name = "stay" };
+		GameObject main = new GameObject("MainGame");
+		main.SetActive(false);
+		main.AddComponent<MainGame>().shopHely = heli;
+		main.SetActive(true);
+		Host.Run(1);
+		Assert.Equal(30, go.transform.position.y);
+
+		heli.introduceShop();
+		Host.Run(8);
+		Assert.True(go.transform.position.y < 0.2f);
+		Assert.Equal("stay", go.GetComponent<AudioSource>().clip.name);
+		heli.closeShop();
+		Host.Run(5);
+		Assert.False(go.activeSelf);
+	}
+
+	[Fact]
+	public void IngameShopSlotShowsItsTurretAndSellsItOnce()
+	{
+		Squad();
+		data.playerData.money = 150;
+		GameObject turret = Item("Mortar", ItemID.ItemType.turretUnlock, 120);
+		data.turretsOnSale.Add(turret);
+		GameObject go = new GameObject("IngameShop");
+		go.SetActive(false);
+		ShopSlot slot = Make<ShopSlot>("slot", go.transform);
+		slot.textName = Make<Text>("name");
+		slot.buttonText = Make<Text>("button");
+		slot.turretObject = new GameObject("model place");
+		go.AddComponent<IngameShop>().slots = new[] { slot };
+		go.SetActive(true);
+		Host.Frame();
+
+		Assert.Equal("$ 120", slot.buttonText.text);
+		Assert.Equal(LayerData.layerHud, slot.GetComponentsInChildren<ItemID>().Single().gameObject.layer);
+		slot.askToBuy();
+		slot.askToBuy();
+		Assert.Equal(30, GameData.getPlayerMoney());
+		Assert.Equal(new[] { turret }, data.playerTurrets);
+		Assert.Equal("SOLD OUT", slot.buttonText.text);
+	}
+
+	[Fact]
+	public void ShopThumbShowsItsItemAndMarksItPurchased()
+	{
+		ShopThumb thumb = Make<ShopThumb>("thumb");
+		thumb.descText = Make<Text>("desc");
+		thumb.priceText = Make<Text>("price");
+		thumb.imagePlace = Make<Image>("image");
+		thumb.buyButton = new GameObject("buy");
+
+		thumb.initData("Mortar", 120, Item("Mortar"));
+		thumb.markAsPlayerPurchased();
+		Assert.Equal("Mortar\nPURCHASED", thumb.descText.text);
+		Assert.Equal("$: 120", thumb.priceText.text);
+		Assert.Equal("Mortar", thumb.imagePlace.sprite.name);
+		Assert.False(thumb.buyButton.activeSelf);
+	}
+
+	[Fact]
+	public void SellButtonSellsTheQuickSlotItemOneByOne()
+	{
+		Squad();
+		data.playerData.money = 0;
+		GameObject mine = Item("Mine", ItemID.ItemType.consumable);
+		mine.AddComponent<SpecialWeapon>().price = 40;
+		mine.GetComponent<ItemID>().quantity = 2;
+		GameData.addToPlayerConsumablesTray(mine);
+		ShopButtonSellItem button = Make<ShopButtonSellItem>("sell");
+		button.image = Make<Image>("icon");
+		button.textQuant = Make<Text>("quantity");
+		button.textPrice = Make<Text>("price");
+
+		button.init(hud.itemSlots[0]);
+		Assert.Equal("Sell for $40", button.textPrice.text);
+		button.sellItem();
+		Assert.Equal("x 1", button.textQuant.text);
+		button.sellItem();
+		Assert.Equal(80, GameData.getPlayerMoney());
+		Assert.Null(data.currentPickupItems[0]);
+		Assert.False(button.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void MainShopListTakesNamesAndPricesFromItsItems()
+	{
+		GameObject go = new GameObject("MainShopList");
+		go.SetActive(false);
+		MainShopList list = go.AddComponent<MainShopList>();
+		list.shopList.Add(new ShopItem { itemOnSale = Item("Mortar", ItemID.ItemType.turretUnlock, 120) });
+		list.shopList.Add(new ShopItem { itemOnSale = Item("Mine"), price = 15 });
+		go.SetActive(true);
+
+		Assert.Equal(new[] { "Mortar", "Mine" }, list.shopList.Select(i => i.itemName));
+		Assert.Equal(new[] { 120f, 15f }, list.shopList.Select(i => i.price));
+	}
+
+	[Fact]
+	public void TooltipShowsAtAScreenPointForAMoment()
+	{
+		RectTransform canvas = Make<RectTransform>("Canvas");
+		canvas.sizeDelta = new Vector2(1280, 720);
+		GameObject go = Make<RectTransform>("Tooltip", canvas).gameObject;
+		go.SetActive(false);
+		Tooltip tip = go.AddComponent<Tooltip>();
+		tip.title = Make<Text>("title");
+		tip.description = Make<Text>("description");
+		go.SetActive(true);
+		Assert.False(go.activeSelf);
+
+		Tooltip.showText("Mortar", "Fires far");
+		Tooltip.showOnScreenPos(new Vector3(0.75f, 0.25f, 0));
+		Assert.True(go.activeSelf);
+		Assert.Equal(new Vector2(320, -180), go.GetComponent<RectTransform>().anchoredPosition);
+		Assert.Equal("Fires far", tip.description.text);
+		Host.Run(0.2f);
+		Assert.False(go.activeSelf);
+	}
+
+	[Fact]
+	public void TooltipWindowAndObjectiveBarShowWhatTheyAreGiven()
+	{
+		TooltipWindow window = Make<TooltipWindow>("TooltipWindow");
+		window.title = Make<Text>("title");
+		window.desc = Make<Text>("desc");
+		window.updateText("Mortar", "Fires far");
+		Assert.Equal("Mortar|Fires far", window.title.text + "|" + window.desc.text);
+
+		GameHud layers = Layers();
+		layers.objectiveBar = Make<StageObjectiveBar>("bar");
+		layers.objectiveBar.text = Make<Text>("text");
+		layers.objectiveBar.imagebar = Make<Image>("fill");
+		GameHud.showObjectiveData(0.4f, "Escape");
+		Assert.Equal("Escape", layers.objectiveBar.text.text);
+		Assert.Equal(0.4f, layers.objectiveBar.imagebar.fillAmount);
+		GameHud.hideObjectiveData();
+		Assert.False(layers.objectiveBar.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ListWindowLaysItsThumbsInRowsAndShowsTheHoveredOne()
+	{
+		Make<StringMap>("StringMap");
+		GameObject go = new GameObject("Window");
+		go.SetActive(false);
+		WindowListBasic window = go.AddComponent<WindowListBasic>();
+		window.thumbRef = Thumb(go.transform).gameObject;
+		window.maxElementsPerLine = 2;
+		window.infoIcon = Make<Image>("icon");
+		window.infoTitle = Make<Text>("title");
+		window.infoDescription = Make<Text>("desc");
+		go.SetActive(true);
+
+		window.addThumbsFromList(new List<GameObject> { Item("A"), Item("B"), Item("C") });
+		Assert.Equal(new[] { 0f, 100f, 0f }, window.thumbs.Select(t => t.GetComponent<RectTransform>().anchoredPosition.x));
+		Assert.Equal(-100f, window.thumbs[2].GetComponent<RectTransform>().anchoredPosition.y);
+		window.showThumbInfo(window.thumbs[2].GetComponent<ItemSlot>());
+		Assert.Equal("C", window.infoIcon.sprite.name);
+		Assert.Equal("*: C_DESCRIPTION", window.infoDescription.text);
+	}
+
+	[Fact]
+	public void ShopTriggerStopsTheRiverBoat()
+	{
+		new GameObject("_PlayerBase");
+		RiverSection section = Make<RiverSection>("Section");
+		section.pathNodes = new[] { Make<RiverPathNode>("node"), Make<RiverPathNode>("node") };
+		for (int i = 0; i < 2; i++)
+		{
+			section.pathNodes[i].gameObject.AddComponent<MeshRenderer>();
+			section.pathNodes[i].speed = 5;
+			section.pathNodes[i].transform.position = new Vector3(0, 0, 50 * i + 50);
+		}
+		GameObject go = new GameObject("River");
+		go.SetActive(false);
+		RiverStageManager river = go.AddComponent<RiverStageManager>();
+		river.boat = new GameObject("boat");
+		river.firstRiverSection = section;
+		go.SetActive(true);
+
+		Host.Run(2);
+		Assert.True(river.boat.transform.position.z > 1);
+		Make<TriggerShop>("TriggerShop");
+		Host.Run(3);
+		float z = river.boat.transform.position.z;
+		Host.Run(1);
+		Assert.Equal(z, river.boat.transform.position.z);
 	}
 }
