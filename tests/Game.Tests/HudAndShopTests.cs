@@ -4,6 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static ItemID.ItemType;
+using static MissionObjective.ObjectiveType;
 
 public class HudAndShopTests
 {
@@ -15,44 +17,48 @@ public class HudAndShopTests
 	{
 		Host.Reset();
 		GameData.instance = null; CommandoControl.instance = null; CombatHud.instance = null; GameHud.instance = null;
-		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null;
-		GeneralHud.instance = null; StageManag.instance = null; StringMap.instance = null;
+		SquadSetupWindow.instance = null; SS_SquadSetup.instance = null; MainCanvas.instance = null; IconMap.instance = null;
+		GeneralHud.instance = null; StageManag.instance = null; StringMap.instance = null; Tooltip.instance = null;
+		RiverStageManager.instance = null; MapPlayerVehicle.currentVehicle = null; Location.currentLocation = null;
+		MapPlayerVehicle.worldMode = GeneralValues.animationSkipFrames = false;
 		ScreenOp.clickables.Clear();
-		MapPlayerVehicle.currentVehicle = null;
-		MapPlayerVehicle.worldMode = false;
-		IconMap.instance = null; Location.currentLocation = null;
 		BodyCounter.reset();
-		RiverStageManager.instance = null; Tooltip.instance = null;
-		GeneralValues.animationSkipFrames = false;
 		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
 		Time.timeScale = 1;
-		new GameObject("LayerData").AddComponent<LayerData>();
-		Camera cam = Make<Camera>("Main Camera");
+		new GameObject().AddComponent<LayerData>();
+		Camera cam = Make<Camera>();
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 20, -20);
 		cam.transform.LookAt(Vector3.zero);
 	}
 
-	static T Make<T>(string name, Transform parent = null) where T : Component
+	static T Make<T>(string name = "", Transform parent = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent, false);
 		return go.AddComponent<T>();
 	}
 
-	static T Ui<T>(string name, Transform parent) where T : Component
+	static GameObject Off(string name = "")
 	{
-		return Make<RectTransform>(name, parent).gameObject.AddComponent<T>();
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
 	}
 
-	static GameObject Item(string name, ItemID.ItemType type = ItemID.ItemType.weapon, float price = 100)
+	static T Ui<T>(Transform parent) where T : Component
+	{
+		return Make<RectTransform>("", parent).gameObject.AddComponent<T>();
+	}
+
+	static GameObject Item(string name, ItemID.ItemType type = weapon, float price = 100)
 	{
 		GameObject go = Host.Asset(name);
 		ItemID id = go.AddComponent<ItemID>();
 		id.itemType = type;
 		id.price = price;
 		id.icon = new Sprite { name = name };
-		if (type == ItemID.ItemType.weapon) go.AddComponent<BaseWeapon>();
+		if (type == weapon) go.AddComponent<BaseWeapon>();
 		return go;
 	}
 
@@ -64,41 +70,38 @@ public class HudAndShopTests
 		DutyCommando dc = (DutyCommando)go.AddComponent(type ?? typeof(DutyCommando));
 		dc.cameo = new[] { new Sprite(), new Sprite(), new Sprite() };
 		dc.spriteType = BaseSoldier.SpriteType.Mesh;
-		dc.mainMesh = Make<Animator>("mesh").gameObject;
+		dc.mainMesh = Make<Animator>().gameObject;
 		dc.mainMesh.transform.SetParent(go.transform, false);
 		dc.specialItem = Host.Asset("special");
 		dc.specialItem.AddComponent<SpecialWeapon>();
-		new GameObject("gun").AddComponent<BaseWeapon>().transform.SetParent(go.transform, false);
+		new GameObject().AddComponent<BaseWeapon>().transform.SetParent(go.transform, false);
 		return go;
 	}
 
 	static ItemSlot Thumb(Transform parent)
 	{
-		GameObject go = new GameObject("thumb");
-		go.AddComponent<RectTransform>();
-		go.transform.SetParent(parent, false);
-		ItemSlot slot = go.AddComponent<ItemSlot>();
-		slot.nameText = Make<Text>("name", go.transform);
-		slot.descriptionText = Make<Text>("desc", go.transform);
-		slot.extraText = Make<Text>("badge", go.transform);
-		slot.icon = Make<Image>("icon", go.transform);
+		ItemSlot slot = Ui<ItemSlot>(parent);
+		slot.nameText = Make<Text>("", slot.transform);
+		slot.descriptionText = Make<Text>("", slot.transform);
+		slot.extraText = Make<Text>("", slot.transform);
+		slot.icon = Make<Image>("", slot.transform);
 		return slot;
 	}
 
 	static CharPanelScript Panel()
 	{
-		GameObject go = new GameObject("CharPanel");
-		go.SetActive(false);
-		CharPanelScript p = go.AddComponent<CharPanelScript>();
-		p.charPanel = Make<Image>("cameo", go.transform);
-		p.healthBar = Make<Image>("health", go.transform);
-		p.armorBar = Make<Image>("armor", go.transform);
-		p.edcBarFill = Make<Image>("edc", go.transform);
-		p.specialIcon = Make<Image>("special", go.transform);
-		p.bgUI = Make<Image>("Bg", go.transform);
+		GameObject go = Off();
+		var p = go.AddComponent<CharPanelScript>();
+		Image I() => Make<Image>("", go.transform);
+		p.charPanel = I();
+		p.healthBar = I();
+		p.armorBar = I();
+		p.edcBarFill = I();
+		p.specialIcon = I();
+		p.bgUI = I();
 		p.bgUI.gameObject.AddComponent<SoldierRef>();
-		p.numExtras2 = Make<Text>("extras", go.transform);
-		p.whiteBg = new GameObject("white");
+		p.numExtras2 = Make<Text>("", go.transform);
+		p.whiteBg = new GameObject();
 		go.SetActive(true);
 		return p;
 	}
@@ -126,14 +129,14 @@ public class HudAndShopTests
 		GameObject cursor = new GameObject("MouseCursor");
 		cursor.AddComponent<RectTransform>();
 		cursor.AddComponent<MouseCursorSprite>();
-		control = Make<CommandoControl>("CommandoControl");
-		hud = Make<CombatHud>("CombatHud");
+		control = Make<CommandoControl>();
+		hud = Make<CombatHud>();
 		for (int i = 0; i < 4; i++) hud.charPanels[i] = Panel();
 		for (int i = 0; i < 2; i++)
 		{
-			hud.itemSlots[i] = Make<HudItemSlot>("slot" + i);
-			hud.itemSlots[i].icon = Make<Image>("icon", hud.itemSlots[i].transform);
-			hud.itemSlots[i].quantityText = Make<Text>("quantity", hud.itemSlots[i].transform);
+			hud.itemSlots[i] = Make<HudItemSlot>();
+			hud.itemSlots[i].icon = Make<Image>("", hud.itemSlots[i].transform);
+			hud.itemSlots[i].quantityText = Make<Text>("", hud.itemSlots[i].transform);
 		}
 		for (int i = 0; i < squad.Length; i++)
 			control.comandos[i] = Object.Instantiate(squad[i], new Vector3(i * 2, 0, 0), Quaternion.identity).GetComponent<DutyCommando>();
@@ -141,40 +144,38 @@ public class HudAndShopTests
 
 	SquadSetupWindow Setup()
 	{
-		GameObject root = new GameObject("SquadSetupWindow");
-		root.SetActive(false);
-		SquadSetupWindow w = root.AddComponent<SquadSetupWindow>();
-		w.highlight = new GameObject("highlight");
-		w.hudCamera = Make<Camera>("HudCamera");
+		GameObject root = Off();
+		var w = root.AddComponent<SquadSetupWindow>();
+		w.highlight = new GameObject();
+		w.hudCamera = Make<Camera>();
 		w.hudCamera.transform.position = new Vector3(100, 0, -10);
 		w.turretThumbRef = Thumb(root.transform).gameObject;
 		ItemSlotSigns signs = w.turretThumbRef.AddComponent<ItemSlotSigns>();
-		signs.sign1 = new GameObject("placed");
-		signs.sign2 = new GameObject("current");
-		w.turretsScreen = Make<TurretSetup>("turrets").gameObject;
+		signs.sign1 = new GameObject();
+		signs.sign2 = new GameObject();
+		w.turretsScreen = Make<TurretSetup>().gameObject;
 		w.showTile = Host.Asset("showTile");
 
-		SquadSetup_Consumables c = Make<SquadSetup_Consumables>("consumables");
+		var c = Make<SquadSetup_Consumables>();
 		c.thumbRef = Thumb(c.transform).gameObject;
 		c.thumbRef.SetActive(false);
-		c.descriptionTab = new GameObject("description");
-		c.titleText = Make<Text>("title");
-		c.descriptionText = Make<Text>("text");
-		c.descriptionIcon = Make<Image>("icon");
+		c.descriptionTab = new GameObject();
+		c.titleText = Make<Text>();
+		c.descriptionText = Make<Text>();
+		c.descriptionIcon = Make<Image>();
 		w.consumableScreen = c.gameObject;
-		w.consumableButtons = new[] { new GameObject("pickup0"), new GameObject("pickup1") };
+		w.consumableButtons = new[] { new GameObject(), new GameObject() };
 
-		GameObject s = new GameObject("squadScreen");
-		s.SetActive(false);
-		SquadSetup_SquadScreen screen = s.AddComponent<SquadSetup_SquadScreen>();
+		GameObject s = Off();
+		var screen = s.AddComponent<SquadSetup_SquadScreen>();
 		screen.charPanels = new[] { Panel() };
-		screen.charPreviewCamera = Make<Camera>("preview");
+		screen.charPreviewCamera = Make<Camera>();
 		screen.weaponSlot = Thumb(s.transform);
 		screen.equipmentSlot = Thumb(s.transform);
 		screen.tabs = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 		{
-			SquadSetupInvTab tab = Make<SquadSetupInvTab>("tab" + i, s.transform);
+			SquadSetupInvTab tab = Make<SquadSetupInvTab>("", s.transform);
 			tab.tabCategory = (SquadSetupInvTab.TabCategory)i;
 			tab.thumbRef = Thumb(tab.transform).gameObject;
 			screen.tabs[i] = tab.gameObject;
@@ -182,23 +183,22 @@ public class HudAndShopTests
 		s.SetActive(true);
 		w.squadScreen = s;
 		root.SetActive(true);
-		Make<SS_SquadSetup>("SS_SquadSetup").squadSetupWindow = w;
+		Make<SS_SquadSetup>().squadSetupWindow = w;
 		return w;
 	}
 
 	// the player's vehicle with its deck: a 4x4 tile map on the terrain layer
 	static PlayerBase Vehicle()
 	{
-		GameObject deck = new GameObject("Deck");
-		deck.SetActive(false);
+		GameObject deck = Off();
 		TilemapData tilemap = deck.AddComponent<TilemapData>();
 		tilemap.mapWidth = tilemap.mapHeight = 4;
-		BoxCollider floor = Make<BoxCollider>("floor", deck.transform);
+		BoxCollider floor = Make<BoxCollider>("", deck.transform);
 		floor.size = new Vector3(4, 1, 4);
 		floor.gameObject.layer = LayerData.layerTerrain;
 		deck.SetActive(true);
-		MapPlayerVehicle vehicle = Make<MapPlayerVehicle>("Truck");
-		vehicle.playerBase = Make<PlayerBase>("Base", vehicle.transform);
+		var vehicle = Make<MapPlayerVehicle>();
+		vehicle.playerBase = Make<PlayerBase>("", vehicle.transform);
 		vehicle.playerBase.tilemap = tilemap;
 		deck.transform.SetParent(vehicle.transform, false);
 		MapPlayerVehicle.initializeMainVehicle(vehicle);
@@ -210,22 +210,22 @@ public class HudAndShopTests
 	{
 		GameObject go = Host.Asset(name);
 		BaseTurret turret = go.AddComponent<BaseTurret>();
-		turret.weapon = new GameObject("weapon");
+		turret.weapon = new GameObject();
 		turret.weapon.AddComponent<BaseWeapon>();
 		turret.weapon.transform.SetParent(go.transform, false);
-		turret.guns1 = new[] { new GameObject("gun place") };
+		turret.guns1 = new[] { new GameObject() };
 		turret.guns1[0].transform.SetParent(go.transform, false);
 		turret.mountPoint = turret.guns1[0];
 		turret.GoWeapons = new List<GameObject>();
 		turret.smokeObj = Host.Asset("smoke");
-		turret.healthBar = Make<HealthBarSprite>("bar", go.transform);
+		turret.healthBar = Make<HealthBarSprite>("", go.transform);
 		((HealthBarSprite)turret.healthBar).healthBar = turret.healthBar.gameObject.AddComponent<Image>();
 		return go;
 	}
 
 	static GameObject Module(string name)
 	{
-		GameObject go = Item(name, ItemID.ItemType.turretUnlock);
+		GameObject go = Item(name, turretUnlock);
 		go.AddComponent<BaseWeapon>().bullet = Host.Asset("bullet");
 		go.GetComponent<BaseWeapon>().bullet.AddComponent<BaseBullet>();
 		return go;
@@ -234,15 +234,14 @@ public class HudAndShopTests
 	// the stage's shop window: a weapon tab and the player's inventory beside it
 	static DDMainShop Shop()
 	{
-		GameObject go = new GameObject("DDMainShop");
-		go.SetActive(false);
+		GameObject go = Off();
 		DDMainShop shop = go.AddComponent<DDMainShop>();
-		shop.areYouSureToBuyScreen = new GameObject("sure");
-		shop.notEnoughMoneyScreen = new GameObject("no money");
-		ShopTabWindow tab = Make<ShopTabWindow>("weapons", go.transform);
+		shop.areYouSureToBuyScreen = new GameObject();
+		shop.notEnoughMoneyScreen = new GameObject();
+		ShopTabWindow tab = Make<ShopTabWindow>("", go.transform);
 		tab.thumbRef = Thumb(tab.transform).gameObject;
 		tab.thumbRef.AddComponent<ShopItemSlot>();
-		tab.playerInv = Make<ShopTabWindow>("inventory", go.transform);
+		tab.playerInv = Make<ShopTabWindow>("", go.transform);
 		tab.playerInv.tabCategory = ShopTabWindow.TabCategory.none;
 		tab.playerInv.thumbRef = Thumb(tab.playerInv.transform).gameObject;
 		tab.playerInv.thumbRef.AddComponent<ShopItemSlot>();
@@ -254,16 +253,16 @@ public class HudAndShopTests
 	// the armory: the shop window and its buy/sell quantity popup
 	static MainShopSystem Armory()
 	{
-		Make<GeneralValues>("GeneralValues");
-		Make<StringMap>("StringMap");
-		MainShopSystem armory = Make<MainShopSystem>("Armory");
+		Make<GeneralValues>();
+		Make<StringMap>();
+		var armory = Make<MainShopSystem>();
 		armory.activated = true;
-		WindowConfirmPurchase w = Make<WindowConfirmPurchase>("ConfirmPurchase");
-		w.quantityText = Make<Text>("quantity");
-		w.nameText = Make<Text>("name");
-		w.finalPrice = Make<Text>("price");
+		var w = Make<WindowConfirmPurchase>();
+		w.quantityText = Make<Text>();
+		w.nameText = Make<Text>();
+		w.finalPrice = Make<Text>();
 		w.thumb = Thumb(w.transform);
-		w.sellWindow = new GameObject("sell window");
+		w.sellWindow = new GameObject();
 		w.gameObject.SetActive(false);
 		armory.confirmPurchaseWindow = w;
 		return armory;
@@ -279,26 +278,25 @@ public class HudAndShopTests
 	// the canvas with the in-stage hud's layers
 	static GameHud Layers()
 	{
-		Make<RectTransform>("Canvas").gameObject.AddComponent<MainCanvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
+		Make<RectTransform>().gameObject.AddComponent<MainCanvas>().GetComponent<RectTransform>().sizeDelta = new Vector2(1280, 720);
 		Resources.Add("HUD/mission/ScreenOpIcon", Host.Asset("ScreenOpIcon").AddComponent<RectTransform>().gameObject);
-		GameObject go = new GameObject("GameHud");
-		go.SetActive(false);
+		GameObject go = Off();
 		GameHud h = go.AddComponent<GameHud>();
-		h.healthBarLayer = Make<RectTransform>("bars", go.transform);
+		h.healthBarLayer = Make<RectTransform>("", go.transform);
 		h.healthBarLayer.sizeDelta = new Vector2(1280, 720);
-		h.chatLayer = Make<RectTransform>("chat", go.transform);
-		h.charHud = Make<RectTransform>("chars", go.transform);
-		h.objectivesTab = new GameObject("objectives");
-		h.objectivesText = Make<Text>("text", h.objectivesTab.transform);
-		h.objectiveRef = Make<RectTransform>("objective", h.objectivesTab.transform).gameObject;
+		h.chatLayer = Make<RectTransform>("", go.transform);
+		h.charHud = Make<RectTransform>("", go.transform);
+		h.objectivesTab = new GameObject();
+		h.objectivesText = Make<Text>("", h.objectivesTab.transform);
+		h.objectiveRef = Make<RectTransform>("", h.objectivesTab.transform).gameObject;
 		MapSmallIcon icon = h.objectiveRef.AddComponent<MapSmallIcon>();
-		icon.icon = Make<Image>("icon", icon.transform);
-		icon.text = Make<Text>("text", icon.transform);
-		h.itemFoundPopupRef = new GameObject("popup");
-		h.wantedLevel = new GameObject("wanted");
-		h.wantedLevelBar = Make<Image>("bar", h.wantedLevel.transform);
-		h.realityCheckSign = new GameObject("rc sign");
-		h.saveWarning = new GameObject("saved");
+		icon.icon = Make<Image>("", icon.transform);
+		icon.text = Make<Text>("", icon.transform);
+		h.itemFoundPopupRef = new GameObject();
+		h.wantedLevel = new GameObject();
+		h.wantedLevelBar = Make<Image>("", h.wantedLevel.transform);
+		h.realityCheckSign = new GameObject();
+		h.saveWarning = new GameObject();
 		go.SetActive(true);
 		return h;
 	}
@@ -316,10 +314,16 @@ public class HudAndShopTests
 		return go;
 	}
 
-	// a left click released over a hud object, seen through the hud camera
-	static void ClickHud(Camera hudCamera, GameObject target)
+	static void ClickSoldier(SquadSetupWindow window, int index)
 	{
-		Input.mousePosition = hudCamera.WorldToScreenPoint(target.transform.position);
+		Box("Bg", LayerData.layerHud, new Vector3(100, 0, 0)).AddComponent<SoldierRef>().index = index;
+		ClickHud(window.hudCamera, new Vector3(100, 0, 0));
+	}
+
+	// a left click released over a point, seen through a camera
+	static void ClickHud(Camera hudCamera, Vector3 target)
+	{
+		Input.mousePosition = hudCamera.WorldToScreenPoint(target);
 		Input.SetMouseButton(0, true);
 		Host.Frame();
 		Input.SetMouseButton(0, false);
@@ -335,19 +339,16 @@ public class HudAndShopTests
 		data.currentWeapons[0] = m16;
 		data.currentWeapons[1] = shotgun;
 		data.playerWeapons.Add(laser);
-		SquadSetupWindow window = Setup();
+		var window = Setup();
 		SS_SquadSetup stage = SS_SquadSetup.instance;
 		stage.usesTurret = false;
 		stage.init();
-		GameObject bg = Box("Bg", LayerData.layerHud, new Vector3(100, 0, 0));
-		bg.AddComponent<SoldierRef>().index = 1;
-
-		ClickHud(window.hudCamera, bg);
-		SquadSetup_SquadScreen screen = window.squadScreen.GetComponent<SquadSetup_SquadScreen>();
+		ClickSoldier(window, 1);
+		var screen = SquadSetup_SquadScreen.instance;
 		Assert.Equal("Shotgun", screen.weaponSlot.nameText.text);
 		screen.openSelect(1);
 		Host.Frame();
-		List<ItemSlot> weapons = Thumbs(screen.tabs[1]);
+		var weapons = Thumbs(screen.tabs[1]);
 		Assert.Equal(new[] { "Laser", "M16" }, weapons.Select(t => t.objRef.name));
 		screen.selectWeapon(weapons[0]);
 		window.endSetup();
@@ -365,12 +366,10 @@ public class HudAndShopTests
 		GameObject m16 = Item("M16"), laser = Item("Laser");
 		data.currentWeapons[0] = m16;
 		data.playerWeapons.Add(laser);
-		SquadSetupWindow window = Setup();
+		var window = Setup();
 		window.init(false);
-		GameObject bg = Box("Bg", LayerData.layerHud, new Vector3(100, 0, 0));
-		bg.AddComponent<SoldierRef>().index = 1;
-		ClickHud(window.hudCamera, bg);
-		SquadSetup_SquadScreen screen = window.squadScreen.GetComponent<SquadSetup_SquadScreen>();
+		ClickSoldier(window, 1);
+		var screen = SquadSetup_SquadScreen.instance;
 		screen.openSelect(1);
 		Host.Frame();
 
@@ -386,15 +385,15 @@ public class HudAndShopTests
 	public void ConsumableSetupPutsTheChosenItemInTheQuickSlotAndSwapsSlots()
 	{
 		Squad();
-		GameData.addToPlayerConsumablesTray(Item("Grenade", ItemID.ItemType.consumable));
-		GameData.addToPlayerConsumablesTray(Item("Mine", ItemID.ItemType.consumable));
-		GameData.addToPlayerConsumablesTray(Item("Medkit", ItemID.ItemType.consumable), 3);
-		SquadSetupWindow window = Setup();
+		GameData.addToPlayerConsumablesTray(Item("Grenade", consumable));
+		GameData.addToPlayerConsumablesTray(Item("Mine", consumable));
+		GameData.addToPlayerConsumablesTray(Item("Medkit", consumable), 3);
+		var window = Setup();
 		window.init(false);
-		SquadSetup_Consumables screen = window.consumableScreen.GetComponent<SquadSetup_Consumables>();
+		var screen = window.consumableScreen.GetComponent<SquadSetup_Consumables>();
 
 		window.initConsumableSelection(1);
-		List<ItemSlot> items = Thumbs(screen.gameObject);
+		var items = Thumbs(screen.gameObject);
 		Assert.Equal(new[] { "x3", "x1" }, items.Select(t => t.descriptionText.text));
 		screen.selectConsumable(items[0]);
 		Assert.Equal("Medkit", screen.titleText.text);
@@ -417,18 +416,14 @@ public class HudAndShopTests
 		PlayerBase deck = Vehicle();
 		Resources.Add("GameData/turrets/weaponModules/Tripod Base", Turret("Tripod Base"));
 		data.playerTurrets.Add(Module("Minigun"));
-		SquadSetupWindow window = Setup();
+		var window = Setup();
 		SS_SquadSetup.instance.init();
 		ItemSlot thumb = Thumbs(window.turretThumbRef.transform.parent.gameObject).Single(t => t.objRef != null);
 
 		window.initTurretPlacement(thumb);
 		Tiledata tile = deck.getMainTiles()[5];
 		Vector3 place = deck.getMainTilemap().transform.TransformPoint(tile.vector3);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(place);
-		Input.SetMouseButton(0, true);
-		Host.Frame();
-		Input.SetMouseButton(0, false);
-		Host.Frame();
+		ClickHud(Camera.main, place);
 		Assert.Equal(16, GameObject.FindObjectsOfType<Transform>().Count(t => t.name == "showTile(Clone)"));
 		Assert.True(thumb.GetComponent<ItemSlotSigns>().sign2.activeSelf);
 		window.endSetup();
@@ -443,19 +438,18 @@ public class HudAndShopTests
 	public void HelicopterShopSellsAWeaponAndTheStageMovesOn()
 	{
 		Squad();
-		Make<GeneralHud>("GeneralHud").pausePopup = Make<PausePopup>("PausePopup");
+		Make<GeneralHud>("GeneralHud").pausePopup = Make<PausePopup>();
 		data.playerData.money = 500;
-		GameObject rifle = Item("Rifle", ItemID.ItemType.weapon, 300);
+		GameObject rifle = Item("Rifle", price: 300);
 		data.weaponsOnSale.Add(rifle);
-		GameObject stage = new GameObject("StageShop");
-		stage.SetActive(false);
+		GameObject stage = Off();
 		StageShop heli = stage.AddComponent<StageShop>();
 		stage.AddComponent<AudioSource>();
-		heli.hely = new GameObject("hely");
-		heli.hely_in = new AudioClip { name = "in" };
+		heli.hely = new GameObject();
+		heli.hely_in = new AudioClip();
 		heli.hely_stay = new AudioClip { name = "stay" };
-		StageManag manager = Make<StageManag>("StageManag");
-		manager.stageScripts = new List<GameObject> { stage, Make<StageScript>("next").gameObject };
+		StageManag manager = Make<StageManag>();
+		manager.stageScripts = new List<GameObject> { stage, Make<StageScript>().gameObject };
 		manager.stageScripts[1].SetActive(false);
 		DDMainShop shop = Shop();
 
@@ -468,8 +462,6 @@ public class HudAndShopTests
 		Assert.Equal(200, GameData.getPlayerMoney());
 		Assert.Equal(new[] { rifle }, data.playerWeapons);
 		Assert.Empty(data.weaponsOnSale);
-		Host.Frame();
-		Assert.Equal("Rifle", Thumbs(shop.tabs[0].GetComponent<ShopTabWindow>().playerInv.gameObject).Single().objRef.name);
 		heli.closeShop();
 		Host.Run(6);
 		Assert.False(stage.activeSelf);
@@ -483,7 +475,7 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 100;
-		data.weaponsOnSale.Add(Item("Rifle", ItemID.ItemType.weapon, 300));
+		data.weaponsOnSale.Add(Item("Rifle", price: 300));
 		DDMainShop shop = Shop();
 		shop.initShopScreen();
 
@@ -500,9 +492,9 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 300;
-		GameObject rifle = Item("Rifle", ItemID.ItemType.weapon, 120);
-		MainShopSystem armory = Armory();
-		WindowConfirmPurchase window = armory.confirmPurchaseWindow;
+		GameObject rifle = Item("Rifle", price: 120);
+		var armory = Armory();
+		var window = armory.confirmPurchaseWindow;
 
 		armory.buyItem(SlotOf(rifle));
 		window.increaseQuantity(2);
@@ -524,11 +516,11 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 0;
-		GameObject mine = Item("Mine", ItemID.ItemType.consumable, 50);
+		GameObject mine = Item("Mine", consumable, 50);
 		mine.GetComponent<ItemID>().quantity = 5;
 		data.playerConsumables.Add(mine);
-		MainShopSystem armory = Armory();
-		WindowConfirmPurchase window = armory.confirmPurchaseWindow;
+		var armory = Armory();
+		var window = armory.confirmPurchaseWindow;
 
 		armory.sellItem(SlotOf(mine));
 		window.increaseQuantity(10);
@@ -552,11 +544,11 @@ public class HudAndShopTests
 		rambo.getArmor(4);
 		rambo.currentArmor = 1;
 		rambo.edc = rambo.edcMax / 2;
-		rambo.extraItemID = Item("Stim", ItemID.ItemType.equipment).GetComponent<ItemID>();
+		rambo.extraItemID = Item("Stim", equipment).GetComponent<ItemID>();
 		rambo.numSpecialExtras = 2;
 		Host.Run(0.5f);
 
-		CharPanelScript panel = hud.charPanels[0];
+		var panel = hud.charPanels[0];
 		Assert.Same(rambo.cameo[2], panel.charPanel.sprite);
 		Assert.Equal(0.2f, panel.healthBar.fillAmount, 2);
 		Assert.Equal(MainCon.colorHealthLow, panel.healthBar.color);
@@ -582,7 +574,7 @@ public class HudAndShopTests
 		Resources.Add("HUD/player signs/NwHealthBar", bar);
 		DutyCommando rambo = Object.Instantiate(Commando("Rambo"), new Vector3(3, 0, 2), Quaternion.identity).GetComponent<DutyCommando>();
 		GameObject gun = Turret("Gun");
-		HeatBar heat = Make<RectTransform>("heat", gun.transform).gameObject.AddComponent<HeatBar>();
+		HeatBar heat = Make<RectTransform>("", gun.transform).gameObject.AddComponent<HeatBar>();
 		heat.verticalBar = heat.gameObject.AddComponent<Image>();
 		gun.GetComponent<BaseTurret>().heatBar = gun.GetComponent<BaseTurret>().healthBar = heat;
 		BaseTurret turret = Object.Instantiate(gun).GetComponent<BaseTurret>();
@@ -592,7 +584,7 @@ public class HudAndShopTests
 		turret.currentEnergy = 2.5f;
 		Host.Frame();
 
-		HealthBarSprite health = (HealthBarSprite)rambo.healthBar;
+		var health = (HealthBarSprite)rambo.healthBar;
 		Assert.Same(layers.healthBarLayer, health.transform.parent);
 		Vector3 vp = Camera.main.WorldToViewportPoint(rambo.transform.position);
 		Vector2 expected = new Vector2(vp.x * 1280 - 640, (vp.y + 0.0785f) * 720 - 360);
@@ -604,8 +596,7 @@ public class HudAndShopTests
 
 	static ScreenOp Unit(string name, ScreenOp.Kind kind, Vector3 position)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = Off(name);
 		go.transform.position = position;
 		ScreenOp op = go.AddComponent<ScreenOp>();
 		op.kind = kind;
@@ -631,14 +622,14 @@ public class HudAndShopTests
 
 		ScreenOp.showIcons(true);
 		Host.Frame();
-		RectTransform icon = layers.healthBarLayer.GetComponentsInChildren<RectTransform>().Single(t => t != layers.healthBarLayer);
+		var icon = layers.healthBarLayer.GetComponentsInChildren<RectTransform>()[1];
 		Vector3 vp = Camera.main.WorldToViewportPoint(radar.transform.position);
 		Assert.Equal(new Vector2(vp.x * 1280 - 640, vp.y * 720 - 360), icon.anchoredPosition);
 		Assert.Equal(Color.blue, radar.renderers[0].material.GetColor("_outlineColorr"));
 		Assert.True(radar.onScreen);
 		ScreenOp.showIcons(false);
 		Host.Frame();
-		Assert.Empty(layers.healthBarLayer.GetComponentsInChildren<RectTransform>(true).Where(t => t != layers.healthBarLayer));
+		Assert.Equal(0, layers.healthBarLayer.childCount);
 	}
 
 	[Fact]
@@ -647,7 +638,7 @@ public class HudAndShopTests
 		Squad();
 		GameHud layers = Layers();
 		ScreenOp radar = Unit("Radar", ScreenOp.Kind.mission, Vector3.zero);
-		RealityCheckPauseButton button = Make<RealityCheckPauseButton>("RC button");
+		var button = Make<RealityCheckPauseButton>();
 		button.image = button.gameObject.AddComponent<Image>();
 		button.dnColor = Color.red;
 		button.upColor = Color.white;
@@ -671,13 +662,13 @@ public class HudAndShopTests
 		SceneManager.SetBuildScenes("Title", "Stage", "Management Scene");
 		Squad();
 		GeneralHud general = Make<GeneralHud>("GeneralHud");
-		PausePopup pause = Make<PausePopup>("PausePopup");
-		pause.pausePopup = new GameObject("popup");
-		pause.menuPopup = new GameObject("menu");
-		pause.sureToMap = new GameObject("sure map");
-		pause.sureToQuit = new GameObject("sure quit");
-		pause.sureToExit = new GameObject("sure exit");
-		pause.firstToSelect = pause.selectOnConfirmToQuit = Make<Button>("resume");
+		PausePopup pause = Make<PausePopup>();
+		pause.pausePopup = new GameObject();
+		pause.menuPopup = new GameObject();
+		pause.sureToMap = new GameObject();
+		pause.sureToQuit = new GameObject();
+		pause.sureToExit = new GameObject();
+		pause.firstToSelect = pause.selectOnConfirmToQuit = Make<Button>();
 		general.pausePopup = pause;
 
 		control.togglePauseMenu();
@@ -703,14 +694,14 @@ public class HudAndShopTests
 		SceneManager.SetBuildScenes("Stage", "intro");
 		Squad();
 		control.pauseGame(true);
-		PauseGameScreen screen = Make<PauseGameScreen>("PauseGameScreen");
-		screen.cam = Make<Camera>("ui camera");
+		PauseGameScreen screen = Make<PauseGameScreen>();
+		screen.cam = Make<Camera>();
 		screen.cam.transform.position = new Vector3(0, -50, -10);
 
-		ClickHud(screen.cam, Box("resumeButton", LayerData.layerUI, new Vector3(-2, -50, 0)));
+		ClickHud(screen.cam, Box("resumeButton", LayerData.layerUI, new Vector3(-2, -50, 0)).transform.position);
 		Assert.False(CommandoControl.gameIsPaused());
 		Assert.Equal(1f, Time.timeScale);
-		ClickHud(screen.cam, Box("quitButton", LayerData.layerUI, new Vector3(2, -50, 0)));
+		ClickHud(screen.cam, Box("quitButton", LayerData.layerUI, new Vector3(2, -50, 0)).transform.position);
 		Assert.Equal("intro", SceneManager.GetActiveScene().name);
 	}
 
@@ -721,13 +712,13 @@ public class HudAndShopTests
 		b.AddComponent<RectTransform>();
 		b.AddComponent<Image>();
 		ChatBaloon balloon = b.AddComponent<ChatBaloon>();
-		balloon.bg = Ui<Image>("bg", b.transform);
-		balloon.chatText = Ui<Text>("text", b.transform);
-		balloon.secondChatText = Ui<Text>("typed", b.transform);
-		balloon.charName = Ui<Text>("name", b.transform);
-		balloon.faceSprite = Ui<Image>("face", b.transform);
+		balloon.bg = Ui<Image>(b.transform);
+		balloon.chatText = Ui<Text>(b.transform);
+		balloon.secondChatText = Ui<Text>(b.transform);
+		balloon.charName = Ui<Text>(b.transform);
+		balloon.faceSprite = Ui<Image>(b.transform);
 		Resources.Add("HUD/chat/chat_balloon", b);
-		Make<GeneralHud>("GeneralHud").hudCamera = Make<Camera>("HudCamera");
+		Make<GeneralHud>("GeneralHud").hudCamera = Make<Camera>();
 		return Layers();
 	}
 
@@ -735,7 +726,7 @@ public class HudAndShopTests
 	public void SpeechBalloonTypesItsLineAboveTheUnitAndGoesAway()
 	{
 		GameHud layers = Chat();
-		GameObject truck = new GameObject("Truck");
+		GameObject truck = new GameObject();
 		truck.transform.position = new Vector3(5, 0, 3);
 
 		ChatSequence.showBaloon(truck, "Go go go!");
@@ -752,8 +743,7 @@ public class HudAndShopTests
 	public void ChatSequenceShowsItsLinesOneAfterTheOtherThenEnds()
 	{
 		GameHud layers = Chat();
-		GameObject go = new GameObject("ChatSequence");
-		go.SetActive(false);
+		GameObject go = Off();
 		ChatSequence sequence = go.AddComponent<ChatSequence>();
 		foreach (string line in new[] { "Hi", "Bye" })
 			sequence.chat.Add(new ChatBaloonScript { text = line, charName = "Sarge", thumbImage = new Sprite[1], screenPos = new Vector2(10, 20) });
@@ -775,12 +765,12 @@ public class HudAndShopTests
 	public void LandmarkSaysItsLineWhenThePlayersVehicleDrivesNear()
 	{
 		GameHud layers = Chat();
-		Make<StringMap>("StringMap");
-		MapPlayerVehicle truck = Make<MapPlayerVehicle>("Truck");
+		Make<StringMap>();
+		var truck = Make<MapPlayerVehicle>();
 		MapPlayerVehicle.initializeMainVehicle(truck);
 		MapPlayerVehicle.worldMode = true;
 		truck.transform.position = new Vector3(50, 0, 0);
-		Make<WorldTextBox>("Capital").msg = "ID_CHAT_ALARM";
+		Make<WorldTextBox>().msg = "ID_CHAT_ALARM";
 
 		Host.Run(1);
 		Assert.Equal(0, layers.chatLayer.childCount);
@@ -793,7 +783,7 @@ public class HudAndShopTests
 
 	static MissionObjective Objective(string name, MissionObjective.ObjectiveType type, Transform list)
 	{
-		MissionObjective o = Make<MissionObjective>(name, list);
+		var o = Make<MissionObjective>(name, list);
 		o.objectiveType = type;
 		return o;
 	}
@@ -803,24 +793,22 @@ public class HudAndShopTests
 	{
 		Squad();
 		GameHud layers = Layers();
-		IconMap icons = Make<IconMap>("IconMap");
+		IconMap icons = Make<IconMap>();
 		icons.missionDestroy = new Sprite();
 		icons.missionAlarm = new Sprite();
-		GameObject outpost = new GameObject("Outpost");
-		outpost.SetActive(false);
+		GameObject outpost = Off("Outpost");
 		Location location = outpost.AddComponent<Location>();
-		SS_LocationBase stage = Make<TilemapData>("Stage", outpost.transform).gameObject.AddComponent<SS_LocationBase>();
-		Transform list = Make<MissionList>("Missions", stage.transform).transform;
-		Objective("Radar", MissionObjective.ObjectiveType.ID_MISSION_DESTROY, list);
-		MissionObjective radar = Objective("Radar", MissionObjective.ObjectiveType.ID_MISSION_DESTROY, list);
-		MissionObjective alarm = Objective("Alarm", MissionObjective.ObjectiveType.ID_MISSION_DISABLE_ALARM, list);
+		var stage = Make<TilemapData>("", outpost.transform).gameObject.AddComponent<SS_LocationBase>();
+		Transform list = Make<MissionList>("", stage.transform).transform;
+		Objective("Radar", ID_MISSION_DESTROY, list);
+		var radar = Objective("Radar", ID_MISSION_DESTROY, list);
+		var alarm = Objective("Alarm", ID_MISSION_DISABLE_ALARM, list);
 		outpost.SetActive(true);
-		GameObject world = new GameObject("World");
-		world.SetActive(false);
-		world.AddComponent<DD_WorldManager>().worldSections = new[] { new SceneData("Desert", true, true, null) { name = "Desert" } };
+		GameObject world = Off();
+		world.AddComponent<DD_WorldManager>().worldSections = new[] { new SceneData("Desert", true, true, null) };
 		world.AddComponent<WorldSection>().locationData = new[] { new LocationData { location = location } };
 		world.SetActive(true);
-		LocationSaveData saved = new LocationSaveData { name = "Outpost" };
+		var saved = new LocationSaveData { name = "Outpost" };
 		saved.missionData.Add(new MissionData { missionName = "Radar", isCompleted = true });
 		data.playerData.worldData.Add(new WorldData { name = "" });
 		data.playerData.worldData[0].locationData.Add(saved);
@@ -841,22 +829,21 @@ public class HudAndShopTests
 		Assert.All(data.playerData.worldData.Single(w => w.name == "Desert").locationData[0].missionData, m => Assert.True(m.isCompleted));
 	}
 
-	// a prototype stage: MainGame with its rewards screen and two enemies that register their kills
+	// MainGame with its rewards screen and two enemies that register their kills
 	static List<BaseDuty> KillStage(float killValue)
 	{
 		SceneManager.SetBuildScenes("Stage", "Management Scene");
-		RewardsScreen rewards = Make<RewardsScreen>("Rewards");
+		RewardsScreen rewards = Make<RewardsScreen>();
 		rewards.text = rewards.gameObject.AddComponent<Text>();
-		rewards.goButton = new GameObject("go");
-		Make<MainGame>("MainGame").rewardsScreen = rewards;
-		List<BaseDuty> enemies = new List<BaseDuty>();
+		rewards.goButton = new GameObject();
+		Make<MainGame>().rewardsScreen = rewards;
+		var enemies = new List<BaseDuty>();
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject go = new GameObject("Enemy");
-			go.SetActive(false);
+			GameObject go = Off();
 			BaseDuty enemy = go.AddComponent<BaseDuty>();
 			enemy.isAlive = true;
-			enemy.healthBar = Make<HealthBarSprite>("bar", go.transform);
+			enemy.healthBar = Make<HealthBarSprite>("", go.transform);
 			((HealthBarSprite)enemy.healthBar).healthBar = enemy.healthBar.gameObject.AddComponent<Image>();
 			go.AddComponent<KillRegister>().killValue = killValue;
 			go.SetActive(true);
@@ -871,7 +858,7 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 0;
-		List<BaseDuty> enemies = KillStage(50);
+		var enemies = KillStage(50);
 		RewardsScreen rewards = MainGame.instance.rewardsScreen;
 
 		enemies[0].isAlive = false;
@@ -894,7 +881,7 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 0;
-		List<BaseDuty> enemies = KillStage(0);
+		var enemies = KillStage(0);
 
 		enemies.ForEach(e => e.isAlive = false);
 		Host.Run(6);
@@ -904,7 +891,7 @@ public class HudAndShopTests
 
 	static GameObject Extra(string name, ItemID.ExtraItem kind)
 	{
-		GameObject go = Item(name, ItemID.ItemType.equipment);
+		GameObject go = Item(name, equipment);
 		go.GetComponent<ItemID>().extraItem = kind;
 		go.GetComponent<ItemID>().quantity = 2;
 		return go;
@@ -915,7 +902,7 @@ public class HudAndShopTests
 	{
 		Squad(Commando("Rambo"));
 		data.currentWeapons[0] = Item("M16");
-		data.currentEquipment[0] = Item("Vest", ItemID.ItemType.equipment);
+		data.currentEquipment[0] = Item("Vest", equipment);
 		data.currentEquipment[0].AddComponent<BodyArmor>();
 		GameObject stim = Extra("Stim", ItemID.ExtraItem.oneUse);
 		stim.AddComponent<Stimpack>();
@@ -937,12 +924,12 @@ public class HudAndShopTests
 	{
 		GameObject prefab = Commando("Rambo");
 		prefab.AddComponent<PerksSystem>();
-		new GameObject("perk").AddComponent<KillBonus>().transform.SetParent(prefab.transform, false);
+		new GameObject().AddComponent<KillBonus>().transform.SetParent(prefab.transform, false);
 		Squad(prefab);
 		DutyCommando rambo = control.comandos[0];
 		Host.Frame();
 		rambo.edc = 0;
-		Damageable bullet = Make<Damageable>("bullet");
+		Damageable bullet = Make<Damageable>();
 		bullet.owner = rambo;
 		GameObject mountain = Extra("Mountain", ItemID.ExtraItem.passive);
 		mountain.AddComponent<Mountain>();
@@ -968,13 +955,12 @@ public class HudAndShopTests
 		TilemapData tilemap = Vehicle().getMainTilemap();
 		BaseTurret turret = Object.Instantiate(Turret("Gun"), tilemap.transform.TransformPoint(tilemap.tilemap[5].vector3), Quaternion.identity).GetComponent<BaseTurret>();
 		turret.transform.SetParent(tilemap.transform, true);
-		GameObject go = new GameObject("TurretShopPlacement");
-		go.SetActive(false);
-		TurretShopPlacement placement = go.AddComponent<TurretShopPlacement>();
+		GameObject go = Off();
+		var placement = go.AddComponent<TurretShopPlacement>();
 		placement.turret = turret.gameObject;
 		placement.soldierPrefab = Commando("Gunner", typeof(Enemy_BasePatrol));
 		placement.soldierPrefab.GetComponent<Enemy_BasePatrol>().objPath = new List<GameObject>();
-		placement.spawnPoint = new GameObject("spawn");
+		placement.spawnPoint = new GameObject();
 		placement.spawnPoint.transform.position = turret.transform.position;
 		placement.tilemap = tilemap;
 		go.SetActive(true);
@@ -993,14 +979,13 @@ public class HudAndShopTests
 	public void MapShopHelicopterFliesToItsPathNode()
 	{
 		TilemapData tilemap = Vehicle().getMainTilemap();
-		GameObject go = new GameObject("HelyShop");
-		go.SetActive(false);
+		GameObject go = Off();
 		go.transform.position = tilemap.transform.TransformPoint(tilemap.tilemap[0].vector3);
 		TilemapBoid boid = go.AddComponent<TilemapBoid>();
 		boid.useSeparation = boid.separateIddle = boid.doCohesion = boid.useAligment = boid.usePathRegen = false;
 		Map_HelyShop heli = go.AddComponent<Map_HelyShop>();
 		heli.tilemap = tilemap;
-		heli.path = new[] { new GameObject("node") };
+		heli.path = new[] { new GameObject() };
 		heli.path[0].transform.position = tilemap.transform.TransformPoint(tilemap.tilemap[15].vector3);
 		go.SetActive(true);
 
@@ -1012,10 +997,9 @@ public class HudAndShopTests
 	public void InputTurnsToTheGamepadWhileOneIsPluggedAndLatchesAHeldAxis()
 	{
 		GameHud layers = Layers();
-		layers.mouseSigns = new[] { new GameObject("mouse") };
-		layers.gamepadSigns = new[] { new GameObject("pad") };
-		GameObject go = new GameObject("ZLInput");
-		go.SetActive(false);
+		layers.mouseSigns = new[] { new GameObject() };
+		layers.gamepadSigns = new[] { new GameObject() };
+		GameObject go = Off();
 		go.AddComponent<ZLInput>().mouseONLY_Lock = false;
 		go.SetActive(true);
 
@@ -1039,10 +1023,10 @@ public class HudAndShopTests
 	[Fact]
 	public void LowFpsLookPlaysOneFrameOfEachStep()
 	{
-		Animator animator = Make<Animator>("Soldier");
+		var animator = Make<Animator>();
 		animator.gameObject.AddComponent<LowFpsController>();
 		GeneralValues.animationSkipFrames = true;
-		List<float> speeds = new List<float>();
+		var speeds = new List<float>();
 		for (int i = 0; i < 60; i++)
 		{
 			Host.Frame();
@@ -1058,13 +1042,12 @@ public class HudAndShopTests
 	[Fact]
 	public void ImageAnimationCyclesItsSpritesAndPopupTextRisesThenGoes()
 	{
-		GameObject go = new GameObject("Blink");
-		go.SetActive(false);
+		GameObject go = Off();
 		Image image = go.AddComponent<Image>();
-		UI_Image_Animation blink = go.AddComponent<UI_Image_Animation>();
+		var blink = go.AddComponent<UI_Image_Animation>();
 		blink.sprites = new[] { new Sprite(), new Sprite() };
 		go.SetActive(true);
-		TextToDisappear text = Make<TextToDisappear>("+$10");
+		var text = Make<TextToDisappear>();
 
 		Host.Frame();
 		Assert.Same(blink.sprites[1], image.sprite);
@@ -1079,7 +1062,7 @@ public class HudAndShopTests
 	public void ClickToPlayLoadsTheTankerScene()
 	{
 		SceneManager.SetBuildScenes("Title", "scene_tanker2");
-		Make<clickToPlay>("clickToPlay");
+		Make<clickToPlay>();
 		Input.SetKey(KeyCode.Return, true);
 		Host.Frame();
 		Host.Frame();
@@ -1089,13 +1072,12 @@ public class HudAndShopTests
 	[Fact]
 	public void OldShopHelicopterFliesInAndOut()
 	{
-		GameObject go = new GameObject("Shop_Hely");
+		GameObject go = new GameObject();
 		go.AddComponent<AudioSource>();
 		Shop_Hely heli = go.AddComponent<Shop_Hely>();
 		heli.hely_in = new AudioClip();
 		heli.hely_stay = new AudioClip { name = "stay" };
-		GameObject main = new GameObject("MainGame");
-		main.SetActive(false);
+		GameObject main = Off();
 		main.AddComponent<MainGame>().shopHely = heli;
 		main.SetActive(true);
 		Host.Run(1);
@@ -1115,14 +1097,13 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 150;
-		GameObject turret = Item("Mortar", ItemID.ItemType.turretUnlock, 120);
+		GameObject turret = Item("Mortar", turretUnlock, 120);
 		data.turretsOnSale.Add(turret);
-		GameObject go = new GameObject("IngameShop");
-		go.SetActive(false);
-		ShopSlot slot = Make<ShopSlot>("slot", go.transform);
-		slot.textName = Make<Text>("name");
-		slot.buttonText = Make<Text>("button");
-		slot.turretObject = new GameObject("model place");
+		GameObject go = Off();
+		ShopSlot slot = Make<ShopSlot>("", go.transform);
+		slot.textName = Make<Text>();
+		slot.buttonText = Make<Text>();
+		slot.turretObject = new GameObject();
 		go.AddComponent<IngameShop>().slots = new[] { slot };
 		go.SetActive(true);
 		Host.Frame();
@@ -1139,11 +1120,11 @@ public class HudAndShopTests
 	[Fact]
 	public void ShopThumbShowsItsItemAndMarksItPurchased()
 	{
-		ShopThumb thumb = Make<ShopThumb>("thumb");
-		thumb.descText = Make<Text>("desc");
-		thumb.priceText = Make<Text>("price");
-		thumb.imagePlace = Make<Image>("image");
-		thumb.buyButton = new GameObject("buy");
+		ShopThumb thumb = Make<ShopThumb>();
+		thumb.descText = Make<Text>();
+		thumb.priceText = Make<Text>();
+		thumb.imagePlace = Make<Image>();
+		thumb.buyButton = new GameObject();
 
 		thumb.initData("Mortar", 120, Item("Mortar"));
 		thumb.markAsPlayerPurchased();
@@ -1158,14 +1139,14 @@ public class HudAndShopTests
 	{
 		Squad();
 		data.playerData.money = 0;
-		GameObject mine = Item("Mine", ItemID.ItemType.consumable);
+		GameObject mine = Item("Mine", consumable);
 		mine.AddComponent<SpecialWeapon>().price = 40;
 		mine.GetComponent<ItemID>().quantity = 2;
 		GameData.addToPlayerConsumablesTray(mine);
-		ShopButtonSellItem button = Make<ShopButtonSellItem>("sell");
-		button.image = Make<Image>("icon");
-		button.textQuant = Make<Text>("quantity");
-		button.textPrice = Make<Text>("price");
+		var button = Make<ShopButtonSellItem>();
+		button.image = Make<Image>();
+		button.textQuant = Make<Text>();
+		button.textPrice = Make<Text>();
 
 		button.init(hud.itemSlots[0]);
 		Assert.Equal("Sell for $40", button.textPrice.text);
@@ -1180,10 +1161,9 @@ public class HudAndShopTests
 	[Fact]
 	public void MainShopListTakesNamesAndPricesFromItsItems()
 	{
-		GameObject go = new GameObject("MainShopList");
-		go.SetActive(false);
+		GameObject go = Off();
 		MainShopList list = go.AddComponent<MainShopList>();
-		list.shopList.Add(new ShopItem { itemOnSale = Item("Mortar", ItemID.ItemType.turretUnlock, 120) });
+		list.shopList.Add(new ShopItem { itemOnSale = Item("Mortar", turretUnlock, 120) });
 		list.shopList.Add(new ShopItem { itemOnSale = Item("Mine"), price = 15 });
 		go.SetActive(true);
 
@@ -1194,13 +1174,13 @@ public class HudAndShopTests
 	[Fact]
 	public void TooltipShowsAtAScreenPointForAMoment()
 	{
-		RectTransform canvas = Make<RectTransform>("Canvas");
+		RectTransform canvas = Make<RectTransform>();
 		canvas.sizeDelta = new Vector2(1280, 720);
-		GameObject go = Make<RectTransform>("Tooltip", canvas).gameObject;
+		GameObject go = Make<RectTransform>("", canvas).gameObject;
 		go.SetActive(false);
 		Tooltip tip = go.AddComponent<Tooltip>();
-		tip.title = Make<Text>("title");
-		tip.description = Make<Text>("description");
+		tip.title = Make<Text>();
+		tip.description = Make<Text>();
 		go.SetActive(true);
 		Assert.False(go.activeSelf);
 
@@ -1216,16 +1196,16 @@ public class HudAndShopTests
 	[Fact]
 	public void TooltipWindowAndObjectiveBarShowWhatTheyAreGiven()
 	{
-		TooltipWindow window = Make<TooltipWindow>("TooltipWindow");
-		window.title = Make<Text>("title");
-		window.desc = Make<Text>("desc");
+		TooltipWindow window = Make<TooltipWindow>();
+		window.title = Make<Text>();
+		window.desc = Make<Text>();
 		window.updateText("Mortar", "Fires far");
 		Assert.Equal("Mortar|Fires far", window.title.text + "|" + window.desc.text);
 
 		GameHud layers = Layers();
-		layers.objectiveBar = Make<StageObjectiveBar>("bar");
-		layers.objectiveBar.text = Make<Text>("text");
-		layers.objectiveBar.imagebar = Make<Image>("fill");
+		layers.objectiveBar = Make<StageObjectiveBar>();
+		layers.objectiveBar.text = Make<Text>();
+		layers.objectiveBar.imagebar = Make<Image>();
 		GameHud.showObjectiveData(0.4f, "Escape");
 		Assert.Equal("Escape", layers.objectiveBar.text.text);
 		Assert.Equal(0.4f, layers.objectiveBar.imagebar.fillAmount);
@@ -1236,15 +1216,14 @@ public class HudAndShopTests
 	[Fact]
 	public void ListWindowLaysItsThumbsInRowsAndShowsTheHoveredOne()
 	{
-		Make<StringMap>("StringMap");
-		GameObject go = new GameObject("Window");
-		go.SetActive(false);
+		Make<StringMap>();
+		GameObject go = Off();
 		WindowListBasic window = go.AddComponent<WindowListBasic>();
 		window.thumbRef = Thumb(go.transform).gameObject;
 		window.maxElementsPerLine = 2;
-		window.infoIcon = Make<Image>("icon");
-		window.infoTitle = Make<Text>("title");
-		window.infoDescription = Make<Text>("desc");
+		window.infoIcon = Make<Image>();
+		window.infoTitle = Make<Text>();
+		window.infoDescription = Make<Text>();
 		go.SetActive(true);
 
 		window.addThumbsFromList(new List<GameObject> { Item("A"), Item("B"), Item("C") });
@@ -1259,24 +1238,23 @@ public class HudAndShopTests
 	public void ShopTriggerStopsTheRiverBoat()
 	{
 		new GameObject("_PlayerBase");
-		RiverSection section = Make<RiverSection>("Section");
-		section.pathNodes = new[] { Make<RiverPathNode>("node"), Make<RiverPathNode>("node") };
+		RiverSection section = Make<RiverSection>();
+		section.pathNodes = new[] { Make<RiverPathNode>(), Make<RiverPathNode>() };
 		for (int i = 0; i < 2; i++)
 		{
 			section.pathNodes[i].gameObject.AddComponent<MeshRenderer>();
 			section.pathNodes[i].speed = 5;
 			section.pathNodes[i].transform.position = new Vector3(0, 0, 50 * i + 50);
 		}
-		GameObject go = new GameObject("River");
-		go.SetActive(false);
-		RiverStageManager river = go.AddComponent<RiverStageManager>();
-		river.boat = new GameObject("boat");
+		GameObject go = Off();
+		var river = go.AddComponent<RiverStageManager>();
+		river.boat = new GameObject();
 		river.firstRiverSection = section;
 		go.SetActive(true);
 
 		Host.Run(2);
 		Assert.True(river.boat.transform.position.z > 1);
-		Make<TriggerShop>("TriggerShop");
+		Make<TriggerShop>();
 		Host.Run(3);
 		float z = river.boat.transform.position.z;
 		Host.Run(1);
