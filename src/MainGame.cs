@@ -15,6 +15,8 @@ public class MainGame : MonoBehaviour
 	public GameObject pickupRef;
 	public GameObject criticalEffect;
 	public AudioClip criticalSound;
+	public RewardsScreen rewardsScreen;
+	public Shop_Hely shopHely;
 
 	GameObject camTarget;
 	Vector3 camOffset;
@@ -38,6 +40,11 @@ public class MainGame : MonoBehaviour
 		if (cam != null)
 		{
 			camSize = cam.orthographicSize;
+		}
+		//the shop helicopter waits off screen until it is called in
+		if (shopHely != null)
+		{
+			shopHely.init(this);
 		}
 	}
 
@@ -68,12 +75,18 @@ public class MainGame : MonoBehaviour
 		aliveEnemies++;
 	}
 
+	//the last enemy is down: the body count is paid on the rewards screen
 	public static void enemyKilled()
 	{
 		aliveEnemies--;
 		if (aliveEnemies < 0)
 		{
 			aliveEnemies = 0;
+		}
+		if (aliveEnemies == 0 && instance != null && instance.rewardsScreen != null)
+		{
+			instance.rewardsScreen.gameObject.SetActive(true);
+			instance.rewardsScreen.showReport(instance);
 		}
 	}
 
