@@ -4,6 +4,7 @@ public class SS_CameraFocus : StageScript
 {
 
     public Camera cameraRef;
+    public override void Start() { }
 
     public override void init()
     {
