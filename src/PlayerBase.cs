@@ -259,7 +259,7 @@ public class PlayerBase : MonoBehaviour
     public static void moveCameraTo(Vector3 newPos)
     {
         Debug.Log("out of use, deprecated");
-        instance.gameCamera.lerpTo(newPos);
+        getGameCamera().lerpTo(newPos);
     }
 
     void Awake()

@@ -25,6 +25,55 @@ public class StageTests
 		cursor.AddComponent<RectTransform>();
 		cursor.AddComponent<MouseCursorSprite>();
 		new GameObject("CommandoControl").AddComponent<CommandoControl>();
+		new GameObject("BoidSystem").AddComponent<BoidSystem>();
+	}
+
+	static GameObject At(string name, Transform parent, float x, float z)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, 0, z);
+		return go;
+	}
+
+	// the player's truck: a 4x4 deck (one tile takes no turret), a boarding section and a base boid at each end,
+	// a deploy zone in front and behind
+	internal static MapPlayerVehicle Truck()
+	{
+		MapPlayerVehicle truck = Inactive<MapPlayerVehicle>("Truck");
+		PlayerBase pb = At("_PlayerBase", truck.transform, 0, 0).AddComponent<PlayerBase>();
+		pb.vehicleObject = truck.gameObject;
+		GameObject deck = At("Deck", pb.transform, 0, 0);
+		deck.SetActive(false);
+		pb.tilemap = deck.AddComponent<TilemapData>();
+		pb.tilemap.mapWidth = pb.tilemap.mapHeight = 4;
+		GameObject floor = At("Floor", deck.transform, 0, 0);
+		floor.layer = LayerMask.NameToLayer("Terrain");
+		floor.AddComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+		GameObject hatch = At("Hatch", deck.transform, 1.5f, 1.5f);
+		hatch.layer = floor.layer;
+		hatch.tag = "noTurret";
+		hatch.AddComponent<BoxCollider>().size = new Vector3(1, 1.2f, 1);
+		deck.SetActive(true);
+		pb.aboardSections = new AboardSection[2];
+		pb.baseBoids = new Boid[2];
+		for (int i = 0; i < 2; i++)
+		{
+			float z = i == 0 ? 6 : -6;
+			AboardSection a = pb.aboardSections[i] = At("Aboard" + i, deck.transform, 0, z * 0.5f).AddComponent<AboardSection>();
+			a.path = new[] { At("Entry" + i, a.transform, 0, z * 0.5f), At("Deck" + i, deck.transform, 0, z * 0.2f) };
+			a.point2ref = At("Point2" + i, truck.transform, 4, z);
+			pb.baseBoids[i] = At("Boid" + i, truck.transform, 0, z * 0.5f).AddComponent<Boid>();
+			pb.baseBoids[i].radius = 3;
+			pb.baseBoids[i].dontMove = true;
+		}
+		pb.frontDeployZone = At("Front", truck.transform, 0, 60).AddComponent<BoxCollider>();
+		pb.backDeployZone = At("Back", truck.transform, 0, -60).AddComponent<BoxCollider>();
+		pb.frontDeployZone.size = pb.backDeployZone.size = new Vector3(40, 1, 10);
+		At("BaseCamera", pb.transform, 0, -10).AddComponent<Camera>();
+		pb.gameObject.AddComponent<GameCamera>();
+		truck.gameObject.SetActive(true);
+		return truck;
 	}
 
 	static T Inactive<T>(string name, Transform parent = null) where T : Component
@@ -113,5 +162,29 @@ public class StageTests
 		Host.Run(0.1f);
 		Assert.True(GameData.instance.stageSucess);
 		Assert.False(sm.enabled);
+	}
+
+	[Fact]
+	public void MainVehicleMakesItsBaseTheOneEveryScriptQueries()
+	{
+		Services();
+		MapPlayerVehicle truck = Truck();
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		Host.Frame();
+
+		PlayerBase pb = PlayerBase.instance;
+		Assert.Same(truck.playerBase, pb);
+		Assert.Equal(15, pb.getMainTiles().Count);
+		Tiledata tile = PlayerBase.getNearestFreeTile(new Vector3(1.4f, 0, 0.3f), 4);
+		Assert.Equal(new Vector2(3, 2), new Vector2(tile.x, tile.y));
+		Assert.Null(PlayerBase.getNearestFreeTile(new Vector3(30, 0, 0), 4));
+		Assert.Same(pb.aboardSections[1].path[0], PlayerBase.getNearestBaseGOPoint(new Vector3(3, 0, -20)));
+		Assert.Same(pb.aboardSections[0], StageManag.getNearestAboardSection(new Vector3(0, 0, 9)));
+		Assert.Same(pb.backDeployZone, PlayerBase.getSpawnCollider(false));
+		Assert.Equal(-1f, PlayerBase.getNearestBoidDis(new Vector3(0, 0, 5)), 3);
+
+		PlayerBase.moveCameraTo(new Vector3(20, 0, 0));
+		Host.Run(3);
+		Assert.Equal(20f, PlayerBase.getGameCamera().cam.transform.position.x, 1);
 	}
 }
