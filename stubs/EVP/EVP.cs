@@ -1,4 +1,5 @@
-// Stand-in for Edy's Vehicle Physics: VehicleController keeps its inputs and moves its Rigidbody by them each fixed step;
+// Stand-in for Edy's Vehicle Physics: VehicleController keeps its inputs and moves its Rigidbody by them each fixed step,
+// from the Rigidbody's current speed (so a push from outside counts);
 // RigidbodyPause holds the Rigidbody still while paused.
 using UnityEngine;
 
@@ -38,6 +39,7 @@ namespace EVP
 			if (rb == null)
 				return;
 			float dt = Time.deltaTime;
+			speed = Vector3.Dot(rb.velocity, transform.forward);
 			float accel = maxDriveForce / rb.mass * Mathf.Clamp(throttleInput, -1f, 1f);
 			float brake = maxBrakeForce / rb.mass * Mathf.Clamp01(Mathf.Max(brakeInput, handbrakeInput)) * dt;
 			speed += accel * dt;

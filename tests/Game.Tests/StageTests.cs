@@ -11,6 +11,9 @@ public class StageTests
 		GameData.usingLoadedData = false;
 		GameData.stageIndex = 0;
 		MainGame.aliveEnemies = 0;
+		MapPlayerVehicle.currentVehicle = null;
+		MapPlayerVehicle.worldMode = false;
+		WorldTravelSystem.resetGameOverLock();
 	}
 
 	// the stage's services: camera, layers, squad control, and the hud and game data kept from the boot
@@ -19,7 +22,11 @@ public class StageTests
 		GameObject hp = Host.Asset("NwHealthBar");
 		hp.AddComponent<HealthBarSprite>().healthBar = hp.AddComponent<UnityEngine.UI.Image>();
 		Resources.Add("HUD/player signs/NwHealthBar", hp);
+		Resources.Add("_effects/Effect_Flesh Hit", Host.Asset("Hit"));
 		new GameObject("LayerData").AddComponent<LayerData>();
+		GameData gd = Inactive<GameData>("GameData");
+		gd.playerData = new PlayerData();
+		gd.gameObject.SetActive(true);
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		GameObject cursor = new GameObject("MouseCursor");
 		cursor.AddComponent<RectTransform>();
@@ -38,7 +45,7 @@ public class StageTests
 
 	// the player's truck: a 4x4 deck (one tile takes no turret), a boarding section and a base boid at each end,
 	// a deploy zone in front and behind
-	internal static MapPlayerVehicle Truck()
+	internal static MapPlayerVehicle Truck(params System.Type[] parts)
 	{
 		MapPlayerVehicle truck = Inactive<MapPlayerVehicle>("Truck");
 		PlayerBase pb = At("_PlayerBase", truck.transform, 0, 0).AddComponent<PlayerBase>();
@@ -72,6 +79,7 @@ public class StageTests
 		pb.frontDeployZone.size = pb.backDeployZone.size = new Vector3(40, 1, 10);
 		At("BaseCamera", pb.transform, 0, -10).AddComponent<Camera>();
 		pb.gameObject.AddComponent<GameCamera>();
+		foreach (System.Type t in parts) truck.gameObject.AddComponent(t);
 		truck.gameObject.SetActive(true);
 		return truck;
 	}
@@ -94,7 +102,6 @@ public class StageTests
 
 	static void Hud()
 	{
-		new GameObject("GameData").AddComponent<GameData>();
 		GeneralHud hud = Inactive<GeneralHud>("GeneralHud");
 		hud.pausePopup = hud.gameObject.AddComponent<PausePopup>();
 		hud.gameObject.AddComponent<CombatHud>().itemSlots = new HudItemSlot[0];
@@ -135,8 +142,8 @@ public class StageTests
 	[Fact]
 	public void SequencerResumesSavedIndexSkipsOnShopCloseAndReportsStageComplete()
 	{
-		Hud();
 		Services();
+		Hud();
 		GameData.usingLoadedData = true;
 		GameData.stageIndex = 1;
 		StageScript[] ss = new StageScript[4];
@@ -186,5 +193,106 @@ public class StageTests
 		PlayerBase.moveCameraTo(new Vector3(20, 0, 0));
 		Host.Run(3);
 		Assert.Equal(20f, PlayerBase.getGameCamera().cam.transform.position.x, 1);
+	}
+
+	[Fact]
+	public void PlayerDrivesTheTruckOnTheMapWithTheAxesAndABoatAsABoid()
+	{
+		Services();
+		MapPlayerVehicle truck = Truck(typeof(Rigidbody), typeof(EVP.VehicleController), typeof(PlayerVehicleController));
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		MapPlayerVehicle.worldMode = true;
+		Input.SetAxis("Vertical", 1);
+		Input.SetAxis("Horizontal", 1);
+		Host.Run(2);
+
+		Assert.True(truck.transform.position.magnitude > 20);
+		Assert.True(truck.transform.eulerAngles.y > 10);
+		Assert.True(truck.getSpeed() > 20);
+		Input.SetAxis("Vertical", 0);
+		Host.Run(1);
+		Assert.Equal(0f, truck.getSpeed(), 2);
+
+		GameObject boat = new GameObject("Boat");
+		boat.AddComponent<ManueverBoid>().speed = 5;
+		PlayerVehicleController pvc = boat.AddComponent<PlayerVehicleController>();
+		MapPlayerVehicle.initializeMainVehicle(boat.AddComponent<MapPlayerVehicle>());
+		Input.SetAxis("Vertical", 1);
+		Host.Run(1);
+		Assert.True(boat.transform.position.magnitude > 3);
+		Assert.True(boat.transform.position.x > 0.5f);
+		Assert.Equal(1f, pvc.getMaxSpeedForward());
+	}
+
+	[Fact]
+	public void RammingHurtsEnemiesBySpeedAndSlowsTheTruckUntilEnemyFireKillsIt()
+	{
+		Services();
+		MapPlayerVehicle truck = Truck(typeof(Rigidbody), typeof(EVP.VehicleController), typeof(PlayerVehicleController), typeof(PlayerVehicleDuty));
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		PlayerVehicleWorldDamager bumper = Inactive<PlayerVehicleWorldDamager>("Bumper", truck.transform);
+		bumper.transform.localPosition = new Vector3(0, 0, 4);
+		bumper.gameObject.layer = LayerData.layerBulletsPlayer;
+		bumper.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		bumper.damage = bumper.damageAT = 50;
+		bumper.trajectory = BaseBullet.Trajectory.stationary;
+		bumper.playerVehicle = truck;
+		bumper.gameObject.SetActive(true);
+		BaseSoldier enemy = Inactive<BaseSoldier>("Punk");
+		enemy.isEnemy = true;
+		enemy.maxEnergy = 12;
+		enemy.transform.position = new Vector3(0, 0, 20);
+		enemy.gameObject.AddComponent<BoxCollider>();
+		enemy.gameObject.SetActive(true);
+		Host.Frame();
+		truck.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
+		Host.Run(1.2f);
+
+		Assert.True(enemy.isAlive);
+		Assert.Equal(2f, enemy.currentEnergy, 1);
+		Assert.True(truck.getSpeed() < 16);
+		Assert.NotNull(bumper);
+
+		BaseBullet shot = Inactive<BaseBullet>("Shot");
+		shot.gameObject.layer = LayerData.layerBulletsEnemy;
+		shot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		shot.damage = 100;
+		shot.transform.position = truck.transform.position;
+		shot.gameObject.SetActive(true);
+		Host.Run(0.1f);
+		Assert.False(truck.GetComponent<PlayerVehicleDuty>().isAlive);
+		Assert.False(truck.GetComponent<EVP.VehicleController>().enabled);
+	}
+
+	[Fact]
+	public void MouseHeldOnTheGroundDrivesTheCarTowardThePoint()
+	{
+		Services();
+		Camera.main.transform.position = new Vector3(0, 60, 0);
+		Camera.main.transform.rotation = Quaternion.Euler(90, 0, 0);
+		GameObject car = new GameObject("Car");
+		car.AddComponent<Rigidbody>();
+		EVP.VehicleController vc = car.AddComponent<EVP.VehicleController>();
+		EdyCarMouseController mouse = car.AddComponent<EdyCarMouseController>();
+		Vector3 target = new Vector3(30, 0, 30);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(target);
+		Input.SetMouseButton(0, true);
+		Host.Run(1.5f);
+
+		Assert.True(Vector3.Distance(car.transform.position, target) < 30);
+		Assert.True(car.transform.eulerAngles.y > 15 && car.transform.eulerAngles.y < 90);
+		Input.SetMouseButton(0, false);
+		Host.Run(1);
+		Assert.Equal(1f, vc.handbrakeInput);
+		Assert.Equal(0f, vc.speed, 2);
+
+		mouse.continuousForwardAndReverse = false;
+		Input.SetMouseButton(0, true);
+		Input.SetKey(KeyCode.LeftControl, true);
+		Host.Frame();
+		Assert.Equal(0f, vc.throttleInput);
+		Input.SetKey(KeyCode.LeftControl, false);
+		Host.Frame();
+		Assert.True(vc.throttleInput > 0);
 	}
 }
