@@ -43,6 +43,38 @@ public class StageTests
 		return go;
 	}
 
+	static void Ground()
+	{
+		GameObject g = new GameObject("Ground");
+		g.transform.position = new Vector3(0, -0.5f, 0);
+		g.layer = LayerMask.NameToLayer("Terrain");
+		g.AddComponent<BoxCollider>().size = new Vector3(400, 1, 400);
+	}
+
+	// an enemy car (a prefab when go is an asset): nav driver, ground motor on two axles, and its behaviour
+	internal static T Car<T>(GameObject go, float x = 0, float z = 0) where T : Component
+	{
+		go.transform.position = new Vector3(x, 0.3f, z);
+		go.AddComponent<Rigidbody>().useGravity = false;
+		go.AddComponent<BoxCollider>().size = new Vector3(2, 1, 4);
+		go.AddComponent<UnityEngine.AI.NavMeshAgent>().radius = 2.5f;
+		VehicleMotor_Ground motor = go.AddComponent<VehicleMotor_Ground>();
+		motor.axleInfos = new List<AxleInfo>();
+		for (int i = 0; i < 2; i++)
+			motor.axleInfos.Add(new AxleInfo
+			{
+				leftWheel = At("WheelL", go.transform, -1, 1.5f - 3 * i).AddComponent<WheelCollider>(),
+				rightWheel = At("WheelR", go.transform, 1, 1.5f - 3 * i).AddComponent<WheelCollider>(),
+				steering = i == 0,
+				motor = i == 1
+			});
+		go.AddComponent<VehicleDriverNav>().motor = motor;
+		T t = go.AddComponent<T>();
+		BaseDuty duty = t as BaseDuty;
+		if (duty != null) duty.isEnemy = true;
+		return t;
+	}
+
 	// the player's truck: a 4x4 deck (one tile takes no turret), a boarding section and a base boid at each end,
 	// a deploy zone in front and behind
 	internal static MapPlayerVehicle Truck(params System.Type[] parts)
@@ -253,12 +285,7 @@ public class StageTests
 		Assert.True(truck.getSpeed() < 16);
 		Assert.NotNull(bumper);
 
-		BaseBullet shot = Inactive<BaseBullet>("Shot");
-		shot.gameObject.layer = LayerData.layerBulletsEnemy;
-		shot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
-		shot.damage = 100;
-		shot.transform.position = truck.transform.position;
-		shot.gameObject.SetActive(true);
+		Shoot(truck.transform.position, 100, false);
 		Host.Run(0.1f);
 		Assert.False(truck.GetComponent<PlayerVehicleDuty>().isAlive);
 		Assert.False(truck.GetComponent<EVP.VehicleController>().enabled);
@@ -294,5 +321,71 @@ public class StageTests
 		Input.SetKey(KeyCode.LeftControl, false);
 		Host.Frame();
 		Assert.True(vc.throttleInput > 0);
+	}
+
+	[Fact]
+	public void AssaultCarDrivesItselfToItsPositionOnWheelsAndNavMesh()
+	{
+		Services();
+		Ground();
+		GameObject go = new GameObject("AttackCar");
+		go.SetActive(false);
+		AssaultUnit unit = Car<AssaultUnit>(go);
+		go.SetActive(true);
+		Host.Frame();
+		Vector3 target = new Vector3(-20, 0, 40);
+		unit.goToNewPosition(target);
+		Host.Run(2);
+		Assert.Equal(333.4f, go.transform.eulerAngles.y, 0);
+		float nearest = 99;
+		for (int i = 0; i < 180; i++)
+		{
+			Host.Frame();
+			nearest = Mathf.Min(nearest, Vector3.Distance(go.transform.position, target));
+		}
+		Assert.True(nearest < 3, nearest.ToString());
+	}
+
+	static BaseBullet Shoot(Vector3 at, float damage, bool byPlayer = true)
+	{
+		BaseBullet shot = Inactive<BaseBullet>("Shot");
+		shot.gameObject.layer = byPlayer ? LayerData.layerBulletsPlayer : LayerData.layerBulletsEnemy;
+		shot.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		shot.damage = damage;
+		shot.bulletSpeed = 0;
+		shot.transform.position = at;
+		shot.gameObject.SetActive(true);
+		return shot;
+	}
+
+	static float SeekFor(VehicleBehaviour vb, Vector3 target, float seconds)
+	{
+		float z = vb.transform.position.z;
+		for (int i = 0; i < seconds * 60; i++)
+		{
+			vb.Seek(target);
+			Host.Frame();
+		}
+		return vb.transform.position.z - z;
+	}
+
+	[Fact]
+	public void RoadCombatCarSlidesWhereItIsSteeredAndLosesSpeedWhenHit()
+	{
+		Services();
+		GameObject go = new GameObject("Jeep");
+		go.SetActive(false);
+		VehicleBehaviour vb = Car<VehicleBehaviour>(go);
+		go.SetActive(true);
+		Vector3 ahead = new Vector3(0, 0.3f, 200);
+
+		Assert.Equal(0f, SeekFor(vb, ahead, 1), 2);
+		vb.lockToRoadCombat();
+		Assert.Equal(10f, SeekFor(vb, ahead, 1), 0);
+		Shoot(go.transform.position, 1);
+		float hitSecond = SeekFor(vb, ahead, 1);
+		Assert.True(hitSecond > 3 && hitSecond < 7, hitSecond.ToString());
+		Assert.Equal(4f, vb.currentEnergy);
+		Assert.Equal(10f, SeekFor(vb, ahead, 1), 0);
 	}
 }
