@@ -333,7 +333,7 @@ public class TroopTransport : VehicleBehaviour {
 		if (!onLocation) {
 			asb = StageManag.getNearestAboardSection (transform.position);
 		}
-		dropNextSoldier (false, asb);
+		dropNextSoldier (onLocation, asb);
 	}
 
 	internal void dropNextSoldier (bool onLocation, AboardSection aboardSection)

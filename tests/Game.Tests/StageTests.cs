@@ -33,6 +33,9 @@ public class StageTests
 		cursor.AddComponent<MouseCursorSprite>();
 		new GameObject("CommandoControl").AddComponent<CommandoControl>();
 		new GameObject("BoidSystem").AddComponent<BoidSystem>();
+		new GameObject("TilemapUtilities").AddComponent<TilemapUtilities>();
+		Resources.Add("interface/warningHelpNeeded", Host.Asset("Warning"));
+		Resources.Add("_misc/WatchArea", Host.Asset("Watch").AddComponent<SphereWatch>().gameObject);
 	}
 
 	static GameObject At(string name, Transform parent, float x, float z)
@@ -73,6 +76,32 @@ public class StageTests
 		BaseDuty duty = t as BaseDuty;
 		if (duty != null) duty.isEnemy = true;
 		return t;
+	}
+
+	// an enemy soldier prefab
+	internal static GameObject Soldier(System.Type kind = null)
+	{
+		GameObject go = Host.Asset("Punk");
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<TilemapBoid>();
+		At("Gun", go.transform, 0, 0).AddComponent<BaseWeapon>();
+		go.AddComponent<BaseShooter>();
+		Enemy_BasePatrol p = (Enemy_BasePatrol)go.AddComponent(kind ?? typeof(Enemy_BasePatrol));
+		p.isEnemy = true;
+		p.objPath = new List<GameObject>();
+		return go;
+	}
+
+	// a troop transport prefab carrying the soldiers in its cargo
+	internal static GameObject Transport(params GameObject[] cargo)
+	{
+		GameObject go = Host.Asset("DropCar");
+		TroopTransport tt = Car<DropCarTurbo>(go);
+		tt.hullBouncer = At("Hull", go.transform, 0, 0).AddComponent<HullBouncer>();
+		tt.rigPoints = new[] { At("Seat0", go.transform, 0.5f, 0), At("Seat1", go.transform, -0.5f, 0) };
+		go.AddComponent<DropCarCargoFill>().cargo = cargo;
+		go.AddComponent<DropCarReg>().strenghtValue = 3;
+		return go;
 	}
 
 	// the player's truck: a 4x4 deck (one tile takes no turret), a boarding section and a base boid at each end,
@@ -387,5 +416,68 @@ public class StageTests
 		Assert.True(hitSecond > 3 && hitSecond < 7, hitSecond.ToString());
 		Assert.Equal(4f, vb.currentEnergy);
 		Assert.Equal(10f, SeekFor(vb, ahead, 1), 0);
+	}
+
+	[Fact]
+	public void TransportCatchesTheTruckUnloadsItsTroopsAboardThenFlees()
+	{
+		Services();
+		MapPlayerVehicle truck = Truck();
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		TroopTransport tt = Object.Instantiate(Transport(Soldier(), Soldier())).GetComponent<TroopTransport>();
+		tt.transform.position = new Vector3(10, 0.3f, -20);
+		tt.lockToRoadCombat();
+		List<DutyCommando> troops = new List<DutyCommando>(tt.soldiers);
+		Host.Run(5);
+
+		Assert.Empty(tt.soldiers);
+		foreach (DutyCommando dc in troops)
+		{
+			Assert.Same(truck.playerBase.tilemap, dc.tilemapData);
+			Assert.True(Vector3.Distance(dc.transform.position, new Vector3(0, 0, -6)) < 2);
+		}
+		Assert.True(tt.missionIsComplete);
+		Host.Run(3);
+		Assert.True(tt.transform.position.z < -25);
+		Host.Run(4);
+		Assert.True(tt == null);
+	}
+
+	[Fact]
+	public void TransportParkedAtALocationDropsItsTroopsOnPatrol()
+	{
+		Services();
+		Location loc = Inactive<Location>("Outpost");
+		loc.gameObject.AddComponent<MeshRenderer>();
+		loc.gameObject.AddComponent<MeshFilter>();
+		loc.parkingAreas = new[] { new PlayerParkingData() };
+		GameObject site = At("Site", loc.transform, 0, 0);
+		site.AddComponent<EnemyHQ>();
+		TilemapData ground = site.AddComponent<TilemapData>();
+		ground.mapWidth = ground.mapHeight = 20;
+		GameObject floor = At("Floor", site.transform, 0, 0);
+		floor.transform.localPosition = new Vector3(0, -0.5f, 0);
+		floor.layer = LayerMask.NameToLayer("Terrain");
+		floor.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+		ground.patrolPoints = new List<GameObject> { At("P0", site.transform, 5, 5), At("P1", site.transform, -5, 5) };
+		site.AddComponent<SS_LocationBase>();
+		loc.gameObject.SetActive(true);
+		RoadNode from = new GameObject("From").AddComponent<RoadNode>(), to = At("To", null, 0, 30).AddComponent<RoadNode>();
+		RoadNodeConnection road = from.roadLines[0] = new GameObject("Road").AddComponent<RoadNodeConnection>();
+		from.roadsOut[0] = to;
+		road.bspline = road.gameObject.AddComponent<BezierSpline>();
+		road.bspline.points = new[] { new Vector3(0, 0, -3), new Vector3(0, 0, -1), new Vector3(0, 0, 1), new Vector3(0, 0, 30) };
+		road.bspline.scales = new float[4];
+		TroopTransport tt = Object.Instantiate(Transport(Soldier(), Soldier())).GetComponent<TroopTransport>();
+		List<DutyCommando> troops = new List<DutyCommando>(tt.soldiers);
+		tt.getRDriveData(new ReinforcementDriveData(from, to, true, road, null, Vector3.zero, loc));
+		Host.Run(3);
+
+		Assert.Empty(tt.soldiers);
+		foreach (DutyCommando dc in troops)
+		{
+			Assert.Same(ground, dc.tilemapData);
+			Assert.Equal(2, ((Enemy_BasePatrol)dc).objPath.Count);
+		}
 	}
 }
