@@ -26,9 +26,11 @@ public class EnemyCar_AttackBoat : BaseSoldier {
     }
 
     void attack() {
+        DutyCommando dc = CommandoControl.getComando(Random.Range(0, 4));
+        if (dc == null) return;
         GameObject go = ((GameObject)Instantiate(paraBomb));
         
-        Vector3 t = CommandoControl.getComando(Random.Range(0, 4)).transform.position;
+        Vector3 t = dc.transform.position;
         t.y += 20;
         go.transform.position = WeaponTurret.transform.position;
         

@@ -27,11 +27,11 @@ public class VehicleWeapon : MonoBehaviour {
 	}
 	
 	void attack() {
-		GameObject go = Instantiate(paraBomb) as GameObject;
 		DutyCommando dc = CommandoControl.getComando(Random.Range(0, 4));
 		if (dc == null) {
 			return;
 		}
+		GameObject go = Instantiate(paraBomb) as GameObject;
 		Vector3 target = dc.transform.position;
 		target.y += 20;
 		go.transform.position = transform.position;

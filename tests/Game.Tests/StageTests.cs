@@ -78,18 +78,49 @@ public class StageTests
 		return t;
 	}
 
-	// an enemy soldier prefab
-	internal static GameObject Soldier(System.Type kind = null)
+	// an enemy soldier prefab, or a commando of the squad
+	internal static GameObject Soldier(bool enemy = true)
 	{
 		GameObject go = Host.Asset("Punk");
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<TilemapBoid>();
 		At("Gun", go.transform, 0, 0).AddComponent<BaseWeapon>();
 		go.AddComponent<BaseShooter>();
-		Enemy_BasePatrol p = (Enemy_BasePatrol)go.AddComponent(kind ?? typeof(Enemy_BasePatrol));
+		if (!enemy)
+			return go.AddComponent<DutyCommando>().gameObject;
+		Enemy_BasePatrol p = go.AddComponent<Enemy_BasePatrol>();
 		p.isEnemy = true;
 		p.objPath = new List<GameObject>();
 		return go;
+	}
+
+	// the squad: one commando standing at x, z in the given slots of CommandoControl
+	static DutyCommando Commando(float x, float z, params int[] slots)
+	{
+		DutyCommando dc = Object.Instantiate(Soldier(false)).GetComponent<DutyCommando>();
+		dc.transform.position = new Vector3(x, 0, z);
+		foreach (int i in slots) CommandoControl.instance.comandos[i] = dc;
+		return dc;
+	}
+
+	// a para-bomb prefab that blows up into an explosion prefab, and a muzzle flash prefab
+	static GameObject Bomb()
+	{
+		GameObject go = Host.Asset("ParaBomb");
+		ParaBomb pb = go.AddComponent<ParaBomb>();
+		pb.speed = 40;
+		pb.sprite = At("Chute", go.transform, 0, 0);
+		pb.bulletBall = At("Ball", go.transform, 0, 0);
+		pb.explosion = Host.Asset("Blast");
+		pb.explosion.AddComponent<Damageable>();
+		return go;
+	}
+
+	static int Count(string name)
+	{
+		int n = 0;
+		foreach (Transform t in Object.FindObjectsOfType<Transform>()) if (t.name == name) n++;
+		return n;
 	}
 
 	// a troop transport prefab carrying the soldiers in its cargo
@@ -479,5 +510,67 @@ public class StageTests
 			Assert.Same(ground, dc.tilemapData);
 			Assert.Equal(2, ((Enemy_BasePatrol)dc).objPath.Count);
 		}
+	}
+
+	[Fact]
+	public void MortarBoatLobsParaBombsOntoTheCommandosWhenTheTruckDrivesBy()
+	{
+		Services();
+		Ground();
+		MapPlayerVehicle truck = Truck();
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		MapPlayerVehicle.worldMode = true;
+		DutyCommando dc = Commando(3, 2, 0, 1, 2, 3);
+		GameObject go = new GameObject("MortarBoat");
+		go.SetActive(false);
+		EnemyCar_MortarBoat boat = Car<EnemyCar_MortarBoat>(go, 0, 90);
+		boat.vehicleWeapon = At("Mortar", go.transform, 0, 0).AddComponent<VehicleWeapon>();
+		boat.vehicleWeapon.paraBomb = Bomb();
+		boat.vehicleWeapon.gunMuzzle = Host.Asset("Muzzle");
+		go.SetActive(true);
+		Host.Run(3);
+
+		Assert.Equal(0, Count("ParaBomb(Clone)"));
+		go.transform.position = new Vector3(0, 0.3f, 60);
+		Host.Run(2.1f);
+		Assert.Equal(1, Count("ParaBomb(Clone)"));
+		Assert.Equal(1, Count("Muzzle(Clone)"));
+		Host.Run(3);
+		Transform blast = GameObject.Find("Blast(Clone)").transform;
+		Assert.Equal(3f, blast.position.x, 1);
+		Assert.Equal(2f, blast.position.z, 1);
+		Assert.Equal(LayerData.layerBulletsEnemy, blast.gameObject.layer);
+	}
+
+	[Fact]
+	public void BoatsFiringAtAnEmptyCommandoSlotHoldFireAndLeaveNoDudBombs()
+	{
+		Services();
+		Ground();
+		MapPlayerVehicle truck = Truck();
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		MapPlayerVehicle.worldMode = true;
+		Commando(3, 2, 0);
+		GameObject go = new GameObject("MortarBoat");
+		go.SetActive(false);
+		EnemyCar_MortarBoat boat = Car<EnemyCar_MortarBoat>(go, 0, 40);
+		boat.vehicleWeapon = At("Mortar", go.transform, 0, 0).AddComponent<VehicleWeapon>();
+		boat.vehicleWeapon.paraBomb = Bomb();
+		boat.vehicleWeapon.gunMuzzle = Host.Asset("Muzzle");
+		go.SetActive(true);
+		EnemyCar_AttackBoat attack = Inactive<EnemyCar_AttackBoat>("AttackBoat");
+		attack.transform.position = new Vector3(10, 0, 10);
+		attack.gameObject.AddComponent<CarBoidController>();
+		attack.isEnemy = true;
+		attack.paraBomb = boat.vehicleWeapon.paraBomb;
+		attack.gunMuzzle = boat.vehicleWeapon.gunMuzzle;
+		attack.WeaponTurret = At("Turret", attack.transform, 0, 0);
+		
+		attack.gameObject.SetActive(true);
+		Host.Run(20);
+
+		Assert.Equal(0, Count("ParaBomb(Clone)"));
+		Assert.True(Count("Blast(Clone)") > 0);
+		Assert.Equal(Count("Muzzle(Clone)"), Count("Blast(Clone)"));
 	}
 }
