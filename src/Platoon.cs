@@ -175,7 +175,7 @@ public class Platoon : StageScript {
 
         for (int i = 0; i < vehiclesAsBoids.Count; i++) {
             if(vehiclesAsBoids[i]==null || !vehiclesAsBoids[i].enabled) {
-                vehiclesAsBoids.RemoveAt(i);
+                vehiclesAsBoids.RemoveAt(i--);
                 continue;
             }
 

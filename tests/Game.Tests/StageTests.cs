@@ -573,4 +573,51 @@ public class StageTests
 		Assert.True(Count("Blast(Clone)") > 0);
 		Assert.Equal(Count("Muzzle(Clone)"), Count("Blast(Clone)"));
 	}
+
+	[Fact]
+	public void RoadCombatBringsTheChasingPatrolBackInSquadsAroundTheTruck()
+	{
+		Services();
+		MapPlayerVehicle truck = Truck();
+		MapPlayerVehicle.initializeMainVehicle(truck);
+		RoadPatrol patrol = Inactive<RoadPatrol>("Patrol");
+		patrol.members = new List<Vehicle>();
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject go = At("Car" + i, patrol.transform, 0, 0);
+			Vehicle v = Car<VehicleBehaviour>(go, 10 * i, -150).GetComponent<Vehicle>();
+			if (i == 0) patrol.leadMember = v; else patrol.members.Add(v);
+		}
+		patrol.gameObject.SetActive(true);
+		SS_WorldMode world = Inactive<SS_WorldMode>("WorldMode");
+		world.roadCombat = Inactive<SS_RoadCombat>("RoadCombat");
+		Platoon platoon = world.roadCombat.platoon = Inactive<Platoon>("Platoon");
+		Squad squad = Host.Asset("Squad").AddComponent<Squad>();
+		squad.units = new List<EnemyUnit>();
+		for (int i = 0; i < 3; i++) squad.units.Add(new EnemyUnit { coord = new Vector2(0, 5 * i - 5) });
+		platoon.squadsToSort = new List<GameObject> { squad.gameObject };
+		world.gameObject.SetActive(true);
+		world.init();
+		truck.addAttacker(patrol);
+		SS_WorldMode.enterRoadCombat();
+		Host.Run(8);
+
+		squad = Object.FindObjectOfType<Squad>();
+		foreach (EnemyUnit u in squad.units)
+		{
+			Assert.Same(truck.playerBase.transform, u.objRef.transform.parent);
+			Assert.True(Vector3.Distance(truck.transform.position, u.objRef.transform.position) < 45);
+		}
+		Object.Destroy(squad.units[0].objRef);
+		Host.Frame();
+		Transform boid = truck.playerBase.baseBoids[0].transform, car = squad.units[1].objRef.transform;
+		car.position = boid.position + Vector3.right;
+		Host.Frame();
+		Assert.True(Vector3.Distance(boid.position, car.position) > 5, car.position.ToString());
+
+		car.GetComponent<BaseDuty>().damageHardCoded(99);
+		squad.units[2].vehicle.damageHardCoded(99);
+		Host.Run(0.1f);
+		Assert.True(MapPlayerVehicle.worldMode);
+	}
 }
