@@ -14,6 +14,7 @@ public class StageTests
 		MapPlayerVehicle.currentVehicle = null;
 		MapPlayerVehicle.worldMode = false;
 		WorldTravelSystem.resetGameOverLock();
+		DifficultyReg.platoonScaleRatio = 1;
 	}
 
 	// the stage's services: camera, layers, squad control, and the hud and game data kept from the boot
@@ -619,5 +620,41 @@ public class StageTests
 		squad.units[2].vehicle.damageHardCoded(99);
 		Host.Run(0.1f);
 		Assert.True(MapPlayerVehicle.worldMode);
+	}
+
+	static float Until(System.Func<bool> met)
+	{
+		float t = 0;
+		for (; !met() && t < 30; t += Time.deltaTime) Host.Frame();
+		return t;
+	}
+
+	[Fact]
+	public void PlatoonCommandReleasesSquadsOnItsTimetableThenEndsItsStep()
+	{
+		Services();
+		Hud();
+		MapPlayerVehicle.initializeMainVehicle(Truck());
+		PlatoonCommand pc = Inactive<PlatoonCommand>("Platoons");
+		GameObject sq = Host.Asset("Squad");
+		sq.AddComponent<Squad>().units = new List<EnemyUnit>();
+		pc.platoons = new[] { new PlatoonControl { squads = new[] {
+			new SquadControl { showTime = 2, squad = sq },
+			new SquadControl { showTime = 3, squad = sq, frontalAttack = false } } } };
+		StageScript next = Inactive<StageScript>("Next");
+		Stage(pc.gameObject, next.gameObject);
+		DifficultyReg.platoonScaleRatio = 2;
+		MainGame.enemyAdded();
+
+		Assert.Equal(1f, Until(() => Object.FindObjectOfType<Squad>() != null), 1);
+		Assert.Equal(60f, Object.FindObjectOfType<Squad>().transform.position.z);
+		Host.Frame();
+		Assert.Equal(1.5f, Until(() => Object.FindObjectOfType<Squad>() != null), 1);
+		Assert.Equal(-60f, Object.FindObjectOfType<Squad>().transform.position.z);
+		Host.Run(1);
+		Assert.False(next.gameObject.activeSelf);
+		MainGame.enemyKilled();
+		Host.Run(0.1f);
+		Assert.True(next.gameObject.activeSelf);
 	}
 }
