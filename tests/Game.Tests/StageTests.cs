@@ -130,7 +130,8 @@ public class StageTests
 		GameObject go = Host.Asset("DropCar");
 		TroopTransport tt = Car<DropCarTurbo>(go);
 		tt.hullBouncer = At("Hull", go.transform, 0, 0).AddComponent<HullBouncer>();
-		tt.rigPoints = new[] { At("Seat0", go.transform, 0.5f, 0), At("Seat1", go.transform, -0.5f, 0) };
+		tt.rigPoints = new GameObject[4];
+		for (int i = 0; i < 4; i++) tt.rigPoints[i] = At("Seat", go.transform, i % 2 - 0.5f, i / 2 - 0.5f);
 		go.AddComponent<DropCarCargoFill>().cargo = cargo;
 		go.AddComponent<DropCarReg>().strenghtValue = 3;
 		return go;
@@ -656,5 +657,90 @@ public class StageTests
 		MainGame.enemyKilled();
 		Host.Run(0.1f);
 		Assert.True(next.gameObject.activeSelf);
+	}
+
+	static AssaultQuadrantScript Quadrant(float x, int rects)
+	{
+		AssaultQuadrantScript q = Inactive<AssaultQuadrantScript>("Quad");
+		q.transform.position = new Vector3(x, 0, 0);
+		for (int i = 0; i < rects; i++) At("Rect", q.transform, 0, 4 * i + 4);
+		q.gameObject.SetActive(true);
+		return q;
+	}
+
+	[Fact]
+	public void WaveControlDropsAttackCarsIntoFreeQuadrantPositionsUntilTheAreaIsClear()
+	{
+		Services();
+		new GameObject("StageManager").AddComponent<BaseStageManager>();
+		GameObject car = Host.Asset("AttackCar");
+		car.AddComponent<BoxCollider>();
+		car.AddComponent<FootSoldier>().isEnemy = true;
+		car.AddComponent<AssaultUnit>();
+		Resources.Add("_enemies/desert/attackcar_punkLight", car);
+		WaveControlSP wave = Inactive<WaveControlSP>("Wave");
+		wave.quadrants = new List<AssaultQuadrantScript> { Quadrant(30, 2), Quadrant(-30, 1) };
+		wave.quadPercentage = new[] { 50, 100 };
+		wave.waveStrength = 20;
+		wave.numPlatoons = 2;
+		wave.intervalUnit = 0.5f;
+		wave.intervalPlatoon = 1;
+		wave.gameObject.SetActive(true);
+		Host.Run(5);
+
+		FootSoldier[] units = Object.FindObjectsOfType<FootSoldier>();
+		Assert.Equal(3, units.Length);
+		Assert.Equal(3, MainGame.getAliveEnemies());
+		foreach (FootSoldier u in units)
+		{
+			Assert.Equal(30f, Mathf.Abs(u.transform.position.x));
+			float z = u.transform.position.z;
+			Assert.InRange(Mathf.Min(Mathf.Abs(z - 4), Mathf.Abs(z - 8)), 1.3f, 1.5f);
+		}
+		Assert.NotEqual(units[0].transform.position, units[1].transform.position);
+		foreach (FootSoldier u in units) u.damageHardCoded(99);
+		Host.Run(2);
+		units = Object.FindObjectsOfType<FootSoldier>();
+		Assert.Equal(4, units.Length);
+		Assert.Equal(1, MainGame.getAliveEnemies());
+		Assert.True(wave != null);
+		foreach (FootSoldier u in units) u.damageHardCoded(99);
+		Host.Run(1);
+		Assert.True(wave == null);
+	}
+
+	[Fact]
+	public void TrainWaveOnlyCountsDownAndAQuadrantOverrideSendsADropCarWithTroops()
+	{
+		Services();
+		new GameObject("StageManager").AddComponent<BaseStageManager>();
+		WaveControlSPTrain train = Inactive<WaveControlSPTrain>("Train");
+		train.quadrants = new List<AssaultQuadrantScript> { Quadrant(-30, 2) };
+		train.quadPercentage = new[] { 100 };
+		train.numPlatoons = 2;
+		train.waveStrength = 20;
+		train.gameObject.SetActive(true);
+		int objects = Object.FindObjectsOfType<Transform>().Length;
+		Host.Run(7.5f);
+		Assert.True(train != null);
+		Host.Run(1);
+		Assert.True(train == null);
+		Assert.Equal(objects - 1, Object.FindObjectsOfType<Transform>().Length);
+
+		GameObject drop = Transport();
+		drop.AddComponent<AssaultUnit>();
+		drop.GetComponent<TroopTransport>().soldier = Soldier();
+		Resources.Add("_enemies/desert/dropcar_towner", drop);
+		WaveControlSP wave = Inactive<WaveControlSP>("Wave");
+		wave.quadrants = new List<AssaultQuadrantScript> { Quadrant(30, 1) };
+		wave.quadPercentage = new[] { 100 };
+		wave.quadrantUnitOverride = new List<string> { "drop" };
+		wave.waveStrength = 10;
+		wave.gameObject.SetActive(true);
+		Host.Run(1);
+		TroopTransport tt = Object.FindObjectOfType<DropCarTurbo>();
+		Assert.InRange(tt.soldiers.Count, 1, 4);
+		Assert.Equal(tt.soldiers.Count, MainGame.getAliveEnemies());
+		Assert.Same(tt.transform, tt.soldiers[0].transform.parent);
 	}
 }
