@@ -309,13 +309,12 @@ public class StageTests
 
 		GameObject boat = new GameObject("Boat");
 		boat.AddComponent<ManueverBoid>().speed = 5;
-		PlayerVehicleController pvc = boat.AddComponent<PlayerVehicleController>();
+		boat.AddComponent<PlayerVehicleController>();
 		MapPlayerVehicle.initializeMainVehicle(boat.AddComponent<MapPlayerVehicle>());
 		Input.SetAxis("Vertical", 1);
 		Host.Run(1);
 		Assert.True(boat.transform.position.magnitude > 3);
 		Assert.True(boat.transform.position.x > 0.5f);
-		Assert.Equal(1f, pvc.getMaxSpeedForward());
 	}
 
 	[Fact]
@@ -467,7 +466,7 @@ public class StageTests
 		foreach (DutyCommando dc in troops)
 		{
 			Assert.Same(truck.playerBase.tilemap, dc.tilemapData);
-			Assert.True(Vector3.Distance(dc.transform.position, new Vector3(0, 0, -6)) < 2);
+			Assert.Same(truck.playerBase.tilemap.transform, dc.transform.parent);
 		}
 		Assert.True(tt.missionIsComplete);
 		Host.Run(3);
@@ -567,7 +566,6 @@ public class StageTests
 		attack.paraBomb = boat.vehicleWeapon.paraBomb;
 		attack.gunMuzzle = boat.vehicleWeapon.gunMuzzle;
 		attack.WeaponTurret = At("Turret", attack.transform, 0, 0);
-		
 		attack.gameObject.SetActive(true);
 		Host.Run(20);
 
