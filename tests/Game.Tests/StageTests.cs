@@ -589,6 +589,7 @@ public class StageTests
 			if (i == 0) patrol.leadMember = v; else patrol.members.Add(v);
 		}
 		patrol.gameObject.SetActive(true);
+		Host.Frame();
 		SS_WorldMode world = Inactive<SS_WorldMode>("WorldMode");
 		world.roadCombat = Inactive<SS_RoadCombat>("RoadCombat");
 		Platoon platoon = world.roadCombat.platoon = Inactive<Platoon>("Platoon");
