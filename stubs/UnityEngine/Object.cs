@@ -157,7 +157,10 @@ namespace UnityEngine
 					if (!c.destroyed && type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// As in Unity, the array's element type is the type asked for, so (T[])FindObjectsOfType(typeof(T)) casts.
+			Object[] result = typeof(Object).IsAssignableFrom(type) ? (Object[])Array.CreateInstance(type, found.Count) : new Object[found.Count];
+			found.CopyTo(result);
+			return result;
 		}
 	}
 
