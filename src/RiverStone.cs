@@ -25,6 +25,7 @@ public class RiverStone : BaseSoldier
 		healthBar.gameObject.SetActive( true);
 	}
 
+	public override void gotKilled () { base.gotKilled(); MainGame.registerEnemyDeath(this); }
 	public override	void	Update								() 			{
 		base.Update();
 		checkIfOnScreen();
