@@ -299,7 +299,7 @@ public class BaseTurret : BaseDuty {
 		}
 	}
 
-	private void gotKilled() {
+	public override void gotKilled() {
 		isAlive = false;
 		isAvailable = false;
 		if (mountedSoldier != null) {
@@ -339,7 +339,7 @@ public class BaseTurret : BaseDuty {
 		return false;
 	}
 
-	void Update() {
+	public override void Update() {
 		checkIfOnScreen();
 
 			if (mountedSoldier != null && mountedSoldier.isEnemy == false) {

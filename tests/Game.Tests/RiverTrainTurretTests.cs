@@ -27,6 +27,10 @@ public class RiverTrainTurretTests
 		GameObject bar = Host.Asset("NwHealthBar");
 		bar.AddComponent<HealthBarSprite>().healthBar = bar.AddComponent<Image>();
 		Resources.Add("HUD/player signs/NwHealthBar", bar);
+		Resources.Add("_misc/WatchArea", Host.Asset("WatchArea").AddComponent<SphereWatch>().gameObject);
+		Resources.Add("interface/warningHelpNeeded", Host.Asset("Warning"));
+		Resources.Add("_effects/Effect_Flesh Hit", Host.Asset("Hit"));
+		Resources.Add("bulletSparkOnHit", Host.Asset("Spark"));
 		return cam.AddComponent<MainGame>();
 	}
 
@@ -63,16 +67,102 @@ public class RiverTrainTurretTests
 		return e;
 	}
 
-	// A player bullet flying into the target's collider.
-	static void Shoot(Component target, float damage)
+	// A bullet flying into the target's collider: a player's, or an enemy's coming down the z axis.
+	static void Shoot(Component target, float damage, bool enemy = false)
 	{
 		GameObject b = At("Bullet", target.transform.position.x, target.transform.position.z);
-		b.layer = LayerData.layerBulletsPlayer;
+		b.transform.rotation = Quaternion.Euler(0, enemy ? 180 : 0, 0);
+		b.layer = enemy ? LayerData.layerBulletsEnemy : LayerData.layerBulletsPlayer;
 		b.AddComponent<BoxCollider>().isTrigger = true;
 		b.AddComponent<Rigidbody>().isKinematic = true;
-		Damageable d = b.AddComponent<Damageable>();
+		BaseBullet d = b.AddComponent<BaseBullet>();
+		d.bulletSpeed = 0;
 		d.critical = 0;
 		d.damage = damage;
+	}
+
+	static GameObject Child(GameObject parent, string name, float x, float y, float z)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		g.transform.localPosition = new Vector3(x, y, z);
+		return g;
+	}
+
+	// A deck the soldiers walk on: a tilemap sampled from its terrain-layer floor.
+	static TilemapData Deck(string name, float x, float z, int size)
+	{
+		GameObject g = At(name, x, z);
+		g.SetActive(false);
+		TilemapData t = g.AddComponent<TilemapData>();
+		t.mapWidth = t.mapHeight = size;
+		GameObject floor = Child(g, "Floor", 0, -0.5f, 0);
+		floor.layer = LayerData.layerTerrain;
+		floor.AddComponent<BoxCollider>().size = new Vector3(size, 1, size);
+		g.SetActive(true);
+		return t;
+	}
+
+	static T Weapon<T>(GameObject owner, string name, float range, float damage) where T : BaseWeapon
+	{
+		GameObject bullet = Host.Asset("Bullet");
+		BoxCollider box = bullet.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = Vector3.one * 0.2f;
+		bullet.AddComponent<Rigidbody>().isKinematic = true;
+		BaseBullet b = bullet.AddComponent<BaseBullet>();
+		b.bulletSpeed = 40;
+		b.critical = 0;
+		T w = Child(owner, name, 0, 1, 0).AddComponent<T>();
+		w.bullet = bullet;
+		w.range = range;
+		w.damage = damage;
+		w.precisionOffset = 0;
+		w.slowTurretSpeed = 720;
+		return w;
+	}
+
+	// A commando prefab: collider, boid, shooter with a rifle, sprite with its animator; planted on the deck.
+	static DutyCommando Commando(string name, TilemapData deck, float x, float z, bool enemy)
+	{
+		GameObject g = At(name, x, z);
+		g.SetActive(false);
+		g.AddComponent<BoxCollider>();
+		g.AddComponent<Rigidbody>().isKinematic = true;
+		g.AddComponent<TilemapBoid>();
+		GameObject sprite = Child(g, "Sprite", 0, 0, 0);
+		sprite.AddComponent<Animator>();
+		Weapon<BaseWeapon>(g, "Rifle", 8, 1);
+		g.AddComponent<BaseShooter>();
+		DutyCommando c = g.AddComponent<DutyCommando>();
+		c.spriteGameObject = sprite;
+		c.isEnemy = enemy;
+		c.maxEnergy = 10;
+		g.SetActive(true);
+		deck.plantSoldierOnBoid(c);
+		return c;
+	}
+
+	// A turret prefab: the turret gun, one gun module on its slot, the health bar and the smoke it puffs while dead.
+	static T Turret<T>(GameObject parent, float x, float z, float energy) where T : BaseTurret
+	{
+		GameObject g = Child(parent, "Turret", x, 0, z);
+		g.SetActive(false);
+		g.AddComponent<BoxCollider>();
+		T t = g.AddComponent<T>();
+		t.weapon = Weapon<TurretWeapon>(g, "Gun", 20, 1).gameObject;
+		t.GoWeapons = new System.Collections.Generic.List<GameObject> { Weapon<BaseWeapon>(g, "Module", 20, 40).gameObject };
+		t.guns1 = new[] { Child(g, "Slot", 0.5f, 1, 0) };
+		t.guns2 = new[] { Child(g, "Left", -0.5f, 1, 0), Child(g, "Right", 0.7f, 1, 0) };
+		t.mountPoint = Child(g, "Mount", 0, 0, -0.5f);
+		GameObject bar = Child(g, "Bar", 0, 2, 0);
+		t.healthBar = bar.AddComponent<HealthBarSprite>();
+		((HealthBarSprite)t.healthBar).healthBar = bar.AddComponent<Image>();
+		t.smokeObj = Host.Asset("Smoke");
+		t.isAlive = true;
+		t.maxEnergy = t.currentEnergy = energy;
+		g.SetActive(true);
+		return t;
 	}
 
 	// The river stage: the player base, the boat and the manager that sails it from the first section.
@@ -174,5 +264,142 @@ public class RiverTrainTurretTests
 		Host.Run(6);
 		Assert.True(wall == null);
 		Assert.True(river.boat.transform.position.z > halted + 2);
+	}
+
+	[Fact]
+	public void MountedTurretFiresItsModulesOverheatsDropsTheGunnerAndRecoversForHim()
+	{
+		Game();
+		TilemapData deck = Deck("Deck", 0, 0, 12);
+		TurretHMG turret = Turret<TurretHMG>(deck.gameObject, 0, -2, 5);
+		DutyCommando gunner = Commando("Gunner", deck, 0, -3, false);
+		EnemyCar car = Enemy<EnemyCar>("Car", 0, 6, 500);
+		Host.Frame();
+
+		gunner.mountOnGivenTurret(turret);
+		Host.Run(0.5f);
+		Assert.Same(gunner, turret.mountedSoldier);
+		Assert.False(turret.isAvailable);
+		Assert.InRange(car.currentEnergy, 0, 440);
+		Assert.Equal(turret.guns1[0].transform.position, turret.GoWeapons[0].transform.position);
+
+		Host.Run(1);
+		Assert.False(turret.isAlive);
+		Assert.Null(turret.mountedSoldier);
+		Assert.Null(gunner.targetTurret);
+		Assert.Equal(MainCon.defaultTimeToFixTurret, turret.getFixTimeLeft());
+		Host.Run(1);
+		Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Smoke(Clone)");
+
+		Host.Run(2);
+		Assert.True(turret.isAlive);
+		Assert.Same(gunner, turret.mountedSoldier);
+	}
+
+	[Fact]
+	public void ShieldedTurretTakesTheHitsMeantForItsGunnerUntilBrokenThenACommandoFixesIt()
+	{
+		Game();
+		TilemapData deck = Deck("Deck", 0, 0, 12);
+		TurretHMG turret = Turret<TurretHMG>(deck.gameObject, 0, -2, 20);
+		turret.heatsByUse = false;
+		turret.isDamageable = true;
+		turret.shield = Child(turret.gameObject, "Shield", 0, 1, 0);
+		turret.shieldAnimator = turret.shield.AddComponent<Animator>();
+		turret.setShielded();
+		DutyCommando gunner = Commando("Gunner", deck, 0, -3, false);
+		Host.Frame();
+		gunner.mountOnGivenTurret(turret);
+		Host.Frame();
+
+		Shoot(gunner, 30, true);
+		Host.Run(0.1f);
+		Assert.Equal(15, turret.currentEnergy, 0);
+		Assert.Equal(10, gunner.currentEnergy);
+		Shoot(gunner, 30, true);
+		Host.Run(0.1f);
+		Assert.False(turret.isAlive || turret.isAvailable);
+		Assert.Null(turret.mountedSoldier);
+		Assert.Equal(MainCon.defaultTimeToFixTurret, turret.getFixTimeLeft(), 0);
+
+		gunner.SendMessage("goToFixTurret", turret);
+		Host.Run(1);
+		Assert.True(turret.isFixing());
+		Host.Run(5);
+		Assert.True(turret.isAlive && turret.isAvailable);
+		Assert.Equal(turret.maxEnergy, turret.currentEnergy);
+	}
+
+	[Fact]
+	public void ForcefieldTurretRaisesItsFieldForTheGunnerDropsHimWhenItBreaksAndRecharges()
+	{
+		Game();
+		TilemapData deck = Deck("Deck", 0, 0, 12);
+		TurretForcefield turret = Turret<TurretForcefield>(deck.gameObject, 0, -2, 5);
+		GameObject field = Child(turret.gameObject, "Field", 0, 1, 2);
+		field.SetActive(false);
+		field.AddComponent<BoxCollider>().isTrigger = true;
+		ForceField shield = field.AddComponent<ForceField>();
+		shield.maxEnergy = 10;
+		GameObject bar = Child(field, "Bar", 0, 1, 0);
+		shield.healthBar = bar.AddComponent<HealthBarSprite>();
+		((HealthBarSprite)shield.healthBar).healthBar = bar.AddComponent<Image>();
+		turret.forceFieldObject = field;
+		DutyCommando gunner = Commando("Gunner", deck, 0, -3, false);
+		Host.Frame();
+		Assert.False(field.activeSelf);
+
+		gunner.mountOnGivenTurret(turret);
+		Host.Frame();
+		Assert.True(field.activeSelf);
+		Shoot(shield, 6, true);
+		Host.Run(0.1f);
+		Assert.Equal(4, shield.currentEnergy);
+		Assert.Same(gunner, turret.mountedSoldier);
+		Shoot(shield, 6, true);
+		Host.Run(0.1f);
+		Assert.False(field.activeSelf);
+		Assert.Null(turret.mountedSoldier);
+		Assert.True(turret.isAvailable);
+
+		Host.Run(2);
+		Assert.Equal(4, shield.currentEnergy, 0);
+	}
+
+	[Fact]
+	public void TurretModulesGoOnTheirSlotsAndUpgradesScaleTheGun()
+	{
+		Game();
+		TilemapData deck = Deck("Deck", 0, 0, 12);
+		TurretHMG turret = Turret<TurretHMG>(deck.gameObject, 0, -2, 10);
+		Host.Frame();
+		BaseWeapon gun = turret.weapon.GetComponent<BaseWeapon>();
+		GameObject rocket = Host.Asset("Rockets");
+		BaseWeapon launcher = rocket.AddComponent<BaseWeapon>();
+		launcher.range = 40;
+		launcher.bullet = gun.bullet;
+
+		Assert.True(turret.placeTempModule(rocket));
+		Assert.False(turret.placeTempModule(rocket));
+		Assert.Equal(30, gun.range);
+		Assert.Equal(turret.guns2[1].transform.position, turret.getModuleObj(1).transform.position);
+		Assert.Same(turret.weapon.transform, turret.getModuleObj(1).transform.parent);
+		turret.removeTempModule();
+		Host.Frame();
+		Assert.Equal(20, gun.range);
+		Assert.Single(turret.GoWeapons);
+		turret.addWeaponModule(rocket);
+		turret.removeModule(rocket);
+		Host.Frame();
+		Assert.Equal(1, turret.totalGuns);
+
+		GameObject markII = Host.Asset("MarkII");
+		turret.markIIBullet = markII;
+		turret.setRusted();
+		turret.setMarkII();
+		Assert.Equal(6, turret.maxEnergy);
+		Assert.Equal(1.25f * 0.8f, gun.damage, 3);
+		Assert.Equal(720 * 0.8f * 1.45f, gun.slowTurretSpeed, 1);
+		Assert.Same(markII, gun.bullet);
 	}
 }
