@@ -8,6 +8,7 @@ public class TrainBoss_car : BaseSoldier {
 		base.Start();
 	}
 	
+	public override void gotKilled () { base.gotKilled(); MainGame.registerEnemyDeath(this); }
 	// Update is called once per frame
 	public override void Update () {
 		base.Update();

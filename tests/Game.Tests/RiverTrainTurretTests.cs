@@ -13,6 +13,7 @@ public class RiverTrainTurretTests
 		RiverStageManager.instance = null;
 		PlayerBase.instance = null;
 		StageManag.instance = null;
+		GameHud.instance = null;
 		GameData.difficultyLevel = 1;
 	}
 
@@ -23,6 +24,7 @@ public class RiverTrainTurretTests
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().orthographicSize = 10;
 		cam.AddComponent<LayerData>();
+		cam.AddComponent<TilemapUtilities>();
 		new GameObject("GameData").AddComponent<GameData>().playerData = new PlayerData();
 		GameObject bar = Host.Asset("NwHealthBar");
 		bar.AddComponent<HealthBarSprite>().healthBar = bar.AddComponent<Image>();
@@ -70,7 +72,8 @@ public class RiverTrainTurretTests
 	// A bullet flying into the target's collider: a player's, or an enemy's coming down the z axis.
 	static void Shoot(Component target, float damage, bool enemy = false)
 	{
-		GameObject b = At("Bullet", target.transform.position.x, target.transform.position.z);
+		GameObject b = new GameObject("Bullet");
+		b.transform.position = target.transform.position;
 		b.transform.rotation = Quaternion.Euler(0, enemy ? 180 : 0, 0);
 		b.layer = enemy ? LayerData.layerBulletsEnemy : LayerData.layerBulletsPlayer;
 		b.AddComponent<BoxCollider>().isTrigger = true;
@@ -127,6 +130,14 @@ public class RiverTrainTurretTests
 	{
 		GameObject g = At(name, x, z);
 		g.SetActive(false);
+		DutyCommando c = Soldier<DutyCommando>(g, enemy);
+		g.SetActive(true);
+		deck.plantSoldierOnBoid(c);
+		return c;
+	}
+
+	static T Soldier<T>(GameObject g, bool enemy) where T : DutyCommando
+	{
 		g.AddComponent<BoxCollider>();
 		g.AddComponent<Rigidbody>().isKinematic = true;
 		g.AddComponent<TilemapBoid>();
@@ -134,12 +145,10 @@ public class RiverTrainTurretTests
 		sprite.AddComponent<Animator>();
 		Weapon<BaseWeapon>(g, "Rifle", 8, 1);
 		g.AddComponent<BaseShooter>();
-		DutyCommando c = g.AddComponent<DutyCommando>();
+		T c = g.AddComponent<T>();
 		c.spriteGameObject = sprite;
 		c.isEnemy = enemy;
 		c.maxEnergy = 10;
-		g.SetActive(true);
-		deck.plantSoldierOnBoid(c);
 		return c;
 	}
 
@@ -163,6 +172,40 @@ public class RiverTrainTurretTests
 		t.maxEnergy = t.currentEnergy = energy;
 		g.SetActive(true);
 		return t;
+	}
+
+	static RectTransform Rect(GameObject parent, string name)
+	{
+		return Child(parent, name, 0, 0, 0).AddComponent<RectTransform>();
+	}
+
+	static T UI<T>(GameObject parent, string name) where T : Component
+	{
+		return Rect(parent, name).gameObject.AddComponent<T>();
+	}
+
+	// The in-stage hud with its chat layer, and the chat balloon prefab MainGame puts on it.
+	static GameHud Hud()
+	{
+		GameObject g = new GameObject("GameHud");
+		g.SetActive(false);
+		GameHud hud = g.AddComponent<GameHud>();
+		hud.charHud = Rect(g, "CharHud");
+		hud.chatLayer = Rect(g, "Chat");
+		hud.objectiveRef = Child(g, "Objective", 0, 0, 0);
+		hud.itemFoundPopupRef = Child(g, "Popup", 0, 0, 0);
+		g.SetActive(true);
+		GameObject b = Host.Asset("chat_balloon");
+		b.AddComponent<RectTransform>();
+		b.AddComponent<Image>();
+		ChatBaloon c = b.AddComponent<ChatBaloon>();
+		c.bg = UI<Image>(b, "Bg");
+		c.faceSprite = UI<Image>(b, "Face");
+		c.chatText = UI<Text>(b, "Text");
+		c.secondChatText = UI<Text>(b, "Text2");
+		c.charName = UI<Text>(b, "Name");
+		Resources.Add("HUD/chat/chat_balloon", b);
+		return hud;
 	}
 
 	// The river stage: the player base, the boat and the manager that sails it from the first section.
@@ -401,5 +444,97 @@ public class RiverTrainTurretTests
 		Assert.Equal(1.25f * 0.8f, gun.damage, 3);
 		Assert.Equal(720 * 0.8f * 1.45f, gun.slowTurretSpeed, 1);
 		Assert.Same(markII, gun.bullet);
+	}
+
+	[Fact]
+	public void BossTrainLaysItsRailsSpeaksAndSendsItsCarsOneByOneUntilAllAreDestroyed()
+	{
+		Game();
+		GameHud hud = Hud();
+		GameObject stage = At("BossTrain", 0, 0);
+		stage.SetActive(false);
+		BossScript_Locomotive boss = stage.AddComponent<BossScript_Locomotive>();
+		boss.train = Child(stage, "Train", 0, 0, 0);
+		TrainBoss_car[] cars = new TrainBoss_car[3];
+		for (int i = 0; i < 3; i++)
+		{
+			cars[i] = Enemy<TrainBoss_car>("Car" + i, 0, 0, 5);
+			cars[i].transform.SetParent(boss.train.transform, false);
+			cars[i].transform.localPosition = new Vector3(-6 * i, 0, 0);
+			cars[i].gameObject.AddComponent<BossTrain_EnemyDrop>().quadrant = cars[i].gameObject.AddComponent<AssaultQuadrantScriptTrain>();
+		}
+		boss.car1 = cars[0].gameObject;
+		boss.car2 = cars[1].gameObject;
+		boss.car3 = cars[2].gameObject;
+		boss.railParent = Child(stage, "Rails", 0, 0, 0);
+		boss.railSample = At("Rail", 0, 0);
+
+		boss.init();
+		boss.train.transform.position = new Vector3(28, -3, 17);
+		Host.Run(3);
+		Assert.Equal(new Vector3(163, -2.46f, 19.36f), stage.transform.position);
+		Assert.Equal(180, boss.railParent.transform.childCount);
+		Assert.Equal(-2.3f * 179, boss.railParent.transform.GetChild(179).position.x, 2);
+		Text said = hud.chatLayer.GetComponentsInChildren<Text>().First(t => t.text.Length > 0);
+		Assert.StartsWith("I am gravely", said.text);
+		Assert.False(cars[0].GetComponent<BossTrain_EnemyDrop>().enabled);
+
+		Host.Run(5);
+		Assert.Equal(0, hud.chatLayer.childCount);
+		Assert.True(cars[0].GetComponent<BossTrain_EnemyDrop>().enabled);
+		Assert.False(cars[1].GetComponent<BossTrain_EnemyDrop>().enabled);
+		Assert.True(boss.train.transform.position.x > 40);
+
+		for (int i = 0; i < 3; i++)
+		{
+			Shoot(cars[i], 5);
+			Host.Run(6);
+			Assert.True(cars[i] == null);
+			if (i < 2)
+				Assert.True(cars[i + 1].GetComponent<BossTrain_EnemyDrop>().enabled);
+		}
+		Host.Frame();
+		Assert.True(boss == null);
+	}
+
+	[Fact]
+	public void TrainCarDropperSendsSoldiersToItsTurretAndGroundPositionsAndRefillsThem()
+	{
+		Game();
+		TilemapData deck = Deck("Deck", 0, 0, 14);
+		TurretHMG turret = Turret<TurretHMG>(deck.gameObject, 3, -3, 50);
+		GameObject car = At("Car", 0, 5);
+		car.SetActive(false);
+		BossTrain_EnemyDrop drop = car.AddComponent<BossTrain_EnemyDrop>();
+		drop.tilemapData = deck;
+		drop.enemyToDrop = Host.Asset("Trooper");
+		Enemy_BasePatrol trooper = Soldier<Enemy_BasePatrol>(drop.enemyToDrop, true);
+		trooper.objPath = new System.Collections.Generic.List<GameObject>();
+		trooper.troopMainState = 33;
+		drop.quadrant = car.AddComponent<AssaultQuadrantScriptTrain>();
+		GameObject door = Child(car, "Door", 0, 0, 0);
+		foreach (GameObject end in new[] { turret.gameObject, At("Spot", -3, 0) })
+		{
+			AssaultRectTrain rect = new AssaultRectTrain();
+			rect.positions.Add(new AssaultPosTrain { startGO = door, endGO = end, kind = end == turret.gameObject ? "turret" : "ground" });
+			drop.quadrant.rects.Add(rect);
+		}
+		car.SetActive(true);
+
+		Host.Run(6);
+		Enemy_BasePatrol[] troopers = Object.FindObjectsOfType<Enemy_BasePatrol>();
+		Assert.Equal(2, troopers.Length);
+		Assert.Equal(2, drop.quadrant.getNumBusy());
+		Enemy_BasePatrol gunner = troopers.Single(t => t.targetTurret != null);
+		Enemy_BasePatrol walker = troopers.Single(t => t.targetTurret == null);
+		Assert.Same(turret, gunner.targetTurret);
+		Assert.True(Vector3.Distance(new Vector3(-3, 0, 0), walker.path[0].vector3) < 1);
+		Assert.All(troopers, t => Assert.Same(deck, t.tilemapData));
+		Assert.All(troopers, t => Assert.True(Vector3.Distance(door.transform.position, t.transform.position) > 1));
+
+		Shoot(walker, 20);
+		Host.Run(2);
+		Assert.False(walker.isAlive);
+		Assert.Equal(3, Object.FindObjectsOfType<Enemy_BasePatrol>().Length);
 	}
 }
