@@ -15,6 +15,9 @@ public class RiverTrainTurretTests
 		StageManag.instance = null;
 		GameHud.instance = null;
 		GameData.difficultyLevel = 1;
+		GameData.gameFullyLoaded = false;
+		CommandoControl.instance = null;
+		EnemyHardware.instance = null;
 	}
 
 	// The stage scene's camera with MainGame, and the GameData kept from the boot.
@@ -536,5 +539,160 @@ public class RiverTrainTurretTests
 		Host.Run(2);
 		Assert.False(walker.isAlive);
 		Assert.Equal(3, Object.FindObjectsOfType<Enemy_BasePatrol>().Length);
+	}
+
+	[Fact]
+	public void QuadrantDropsAttackCarsAndTownersIntoFreePositionsThroughTheStageManager()
+	{
+		Game();
+		At("_PlayerBase", 0, 0);
+		new GameObject("Stage").AddComponent<DesertStageManager>();
+		GameObject attackCar = Host.Asset("AttackCar");
+		attackCar.AddComponent<AssaultUnit>();
+		Resources.Add("_enemies/desert/attackcar_punkLight", attackCar);
+		GameObject towner = Host.Asset("Towner");
+		towner.AddComponent<AssaultUnit>();
+		towner.AddComponent<CarMountedTowner>().tower = Child(towner, "Tower", 0, 2, 0);
+		Resources.Add("_enemies/desert/dropcar_towner", towner);
+		GameObject quad = At("Quadrant", 0, 20);
+		quad.SetActive(false);
+		Child(quad, "Left", -5, 0, 0);
+		Child(quad, "Right", 5, 0, 0);
+		AssaultQuadrantScript quadrant = quad.AddComponent<AssaultQuadrantScript>();
+		quadrant.spawnPoint = Child(quad, "Spawn", 0, 0, 30);
+		quad.SetActive(true);
+
+		Assert.Equal(10, quadrant.madeDrop("attack"));
+		Assert.Equal(10, quadrant.madeDrop("towner"));
+		Assert.Equal(0, quadrant.madeDrop("attack"));
+		Assert.Equal(2, MainGame.aliveEnemies);
+		Host.Run(6);
+
+		Vector3[] spots = { new Vector3(-5, 0, 20), new Vector3(5, 0, 20) };
+		GameObject car = GameObject.Find("AttackCar(Clone)");
+		GameObject tower = GameObject.Find("Tower");
+		Assert.Contains(spots, p => Vector3.Distance(p, car.transform.position) < 1.6f);
+		Assert.Null(tower.transform.parent);
+		Assert.Contains(spots, p => Vector3.Distance(p, tower.transform.position - Vector3.up * 2) < 0.01f);
+		Assert.Equal(2, quadrant.getNumBusy());
+	}
+
+	[Fact]
+	public void StageManagerAnswersTheNearestBaseDropAndEscapePoints()
+	{
+		At("_PlayerBase", 0, 0);
+		DesertStageManager stage = new GameObject("Stage").AddComponent<DesertStageManager>();
+		stage.targetBase = new[] { -8f, 3f, 9f }.Select(x => At("Boid", x, 0).AddComponent<BoidBase>()).ToList();
+		stage.dropPoints = new[] { At("Drop", 0, 10), At("Drop", 0, -4) };
+		stage.parachuteDepoyPositions = new[] { At("Para", 20, 20) };
+
+		Assert.Same(stage.targetBase[1], stage.getNearestBossBoid(new Vector3(5, 0, 3)));
+		Assert.Equal(new Vector3(9, 0, 0), stage.getNearestBossPoint(new Vector3(7, 0, -3)));
+		Assert.Same(stage.targetBase[0].gameObject, stage.getNearestBaseGOPoint(new Vector3(-20, 0, 0)));
+		Assert.Same(stage.dropPoints[1], stage.getNearestDropPoint(new Vector3(3, 0, 0)));
+		Assert.Equal(new Vector3(0, 0, 50), stage.getNearestEscapeRoute(new Vector3(0, 0, 12)));
+		Vector3 para = stage.getParachuteDeployPosition();
+		Assert.True(Mathf.Abs(para.x - 20) <= 1.5f && Mathf.Abs(para.z - 20) <= 1.5f);
+	}
+
+	[Fact]
+	public void RandomSwimmersDiveFromTheWaterToTheNearestSideAndClimbAboard()
+	{
+		Game();
+		GameData.difficultyLevel = 3;
+		TilemapData deck = Deck("_PlayerBase", 0, 0, 10);
+		PlayerBase boat = deck.gameObject.AddComponent<PlayerBase>();
+		boat.tilemap = deck;
+		boat.vehicleObject = deck.gameObject;
+		AboardSection side = Child(deck.gameObject, "Side", 0, 0, -4).AddComponent<AboardSection>();
+		side.path = new[] { Child(side.gameObject, "Water", 0, 0, -2), Child(side.gameObject, "Rail", 0, 0, 1) };
+		boat.aboardSections = new[] { side };
+		boat.initAsMain(null);
+		GameObject knife = Host.Asset("Knife");
+		knife.AddComponent<MeleeWeapon>();
+		new GameObject("Hardware").AddComponent<EnemyHardware>().soldierMeleeWeapon = knife;
+		GameObject cursor = new GameObject("MouseCursor");
+		cursor.AddComponent<RectTransform>();
+		cursor.AddComponent<MouseCursorSprite>();
+		CommandoControl squad = new GameObject("Squad").AddComponent<CommandoControl>();
+		DutyCommando hero = Commando("Hero", deck, 0, 1, false);
+		squad.comandos[0] = hero;
+		SwimmerManager swimmers = Child(deck.gameObject, "Swimmers", 0, 0, -4).AddComponent<SwimmerManager>();
+		swimmers.swimmerSpawnPoint = At("Spawn", 0, -14);
+		swimmers.swimmerPrefab = Host.Asset("Swimmer");
+		Soldier<Enemy_RiverSwimmer>(swimmers.swimmerPrefab, true).gameObject.AddComponent<ArcMovement>();
+		deck.gameObject.AddComponent<SwimmerGroup>().sm = new[] { swimmers };
+		At("Trigger", 0, -20).AddComponent<RS_RandomSwimmersTrigger>().numSwimmers = 2;
+
+		Host.Run(3.5f);
+		Enemy_RiverSwimmer[] divers = Object.FindObjectsOfType<Enemy_RiverSwimmer>();
+		Assert.Equal(4, divers.Length);
+		Assert.All(divers.Take(2), d => Assert.True(d.meleeState == 3 && d.GetComponent<BoxCollider>().enabled && d.tilemapData == deck));
+		Assert.All(divers.Skip(2), d => Assert.True(d.meleeState == 9 && !d.GetComponent<BoxCollider>().enabled && d.transform.position.y == -2));
+		Assert.All(divers, d => Assert.NotNull(d.meleeWeapon));
+	}
+
+	[Fact]
+	public void RiverTestChatShowsItsBalloonOnceWhenTheBoatComesNear()
+	{
+		Game();
+		GameHud hud = Hud();
+		GameObject boat = At("_MainBoat", 0, 0);
+		At("TestChat", 0, 70).AddComponent<RiverSectionTestchat>();
+
+		Host.Run(0.5f);
+		Assert.Equal(0, hud.chatLayer.childCount);
+		boat.transform.position = new Vector3(0, 0, 20);
+		Host.Run(0.5f);
+		boat.transform.position = new Vector3(0, 0, 60);
+		Host.Run(0.5f);
+
+		ChatBaloon chat = hud.chatLayer.GetComponentInChildren<ChatBaloon>();
+		Assert.Equal(1, hud.chatLayer.childCount);
+		Assert.Equal("test guy", chat.charName.text);
+		Assert.Contains(chat.GetComponentsInChildren<Text>(), t => t.text.StartsWith("moda fucka test"));
+	}
+
+	[Fact]
+	public void EnemyCarTakesOnlyPlayerBulletsUntilItDies()
+	{
+		Game();
+		EnemyCar car = Enemy<EnemyCar>("Car", 0, 0, 6);
+		Host.Frame();
+
+		Shoot(car, 4);
+		Host.Run(0.1f);
+		Assert.Equal(2, car.currentEnergy);
+		Shoot(car, 4, true);
+		Host.Run(0.1f);
+		Assert.Equal(2, car.currentEnergy);
+		Shoot(car, 4);
+		Host.Run(0.1f);
+		Assert.False(car.isAlive);
+		Assert.Equal(1, GameData.instance.playerData.enemyCasualties);
+	}
+
+	[Fact]
+	public void BombCarrierLockStaysInvulnerableUntilTheCarrierOpensItForKilling()
+	{
+		Game();
+		DeBossTrainCar_Bombcarrier carrier = At("Carrier", 0, 0).AddComponent<DeBossTrainCar_Bombcarrier>();
+		DeBossTrainCar_BombLock bombLock = Enemy<DeBossTrainCar_BombLock>("Lock", 0, 0, 4);
+		bombLock.gameObject.AddComponent<Animator>();
+		carrier.lockToDestroy = bombLock;
+		Host.Frame();
+
+		Shoot(bombLock, 50);
+		Host.Run(0.1f);
+		Assert.Equal(9999, bombLock.currentEnergy);
+		Assert.True(carrier.lockWasNotTargeted());
+		bombLock.flagAsTarget();
+		Assert.False(carrier.lockWasNotTargeted());
+		carrier.enableLockForKilling();
+		Assert.True(bombLock.GetComponent<Animator>().GetBool("fadingWhite"));
+		Assert.Equal(4, bombLock.currentEnergy);
+		Shoot(bombLock, 4);
+		Host.Run(0.1f);
+		Assert.False(bombLock.isAlive);
 	}
 }
