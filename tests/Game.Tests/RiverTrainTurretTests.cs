@@ -18,6 +18,8 @@ public class RiverTrainTurretTests
 		GameData.gameFullyLoaded = false;
 		CommandoControl.instance = null;
 		EnemyHardware.instance = null;
+		CombatHud.instance = null;
+		StageSection.instance = null;
 	}
 
 	// The stage scene's camera with MainGame, and the GameData kept from the boot.
@@ -694,5 +696,58 @@ public class RiverTrainTurretTests
 		Shoot(bombLock, 4);
 		Host.Run(0.1f);
 		Assert.False(bombLock.isAlive);
+	}
+
+	static StageSection GroundSection(string name, float x, float spawnX)
+	{
+		GameObject g = At(name, x, 0);
+		TilemapData deck = Deck(name + "Deck", x, 0, 10);
+		deck.transform.SetParent(g.transform, true);
+		g.SetActive(false);
+		StageSection s = g.AddComponent<StageSection>();
+		s.spawnPoint = At("Spawn", spawnX, 3);
+		s.spawnPoint.transform.SetParent(g.transform, true);
+		s.cameraCenterPoint = Child(g, "View", 0, 0, 0);
+		return s;
+	}
+
+	[Fact]
+	public void TravelPointTakesTheSquadIntoTheNextSectionAndLocksTheCameraOnIt()
+	{
+		MainGame game = Game();
+		StageSection first = GroundSection("First", 0, 0);
+		StageSection next = GroundSection("Next", 40, 3);
+		GameObject exit = Child(first.gameObject, "Exit", 3, 0, 3);
+		exit.AddComponent<BoxCollider>().isTrigger = true;
+		exit.AddComponent<SectionTravelPoint>();
+		first.gameObject.SetActive(true);
+		GameObject stage = new GameObject("GroundStage");
+		stage.SetActive(false);
+		stage.AddComponent<GroundStageManager>().sections = new[] { first, next };
+		stage.SetActive(true);
+		PlayerBase playerBase = At("_PlayerBase", 0, 0).AddComponent<PlayerBase>();
+		playerBase.tilemap = first.tilemap;
+		playerBase.initAsMain(null);
+		GameObject cursor = new GameObject("MouseCursor");
+		cursor.AddComponent<RectTransform>();
+		cursor.AddComponent<MouseCursorSprite>();
+		CommandoControl squad = new GameObject("Squad").AddComponent<CommandoControl>();
+		DutyCommando hero = Commando("Hero", first.tilemap, 3, 3, false);
+		squad.comandos[0] = hero;
+		CombatHud hud = new GameObject("CombatHud").AddComponent<CombatHud>();
+		hud.charPanels[3] = Child(hud.gameObject, "Panel", 0, 0, 0).AddComponent<CharPanelScript>();
+		hud.registerNewSoldier(3);
+
+		Host.Run(3);
+
+		Assert.False(first.gameObject.activeSelf);
+		Assert.True(next.gameObject.activeSelf);
+		Assert.Same(next, StageSection.instance);
+		Assert.Same(next.tilemap, hero.tilemapData);
+		Assert.Same(next.tilemap.transform, hero.transform.parent);
+		Assert.Same(next.tilemap, playerBase.getMainTilemap());
+		Assert.False(exit.GetComponent<SectionTravelPoint>().triggered);
+		Vector3 view = next.cameraCenterPoint.transform.position - game.cam.transform.forward * game.camDistance;
+		Assert.True(Vector3.Distance(view, game.cam.transform.position) < 0.5f);
 	}
 }
