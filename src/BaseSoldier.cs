@@ -317,10 +317,6 @@ public class BaseSoldier : BaseChar
 		
 		this.deadCount = MainCon.enemyDeadTime;
 		this.callDeathAnimation(this.lastBullet);
-		if (this.lastBullet != null)
-		{
-			this.lastBullet.registerLastKill(this.killValue);
-		}
 		base.gotKilled();
 	}
 

@@ -138,6 +138,7 @@ public class DutyCommando : BaseSoldier {
         isSelected = true;
         selectionSpriteAnimator.SetTrigger("select");
         if (selectedWepRange != null) {
+            selectedWepRange.SetActive(true);
             selectedWepRange.transform.localScale = new Vector3(currentRange * 1.5f, 1, currentRange * 1.5f);
         }
     }

@@ -1,0 +1,239 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// A small stage as the scene holds it: a 16x16 tile grid on flat terrain, the camera looking down on it, the squad
+// control with its cursor and hud, a commando with a rifle and an enemy soldier.
+class Fight
+{
+	public TilemapData map;
+	public CommandoControl control;
+	public Camera cam;
+	public DutyCommando commando, enemy;
+	public int kills;
+
+	public Fight(bool withEnemy = true)
+	{
+		GameData.gameFullyLoaded = true;
+		new GameObject("LayerData").AddComponent<LayerData>();
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		new GameObject("ZLInput").AddComponent<ZLInput>();
+		new GameObject("TilemapUtilities").AddComponent<TilemapUtilities>();
+		GameObject gd = Inactive("GameData");
+		gd.AddComponent<GameData>().playerData = new PlayerData();
+		gd.SetActive(true);
+		GameObject camGo = new GameObject("Camera");
+		camGo.tag = "MainCamera";
+		camGo.transform.position = new Vector3(0, 40, 0);
+		camGo.transform.rotation = Quaternion.Euler(90, 0, 0);
+		cam = camGo.AddComponent<Camera>();
+
+		Prefab("HUD/player signs/NwHealthBar", g => g.AddComponent<HealthBarSprite>().healthBar = Child(g, "bar").AddComponent<Image>());
+		Prefab("_misc/WatchArea", g => g.AddComponent<SphereWatch>());
+		foreach (string p in new[] { "interface/warningHelpNeeded", "_effects/Effect_HealUp", "_effects/Effect_Flesh Hit", "bulletSparkOnHit", "_effects/Effect_UseHability", "_effects/Effect_cooldown" })
+			Prefab(p, g => { });
+		Prefab("commandArrow", g => (g.AddComponent<CommandArrow>().GOSprite = Child(g, "sprite")).AddComponent<SpriteRenderer>());
+
+		GameObject paths = Inactive("PathDisplay");
+		paths.AddComponent<PathDisplaySystem>().pathDestinyObj = new List<GameObject> { Child(paths, "dest") };
+		paths.SetActive(true);
+		GameObject cursor = new GameObject("MouseCursor");
+		cursor.AddComponent<RectTransform>();
+		MouseCursorSprite mcs = cursor.AddComponent<MouseCursorSprite>();
+		mcs.arrow = Child(cursor, "arrow").AddComponent<Image>();
+		mcs.text = Child(cursor, "text").AddComponent<Text>();
+		GameObject hud = Inactive("CombatHud");
+		CombatHud ch = hud.AddComponent<CombatHud>();
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject panel = Child(hud, "panel" + i);
+			ch.charPanels[i] = panel.AddComponent<CharPanelScript>();
+			ch.charPanels[i].charPanel = panel.AddComponent<Image>();
+			ch.charPanels[i].whiteBg = Child(panel, "white");
+		}
+		hud.SetActive(true);
+
+		GameObject ground = Inactive("Ground");
+		map = ground.AddComponent<TilemapData>();
+		map.mapWidth = map.mapHeight = 16;
+		GameObject floor = Child(ground, "floor");
+		floor.layer = LayerMask.NameToLayer("Terrain");
+		BoxCollider fb = floor.AddComponent<BoxCollider>();
+		fb.size = new Vector3(16, 1, 16);
+		fb.center = new Vector3(0, -0.5f, 0);
+		ground.SetActive(true);
+
+		control = new GameObject("CommandoControl").AddComponent<CommandoControl>();
+		commando = Soldier("Commando", new Vector3(-5, 0, -5), false);
+		control.comandos[0] = commando;
+		if (withEnemy)
+			enemy = Soldier("Enemy", new Vector3(3, 0, -5), true);
+		Host.Frame();
+		CommandoControl.setPlayerControl(true, false);
+	}
+
+	public DutyCommando Soldier(string name, Vector3 pos, bool isEnemy)
+	{
+		GameObject go = Inactive(name);
+		go.transform.position = pos;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = new Vector3(1, 2, 1);
+		box.center = Vector3.up;
+		box.isTrigger = true;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<AudioSource>();
+		go.AddComponent<TilemapBoid>().speed = 4;
+		GameObject sprite = Child(go, "sprite");
+		sprite.AddComponent<Animator>();
+		sprite.AddComponent<SpriteRenderer>();
+		if (!isEnemy)
+		{
+			CommandoSoundBox sb = go.AddComponent<CommandoSoundBox>();
+			AudioClip[] clip = { new AudioClip() };
+			sb.yes = sb.go = sb.attack = sb.charge = sb.medic = clip;
+			BaseWeapon rifle = Child(go, "rifle").AddComponent<BaseWeapon>();
+			rifle.transform.localPosition = Vector3.up;
+			rifle.damage = 3;
+			rifle.damageAT = 1;
+			rifle.precisionOffset = 0;
+			rifle.bullet = Host.Asset("bullet");
+			BaseBullet b = rifle.bullet.AddComponent<BaseBullet>();
+			b.bulletSpeed = 30;
+			b.critical = 0;
+			rifle.bullet.AddComponent<BoxCollider>().isTrigger = true;
+			rifle.bullet.AddComponent<Rigidbody>().isKinematic = true;
+			go.AddComponent<BaseShooter>();
+			go.AddComponent<PerksSystem>();
+			Child(go, "perk").AddComponent<KillBonus>();
+		}
+		DutyCommando d = go.AddComponent<DutyCommando>();
+		d.spriteType = BaseSoldier.SpriteType.UnitySprite;
+		d.spriteGameObject = sprite;
+		d.isEnemy = isEnemy;
+		d.maxEnergy = 10;
+		d.soldierType = isEnemy ? DutyCommando.SoldierType.Patrol : DutyCommando.SoldierType.Commando;
+		if (!isEnemy)
+		{
+			d.selectionSprite = Child(go, "selection");
+			d.selectionSprite.AddComponent<Animator>();
+			d.selectedWepRange = Child(go, "range");
+		}
+		go.SetActive(true);
+		map.plantSoldierOnBoid(d);
+		return d;
+	}
+
+	// Presses the mouse on a world point for one frame, then releases it.
+	public void Click(Vector3 world)
+	{
+		Input.mousePosition = cam.WorldToScreenPoint(world);
+		Input.SetMouseButton(0, true);
+		Host.Frame();
+		Input.SetMouseButton(0, false);
+		Host.Frame();
+	}
+
+	public static void Press(string button)
+	{
+		Input.SetButton(button, true);
+		Host.Frame();
+		Input.SetButton(button, false);
+		Host.Frame();
+	}
+
+	public static GameObject Inactive(string name)
+	{
+		GameObject g = new GameObject(name);
+		g.SetActive(false);
+		return g;
+	}
+
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		g.transform.SetParent(parent.transform, false);
+		return g;
+	}
+
+	public static GameObject Prefab(string path, System.Action<GameObject> build)
+	{
+		GameObject g = Host.Asset(path);
+		build(g);
+		Resources.Add(path, g);
+		return g;
+	}
+}
+
+public class CommandoTests
+{
+	public CommandoTests()
+	{
+		Host.Reset();
+	}
+
+	[Fact]
+	public void MoveOrderWalksTheSelectedCommandoToTheClickedTile()
+	{
+		Fight f = new Fight(false);
+		f.Click(f.commando.transform.position + Vector3.up);
+		Assert.True(f.commando.isSelected);
+
+		f.Click(new Vector3(4, 0, 3));
+		Assert.Equal(BaseChar.MAIN_WALKING, f.commando.mainState);
+		Host.Run(5);
+
+		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 3), f.commando.transform.position) < 0.6f, f.commando.transform.position.ToString());
+	}
+
+	[Fact]
+	public void CommandoFiresAtAnEnemyInRangeUntilItDiesAndIsCreditedOnce()
+	{
+		Fight f = new Fight();
+		f.commando.clearEdc();
+
+		for (int i = 0; i < 120 && f.enemy.currentEnergy == 10; i++)
+			Host.Frame();
+		Assert.Equal(7f, f.enemy.currentEnergy, 2);
+		Host.Run(3);
+
+		Assert.False(f.enemy.isAlive);
+		Assert.Equal(1, GameData.instance.playerData.enemyCasualties);
+		Assert.InRange(f.commando.edc, 2, 3);
+		Host.Run(5);
+		Assert.True(f.enemy == null);
+	}
+
+	[Fact]
+	public void SelectionByHotkeyBoxAndPortraitMarksTheChosenCommandos()
+	{
+		Fight f = new Fight(false);
+		DutyCommando second = f.Soldier("Second", new Vector3(-3, 0, -5), false);
+		f.control.comandos[1] = second;
+		second.soldierIndex = 1;
+		Host.Frame();
+
+		Fight.Press("SelectMember2");
+		Assert.True(second.isSelected && !f.commando.isSelected);
+		Assert.True(CombatHud.instance.charPanels[1].selected);
+		Fight.Press("SelectMember1");
+		Assert.False(second.selectedWepRange.activeSelf);
+		Fight.Press("SelectMember2");
+		Assert.True(second.selectedWepRange.activeSelf);
+
+		Input.mousePosition = f.cam.WorldToScreenPoint(new Vector3(-7, 0, -7));
+		Input.SetMouseButton(0, true);
+		Host.Frame();
+		Input.mousePosition = f.cam.WorldToScreenPoint(new Vector3(-1, 0, -3));
+		Host.Frame();
+		Input.SetMouseButton(0, false);
+		Host.Frame();
+		Assert.True(f.commando.isSelected && second.isSelected && f.control.onMultiSelection);
+
+		CombatHud.instance.charPanels[0].clickedOnCommando();
+		Assert.True(f.commando.isSelected && !second.isSelected && !f.control.onMultiSelection);
+		Assert.True(f.commando.selectionSprite.GetComponent<Animator>().GetBool("select"));
+	}
+}
