@@ -14,13 +14,14 @@ class Fight
 	public DutyCommando commando, enemy;
 	public int kills;
 
-	public Fight(bool withEnemy = true)
+	public Fight(bool withEnemy = true, bool wall = false)
 	{
 		GameData.gameFullyLoaded = true;
 		new GameObject("LayerData").AddComponent<LayerData>();
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		new GameObject("ZLInput").AddComponent<ZLInput>();
 		new GameObject("TilemapUtilities").AddComponent<TilemapUtilities>();
+		new GameObject("SoundPlayer").AddComponent<SoundPlayer>();
 		GameObject gd = Inactive("GameData");
 		gd.AddComponent<GameData>().playerData = new PlayerData();
 		gd.SetActive(true);
@@ -63,6 +64,14 @@ class Fight
 		BoxCollider fb = floor.AddComponent<BoxCollider>();
 		fb.size = new Vector3(16, 1, 16);
 		fb.center = new Vector3(0, -0.5f, 0);
+		if (wall)
+		{
+			GameObject w = Child(ground, "wall");
+			w.layer = floor.layer;
+			BoxCollider wb = w.AddComponent<BoxCollider>();
+			wb.size = new Vector3(2, 3, 8);
+			wb.center = new Vector3(0, 1.5f, -4);
+		}
 		ground.SetActive(true);
 
 		control = new GameObject("CommandoControl").AddComponent<CommandoControl>();
@@ -84,7 +93,9 @@ class Fight
 		box.isTrigger = true;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<AudioSource>();
-		go.AddComponent<TilemapBoid>().speed = 4;
+		TilemapBoid boid = go.AddComponent<TilemapBoid>();
+		boid.speed = 4;
+		boid.separationRadius = 0.5f;
 		GameObject sprite = Child(go, "sprite");
 		sprite.AddComponent<Animator>();
 		sprite.AddComponent<SpriteRenderer>();
@@ -235,5 +246,46 @@ public class CommandoTests
 		CombatHud.instance.charPanels[0].clickedOnCommando();
 		Assert.True(f.commando.isSelected && !second.isSelected && !f.control.onMultiSelection);
 		Assert.True(f.commando.selectionSprite.GetComponent<Animator>().GetBool("select"));
+	}
+
+	[Fact]
+	public void AttackOrderOnAnEnemyBehindAWallHuntsItAndShoots()
+	{
+		Fight f = new Fight(true, true);
+		Fight.Press("SelectMember1");
+		f.Click(f.enemy.transform.position + Vector3.up);
+
+		Assert.Equal(BaseChar.MAIN_WALKING, f.commando.mainState);
+		Assert.Same(f.enemy, f.commando.currentHuntTarget);
+		Host.Run(3);
+
+		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
+		Assert.True(f.commando.transform.position.z > -1);
+		Assert.True(f.enemy.currentEnergy < 8);
+	}
+
+	[Fact]
+	public void AttackOrderInSightLocksOnAndAHuntEndsQuietlyWhenItsTargetIsGone()
+	{
+		Fight f = new Fight(true, true);
+		DutyCommando near = f.Soldier("Near", new Vector3(-5, 0, 2), true);
+		Host.Frame();
+		Fight.Press("SelectMember1");
+		f.Click(near.transform.position + Vector3.up);
+		Assert.Same(near, f.commando.baseShooter.currentTarget);
+		Assert.True(near.flaggedAsTarget);
+		Assert.NotNull(near.GetComponentInChildren<CommandArrow>());
+
+		f.Click(f.enemy.transform.position + Vector3.up);
+		Assert.Equal(BaseChar.MAIN_WALKING, f.commando.mainState);
+		System.IO.StringWriter log = new System.IO.StringWriter();
+		System.IO.TextWriter console = System.Console.Out;
+		System.Console.SetOut(log);
+		Object.Destroy(f.enemy.gameObject);
+		Host.Run(0.5f);
+		System.Console.SetOut(console);
+
+		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
+		Assert.DoesNotContain("Exception", log.ToString());
 	}
 }
