@@ -288,4 +288,53 @@ public class CommandoTests
 		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
 		Assert.DoesNotContain("Exception", log.ToString());
 	}
+
+	[Fact]
+	public void ClickOnAFallenMateSendsTheSelectedCommandoToReviveIt()
+	{
+		Fight f = new Fight(false);
+		DutyCommando fallen = f.Soldier("Fallen", new Vector3(3, 0, 2), false);
+		f.control.comandos[1] = fallen;
+		Host.Frame();
+		fallen.damageHardCoded(20);
+		Fight.Press("SelectMember1");
+		f.Click(fallen.transform.position + Vector3.up);
+
+		Assert.Equal(BaseChar.MAIN_WALKING, f.commando.mainState);
+		Host.Run(4);
+		Assert.False(fallen.isAlive);
+		Host.Run(3);
+
+		Assert.True(fallen.isAlive);
+		Assert.Equal(5f, fallen.currentEnergy, 1);
+		Assert.True(Vector3.Distance(f.commando.transform.position, fallen.transform.position) < 2.8f);
+	}
+
+	[Fact]
+	public void RescueIsDroppedOnANewOrderAndTheFieldDoctorHealsOnlyANearMate()
+	{
+		Fight f = new Fight(false);
+		DutyCommando mate = f.Soldier("Mate", new Vector3(-3, 0, -5), false);
+		DutyCommando fallen = f.Soldier("Fallen", new Vector3(5, 0, 5), false);
+		f.control.comandos[1] = mate;
+		f.control.comandos[2] = fallen;
+		Host.Frame();
+		fallen.damageHardCoded(20);
+		mate.currentEnergy = 2;
+
+		f.commando.goToSkillFieldDoctor(mate);
+		Host.Run(1);
+		Assert.InRange(mate.currentEnergy, 2.5f, 3.5f);
+		mate.goToPath(TilemapUtilities.getPath(mate.gameObject, new Vector3(5, 0, -5)));
+		Host.Run(3);
+		float healed = mate.currentEnergy;
+		Host.Run(1);
+		Assert.InRange(mate.currentEnergy, healed, healed + 0.1f);
+
+		f.commando.goToHelp(fallen);
+		Host.Run(0.5f);
+		f.commando.goToPath(TilemapUtilities.getPath(f.commando.gameObject, new Vector3(-6, 0, 6)));
+		Host.Run(8);
+		Assert.False(fallen.isAlive);
+	}
 }
