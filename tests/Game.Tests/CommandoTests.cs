@@ -104,17 +104,7 @@ class Fight
 			CommandoSoundBox sb = go.AddComponent<CommandoSoundBox>();
 			AudioClip[] clip = { new AudioClip() };
 			sb.yes = sb.go = sb.attack = sb.charge = sb.medic = clip;
-			BaseWeapon rifle = Child(go, "rifle").AddComponent<BaseWeapon>();
-			rifle.transform.localPosition = Vector3.up;
-			rifle.damage = 3;
-			rifle.damageAT = 1;
-			rifle.precisionOffset = 0;
-			rifle.bullet = Host.Asset("bullet");
-			BaseBullet b = rifle.bullet.AddComponent<BaseBullet>();
-			b.bulletSpeed = 30;
-			b.critical = 0;
-			rifle.bullet.AddComponent<BoxCollider>().isTrigger = true;
-			rifle.bullet.AddComponent<Rigidbody>().isKinematic = true;
+			Gun(go, "rifle", false);
 			go.AddComponent<BaseShooter>();
 			go.AddComponent<PerksSystem>();
 			Child(go, "perk").AddComponent<KillBonus>();
@@ -134,6 +124,47 @@ class Fight
 		go.SetActive(true);
 		map.plantSoldierOnBoid(d);
 		return d;
+	}
+
+	// A gun turret on the grid facing +x, with one gun module, as the stage prefab holds it.
+	public BaseTurret Turret(Vector3 pos, bool heatsByUse)
+	{
+		GameObject t = Inactive("Turret");
+		t.layer = LayerData.layerTurret;
+		t.transform.SetParent(map.transform, false);
+		t.transform.position = pos;
+		t.transform.rotation = Quaternion.Euler(0, 90, 0);
+		t.AddComponent<BoxCollider>().center = Vector3.up * 0.5f;
+		BaseTurret bt = t.AddComponent<BaseTurret>();
+		bt.heatsByUse = heatsByUse;
+		bt.isAlive = true;
+		bt.smokeObj = Host.Asset("smoke");
+		bt.maxEnergy = bt.currentEnergy = 10;
+		bt.healthBar = Child(t, "health").AddComponent<HealthBarSprite>();
+		((HealthBarSprite)bt.healthBar).healthBar = bt.healthBar.gameObject.AddComponent<Image>();
+		bt.mountPoint = Child(t, "seat");
+		bt.weapon = Gun(t, "gun", true).gameObject;
+		bt.guns1 = new[] { Child(bt.weapon, "slot") };
+		bt.GoWeapons = new List<GameObject> { Gun(bt.weapon, "module", false).gameObject };
+		t.SetActive(true);
+		return bt;
+	}
+
+	public static BaseWeapon Gun(GameObject holder, string name, bool turret)
+	{
+		BaseWeapon gun = Child(holder, name).AddComponent<BaseWeapon>();
+		gun.transform.localPosition = Vector3.up;
+		gun.isTurret = turret;
+		gun.damage = 3;
+		gun.damageAT = 1;
+		gun.precisionOffset = 0;
+		gun.bullet = Host.Asset("bullet");
+		BaseBullet b = gun.bullet.AddComponent<BaseBullet>();
+		b.bulletSpeed = 30;
+		b.critical = 0;
+		gun.bullet.AddComponent<BoxCollider>().isTrigger = true;
+		gun.bullet.AddComponent<Rigidbody>().isKinematic = true;
+		return gun;
 	}
 
 	// Presses the mouse on a world point for one frame, then releases it.
@@ -336,5 +367,48 @@ public class CommandoTests
 		f.commando.goToPath(TilemapUtilities.getPath(f.commando.gameObject, new Vector3(-6, 0, 6)));
 		Host.Run(8);
 		Assert.False(fallen.isAlive);
+	}
+
+	[Fact]
+	public void ClickOnATurretMountsTheCommandoWhoFiresItAtTheEnemy()
+	{
+		Fight f = new Fight();
+		BaseTurret turret = f.Turret(new Vector3(-1, 0, -2), false);
+		f.enemy.transform.position = new Vector3(6, 0, -2);
+		Fight.Press("SelectMember1");
+		f.Click(turret.transform.position + Vector3.up * 0.5f);
+		Host.Run(3);
+
+		Assert.True(f.commando.isOnTurret());
+		Assert.Same(f.commando, turret.mountedSoldier);
+		Assert.True(f.enemy.currentEnergy < 10);
+		Assert.Same(turret.weapon, f.commando.baseShooter.weapon);
+	}
+
+	[Fact]
+	public void AnOverheatedTurretThrowsItsGunnerWhoRemountsItOnceCooledAndADeadTurretGetsFixed()
+	{
+		Fight f = new Fight();
+		BaseTurret hot = f.Turret(new Vector3(-1, 0, -2), true);
+		BaseTurret broken = f.Turret(new Vector3(-5, 0, 4), false);
+		f.enemy.transform.position = new Vector3(6, 0, -2);
+		f.enemy.maxEnergy = f.enemy.currentEnergy = 1000;
+		Host.Frame();
+		f.commando.goToMount(hot);
+		Host.Run(4);
+
+		Assert.False(hot.isAlive);
+		Assert.False(f.commando.isOnTurret());
+		Assert.Null(hot.mountedSoldier);
+		Host.Run(5);
+		Assert.True(hot.isAlive);
+		Assert.Same(f.commando, hot.mountedSoldier);
+
+		broken.damageHardCoded(99);
+		Fight.Press("SelectMember1");
+		f.Click(broken.transform.position + Vector3.up * 0.5f);
+		Assert.False(f.commando.isOnTurret());
+		Host.Run(4);
+		Assert.True(broken.isAlive);
 	}
 }
