@@ -45,6 +45,18 @@ class Fight
 		MouseCursorSprite mcs = cursor.AddComponent<MouseCursorSprite>();
 		mcs.arrow = Child(cursor, "arrow").AddComponent<Image>();
 		mcs.text = Child(cursor, "text").AddComponent<Text>();
+		new GameObject("Canvas").AddComponent<RectTransform>().gameObject.AddComponent<MainCanvas>();
+		GameObject gh = Inactive("GameHud");
+		GameHud h = gh.AddComponent<GameHud>();
+		h.charHud = h.healthBarLayer = h.popupLayer = Child(gh, "layer").AddComponent<RectTransform>();
+		h.objectiveRef = h.grenadeInstructions = Child(gh, "objective");
+		h.itemFoundPopupRef = Child(gh, "popup");
+		h.itemFoundPopupRef.AddComponent<RectTransform>();
+		MapSmallIcon icon = h.itemFoundPopupRef.AddComponent<MapSmallIcon>();
+		icon.icon = Child(gh, "icon").AddComponent<Image>();
+		h.moneyText = icon.text = h.grenadeInstructionsText = Child(gh, "text").AddComponent<Text>();
+		gh.SetActive(true);
+		Prefab("HUD/player signs/ProgressBar_Lockpick", g => { g.AddComponent<RectTransform>(); g.AddComponent<HealthBarSprite>().healthBar = g.AddComponent<Image>(); });
 		GameObject hud = Inactive("CombatHud");
 		CombatHud ch = hud.AddComponent<CombatHud>();
 		for (int i = 0; i < 4; i++)
@@ -410,5 +422,40 @@ public class CommandoTests
 		Assert.False(f.commando.isOnTurret());
 		Host.Run(4);
 		Assert.True(broken.isAlive);
+	}
+
+	[Fact]
+	public void WorkOnATreasureLockerOpensItPaysAndBlowsTheBarricadeOffTheGrid()
+	{
+		Fight f = new Fight(false, true);
+		BarricadeToExplode barricade = new GameObject("Barricade").AddComponent<BarricadeToExplode>();
+		barricade.hideToRetilemap = f.map.transform.Find("wall").gameObject;
+		barricade.tilemap = f.map;
+		GameObject go = Fight.Inactive("Locker");
+		go.layer = LayerData.layerStageElement;
+		go.transform.position = new Vector3(-5, 0, 1);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<ScreenOp>();
+		TreasureLocker locker = go.AddComponent<TreasureLocker>();
+		locker.maxTime = 2;
+		locker.moneyReward = 100;
+		locker.rewards = new GameObject[0];
+		locker.meshAnimator = go.AddComponent<Animator>();
+		locker.objectToShowOnDefusing = Fight.Child(go, "defusing");
+		locker.objectToWarn = barricade.gameObject;
+		go.SetActive(true);
+		Assert.Contains(f.map.getPathFromWorldPos(new Vector3(-5, 0, -5), new Vector3(3, 0, -5)), t => t.vector3.z > 0);
+
+		Fight.Press("SelectMember1");
+		f.Click(go.transform.position + Vector3.up * 0.5f);
+		Host.Run(1.5f);
+		Assert.False(locker.activated);
+		Host.Run(2);
+
+		Assert.True(locker.activated);
+		Assert.Equal(100, GameData.instance.playerData.money);
+		Assert.True(locker.meshAnimator.GetBool("setOpen"));
+		Assert.True(barricade == null);
+		Assert.DoesNotContain(f.map.getPathFromWorldPos(new Vector3(-5, 0, -5), new Vector3(3, 0, -5)), t => t.vector3.z > 0);
 	}
 }
