@@ -458,4 +458,49 @@ public class CommandoTests
 		Assert.True(barricade == null);
 		Assert.DoesNotContain(f.map.getPathFromWorldPos(new Vector3(-5, 0, -5), new Vector3(3, 0, -5)), t => t.vector3.z > 0);
 	}
+
+	[Fact]
+	public void AnAbandonedLockPickStartsOverAndADefusedTimedBombNeverGoesOff()
+	{
+		Fight f = new Fight(false);
+		GameObject go = Fight.Inactive("Door");
+		go.layer = LayerData.layerStageElement;
+		go.transform.position = new Vector3(-3, 0, -3);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<ScreenOp>();
+		CommMissionTarget door = go.AddComponent<CommMissionTarget>();
+		door.maxTime = 3;
+		go.SetActive(true);
+		GameObject bombGo = Fight.Inactive("Bomb");
+		bombGo.tag = "TimedBomb";
+		bombGo.transform.position = new Vector3(-5, 0, 1);
+		bombGo.AddComponent<BoxCollider>();
+		bombGo.AddComponent<Rigidbody>();
+		bombGo.AddComponent<ScreenOp>();
+		PC_TimedBomb bomb = bombGo.AddComponent<PC_TimedBomb>();
+		bomb.explosion = Host.Asset("blast");
+		bomb.explosion.AddComponent<Explosion>();
+		bomb.explosion.AddComponent<SphereCollider>();
+		bomb.sonar = Fight.Child(bombGo, "sonar");
+		bomb.timer = Fight.Child(bombGo, "timer");
+		bomb.timerText = bomb.timer.AddComponent<TextMesh>();
+		bomb.animator = bombGo.AddComponent<Animator>();
+		bomb.defuseTimeLeft = 2;
+		bomb.timeLeftToBlow = 4;
+		bomb.arcSeconds = 0.1f;
+		bombGo.SetActive(true);
+		bomb.initArcBullet(bombGo.transform.position);
+		Fight.Press("SelectMember1");
+
+		f.Click(go.transform.position + Vector3.up * 0.5f);
+		Host.Run(1.5f);
+		Assert.True(door.timeLeft < 2);
+		f.Click(bombGo.transform.position + Vector3.up * 0.5f);
+		Assert.Equal(3, door.timeLeft);
+		Host.Run(3.5f);
+
+		Assert.False(door.activated);
+		Assert.True(bomb == null);
+		Assert.Null(Object.FindObjectOfType<Explosion>());
+	}
 }
