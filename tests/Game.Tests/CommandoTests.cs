@@ -179,6 +179,29 @@ class Fight
 		return gun;
 	}
 
+	// An explosion prefab that hurts within 3 m, and a grenade prefab that throws it.
+	public static GameObject Blast(float damage)
+	{
+		GameObject b = Host.Asset("blast");
+		Explosion e = b.AddComponent<Explosion>();
+		e.damage = e.damageAT = damage;
+		e.blastRadius = 3;
+		e.isExplosion = true;
+		b.AddComponent<SphereCollider>();
+		b.AddComponent<AudioSource>();
+		return b;
+	}
+
+	public static GameObject Grenade<T>(float damage) where T : SpecialWeapon
+	{
+		GameObject g = Host.Asset("grenade");
+		g.AddComponent<ArcMovement>();
+		T sw = g.AddComponent<T>();
+		typeof(T).GetField("explosion").SetValue(sw, Blast(damage));
+		sw.throwSeconds = g.AddComponent<ThrowableGrenade>().throwSeconds = 0.5f;
+		return g;
+	}
+
 	// Presses the mouse on a world point for one frame, then releases it.
 	public void Click(Vector3 world)
 	{
@@ -502,5 +525,67 @@ public class CommandoTests
 		Assert.False(door.activated);
 		Assert.True(bomb == null);
 		Assert.Null(Object.FindObjectOfType<Explosion>());
+	}
+
+	[Fact]
+	public void SpecialSkillKeyLetsTheCommandoThrowAGrenadeOnTheClickedGround()
+	{
+		Fight f = new Fight();
+		f.commando.specialAttack = DutyCommando.SpecialAttack.grenadeThrow;
+		f.commando.specialItem = Host.Asset("grenades");
+		f.commando.specialItem.AddComponent<SpecialWeapon>();
+		f.commando.specialItem.AddComponent<SpecialSpawner>().spawnObj = Fight.Grenade<ExplosiveGrenade>(4);
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		Fight.Press("SelectMember1");
+		Fight.Press("Special Skill");
+
+		Assert.True(CommandoControl.isOnSpecial());
+		Assert.True(GameHud.instance.grenadeInstructions.activeSelf);
+		Host.Run(1);
+		Assert.True(Time.timeScale < 0.5f);
+		f.Click(f.enemy.transform.position);
+		Assert.False(CommandoControl.isOnSpecial());
+		Assert.True(f.commando.edc < 0.1f);
+		Host.Run(1);
+
+		Assert.Equal(6f, f.enemy.currentEnergy, 1);
+		Assert.Null(Object.FindObjectOfType<ExplosiveGrenade>());
+	}
+
+	[Fact]
+	public void SpecialSkillNeedsAFullMeterHealsMatesNearbyAndCanBeCancelled()
+	{
+		Fight f = new Fight(false);
+		DutyCommando mate = f.Soldier("Mate", new Vector3(-3, 0, -5), false);
+		DutyCommando far = f.Soldier("Far", new Vector3(6, 0, 6), false);
+		f.control.comandos[1] = mate;
+		f.control.comandos[2] = far;
+		Host.Frame();
+		mate.currentEnergy = far.currentEnergy = 2;
+		f.commando.specialAttack = DutyCommando.SpecialAttack.healAll;
+		Fight.Press("SelectMember1");
+
+		f.commando.edc = 5;
+		Fight.Press("Special Skill");
+		Assert.False(CommandoControl.isOnSpecial());
+		f.commando.edc = f.commando.edcMax;
+		Fight.Press("Special Skill");
+		Host.Run(0.5f);
+		Assert.True(Time.timeScale < 0.5f);
+		Assert.Equal(2f, mate.currentEnergy, 1);
+		Host.Run(1);
+		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(6f, mate.currentEnergy, 1);
+		Assert.Equal(2f, far.currentEnergy, 1);
+		Assert.True(f.commando.edc < 1);
+
+		f.commando.specialAttack = DutyCommando.SpecialAttack.grenadeThrow;
+		f.commando.specialItem = Host.Asset("grenades");
+		f.commando.specialItem.AddComponent<SpecialWeapon>();
+		f.commando.edc = f.commando.edcMax;
+		Fight.Press("Special Skill");
+		Fight.Press("Cancel");
+		Assert.False(CommandoControl.isOnSpecial());
+		Assert.False(GameHud.instance.grenadeInstructions.activeSelf);
 	}
 }
