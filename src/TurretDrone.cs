@@ -57,7 +57,7 @@ public class TurretDrone : SpecialWeapon {
 
 	void Start ()
 	{
-		
+		timeMax = timeLimit;
 	}
 
 

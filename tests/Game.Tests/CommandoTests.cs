@@ -66,6 +66,12 @@ class Fight
 			ch.charPanels[i].charPanel = panel.AddComponent<Image>();
 			ch.charPanels[i].whiteBg = Child(panel, "white");
 		}
+		for (int i = 0; i < 2; i++)
+		{
+			HudItemSlot slot = ch.itemSlots[i] = Child(hud, "slot" + i).AddComponent<HudItemSlot>();
+			slot.icon = slot.gameObject.AddComponent<Image>();
+			slot.quantityText = Child(slot.gameObject, "quantity").AddComponent<Text>();
+		}
 		hud.SetActive(true);
 
 		GameObject ground = Inactive("Ground");
@@ -200,6 +206,17 @@ class Fight
 		typeof(T).GetField("explosion").SetValue(sw, Blast(damage));
 		sw.throwSeconds = g.AddComponent<ThrowableGrenade>().throwSeconds = 0.5f;
 		return g;
+	}
+
+	// A consumable in the first hud slot, as GameData hands it to the hud.
+	public static T Consumable<T>(int quantity) where T : SpecialWeapon
+	{
+		GameObject item = Host.Asset("item");
+		item.AddComponent<ItemID>().quantity = quantity;
+		T sw = item.AddComponent<T>();
+		GameData.instance.currentPickupItems[0] = item;
+		CombatHud.instance.refreshItemSlots();
+		return sw;
 	}
 
 	// Presses the mouse on a world point for one frame, then releases it.
@@ -587,5 +604,75 @@ public class CommandoTests
 		Fight.Press("Cancel");
 		Assert.False(CommandoControl.isOnSpecial());
 		Assert.False(GameHud.instance.grenadeInstructions.activeSelf);
+	}
+
+	[Fact]
+	public void ConsumableFromTheHudSlotIsAppliedToTheCommandoClickedNext()
+	{
+		Fight f = new Fight(false);
+		Fight.Consumable<EquipmentBodyArmor>(1).armorPoints = 30;
+		Fight.Press("Use Item 1");
+		Assert.True(CommandoControl.isOnSpecial());
+
+		f.Click(f.commando.transform.position + Vector3.up);
+
+		Assert.Equal(30, f.commando.currentArmor);
+		Assert.False(CommandoControl.isOnSpecial());
+		Assert.Null(GameData.getPickups()[0]);
+		Assert.False(CombatHud.instance.itemSlots[0].icon.enabled);
+	}
+
+	[Fact]
+	public void MinePlacedFromTheHudBlowsUpOnAnEnemyThatStaysNear()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		ProximityMineScript mine = Fight.Consumable<ProximityMineScript>(2);
+		mine.explosion = Fight.Blast(4);
+		mine.timeLimit = 1;
+		mine.sonar = Fight.Child(mine.gameObject, "sonar");
+		mine.animator = mine.gameObject.AddComponent<Animator>();
+		SphereCollider sonar = mine.gameObject.AddComponent<SphereCollider>();
+		sonar.isTrigger = true;
+		sonar.radius = 3;
+		Fight.Press("Use Item 1");
+		f.Click(new Vector3(5, 0, 3));
+
+		ProximityMineScript placed = Object.FindObjectOfType<ProximityMineScript>();
+		Assert.True(placed.ready);
+		Assert.Equal(0, Vector3.Distance(placed.transform.position, new Vector3(5, 0, 3)), 1);
+		Assert.Equal("x1", CombatHud.instance.itemSlots[0].quantityText.text);
+		Host.Run(0.5f);
+		Assert.True(placed != null);
+		Host.Run(1.5f);
+
+		Assert.True(placed == null);
+		Assert.Equal(6f, f.enemy.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void DroneTurretShootsNearEnemiesForItsWholeTimeLimitBeforeItBlows()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		f.enemy.maxEnergy = f.enemy.currentEnergy = 100;
+		TurretDrone drone = Fight.Consumable<TurretDrone>(1);
+		drone.explosion = Fight.Blast(4);
+		SphereCollider sonar = drone.gameObject.AddComponent<SphereCollider>();
+		sonar.isTrigger = true;
+		sonar.radius = 3;
+		Fight.Gun(drone.gameObject, "gun", false);
+		drone.gameObject.AddComponent<BaseShooter>();
+		drone.gameObject.AddComponent<TurretDroneCombat>().enabled = false;
+		Fight.Press("Use Item 1");
+		f.Click(new Vector3(5, 0, 3));
+		Host.Run(1);
+
+		TurretDrone placed = Object.FindObjectOfType<TurretDrone>();
+		Assert.True(placed != null);
+		Assert.True(placed.GetComponent<TurretDroneCombat>().enabled);
+		Assert.True(f.enemy.currentEnergy < 100);
+		Host.Run(4);
+		Assert.True(placed == null);
 	}
 }
