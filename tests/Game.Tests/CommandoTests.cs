@@ -111,6 +111,7 @@ class Fight
 		box.isTrigger = true;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<AudioSource>();
+		go.AddComponent<PerksSystem>();
 		TilemapBoid boid = go.AddComponent<TilemapBoid>();
 		boid.speed = 4;
 		boid.separationRadius = 0.5f;
@@ -124,7 +125,6 @@ class Fight
 			sb.yes = sb.go = sb.attack = sb.charge = sb.medic = clip;
 			Gun(go, "rifle", false);
 			go.AddComponent<BaseShooter>();
-			go.AddComponent<PerksSystem>();
 			Child(go, "perk").AddComponent<KillBonus>();
 		}
 		DutyCommando d = go.AddComponent<DutyCommando>();
@@ -674,5 +674,26 @@ public class CommandoTests
 		Assert.True(f.enemy.currentEnergy < 100);
 		Host.Run(4);
 		Assert.True(placed == null);
+	}
+
+	[Fact]
+	public void ThrownFreezeGrenadeSlowsTheEnemyItLandsOnWithoutHurtingIt()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		GameObject item = Fight.Grenade<FreezeGrenade>(4);
+		item.AddComponent<ItemID>().quantity = 2;
+		item.GetComponent<FreezeGrenade>().grenadeEffect = Host.Asset("frost");
+		item.GetComponent<FreezeGrenade>().grenadeEffect.AddComponent<FreezeEffect>();
+		f.commando.equipItem(item);
+
+		f.commando.throwAt(new Vector3(5, 0, 4), f.map.transform.Find("floor").gameObject, f.commando.extraItemID.gameObject);
+		Host.Run(1);
+
+		Assert.Equal(10f, f.enemy.currentEnergy, 1);
+		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("isFrozen"));
+		Assert.Equal(4 * 0.7f, f.enemy.boid.speed, 2);
+		Host.Run(4);
+		Assert.Equal(4, f.enemy.boid.speed, 2);
 	}
 }
