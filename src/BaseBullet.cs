@@ -77,7 +77,7 @@ public class BaseBullet : Damageable {
 		if(other.gameObject.layer == LayerData.layerTerrain || other.gameObject.layer == LayerData.layerTerrainCover){
 			if(other.gameObject.layer == LayerData.layerTerrainCover){
 				if(traveledDistance > 4){
-					float r = RU.Range(0 , 1);
+					float r = RU.Range(0 , 1f);
 					if(r > 0.75f){
 						return;
 					}
@@ -217,7 +217,7 @@ public class BaseBullet : Damageable {
     internal virtual void initBullet(GameObject owner, int currentBulletLayer,  BaseDuty target, GameObject targetPoint, float criticalBonus, float damage, float damageAT)
     {
         critical += criticalBonus;
-        this.damage = damage;
+        this.damage = explosionDamage = damage;
         this.damageAT = damageAT;
         criticalChance = critical;
         initBullet(currentBulletLayer);
@@ -228,7 +228,7 @@ public class BaseBullet : Damageable {
     internal virtual void initBullet(int currentBulletLayer, BaseDuty target, GameObject targetPoint, BaseSoldier owner, float criticalBonus, float damage, float damageAT)
     {
         critical += criticalBonus;
-        this.damage = damage;
+        this.damage = explosionDamage = damage;
         this.damageAT = damageAT;
         criticalChance = critical;
         this.owner = owner;

@@ -198,7 +198,7 @@ public class BaseChar : BaseDuty {
 
 		if(bullet != null && !isTank && !bullet.isFire)
         {
-			EffectsManager.showBlood(bullet.transform.position , bullet.transform.rotation , RU.Range(0,1) > 0.5f);
+			EffectsManager.showBlood(bullet.transform.position , bullet.transform.rotation , RU.Range(0,1f) > 0.5f);
 		}
 
 		if(perksSystem != null){
@@ -217,7 +217,7 @@ public class BaseChar : BaseDuty {
 
     internal override void getFreeze(FreezeEffect freezeEffect)
     {
-		perksSystem.getFreeze(freezeEffect);
+		if(perksSystem != null) perksSystem.getFreeze(freezeEffect);
 	}
 
 	public void increasePrecisionOffset(float amount)

@@ -267,6 +267,19 @@ public class CommandoTests
 		Host.Reset();
 	}
 
+	// A rifle bullet of the commando, fired 2 m before the target as the rifle fires it.
+	static BaseBullet Shoot(Fight f, BaseChar target, float critical, float from = 2, bool wait = true)
+	{
+		GameObject b = Object.Instantiate(f.commando.baseShooter.currentWeapon.bullet, target.transform.position + new Vector3(-from, 1.25f, 0), Quaternion.LookRotation(Vector3.right));
+		BaseBullet bb = b.GetComponent<BaseBullet>();
+		bb.critical = critical;
+		bb.initBullet(LayerData.layerBulletsPlayer, null, null, f.commando, 0, 3, 1);
+		bb.setLifetime(10);
+		if (wait)
+			Host.Run(0.2f);
+		return bb;
+	}
+
 	[Fact]
 	public void MoveOrderWalksTheSelectedCommandoToTheClickedTile()
 	{
@@ -695,5 +708,89 @@ public class CommandoTests
 		Assert.Equal(4 * 0.7f, f.enemy.boid.speed, 2);
 		Host.Run(4);
 		Assert.Equal(4, f.enemy.boid.speed, 2);
+	}
+
+	[Fact]
+	public void BulletsWearArmourFirstThenHealthACriticalMultipliesAndTheBodyGoes()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		Host.Frame();
+		f.enemy.getArmor(2);
+
+		Shoot(f, f.enemy, 0);
+		Assert.Equal(1, f.enemy.currentArmor);
+		Shoot(f, f.enemy, 0);
+		Shoot(f, f.enemy, 0);
+		Assert.Equal(0, f.enemy.currentArmor);
+		Assert.Equal(7f, f.enemy.currentEnergy, 1);
+		Shoot(f, f.enemy, 1);
+
+		Assert.False(f.enemy.isAlive);
+		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("setToDie"));
+		Host.Run(5);
+		Assert.True(f.enemy == null);
+	}
+
+	[Fact]
+	public void AnExplodingBulletAlsoHurtsWhoeverStandsNearItsImpact()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		DutyCommando bystander = f.Soldier("Bystander", new Vector3(5, 0, 7), true);
+		Host.Frame();
+
+		Shoot(f, f.enemy, 0, 2, false).explosion = Fight.Blast(4);
+		Host.Run(0.2f);
+
+		Assert.Equal(4f, f.enemy.currentEnergy, 1);
+		Assert.Equal(7f, bystander.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void SomeBulletsClearTheCoverAndBloodSplashesEitherWay()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		Host.Frame();
+		f.enemy.maxEnergy = f.enemy.currentEnergy = 1000;
+		GameObject cover = new GameObject("Sandbags");
+		cover.layer = LayerData.layerTerrainCover;
+		cover.transform.position = new Vector3(4, 1, 5);
+		cover.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2, 1);
+		cover.AddComponent<Sandbags>().energy = 1000;
+		Fight.Prefab("_effects/Effect_Blood", g => { });
+
+		for (int i = 0; i < 40; i++)
+			Shoot(f, f.enemy, 0, 6, false);
+		Host.Run(0.5f);
+
+		Assert.InRange((1000 - f.enemy.currentEnergy) / 3, 4, 18);
+		Transform[] blood = System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("_effects/Effect_Blood"));
+		Assert.Contains(blood, t => t.localScale.x < 0);
+		Assert.Contains(blood, t => t.localScale.x > 0);
+	}
+
+	[Fact]
+	public void AShockHitHurtsAnySoldierAndFreezesOnlyThoseThatTakePerks()
+	{
+		Fight f = new Fight();
+		GameObject dummy = Fight.Inactive("Dummy");
+		dummy.AddComponent<BoxCollider>();
+		BaseSoldier plain = dummy.AddComponent<BaseSoldier>();
+		dummy.SetActive(true);
+		Host.Frame();
+		ShockMeleeWeapon claw = new GameObject("Claw").AddComponent<ShockMeleeWeapon>();
+		claw.bullet = Host.Asset("slash");
+		claw.bullet.AddComponent<Damageable>();
+		claw.damage = 2;
+		claw.freezeEffect = Host.Asset("frost").AddComponent<FreezeEffect>();
+
+		claw.hits(f.enemy, null);
+		claw.hits(plain, null);
+
+		Assert.Equal(8f, f.enemy.currentEnergy, 1);
+		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("isFrozen"));
+		Assert.Equal(3f, plain.currentEnergy, 1);
 	}
 }
