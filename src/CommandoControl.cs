@@ -615,7 +615,7 @@ public class CommandoControl : MonoBehaviour {
 
 		
 		
-		bool addedToSquad = index < 3;
+		bool addedToSquad = index < 4;
 
 		if(index == 666){ index = curSquad.Count;}
 

@@ -65,6 +65,9 @@ class Fight
 			ch.charPanels[i] = panel.AddComponent<CharPanelScript>();
 			ch.charPanels[i].charPanel = panel.AddComponent<Image>();
 			ch.charPanels[i].whiteBg = Child(panel, "white");
+			ch.charPanels[i].healthBar = ch.charPanels[i].specialIcon = Child(panel, "bars").AddComponent<Image>();
+			ch.charPanels[i].bgUI = Child(panel, "Bg").AddComponent<Image>();
+			ch.charPanels[i].bgUI.gameObject.AddComponent<SoldierRef>();
 		}
 		for (int i = 0; i < 2; i++)
 		{
@@ -101,9 +104,9 @@ class Fight
 		CommandoControl.setPlayerControl(true, false);
 	}
 
-	public DutyCommando Soldier(string name, Vector3 pos, bool isEnemy)
+	public DutyCommando Soldier(string name, Vector3 pos, bool isEnemy, bool prefab = false)
 	{
-		GameObject go = Inactive(name);
+		GameObject go = prefab ? Host.Asset(name) : Inactive(name);
 		go.transform.position = pos;
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = new Vector3(1, 2, 1);
@@ -139,6 +142,8 @@ class Fight
 			d.selectionSprite.AddComponent<Animator>();
 			d.selectedWepRange = Child(go, "range");
 		}
+		if (prefab)
+			return d;
 		go.SetActive(true);
 		map.plantSoldierOnBoid(d);
 		return d;
@@ -792,5 +797,25 @@ public class CommandoTests
 		Assert.Equal(8f, f.enemy.currentEnergy, 1);
 		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("isFrozen"));
 		Assert.Equal(3f, plain.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void ARecruitFillsTheFourthSquadSlot()
+	{
+		Fight f = new Fight(false);
+		GameData.instance.currentWeapons = new GameObject[4];
+		for (int i = 0; i < 3; i++)
+			GameData.getCurrentSquad().Add(Host.Asset("member" + i));
+		DutyCommando recruit = f.Soldier("Recruit", Vector3.zero, false, true);
+		recruit.cameo = new Sprite[1];
+		recruit.specialItem = Host.Asset("special");
+		recruit.specialItem.AddComponent<SpecialWeapon>();
+
+		GameObject added = f.control.addCommandoToGame(recruit.gameObject, f.commando.baseShooter.currentWeapon.gameObject, new Vector3(2, 0, 2));
+
+		Assert.Same(added.GetComponent<DutyCommando>(), f.control.comandos[3]);
+		Assert.Equal(4, GameData.getCurrentSquad().Count);
+		Assert.Empty(GameData.getCharacterList());
+		Assert.Same(f.map, added.GetComponent<DutyCommando>().tilemapData);
 	}
 }
