@@ -254,7 +254,7 @@ public class DutyCommando : BaseSoldier {
 
     public void goTo(Vector3 destiny) {
         checkCurrentMission();
-        goTo(destiny);
+        goToPath(TilemapUtilities.getPath(gameObject, destiny));
         endpathMission = MISSION_MARCH;
     }
 

@@ -319,6 +319,25 @@ public class CommandoTests
 	}
 
 	[Fact]
+	public void AScriptedGoToWalksTheCommandoAndTheCancelKeyStopsAWalk()
+	{
+		Fight f = new Fight(false);
+		f.commando.goTo(new Vector3(4, 0, 3));
+		Host.Run(5);
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 3), f.commando.transform.position) < 0.6f);
+
+		Fight.Press("SelectMember1");
+		f.Click(new Vector3(-5, 0, -5));
+		Host.Run(0.5f);
+		Fight.Press("Cancel");
+		Vector3 stop = f.commando.transform.position;
+		Host.Run(2);
+		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
+		Assert.True(Vector3.Distance(stop, f.commando.transform.position) < 0.3f);
+		Assert.True(stop.x > 0);
+	}
+
+	[Fact]
 	public void SelectionByHotkeyBoxAndPortraitMarksTheChosenCommandos()
 	{
 		Fight f = new Fight(false);
