@@ -48,7 +48,7 @@ class Fight
 		new GameObject("Canvas").AddComponent<RectTransform>().gameObject.AddComponent<MainCanvas>();
 		GameObject gh = Inactive("GameHud");
 		GameHud h = gh.AddComponent<GameHud>();
-		h.charHud = h.healthBarLayer = h.popupLayer = Child(gh, "layer").AddComponent<RectTransform>();
+		h.charHud = h.healthBarLayer = h.popupLayer = h.chatLayer = Child(gh, "layer").AddComponent<RectTransform>();
 		h.objectiveRef = h.grenadeInstructions = Child(gh, "objective");
 		h.itemFoundPopupRef = Child(gh, "popup");
 		h.itemFoundPopupRef.AddComponent<RectTransform>();
@@ -338,6 +338,21 @@ public class CommandoTests
 	}
 
 	[Fact]
+	public void AutoFireNeedsASightLineAndThePooledSearchPicksTheNearestEnemy()
+	{
+		Fight f = new Fight(true, true);
+		f.commando.baseShooter.tryNearestEnemies = true;
+		DutyCommando far = f.Soldier("Far", new Vector3(-5, 0, 4), true);
+		DutyCommando near = f.Soldier("Near", new Vector3(-5, 0, 1), true);
+		Host.Run(1);
+
+		Assert.Equal(10f, f.enemy.currentEnergy, 1);
+		Assert.Equal(10f, far.currentEnergy, 1);
+		Assert.True(near.currentEnergy < 10);
+		Assert.Same(near, f.commando.baseShooter.currentTarget);
+	}
+
+	[Fact]
 	public void SelectionByHotkeyBoxAndPortraitMarksTheChosenCommandos()
 	{
 		Fight f = new Fight(false);
@@ -534,6 +549,37 @@ public class CommandoTests
 		Assert.True(locker.meshAnimator.GetBool("setOpen"));
 		Assert.True(barricade == null);
 		Assert.DoesNotContain(f.map.getPathFromWorldPos(new Vector3(-5, 0, -5), new Vector3(3, 0, -5)), t => t.vector3.z > 0);
+	}
+
+	[Fact]
+	public void ACivilianTheCommandoWalksUpToTalksAndLetsHimGo()
+	{
+		Fight f = new Fight(false);
+		new GameObject("GeneralHud").AddComponent<GeneralHud>();
+		Fight.Prefab("HUD/chat/chat_balloon", g =>
+		{
+			g.AddComponent<RectTransform>();
+			g.AddComponent<Image>();
+			ChatBaloon c = g.AddComponent<ChatBaloon>();
+			c.bg = c.faceSprite = Fight.Child(g, "bg").AddComponent<RectTransform>().gameObject.AddComponent<Image>();
+			c.chatText = c.secondChatText = c.charName = Fight.Child(g, "text").AddComponent<RectTransform>().gameObject.AddComponent<Text>();
+		});
+		GameObject go = Fight.Inactive("Civilian");
+		go.layer = LayerData.layerStageElement;
+		go.transform.position = new Vector3(-5, 0, -1);
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<ScreenOp>();
+		go.AddComponent<TalkableCivilian>().textToSpeak = "Hi";
+		go.SetActive(true);
+		Assert.Single(Object.FindObjectsOfType<ChatBaloon>());
+
+		Fight.Press("SelectMember1");
+		f.Click(go.transform.position + Vector3.up * 0.5f);
+		Host.Run(0.3f);
+
+		Assert.Equal(2, Object.FindObjectsOfType<ChatBaloon>().Length);
+		Assert.Equal(BaseChar.MAIN_IDDLE, f.commando.mainState);
+		Assert.Null(go.GetComponent<TalkableCivilian>().assignedWorker);
 	}
 
 	[Fact]
