@@ -12,7 +12,6 @@ class Fight
 	public CommandoControl control;
 	public Camera cam;
 	public DutyCommando commando, enemy;
-	public int kills;
 
 	public Fight(bool withEnemy = true, bool wall = false)
 	{
@@ -270,6 +269,7 @@ public class CommandoTests
 	public CommandoTests()
 	{
 		Host.Reset();
+		ScreenOp.clickables.Clear();
 	}
 
 	// A rifle bullet of the commando, fired 2 m before the target as the rifle fires it.
@@ -882,5 +882,36 @@ public class CommandoTests
 		Assert.Equal(4, GameData.getCurrentSquad().Count);
 		Assert.Empty(GameData.getCharacterList());
 		Assert.Same(f.map, added.GetComponent<DutyCommando>().tilemapData);
+	}
+
+	[Fact]
+	public void CooldownSpecialRefillsMatesAndTurretsAndOverdriveHealsUntilTheMeterRunsOut()
+	{
+		Fight f = new Fight(false);
+		DutyCommando mate = f.Soldier("Mate", new Vector3(5, 0, 5), false);
+		f.control.comandos[1] = mate;
+		BaseTurret turret = f.Turret(new Vector3(0, 0, 5), true);
+		Host.Frame();
+		mate.clearEdc();
+		turret.damageHardCoded(99);
+		f.commando.specialAttack = DutyCommando.SpecialAttack.cooldown;
+		Fight.Press("SelectMember1");
+		Fight.Press("Special Skill");
+		Host.Run(1.5f);
+
+		Assert.Equal(mate.edcMax, mate.edc, 1);
+		Assert.True(turret.isAlive);
+		Assert.Equal(turret.maxEnergy, turret.currentEnergy, 1);
+
+		f.commando.specialAttack = DutyCommando.SpecialAttack.gunnerCrazy;
+		f.commando.edc = f.commando.edcMax;
+		f.commando.currentEnergy = 2;
+		Fight.Press("Special Skill");
+		Host.Run(2);
+		Assert.True(f.commando.baseShooter.edcDischarge);
+		Assert.True(f.commando.currentEnergy > 2.5f);
+		f.commando.edc = 0;
+		Host.Frame();
+		Assert.False(f.commando.baseShooter.edcDischarge);
 	}
 }
