@@ -512,7 +512,7 @@ public class CommandoTests
 		Fight.Press("SelectMember1");
 		f.Click(broken.transform.position + Vector3.up * 0.5f);
 		Assert.False(f.commando.isOnTurret());
-		Host.Run(4);
+		Host.Run(8);
 		Assert.True(broken.isAlive);
 	}
 
