@@ -35,7 +35,6 @@ namespace UnityEngine
 		public static Color cyan { get { return new Color(0F, 1F, 1F, 1F); } }
 		public static Color magenta { get { return new Color(1F, 0F, 1F, 1F); } }
 		public static Color gray { get { return new Color(.5F, .5F, .5F, 1F); } }
-		public static Color grey { get { return new Color(.5F, .5F, .5F, 1F); } }
 		public static Color clear { get { return new Color(0F, 0F, 0F, 0F); } }
 
 		public static Color Lerp(Color a, Color b, float t)

@@ -95,16 +95,6 @@ namespace UnityEngine
 		{
 			ownerObject.SendMessage(methodName, value, options);
 		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			ownerObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			ownerObject.BroadcastMessage(methodName, parameter);
-		}
 	}
 
 	public class Behaviour : Component
@@ -121,11 +111,6 @@ namespace UnityEngine
 				m_Enabled = value;
 				Engine.EnabledChanged(this);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && ownerObject.activeInHierarchy; }
 		}
 	}
 
@@ -152,50 +137,9 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)m.Invoke(this, value != null ? new[] { value } : null));
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-				routine.done = true;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
-			Engine.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Engine.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.invokes.RemoveAll(i => i.owner == this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
+			Engine.AddInvoke(this, methodName, time);
 		}
 	}
 

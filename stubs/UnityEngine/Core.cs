@@ -17,8 +17,6 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		internal static float levelLoadTime;
 
 		public static float deltaTime
 		{
@@ -47,7 +45,7 @@ namespace UnityEngine
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
 			fixedAccumulator = 0f;
-			time = unscaledTime = fixedTime = levelLoadTime = 0f;
+			time = unscaledTime = fixedTime = 0f;
 			frameCount = 0;
 		}
 	}
@@ -57,11 +55,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Console.WriteLine(format, args);
 		}
 
 		public static void LogWarning(object message)
@@ -88,12 +81,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
 
 	public static class Random
@@ -103,11 +90,6 @@ namespace UnityEngine
 		static Random()
 		{
 			Engine.onReset += () => rng = new System.Random(0);
-		}
-
-		public static void InitState(int seed)
-		{
-			rng = new System.Random(seed);
 		}
 
 		public static float value
@@ -304,23 +286,6 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName)
 		{
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < Names.Length ? Names[layer] : "";
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int l = NameToLayer(n);
-				if (l >= 0)
-					mask |= 1 << l;
-			}
-			return mask;
 		}
 	}
 

@@ -40,7 +40,6 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal string method;
 		internal float time;
-		internal float repeat;
 	}
 
 	internal static class Engine
@@ -324,13 +323,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines)
-				if (c.owner == owner && (routine == null || c.stack.Contains(routine)))
-					c.done = true;
-		}
-
 		static bool Ready(Coroutine c)
 		{
 			object w = c.waitingOn;
@@ -405,9 +397,9 @@ namespace UnityEngine
 
 		// Invoke
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time });
 		}
 
 		static void RunInvokes()
@@ -421,10 +413,7 @@ namespace UnityEngine
 				}
 				if (i.time > Time.time || !invokes.Contains(i))
 					continue;
-				if (i.repeat > 0f)
-					i.time += i.repeat;
-				else
-					invokes.Remove(i);
+				invokes.Remove(i);
 				if (!Call(i.owner, i.method))
 					Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 			}

@@ -72,11 +72,6 @@ namespace UnityEngine
 			get { return new Scene(transform.root.gameObject.sceneHandle); }
 		}
 
-		public bool CompareTag(string t)
-		{
-			return tag == t;
-		}
-
 		public void SetActive(bool value)
 		{
 			if (value == active)
@@ -181,26 +176,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (GameObject g in Engine.Hierarchy(this))
-				if (g.activeInHierarchy)
-					received |= Engine.Send(g, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Split('/');
@@ -219,21 +194,6 @@ namespace UnityEngine
 					return go;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindGameObjectsWithTag(tag).FirstOrDefault();
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 	}
 }

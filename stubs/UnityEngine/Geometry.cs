@@ -124,11 +124,6 @@ namespace UnityEngine
 			return (point.x >= xMin) && (point.x < xMax) && (point.y >= yMin) && (point.y < yMax);
 		}
 
-		public bool Overlaps(Rect other)
-		{
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-		}
-
 		public override string ToString()
 		{
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
@@ -351,16 +346,6 @@ namespace UnityEngine
 		{
 			get { return m_Distance; }
 			set { m_Distance = value; }
-		}
-
-		public float GetDistanceToPoint(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance;
-		}
-
-		public bool GetSide(Vector3 point)
-		{
-			return Vector3.Dot(m_Normal, point) + m_Distance > 0.0F;
 		}
 
 		public bool Raycast(Ray ray, out float enter)

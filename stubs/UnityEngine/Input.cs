@@ -55,11 +55,6 @@ namespace UnityEngine
 				int f;
 				return upAt.TryGetValue(key, out f) && f == Time.frameCount;
 			}
-
-			internal bool Any()
-			{
-				return held.Count > 0;
-			}
 		}
 
 		static Switches keys = new Switches();
@@ -112,11 +107,6 @@ namespace UnityEngine
 			joysticks = names;
 		}
 
-		public static bool anyKey
-		{
-			get { return keys.Any() || mouse.Any() || buttons.Any(); }
-		}
-
 		public static bool GetKey(KeyCode key)
 		{
 			return keys.Held(key);
@@ -125,11 +115,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return keys.Down(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return keys.Up(key);
 		}
 
 		public static bool GetMouseButton(int button)
@@ -166,11 +151,6 @@ namespace UnityEngine
 		{
 			float v;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
-		}
-
-		public static float GetAxisRaw(string axisName)
-		{
-			return GetAxis(axisName);
 		}
 
 		public static string[] GetJoystickNames()

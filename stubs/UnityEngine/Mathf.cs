@@ -258,21 +258,6 @@ namespace UnityEngine
 			return a + (b - a) * Clamp01(t);
 		}
 
-		public static float LerpUnclamped(float a, float b, float t)
-		{
-			return a + (b - a) * t;
-		}
-
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360);
-			if (delta > 180)
-			{
-				delta -= 360;
-			}
-			return a + delta * Clamp01(t);
-		}
-
 		public static float MoveTowards(float current, float target, float maxDelta)
 		{
 			if (Abs(target - current) <= maxDelta)
@@ -280,24 +265,6 @@ namespace UnityEngine
 				return target;
 			}
 			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float deltaAngle = DeltaAngle(current, target);
-			if (-maxDelta < deltaAngle && deltaAngle < maxDelta)
-			{
-				return target;
-			}
-			target = current + deltaAngle;
-			return MoveTowards(current, target, maxDelta);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2.0F * t * t * t + 3.0F * t * t;
-			return to * t + from * (1F - t);
 		}
 
 		public static bool Approximately(float a, float b)
@@ -308,21 +275,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length)
 		{
 			return Clamp(t - Floor(t / length) * length, 0.0f, length);
-		}
-
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2F);
-			return length - Abs(t - length);
-		}
-
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a != b)
-			{
-				return Clamp01((value - a) / (b - a));
-			}
-			return 0.0f;
 		}
 
 		public static float DeltaAngle(float current, float target)

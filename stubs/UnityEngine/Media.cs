@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public float speed = 1f;
 		[NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		[NonSerialized] string state = "";
 
 		public void SetTrigger(string name)
 		{
@@ -42,22 +41,6 @@ namespace UnityEngine
 		{
 			object v;
 			return parameters.TryGetValue(name, out v) ? (float)v : 0f;
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			parameters[name] = value;
-		}
-
-		public int GetInteger(string name)
-		{
-			object v;
-			return parameters.TryGetValue(name, out v) ? (int)v : 0;
-		}
-
-		public void Play(string stateName)
-		{
-			state = stateName;
 		}
 	}
 
@@ -139,26 +122,6 @@ namespace UnityEngine
 			k.inTangent = k.outTangent = slope;
 			m_Keys[index] = k;
 		}
-
-		public float Evaluate(float time)
-		{
-			if (m_Keys.Count == 0)
-				return 0f;
-			if (time <= m_Keys[0].time)
-				return m_Keys[0].value;
-			for (int i = 1; i < m_Keys.Count; i++)
-			{
-				Keyframe a = m_Keys[i - 1], b = m_Keys[i];
-				if (time > b.time)
-					continue;
-				float dt = b.time - a.time;
-				if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
-					return a.value;
-				float t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-				return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * dt * a.outTangent + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * dt * b.inTangent;
-			}
-			return m_Keys[m_Keys.Count - 1].value;
-		}
 	}
 
 	public class AudioClip : Object
@@ -176,7 +139,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		public float volume = 1f;
-		public float pitch = 1f;
 		[NonSerialized] bool playing;
 		[NonSerialized] float endTime;
 
@@ -296,12 +258,6 @@ namespace UnityEngine.AI
 		{
 			get { return target; }
 			set { target = value; }
-		}
-
-		public bool SetDestination(Vector3 target)
-		{
-			destination = target;
-			return true;
 		}
 
 		public Vector3 desiredVelocity

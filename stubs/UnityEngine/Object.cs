@@ -57,11 +57,6 @@ namespace UnityEngine
 			return name + " (" + GetType().FullName + ")";
 		}
 
-		public int GetInstanceID()
-		{
-			return GetHashCode();
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			return Cloner.Clone(original, null, null, null);

@@ -179,7 +179,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-		public bool convex;
 
 		public override Bounds bounds
 		{
@@ -216,16 +215,13 @@ namespace UnityEngine
 	{
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
 		public bool freezeRotation;
 		public Vector3 centerOfMass;
-		public Vector3 angularVelocity;
 		Vector3 m_Velocity;
 		[NonSerialized] Vector3 force;
 		[NonSerialized] Vector3? moveTo;
-		[NonSerialized] Quaternion? rotateTo;
 
 		public Vector3 velocity
 		{
@@ -268,29 +264,16 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddRelativeForce(Vector3 f)
-		{
-			AddForce(transform.TransformDirection(f), ForceMode.Force);
-		}
-
 		public void MovePosition(Vector3 p)
 		{
 			moveTo = p;
-		}
-
-		public void MoveRotation(Quaternion r)
-		{
-			rotateTo = r;
 		}
 
 		internal void Step(float dt)
 		{
 			if (moveTo.HasValue)
 				transform.position = moveTo.Value;
-			if (rotateTo.HasValue)
-				transform.rotation = rotateTo.Value;
 			moveTo = null;
-			rotateTo = null;
 			if (isKinematic)
 				return;
 			m_Velocity += force * dt;
@@ -341,7 +324,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 		public static bool queriesHitTriggers = true;
@@ -416,19 +398,9 @@ namespace UnityEngine
 			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask, queryTriggerInteraction);
 		}
 
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(start, end - start, (end - start).magnitude, layerMask);
-		}
-
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return Colliders(layerMask, queryTriggerInteraction).Where(c => c.TouchesSphere(position, radius)).ToArray();
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapSphere(position, radius, layerMask).Length > 0;
 		}
 
 		internal static void Step()

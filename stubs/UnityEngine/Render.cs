@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: cameras and their projections over Screen, and the render-side components and assets,
 // which keep the values the code writes. Nothing is drawn.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -37,12 +36,8 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
-		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
 		public RenderingPath actualRenderingPath = RenderingPath.Forward;
 
 		public static Camera main
@@ -213,11 +208,6 @@ namespace UnityEngine
 			set { values["_MainTex_ST"] = value; }
 		}
 
-		public bool HasProperty(string property)
-		{
-			return values.ContainsKey(property);
-		}
-
 		public void SetColor(string property, Color value)
 		{
 			values[property] = value;
@@ -304,16 +294,12 @@ namespace UnityEngine
 			}
 			normals = n.Select(v => v.normalized).ToArray();
 		}
-
-		public void RecalculateBounds() { }
 	}
 
 	public class Renderer : Component
 	{
 		bool m_Enabled = true;
 		public Material[] sharedMaterials = new Material[] { new Material((Shader)null) };
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
 
 		public bool enabled
 		{
@@ -332,12 +318,6 @@ namespace UnityEngine
 			get { return sharedMaterial; }
 			set { sharedMaterial = value; }
 		}
-
-		public Material[] materials
-		{
-			get { return sharedMaterials; }
-			set { sharedMaterials = value; }
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -346,40 +326,9 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX;
-		public bool flipY;
 	}
 
-	public class LineRenderer : Renderer
-	{
-		public Vector3[] points = new Vector3[0];
-		public float startWidth = 1f;
-		public float endWidth = 1f;
-		public Color startColor = Color.white;
-		public Color endColor = Color.white;
-		public bool useWorldSpace = true;
-
-		public int positionCount
-		{
-			get { return points.Length; }
-			set { Array.Resize(ref points, value); }
-		}
-
-		public void SetPosition(int index, Vector3 position)
-		{
-			points[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return points[index];
-		}
-
-		public void SetPositions(Vector3[] positions)
-		{
-			points = (Vector3[])positions.Clone();
-		}
-	}
+	public class LineRenderer : Renderer { }
 
 	public class MeshFilter : Component
 	{
@@ -409,7 +358,6 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static Color ambientSkyColor = new Color(0.212f, 0.227f, 0.259f, 1f);
-		public static Color ambientLight = new Color(0.212f, 0.227f, 0.259f, 1f);
 	}
 
 	public class SplatPrototype
@@ -443,17 +391,9 @@ namespace UnityEngine
 
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-
-		public static void DrawSphere(Vector3 center, float radius) { }
-
-		public static void DrawIcon(Vector3 center, string name) { }
 	}
 
 	public class GUIStyle

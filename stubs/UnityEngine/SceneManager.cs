@@ -9,8 +9,6 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }
 
@@ -19,12 +17,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public bool allowSceneActivation { get; set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 }
 
@@ -100,11 +92,6 @@ namespace UnityEngine.SceneManagement
 			return data != null;
 		}
 
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
 		public GameObject[] GetRootGameObjects()
 		{
 			int h = m_Handle;
@@ -137,7 +124,6 @@ namespace UnityEngine.SceneManagement
 		static string[] buildScenes = new string[0];
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
 
 		static SceneManager()
 		{
@@ -145,7 +131,6 @@ namespace UnityEngine.SceneManagement
 			{
 				buildScenes = new string[0];
 				sceneLoaded = null;
-				sceneUnloaded = null;
 			};
 		}
 
@@ -160,11 +145,6 @@ namespace UnityEngine.SceneManagement
 			get { return Engine.scenes.Count; }
 		}
 
-		public static int sceneCountInBuildSettings
-		{
-			get { return buildScenes.Length; }
-		}
-
 		public static Scene GetSceneAt(int index)
 		{
 			return new Scene(Engine.scenes[index].handle);
@@ -175,24 +155,9 @@ namespace UnityEngine.SceneManagement
 			return new Scene(Engine.activeScene.handle);
 		}
 
-		public static bool SetActiveScene(Scene scene)
-		{
-			SceneData d = Engine.FindScene(scene.handle);
-			if (d == null || !d.isLoaded)
-				return false;
-			Engine.activeScene = d;
-			return true;
-		}
-
 		public static Scene GetSceneByName(string name)
 		{
 			SceneData d = Engine.scenes.FirstOrDefault(s => s.name == name || s.path == name);
-			return new Scene(d == null ? 0 : d.handle);
-		}
-
-		public static Scene GetSceneByBuildIndex(int buildIndex)
-		{
-			SceneData d = Engine.scenes.FirstOrDefault(s => s.buildIndex == buildIndex);
 			return new Scene(d == null ? 0 : d.handle);
 		}
 
@@ -245,7 +210,7 @@ namespace UnityEngine.SceneManagement
 				return null;
 			}
 			string path = buildScenes[sceneBuildIndex];
-			SceneData d = new SceneData(NameOf(path), path, sceneBuildIndex) { mode = mode, operation = new AsyncOperation { allowSceneActivation = true } };
+			SceneData d = new SceneData(NameOf(path), path, sceneBuildIndex) { mode = mode, operation = new AsyncOperation() };
 			Engine.scenes.Add(d);
 			Engine.pendingLoads.Add(d);
 			return d.operation;
@@ -269,7 +234,6 @@ namespace UnityEngine.SceneManagement
 						if (other != d && !Engine.pendingLoads.Contains(other))
 							Unload(other);
 					Engine.activeScene = d;
-					Time.levelLoadTime = Time.time;
 				}
 				d.isLoaded = true;
 				d.operation.isDone = true;
@@ -297,8 +261,6 @@ namespace UnityEngine.SceneManagement
 			d.isLoaded = false;
 			if (Engine.activeScene == d)
 				Engine.activeScene = Engine.scenes.FirstOrDefault(s => s.isLoaded) ?? Engine.activeScene;
-			if (sceneUnloaded != null)
-				sceneUnloaded(new Scene(d.handle));
 		}
 
 		[Obsolete("Use SceneManager.UnloadSceneAsync")]

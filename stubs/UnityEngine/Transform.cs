@@ -38,12 +38,6 @@ namespace UnityEngine
 			set { m_LocalScale = value; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { m_LocalRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 position
 		{
 			get { return parentTransform == null ? m_LocalPosition : parentTransform.TransformPoint(m_LocalPosition); }
@@ -106,29 +100,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (parentTransform == null)
-				return;
-			parentTransform.children.Remove(this);
-			parentTransform.children.Insert(Mathf.Clamp(index, 0, parentTransform.children.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
 		public Transform Find(string n)
 		{
 			Transform t = this;
@@ -139,14 +110,6 @@ namespace UnityEngine
 					return null;
 			}
 			return t;
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-				if (t == p)
-					return true;
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()
@@ -212,12 +175,6 @@ namespace UnityEngine
 			return b == 0f ? a : a / b;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToList())
-				c.SetParent(null, true);
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
@@ -244,11 +201,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformDirection(Vector3 d)
 		{
 			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Vector3 TransformVector(Vector3 v)
-		{
-			return TransformPoint(v) - TransformPoint(Vector3.zero);
 		}
 
 		public void Translate(Vector3 translation)

@@ -17,16 +17,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			listeners.Clear();
-		}
-
 		public void Invoke()
 		{
 			foreach (UnityAction a in listeners.ToArray())
@@ -40,7 +30,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 
@@ -83,7 +72,6 @@ namespace UnityEngine
 	{
 		public float referencePixelsPerUnit = 100f;
 		public RenderMode renderMode;
-		public Camera worldCamera;
 	}
 
 	public static class RectTransformUtility
@@ -103,12 +91,6 @@ namespace UnityEngine
 			}
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
-		}
-
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			Vector2 local;
-			return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
 		}
 	}
 }
@@ -142,8 +124,6 @@ namespace UnityEngine.UI
 
 	public class Selectable : Behaviour
 	{
-		public bool interactable = true;
-
 		public void Select()
 		{
 			EventSystems.EventSystem es = EventSystems.EventSystem.current;

@@ -174,34 +174,6 @@ namespace UnityEngine
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		}
 
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqrMag = Dot(onNormal, onNormal);
-			if (sqrMag < Mathf.Epsilon)
-			{
-				return zero;
-			}
-			float dot = Dot(vector, onNormal);
-			return new Vector3(
-				onNormal.x * dot / sqrMag,
-				onNormal.y * dot / sqrMag,
-				onNormal.z * dot / sqrMag);
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			float sqrMag = Dot(planeNormal, planeNormal);
-			if (sqrMag < Mathf.Epsilon)
-			{
-				return vector;
-			}
-			float dot = Dot(vector, planeNormal);
-			return new Vector3(
-				vector.x - planeNormal.x * dot / sqrMag,
-				vector.y - planeNormal.y * dot / sqrMag,
-				vector.z - planeNormal.z * dot / sqrMag);
-		}
-
 		public static Vector3 operator +(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
