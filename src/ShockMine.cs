@@ -46,7 +46,7 @@ public class ShockMine : ArcThrow {
 			go.transform.parent = transform.parent;
 			
 			TeslaBullet tb = go.GetComponent<TeslaBullet>();
-			tb.sparkAttack(radius, cadence, burstAmmount, bdRef, LayerData.layerSquadPlayer);
+			tb.sparkAttack(radius, cadence, burstAmmount, bdRef, layerFoe);
 		}
 	}
 		

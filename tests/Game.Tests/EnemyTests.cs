@@ -1,0 +1,309 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// A small fight: a tile grid on a terrain slab, the prefabs the soldiers load, and soldiers planted on it.
+static class Field
+{
+	public static TilemapData ground;
+
+	public static void Build()
+	{
+		new GameObject("LayerData").AddComponent<LayerData>();
+		GameData.instance = null;
+		new GameObject("GameData").AddComponent<GameData>().playerData = new PlayerData();
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.transform.position = new Vector3(0, 20, -20);
+		cam.transform.LookAt(Vector3.zero);
+
+		GameObject bar = Host.Asset("NwHealthBar");
+		bar.AddComponent<HealthBarSprite>().healthBar = bar.AddComponent<Image>();
+		Resources.Add("HUD/player signs/NwHealthBar", bar);
+		GameObject watch = Host.Asset("WatchArea");
+		watch.AddComponent<SphereWatch>();
+		watch.AddComponent<Rigidbody>().isKinematic = true;
+		Resources.Add("_misc/WatchArea", watch);
+		foreach (string path in new[] { "interface/warningHelpNeeded", "_effects/Effect_Flesh Hit", "bulletSparkOnHit", "_effects/Effect_HealUp" })
+			Resources.Add(path, Host.Asset(path));
+
+		GameObject g = new GameObject("Ground");
+		g.SetActive(false);
+		ground = g.AddComponent<TilemapData>();
+		ground.mapWidth = ground.mapHeight = 20;
+		g.AddComponent<TilemapUtilities>();
+		GameObject slab = new GameObject("Slab");
+		slab.layer = LayerData.layerTerrain;
+		slab.AddComponent<BoxCollider>().size = new Vector3(20, 1, 20);
+		slab.transform.parent = g.transform;
+		slab.transform.localPosition = new Vector3(0, -0.5f, 0);
+		g.SetActive(true);
+	}
+
+	public static GameObject Explosion(float damage, float radius = 5)
+	{
+		GameObject e = Host.Asset("Explosion");
+		e.AddComponent<SphereCollider>().isTrigger = true;
+		Explosion x = e.AddComponent<Explosion>();
+		x.damage = x.damageAT = damage;
+		x.blastRadius = radius;
+		x.isExplosion = true;
+		return e;
+	}
+
+	// A shock prefab: a tesla bullet that freezes what it hits.
+	public static GameObject Tesla(GameObject go, float damage)
+	{
+		TeslaBullet t = go.AddComponent<TeslaBullet>();
+		t.damage = damage;
+		GameObject freeze = Host.Asset("Freeze");
+		freeze.AddComponent<FreezeEffect>();
+		t.freezeEffect = freeze.GetComponent<FreezeEffect>();
+		Duty(go);
+		return go;
+	}
+
+	// What a prefab's BaseDuty holds: a bar and a point to aim at.
+	public static BaseDuty Duty(GameObject go)
+	{
+		BaseDuty d = go.AddComponent<BaseDuty>();
+		d.healthBar = go.AddComponent<BaseBar>();
+		d.targetPoints = new List<GameObject> { go };
+		return d;
+	}
+
+	public static GameObject Wall(Vector3 pos, Vector3 size)
+	{
+		GameObject w = new GameObject("Wall");
+		w.layer = LayerData.layerTerrain;
+		w.AddComponent<BoxCollider>().size = size;
+		w.transform.position = pos;
+		return w;
+	}
+
+	public static GameObject Bullet(float damage)
+	{
+		GameObject b = Host.Asset("Bullet");
+		BoxCollider box = b.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(0.2f, 0.2f, 0.2f);
+		b.AddComponent<Rigidbody>().isKinematic = true;
+		BaseBullet bb = b.AddComponent<BaseBullet>();
+		bb.damage = damage;
+		bb.bulletSpeed = 30;
+		return b;
+	}
+
+	// A soldier as its prefab holds it: box, boid, shooter with a weapon child, a sprite child with an animator.
+	public static T Soldier<T>(Vector3 pos, bool enemy, float damage = 1) where T : DutyCommando
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = pos;
+		go.transform.parent = ground.transform;
+		go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<AudioSource>();
+		GameObject sprite = new GameObject("sprite");
+		sprite.transform.SetParent(go.transform, false);
+		sprite.AddComponent<Animator>();
+		sprite.AddComponent<SpriteRenderer>();
+		GameObject wep = new GameObject("weapon");
+		wep.transform.SetParent(go.transform, false);
+		wep.transform.localPosition = Vector3.up;
+		BaseWeapon w = wep.AddComponent<BaseWeapon>();
+		w.bullet = damage > 0 ? Bullet(damage) : null;
+		w.damage = damage;
+		go.AddComponent<TilemapBoid>();
+		go.AddComponent<BaseShooter>();
+		go.AddComponent<PerksSystem>();
+		T s = go.AddComponent<T>();
+		s.isEnemy = enemy;
+		s.spriteType = BaseSoldier.SpriteType.UnitySprite;
+		s.spriteGameObject = sprite;
+		s.maxEnergy = s.currentEnergy = 10;
+		if (s is Enemy_BasePatrol)
+			(s as Enemy_BasePatrol).objPath = new List<GameObject>();
+		go.SetActive(true);
+		if (!enemy)
+			ground.plantSoldierOnBoid(s);
+		return s;
+	}
+}
+
+public class EnemyTests
+{
+	public EnemyTests()
+	{
+		Host.Reset();
+		Field.Build();
+	}
+
+	[Fact]
+	public void TimedExplosionHurtsFoesInItsBlastBehindNoWallAndOnlyPushesItsOwnSide()
+	{
+		Enemy_BasePatrol near = Field.Soldier<Enemy_BasePatrol>(new Vector3(2, 0, 0), true, 0);
+		Enemy_BasePatrol far = Field.Soldier<Enemy_BasePatrol>(new Vector3(8, 0, 0), true, 0);
+		Enemy_BasePatrol hidden = Field.Soldier<Enemy_BasePatrol>(new Vector3(0, 0, 3), true, 0);
+		Field.Wall(new Vector3(0, 1, 1.5f), new Vector3(4, 4, 0.5f));
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(-2, 0, 0), false, 0);
+		TimedExplosion bomb = new GameObject("Bomb").AddComponent<TimedExplosion>();
+		bomb.explosion = Field.Explosion(4);
+		bomb.layerKind = LayerData.Layer.PlayerBullet;
+		bomb.timeLeftToExplosionVar = new Vector2(0.5f, 0.5f);
+		Host.Run(0.4f);
+		Vector3 matePos = mate.transform.position;
+		Assert.Equal(10, near.currentEnergy);
+
+		Host.Run(0.3f);
+
+		Assert.True(bomb == null);
+		Assert.Equal(6, near.currentEnergy, 1);
+		Assert.Equal(10, far.currentEnergy);
+		Assert.Equal(10, hidden.currentEnergy);
+		Assert.Equal(10, mate.currentEnergy);
+		Assert.True(mate.transform.position.x < matePos.x - 0.01f);
+	}
+
+	static ExplosiveBarrelCharLayer Barrel(Vector3 pos)
+	{
+		GameObject go = new GameObject("Barrel");
+		go.SetActive(false);
+		go.layer = LayerData.layerSquadNeutral;
+		go.transform.position = pos;
+		go.AddComponent<BoxCollider>().center = Vector3.up;
+		go.AddComponent<Animator>();
+		go.AddComponent<TilemapBoid>();
+		ExplosiveBarrelCharLayer b = go.AddComponent<ExplosiveBarrelCharLayer>();
+		b.radiusWarning = new GameObject("radius");
+		b.radiusWarning.transform.parent = go.transform;
+		b.Explosion1 = Field.Explosion(0);
+		b.Explosion2 = Field.Explosion(0);
+		b.DamageToPlayer = 3;
+		b.DamageToEnemy = 4;
+		b.isAlive = true;
+		b.maxEnergy = b.currentEnergy = 1;
+		go.SetActive(true);
+		return b;
+	}
+
+	[Fact]
+	public void ShotBarrelBlinksThenBlowsHurtingBothSidesAndLightingTheNextBarrel()
+	{
+		ExplosiveBarrelCharLayer barrel = Barrel(Vector3.zero);
+		ExplosiveBarrelCharLayer next = Barrel(new Vector3(0, 0, -3));
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(3, 0, 0), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(-3, 0, 0), false, 0);
+		GameObject shot = Object.Instantiate(Field.Bullet(0.5f), new Vector3(0, 1, 4), Quaternion.LookRotation(Vector3.back));
+		shot.GetComponent<BaseBullet>().initBullet(LayerData.layerBulletsPlayer, barrel, barrel.gameObject, mate);
+		shot.GetComponent<BaseBullet>().setLifetime(10);
+		Host.Run(0.3f);
+
+		Assert.True(barrel.radiusWarning.activeSelf);
+		Assert.Equal(10, enemy.currentEnergy);
+		Host.Run(1);
+
+		Assert.True(barrel == null);
+		Assert.Equal(6, enemy.currentEnergy, 1);
+		Assert.Equal(7, mate.currentEnergy, 1);
+		Assert.True(next.radiusWarning.activeSelf);
+	}
+
+	[Fact]
+	public void ParaBombArcsUpThenFallsOnTheSquadAndBlowsOnEnemyBullets()
+	{
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(4, 0, 0), false, 0);
+		GameObject go = new GameObject("ParaBomb");
+		go.SetActive(false);
+		ParaBomb bomb = go.AddComponent<ParaBomb>();
+		bomb.sprite = new GameObject("chute");
+		bomb.bulletBall = new GameObject("ball");
+		bomb.explosion = Field.Explosion(2);
+		bomb.speed = 20;
+		go.SetActive(true);
+
+		bomb.init(mate.transform.position);
+		Host.Run(1);
+		Assert.True(go.transform.position.y > 5);
+		Assert.Equal(10, mate.currentEnergy);
+		Host.Run(2);
+
+		Assert.True(bomb == null);
+		Assert.Equal(8, mate.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void MolotovSpreadsFireOverTerrainButNotRoadsAndBurnsTheFoesInIt()
+	{
+		GameObject road = Field.Wall(new Vector3(-6, 0.5f, 0), new Vector3(8, 1, 20));
+		road.tag = "RoadTerrain";
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(1.5f, 0, 0), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(0, 0, -1.5f), false, 0);
+		GameObject fire = Host.Asset("Fire");
+		fire.AddComponent<BoxCollider>().isTrigger = true;
+		fire.AddComponent<FireTile>();
+		GameObject go = Host.Asset("Molotov");
+		MolotovSpread molotov = go.AddComponent<MolotovSpread>();
+		molotov.fireObject = fire;
+		molotov.isFire = true;
+		molotov.damage = 1;
+		Object.Instantiate(go, Vector3.zero, Quaternion.identity).GetComponent<Damageable>().initBullet(LayerData.layerBulletsPlayer);
+		Host.Run(2.5f);
+
+		FireTile[] fires = Object.FindObjectsOfType<FireTile>();
+		Assert.True(fires.Length > 8);
+		Assert.All(fires, f => Assert.True(f.transform.position.x > -2));
+		Assert.Equal(8, enemy.currentEnergy, 1);
+		Assert.Equal(10, mate.currentEnergy);
+		Host.Run(7);
+		Assert.Empty(Object.FindObjectsOfType<MolotovSpread>());
+	}
+
+	[Fact]
+	public void ShockGrenadeChainsFromFoeToFoeFreezingThemAndSparesTheSquad()
+	{
+		Enemy_BasePatrol first = Field.Soldier<Enemy_BasePatrol>(new Vector3(3, 0, 0), true, 0);
+		Enemy_BasePatrol second = Field.Soldier<Enemy_BasePatrol>(new Vector3(7, 0, 0), true, 0);
+		Enemy_BasePatrol far = Field.Soldier<Enemy_BasePatrol>(new Vector3(-8, 0, 8), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(-2, 0, 0), false, 0);
+		GameObject go = new GameObject("ShockGrenade");
+		go.SetActive(false);
+		go.layer = LayerData.layerBulletsPlayer;
+		Field.Tesla(go, 0.5f).AddComponent<ShockGrenadeActive>().sparks = 3;
+		go.SetActive(true);
+		Host.Run(2.5f);
+
+		Assert.True(first.currentEnergy < 10 && second.currentEnergy < 10);
+		Assert.True(first.animator.GetBool("isFrozen") && second.animator.GetBool("isFrozen"));
+		Assert.Equal(10, far.currentEnergy);
+		Assert.Equal(10, mate.currentEnergy);
+		Host.Run(1);
+		Assert.True(go == null);
+	}
+
+	[Fact]
+	public void SquadShockMineLandsThenSparksAtTheFoesNearIt()
+	{
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(3, 0, 0), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(-3, 0, 0), false, 0);
+		GameObject go = new GameObject("ShockMine");
+		go.SetActive(false);
+		go.layer = LayerData.layerSquadPlayer;
+		go.transform.position = new Vector3(-3, 1, 0);
+		go.AddComponent<BoxCollider>().enabled = false;
+		Field.Duty(go);
+		ShockMine mine = go.AddComponent<ShockMine>();
+		mine.arcSeconds = 0.5f;
+		mine.teslaBullet = Field.Tesla(Host.Asset("Tesla"), 1).GetComponent<TeslaBullet>();
+		go.SetActive(true);
+
+		mine.initArcBullet(Vector3.zero);
+		Host.Run(1.5f);
+
+		Assert.True(go.GetComponent<BoxCollider>().enabled);
+		Assert.True(enemy.currentEnergy < 10);
+		Assert.Equal(10, mate.currentEnergy);
+	}
+}
