@@ -74,6 +74,43 @@ static class Field
 		return d;
 	}
 
+	public static GameObject Child(GameObject parent, string name)
+	{
+		GameObject c = new GameObject(name);
+		c.transform.SetParent(parent.transform, false);
+		return c;
+	}
+
+	// The squad's control with its commandos in their slots, as the game scene holds it.
+	public static CommandoControl Control(params DutyCommando[] squad)
+	{
+		CommandoControl.instance = null;
+		GameObject cursor = new GameObject("MouseCursor");
+		cursor.AddComponent<RectTransform>();
+		cursor.AddComponent<MouseCursorSprite>();
+		CommandoControl control = new GameObject("CommandoControl").AddComponent<CommandoControl>();
+		for (int i = 0; i < squad.Length; i++)
+			control.comandos[i] = squad[i];
+		return control;
+	}
+
+	public static GameObject PickupPrefab()
+	{
+		GameObject p = Host.Asset("Pickup");
+		p.layer = LayerData.layerPickup;
+		BoxCollider box = p.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(2, 1, 2);
+		Pickup pickup = p.AddComponent<Pickup>();
+		pickup.parachuteSpriteRenderer = Child(p, "chute").AddComponent<SpriteRenderer>();
+		pickup.extraIcon = Child(p, "icon").AddComponent<SpriteRenderer>();
+		pickup.sprMoney = Child(p, "money");
+		pickup.sprMoney.AddComponent<SpriteRenderer>();
+		pickup.sprHealth = Child(p, "health");
+		pickup.sprHealth.AddComponent<SpriteRenderer>();
+		return p;
+	}
+
 	public static GameObject Wall(Vector3 pos, Vector3 size)
 	{
 		GameObject w = new GameObject("Wall");
@@ -305,5 +342,54 @@ public class EnemyTests
 		Assert.True(go.GetComponent<BoxCollider>().enabled);
 		Assert.True(enemy.currentEnergy < 10);
 		Assert.Equal(10, mate.currentEnergy);
+	}
+
+	[Fact]
+	public void KilledFoeDropsAPickupThatFallsAndTheCommandoOnItCollects()
+	{
+		new GameObject("MainGame").AddComponent<MainGame>().pickupRef = Field.PickupPrefab();
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(1.2f, 0, 0), true, 0);
+		enemy.dropsItem = true;
+		enemy.dropChance = 1;
+		enemy.maxEnergy = 1;
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 2);
+		Field.Control(mate);
+		Host.Run(0.5f);
+		Pickup pickup = Object.FindObjectOfType<Pickup>();
+		Assert.False(enemy.isAlive);
+		Assert.True(pickup.transform.position.y > 1);
+		pickup.pickupType = Pickup.PickupType.money;
+
+		Host.Run(2);
+
+		Assert.Equal(50, GameData.instance.playerData.money);
+		Assert.False(pickup.isCollectable);
+		Host.Run(1);
+		Assert.True(pickup == null);
+	}
+
+	[Fact]
+	public void HealthPickupHealsOnlyCommandosWithin8mAndOneNoCommandoTakesVanishes()
+	{
+		DutyCommando taker = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		DutyCommando near = Field.Soldier<DutyCommando>(new Vector3(5, 0, 0), false, 0);
+		DutyCommando far = Field.Soldier<DutyCommando>(new Vector3(-9, 0, 0), false, 0);
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(0, 0, 7), true, 0);
+		Field.Control(taker, near, far);
+		GameObject prefab = Field.PickupPrefab();
+		Pickup health = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity).GetComponent<Pickup>();
+		Pickup left = Object.Instantiate(prefab, enemy.transform.position, Quaternion.identity).GetComponent<Pickup>();
+		Host.Frame();
+		health.pickupType = Pickup.PickupType.health;
+		taker.currentEnergy = near.currentEnergy = far.currentEnergy = 2;
+
+		Host.Run(2);
+
+		Assert.InRange(taker.currentEnergy, 6, 6.1f);
+		Assert.InRange(near.currentEnergy, 6, 6.1f);
+		Assert.InRange(far.currentEnergy, 2, 2.1f);
+		Assert.True(left.isCollectable);
+		Host.Run(13.5f);
+		Assert.True(left == null);
 	}
 }
