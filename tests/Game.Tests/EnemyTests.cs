@@ -33,6 +33,7 @@ static class Field
 		g.SetActive(false);
 		ground = g.AddComponent<TilemapData>();
 		ground.mapWidth = ground.mapHeight = 20;
+		g.AddComponent<EnemyHQ>();
 		g.AddComponent<TilemapUtilities>();
 		GameObject slab = new GameObject("Slab");
 		slab.layer = LayerData.layerTerrain;
@@ -153,7 +154,9 @@ static class Field
 		BaseWeapon w = wep.AddComponent<BaseWeapon>();
 		w.bullet = damage > 0 ? Bullet(damage) : null;
 		w.damage = damage;
-		go.AddComponent<TilemapBoid>();
+		TilemapBoid boid = go.AddComponent<TilemapBoid>();
+		boid.speed = 5;
+		boid.separationRadius = 0.5f;
 		go.AddComponent<BaseShooter>();
 		go.AddComponent<PerksSystem>();
 		T s = go.AddComponent<T>();
@@ -391,5 +394,26 @@ public class EnemyTests
 		Assert.True(left.isCollectable);
 		Host.Run(13.5f);
 		Assert.True(left == null);
+	}
+
+	[Fact]
+	public void PatrolMarchesSpotsTheCommandoRaisesTheAlarmAndOpensFire()
+	{
+		Enemy_BasePatrol patrol = Field.Soldier<Enemy_BasePatrol>(new Vector3(-7, 0, 0), true, 1);
+		foreach (float x in new[] { -7f, 2f })
+		{
+			patrol.objPath.Add(new GameObject("node"));
+			patrol.objPath[patrol.objPath.Count - 1].transform.position = new Vector3(x, 0, 0);
+		}
+		Enemy_BasePatrol buddy = Field.Soldier<Enemy_BasePatrol>(new Vector3(-3, 0, 5), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(7, 0, 0), false, 0);
+		Host.Run(2);
+		Assert.False(patrol.busy || buddy.busy);
+
+		Host.Run(8);
+
+		Assert.True(patrol.transform.position.x > -3);
+		Assert.True(buddy.busy && buddy.transform.position.x > -2);
+		Assert.True(mate.currentEnergy < 10);
 	}
 }
