@@ -913,7 +913,7 @@ public class DutyCommando : BaseSoldier {
         setStopAni();
     }
 
-    public void setSoldierToStop() {
+    public virtual void setSoldierToStop() {
         if (soldierType == SoldierType.Commando) {
             baseShooter.enable();
         }

@@ -215,7 +215,7 @@ public class PunkCopRat_Heavy : DutyCommando
     {
         playbossFlag = true;
     }
-    public void setSoldierToStop()
+    public override void setSoldierToStop()
     {
         base.setSoldierToStop();
 

@@ -135,7 +135,7 @@ static class Field
 	}
 
 	// A soldier as its prefab holds it: box, boid, shooter with a weapon child, a sprite child with an animator.
-	public static T Soldier<T>(Vector3 pos, bool enemy, float damage = 1) where T : DutyCommando
+	public static T Soldier<T>(Vector3 pos, bool enemy, float damage = 1) where T : BaseSoldier
 	{
 		GameObject go = new GameObject(typeof(T).Name);
 		go.SetActive(false);
@@ -167,7 +167,7 @@ static class Field
 		if (s is Enemy_BasePatrol)
 			(s as Enemy_BasePatrol).objPath = new List<GameObject>();
 		go.SetActive(true);
-		if (!enemy)
+		if (!(s is Enemy_BasePatrol))
 			ground.plantSoldierOnBoid(s);
 		return s;
 	}
@@ -415,5 +415,94 @@ public class EnemyTests
 		Assert.True(patrol.transform.position.x > -3);
 		Assert.True(buddy.busy && buddy.transform.position.x > -2);
 		Assert.True(mate.currentEnergy < 10);
+	}
+
+	[Fact]
+	public void SniperOnScreenAimsItsRedLaserThenShoots()
+	{
+		Transform cam = Camera.main.transform;
+		cam.LookAt(new Vector3(0, 20, -40));
+		RS_Enemy_Sniper sniper = Field.Soldier<RS_Enemy_Sniper>(new Vector3(-4, 0, 0), true, 3);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(4, 0, 0), false, 0);
+		Host.Run(3);
+		Assert.Equal(10, mate.currentEnergy);
+		Assert.Empty(GLCamera.getFrameLines());
+
+		cam.LookAt(Vector3.zero);
+		Host.Run(1);
+		GLCamera.Line laser = GLCamera.getFrameLines()[0];
+		Assert.Equal(sniper.baseShooter.currentWeapon.heatPoint.transform.position, laser.start);
+		Assert.Equal(mate.transform.position, laser.end);
+		Assert.Equal(Color.red.r, laser.color.r);
+		Assert.Equal(10, mate.currentEnergy);
+		Host.Run(2);
+
+		Assert.Equal(7, mate.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void BoatTrooperFiresFromTheBoatThenJumpsAshoreAndWalks()
+	{
+		PunkCopRat_Heavy heavy = Field.Soldier<PunkCopRat_Heavy>(new Vector3(-5, 0, 0), true, 1);
+		heavy.gameObject.AddComponent<ArcMovement>();
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(4, 0, 0), false, 0);
+		Host.Run(3);
+		Assert.True(mate.currentEnergy < 10);
+		Assert.Equal(heavy.TS_ONBOAT, heavy.troopState);
+
+		heavy.jumpTo(new Vector3(-2, 0, 0));
+		Host.Run(1);
+		Assert.True(heavy.transform.position.y > 3);
+		Host.Run(1.5f);
+
+		Assert.Equal(heavy.TS_WALK, heavy.troopState);
+		Assert.True(heavy.boid.working);
+		Assert.Equal(-2, heavy.transform.position.x, 0);
+	}
+
+	[Fact]
+	public void TutorialDancerDancesWhenItStops()
+	{
+		PunkCopRat_Heavy heavy = Field.Soldier<PunkCopRat_Heavy>(Vector3.zero, true, 0);
+		Host.Frame();
+		heavy.setTutorialDancer();
+
+		heavy.haltMovement();
+
+		Assert.True(heavy.animator.GetBool("setToExtra1"));
+		Assert.Equal(3, heavy.maxEnergy);
+	}
+
+	[Fact]
+	public void ManholeBazookaComesOutWhenItSeesTheSquadThenFires()
+	{
+		ShaftSoldier_Bazooka bazooka = Field.Soldier<ShaftSoldier_Bazooka>(new Vector3(-5, 0, 0), true, 2);
+		bazooka.spriteAnimator = bazooka.spriteGameObject.GetComponent<Animator>();
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(3, 0, 0), false, 0);
+		Host.Run(1);
+		Assert.True(bazooka.spriteAnimator.GetBool("setOut"));
+		Assert.Equal(10, mate.currentEnergy);
+
+		Host.Run(1.5f);
+
+		Assert.True(mate.currentEnergy < 10);
+		Assert.True(bazooka.spriteAnimator.GetBool("setShoot"));
+	}
+
+	[Fact]
+	public void FootSoldierKilledCountsAsAnEnemyDeathAndItsBodyIsTakenAway()
+	{
+		new GameObject("MainGame").AddComponent<MainGame>();
+		MainGame.enemyAdded();
+		FootSoldier foot = Field.Soldier<FootSoldier>(new Vector3(2, 0, 0), true, 0);
+		foot.maxEnergy = 1;
+		Field.Soldier<DutyCommando>(Vector3.zero, false, 2);
+		Host.Run(1);
+		Assert.False(foot.isAlive);
+		Assert.Equal(0, MainGame.getAliveEnemies());
+
+		Host.Run(MainCon.enemyDeadTime);
+
+		Assert.True(foot == null);
 	}
 }
