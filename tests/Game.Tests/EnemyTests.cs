@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -504,5 +505,32 @@ public class EnemyTests
 		Host.Run(MainCon.enemyDeadTime);
 
 		Assert.True(foot == null);
+	}
+
+	[Fact]
+	public void MeleeHitDealsTheWeaponsDamageAndAShockBladeAlsoFreezes()
+	{
+		Enemy_BasePatrol swimmer = Field.Soldier<Enemy_BasePatrol>(new Vector3(1, 0, 0), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		GameObject blow = Host.Asset("Blow");
+		blow.AddComponent<Damageable>();
+		MeleeWeapon knife = Field.Child(swimmer.gameObject, "knife").AddComponent<MeleeWeapon>();
+		knife.bullet = blow;
+		knife.damage = 3;
+		ShockMeleeWeapon prod = Field.Child(swimmer.gameObject, "prod").AddComponent<ShockMeleeWeapon>();
+		prod.bullet = blow;
+		prod.damage = 2;
+		prod.freezeEffect = Field.Tesla(Host.Asset("Shock"), 0).GetComponent<TeslaBullet>().freezeEffect;
+		Host.Frame();
+
+		knife.hits(mate, swimmer);
+		Assert.Equal(7, mate.currentEnergy, 1);
+		Assert.False(mate.animator.GetBool("isFrozen"));
+		prod.hits(mate, swimmer);
+		Host.Frame();
+
+		Assert.Equal(5, mate.currentEnergy, 1);
+		Assert.True(mate.animator.GetBool("isFrozen"));
+		Assert.DoesNotContain(Object.FindObjectsOfType<Damageable>(), d => d.GetType() == typeof(Damageable));
 	}
 }
