@@ -21,7 +21,7 @@ public class OosTag : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (bs == null) { Destroy(gameObject); return; }
-		if ((!bs.isOnGameScreen()) && (bs.currentEnergy > 0)){
+		if (cr2.enabled = (!bs.isOnGameScreen()) && (bs.currentEnergy > 0)){
 		halfScreen = rts.sizeDelta * 0.5f;
         // picking screen position
         Vector2 viper = Camera.main.WorldToViewportPoint(ts.position);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -85,5 +86,219 @@ public class EffectsTests
 		Assert.False(sections[0].gameObject.activeSelf || sections[2].gameObject.activeSelf);
 		Assert.False(sections[0].GetComponent<EnemyHQ>().turnedOn);
 		Assert.Same(sections[1], StageSection.instance);
+	}
+
+	[Fact]
+	public void ShadowFollowsItsObjectOnTheTerrainAndHidesOffIt()
+	{
+		GameObject shadow = Host.Asset("shadow");
+		Resources.Add("_misc/shadow", shadow);
+		GameObject grenade = new GameObject("Grenade");
+		grenade.transform.position = new Vector3(2, 5, 1);
+		grenade.AddComponent<ShadowSpriteAddon>();
+		Host.Frame();
+		Transform sprite = grenade.transform.GetChild(0);
+		Assert.Equal(0.15f, sprite.position.y, 3);
+		Assert.Equal(2, sprite.position.x);
+
+		grenade.transform.position = new Vector3(40, 5, 0);
+		Host.Frame();
+
+		Assert.False(sprite.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void DamagedSoldierSmokesBelow40PercentEnergy()
+	{
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		SmokeIfDamaged smoke = new GameObject("Smoke").AddComponent<SmokeIfDamaged>();
+		smoke.character = mate;
+		smoke.dustSprite = new GameObject("dust");
+		smoke.dustSprite.SetActive(false);
+		Host.Frame();
+		mate.currentEnergy = 5;
+		Host.Frame();
+		Assert.False(smoke.dustSprite.activeSelf);
+
+		mate.currentEnergy = 3.5f;
+		Host.Frame();
+
+		Assert.True(smoke.dustSprite.activeSelf);
+	}
+
+	[Fact]
+	public void FlyingBodyLandingOnTheRoadRollsAwayThenVanishes()
+	{
+		GameObject road = Field.Wall(new Vector3(0, 0.5f, 0), new Vector3(20, 1, 4));
+		road.tag = "RoadTerrain";
+		GameObject body = new GameObject("Body");
+		body.SetActive(false);
+		body.transform.position = new Vector3(0, 1, 0);
+		body.AddComponent<Rigidbody>();
+		body.AddComponent<BoxCollider>();
+		FlyingSoldier flying = body.AddComponent<FlyingSoldier>();
+		flying.flatty = Field.Child(body, "flatty");
+		Animator flatty = flying.flatty.AddComponent<Animator>();
+		flying.flatty.AddComponent<Sprite8>();
+		body.SetActive(true);
+		Host.Run(1);
+
+		Assert.True(flatty.GetBool("setToBlowUp") && flatty.GetBool("setToRoll"));
+		Assert.True(body.transform.position.x < -10);
+		Assert.True(body.GetComponent<Rigidbody>().isKinematic);
+		Host.Run(3.1f);
+		Assert.True(body == null);
+	}
+
+	[Fact]
+	public void DebrisIsKickedAndGoneAfter4Seconds()
+	{
+		GameObject debris = new GameObject("Debris");
+		debris.SetActive(false);
+		RandomKickAndDie kick = debris.AddComponent<RandomKickAndDie>();
+		kick.rigid = debris.AddComponent<Rigidbody>();
+		kick.forceY = 300;
+		debris.SetActive(true);
+		Host.Run(1);
+		Assert.True(debris.transform.position.y > 1);
+
+		Host.Run(3.1f);
+
+		Assert.True(debris == null);
+	}
+
+	[Fact]
+	public void BlinkingMeshAsksForTheWhiteFadeEveryFrame()
+	{
+		GameObject mesh = new GameObject("Mesh");
+		Animator animator = mesh.AddComponent<Animator>();
+		animator.SetBool("hardDisableFade", true);
+		mesh.AddComponent<SetMeshToBlink>();
+		Host.Frame();
+		Assert.False(animator.GetBool("hardDisableFade"));
+		animator.ResetTrigger("fadingWhite");
+
+		Host.Frame();
+
+		Assert.True(animator.GetBool("fadingWhite"));
+	}
+
+	[Fact]
+	public void HideRendererTurnsItsMeshOffWhenItWakes()
+	{
+		GameObject marker = new GameObject("Marker");
+		MeshRenderer renderer = marker.AddComponent<MeshRenderer>();
+
+		marker.AddComponent<HideRenderer>();
+
+		Assert.False(renderer.enabled);
+	}
+
+	[Fact]
+	public void OffscreenTagPointsAtItsSoldierFromTheScreenEdgeWhileItIsOffScreen()
+	{
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(8, 0, 0), true, 0);
+		GameObject canvas = new GameObject("Canvas");
+		RectTransform hud = canvas.AddComponent<RectTransform>();
+		hud.sizeDelta = new Vector2(1280, 720);
+		GameObject go = new GameObject("OosTag");
+		RectTransform rect = go.AddComponent<RectTransform>();
+		rect.sizeDelta = new Vector2(40, 40);
+		OosTag tag = go.AddComponent<OosTag>();
+		tag.cr2 = go.AddComponent<Image>();
+		tag.init(enemy);
+		tag.initCam(hud, Camera.main);
+		Transform cam = Camera.main.transform;
+		cam.position = new Vector3(-30, 20, -20);
+		cam.LookAt(new Vector3(-30, 0, 0));
+		Host.Run(0.1f);
+		Assert.Equal(600, rect.localPosition.x);
+		Assert.True(tag.cr2.enabled);
+
+		cam.position = new Vector3(0, 20, -20);
+		cam.LookAt(Vector3.zero);
+		Host.Run(0.1f);
+		Assert.False(tag.cr2.enabled);
+		cam.position = new Vector3(-30, 20, -20);
+		Host.Run(0.1f);
+		Assert.True(tag.cr2.enabled);
+
+		Object.Destroy(enemy.gameObject);
+		Host.Run(0.1f);
+		Assert.True(tag == null);
+	}
+
+	[Fact]
+	public void ForceFieldSwallowsBulletsAndRechargesWhenUnused()
+	{
+		GameObject go = new GameObject("ForceField");
+		go.SetActive(false);
+		go.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+		ForceField field = go.AddComponent<ForceField>();
+		field.healthBar = go.AddComponent<HealthBarSprite>();
+		((HealthBarSprite)field.healthBar).healthBar = go.AddComponent<Image>();
+		field.maxEnergy = 10;
+		go.SetActive(true);
+		GameObject shot = Object.Instantiate(Field.Bullet(3), new Vector3(0, 0, 3), Quaternion.LookRotation(Vector3.back));
+		shot.GetComponent<BaseBullet>().initBullet(LayerData.layerBulletsEnemy, null, null, null);
+		shot.GetComponent<BaseBullet>().setLifetime(10);
+		Host.Run(0.2f);
+
+		Assert.True(shot == null);
+		Assert.Equal(7, field.currentEnergy);
+		Assert.Equal(0.7f, ((HealthBarSprite)field.healthBar).healthBar.fillAmount, 2);
+		for (int i = 0; i < 60; i++)
+		{
+			Host.Frame();
+			field.rechargeOnNoUse();
+		}
+		Assert.Equal(9, field.currentEnergy, 1);
+	}
+
+	[Fact]
+	public void VoiceLinesPlayEachClipBeforeRepeatingAndDontCutThemselves()
+	{
+		GameObject go = new GameObject("Commando");
+		go.SetActive(false);
+		AudioSource source = go.AddComponent<AudioSource>();
+		CommandoSoundBox box = go.AddComponent<CommandoSoundBox>();
+		box.yes = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+		box.go = new[] { new AudioClip() };
+		box.attack = box.charge = box.medic = new AudioClip[0];
+		go.SetActive(true);
+		Host.Frame();
+		List<AudioClip> heard = new List<AudioClip>();
+		for (int i = 0; i < 3; i++)
+		{
+			box.playSoundYes();
+			heard.Add(source.clip);
+			box.playSoundYes();
+			Assert.Same(heard[i], source.clip);
+			Host.Run(1.1f);
+		}
+		Assert.Equal(3, heard.Distinct().Count());
+
+		box.playSoundYes();
+		box.playSoundGo();
+
+		Assert.Same(box.go[0], source.clip);
+	}
+
+	[Fact]
+	public void SoldierThatDropsMoneyPaysWhenItsBodyGoes()
+	{
+		GameData.instance.playerData.money = 100;
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(2, 0, 0), true, 0);
+		enemy.maxEnergy = 1;
+		enemy.gameObject.AddComponent<DropMoneyIfKilled>().amount = 25;
+		Field.Soldier<DutyCommando>(Vector3.zero, false, 2);
+		Host.Run(1);
+		Assert.False(enemy.isAlive);
+		Assert.Equal(100, GameData.instance.playerData.money);
+
+		Host.Run(MainCon.enemyDeadTime);
+
+		Assert.True(enemy == null);
+		Assert.Equal(125, GameData.instance.playerData.money);
 	}
 }
