@@ -301,4 +301,68 @@ public class EffectsTests
 		Assert.True(enemy == null);
 		Assert.Equal(125, GameData.instance.playerData.money);
 	}
+
+	static void Uv(float u, float v, Vector2 uv)
+	{
+		Assert.Equal(u, uv.x, 4);
+		Assert.Equal(v, uv.y, 4);
+	}
+
+	[Fact]
+	public void AnimatedQuadShowsFrame15ThenStepsThroughItsFrameStrip()
+	{
+		Tilemap quad = new GameObject("Quad").AddComponent<Tilemap>();
+		Host.Frame();
+		Mesh mesh = quad.GetComponent<MeshFilter>().mesh;
+		Uv(0.6f, 1, mesh.uv[0]);
+		Uv(0.64f, 0.5f, mesh.uv[3]);
+
+		Host.Run(0.1f);
+
+		Uv(0.04f, 1, mesh.uv[0]);
+		Uv(0.08f, 0.5f, mesh.uv[3]);
+		Assert.True(Vector3.Dot(quad.transform.forward, Camera.main.transform.position - quad.transform.position) > 0);
+	}
+
+	[Fact]
+	public void WalkingSoldierShowsTheSpriteOfItsDirectionSeenFromTheCamera()
+	{
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		Animator animator = mate.animator;
+		Host.Frame();
+
+		mate.goToPath(TilemapUtilities.getPath(mate.gameObject, new Vector3(6, 0, 0)));
+		Host.Run(0.5f);
+		Assert.Equal(7, animator.GetFloat("direction"));
+		mate.goToPath(TilemapUtilities.getPath(mate.gameObject, new Vector3(-6, 0, 0)));
+		Host.Run(0.5f);
+		Assert.Equal(3, animator.GetFloat("direction"));
+		mate.goToPath(TilemapUtilities.getPath(mate.gameObject, mate.transform.position + new Vector3(0, 0, -6)));
+		Host.Run(0.5f);
+		Assert.Equal(1, animator.GetFloat("direction"));
+	}
+
+	[Fact]
+	public void AttackPreviewReportsHitChanceInSightAndTheBlockedLineOutOfIt()
+	{
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		mate.GetComponentInChildren<BaseWeapon>().precisionOffset = 5;
+		Enemy_BasePatrol seen = Field.Soldier<Enemy_BasePatrol>(new Vector3(6, 0, 0), true, 0);
+		Enemy_BasePatrol hidden = Field.Soldier<Enemy_BasePatrol>(new Vector3(0, 0, 6), true, 0);
+		GameObject wall = Field.Wall(new Vector3(0, 1, 3), new Vector3(4, 4, 0.5f));
+		Host.Frame();
+
+		TargetReport report = mate.getAttackOrder(seen, false);
+		Assert.True(report.targetAquired && !report.outOfSight);
+		Assert.Equal(100 - 5 * 0.4f * report.targetDistance, report.hitChance, 3);
+		Assert.InRange(report.targetDistance, 6, 6.1f);
+
+		report = mate.getAttackOrder(hidden, false);
+
+		Assert.False(report.targetAquired);
+		Assert.True(report.outOfSight);
+		Assert.Equal(0, report.hitChance);
+		Assert.Equal(2.75f, report.red0.z, 2);
+		Assert.Equal(hidden.targetPoints[0].transform.position, report.red1);
+	}
 }
