@@ -11,6 +11,7 @@ public class EffectsTests
 	{
 		Host.Reset();
 		Field.Build();
+		MainGameCamera.instance = null;
 	}
 
 	static GameObject Area(Vector3 pos, GameObject toActivate)
@@ -364,5 +365,56 @@ public class EffectsTests
 		Assert.Equal(0, report.hitChance);
 		Assert.Equal(2.75f, report.red0.z, 2);
 		Assert.Equal(hidden.targetPoints[0].transform.position, report.red1);
+	}
+
+	[Fact]
+	public void SelectedGamepadCommandoWalksWhereTheStickPointsFromTheCamera()
+	{
+		GamepadCommando mate = Field.Soldier<GamepadCommando>(Vector3.zero, false, 0);
+		mate.selectionSprite = Field.Child(mate.gameObject, "selection");
+		mate.selectionSprite.AddComponent<Animator>();
+		Host.Frame();
+		Input.SetAxis("Horizontal", 1);
+		Host.Run(0.5f);
+		Assert.Equal(0, mate.transform.position.x, 1);
+
+		mate.setSelected();
+		Host.Run(0.5f);
+		Assert.True(mate.transform.position.x > 1);
+		Assert.True(mate.animator.GetBool("setToWalk"));
+		Input.SetAxis("Horizontal", 0);
+		Input.SetAxis("Vertical", -1);
+		Host.Run(0.5f);
+		Assert.True(mate.transform.position.z < -1);
+		Input.SetAxis("Vertical", 0);
+		Vector3 stop = mate.transform.position;
+		Host.Run(0.5f);
+
+		Assert.True(mate.animator.GetBool("setToIddle"));
+		Assert.True(Vector3.Distance(stop, mate.transform.position) < 0.1f);
+	}
+
+	[Fact]
+	public void BodyRollerConveysItsBodyLeftAt80PerSecond()
+	{
+		GameObject body = new GameObject("Body");
+		body.transform.position = new Vector3(60, 0, 0);
+		body.AddComponent<Rigidbody>().isKinematic = true;
+		body.AddComponent<bodyRoller>();
+
+		Host.Run(0.5f);
+
+		Assert.Equal(20, body.transform.position.x, 0);
+	}
+
+	[Fact]
+	public void FirstGameCameraBecomesTheMainOne()
+	{
+		Camera first = new GameObject("GameCamera").AddComponent<Camera>();
+		first.gameObject.AddComponent<MainGameCamera>();
+		new GameObject("Other").AddComponent<Camera>().gameObject.AddComponent<MainGameCamera>();
+
+		Assert.Same(first, MainGameCamera.main);
+		Assert.Same(first.gameObject, MainGameCamera.instance.gameObject);
 	}
 }
