@@ -13,6 +13,7 @@ static class Field
 	{
 		new GameObject("LayerData").AddComponent<LayerData>();
 		GameData.instance = null;
+		GameData.gameFullyLoaded = false;
 		new GameObject("GameData").AddComponent<GameData>().playerData = new PlayerData();
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -532,5 +533,116 @@ public class EnemyTests
 		Assert.Equal(5, mate.currentEnergy, 1);
 		Assert.True(mate.animator.GetBool("isFrozen"));
 		Assert.DoesNotContain(Object.FindObjectsOfType<Damageable>(), d => d.GetType() == typeof(Damageable));
+	}
+
+	static void Type(string keys)
+	{
+		foreach (char c in keys)
+		{
+			KeyCode key = (KeyCode)System.Enum.Parse(typeof(KeyCode), c.ToString().ToUpper());
+			Input.SetKey(key, true);
+			Host.Frame();
+			Input.SetKey(key, false);
+			Host.Frame();
+		}
+	}
+
+	static CommandoControl InPlay(params DutyCommando[] squad)
+	{
+		new GameObject("ZLInput").AddComponent<ZLInput>();
+		CommandoControl control = Field.Control(squad);
+		GameData.gameFullyLoaded = true;
+		Host.Frame();
+		return control;
+	}
+
+	[Fact]
+	public void CheatCodesRestoreTheSquadAndMakeItTough()
+	{
+		DutyCommando hurt = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		DutyCommando fallen = Field.Soldier<DutyCommando>(new Vector3(3, 0, 0), false, 0);
+		InPlay(hurt, fallen);
+		hurt.currentEnergy = 4;
+		fallen.damageHardCoded(20);
+		Type("zlqd");
+		Assert.False(fallen.isAlive);
+
+		Type("zlqqd");
+		Assert.InRange(hurt.currentEnergy, 10, 10.01f);
+		Assert.True(fallen.isAlive);
+		Assert.InRange(fallen.currentEnergy, 5, 5.01f);
+		Type("zlq");
+		Input.SetKey(KeyCode.D, true);
+		Host.Frame();
+
+		Assert.True(hurt.currentEnergy > 999998 && fallen.currentEnergy > 999998);
+	}
+
+	[Fact]
+	public void PauseInventoryRealityCheckAndCutscenesStopOrSlowThePlay()
+	{
+		GameObject hud = new GameObject("Huds");
+		hud.SetActive(false);
+		GeneralHud general = hud.AddComponent<GeneralHud>();
+		general.pausePopup = Field.Child(hud, "pause").AddComponent<PausePopup>();
+		foreach (string part in new[] { "pausePopup", "menuPopup", "sureToMap", "sureToQuit", "sureToExit" })
+			typeof(PausePopup).GetField(part).SetValue(general.pausePopup, Field.Child(hud, part));
+		general.pausePopup.firstToSelect = hud.AddComponent<Button>();
+		general.cutsceneBars = Field.Child(hud, "bars");
+		GameHud game = hud.AddComponent<GameHud>();
+		game.charHud = Field.Child(hud, "chars").AddComponent<RectTransform>();
+		foreach (string part in new[] { "objectiveRef", "itemFoundPopupRef", "objectivesTab", "realityCheckSign" })
+			typeof(GameHud).GetField(part).SetValue(game, Field.Child(hud, part));
+		game.realityCheckButton = hud.AddComponent<RealityCheckPauseButton>();
+		game.realityCheckButton.image = hud.AddComponent<Image>();
+		game.healthBarLayer = Field.Child(hud, "layer").AddComponent<RectTransform>();
+		GameObject icon = Host.Asset("icon");
+		icon.AddComponent<RectTransform>();
+		Resources.Add("HUD/mission/ScreenOpIcon", icon);
+		ManagementHud management = hud.AddComponent<ManagementHud>();
+		management.inventoryWindow = Field.Child(hud, "inventory");
+		management.mainManagementWindow = Field.Child(hud, "management");
+		management.garageWindow = Field.Child(hud, "garage").AddComponent<SS_GarageWindow>();
+		management.squadManagWindow = Field.Child(hud, "squad").AddComponent<SS_SquadSetup>();
+		management.generalShopWindow = Field.Child(hud, "shop").AddComponent<DDMainShop>();
+		management.generalShopWindow.areYouSureToBuyScreen = management.generalShopWindow.notEnoughMoneyScreen = Field.Child(hud, "sure");
+		GeneralHud.instance = null;
+		GameHud.instance = null;
+		ManagementHud.instance = null;
+		hud.SetActive(true);
+		Camera.main.gameObject.AddComponent<GameCamera>();
+		CommandoControl control = InPlay(Field.Soldier<DutyCommando>(Vector3.zero, false, 0));
+
+		Input.SetButton("PauseButton", true);
+		Host.Frame();
+		Input.SetButton("PauseButton", false);
+		Assert.Equal(0, Time.timeScale);
+		Assert.True(general.pausePopup.menuPopup.activeSelf);
+		general.pausePopup.setPause(false);
+		Assert.Equal(1, Time.timeScale);
+
+		game.realityCheckButton.pressedRealityCheckPauseButton();
+		Assert.Equal(0.1f, Time.timeScale);
+		Assert.True(game.realityCheckSign.activeSelf);
+		game.realityCheckButton.pressedRealityCheckPauseButton();
+		Assert.Equal(1, Time.timeScale);
+
+		Input.SetAxis("Inventory", 1);
+		Host.Frame();
+		Input.SetAxis("Inventory", 0);
+		Assert.True(Time.timeScale < 0.01f && CommandoControl.onManageMode());
+		Assert.True(management.inventoryWindow.activeSelf);
+		control.endJustManageMode();
+
+		StageScript scene = new GameObject("Scene").AddComponent<StageScript>();
+		scene.gameObject.SetActive(false);
+		CommandoControl.requestCutsceneMode(scene);
+		Host.Frame();
+		Assert.True(scene.gameObject.activeSelf && general.cutsceneBars.activeSelf);
+		scene.isDone = true;
+		Host.Run(1.2f);
+
+		Assert.False(scene.gameObject.activeSelf || general.cutsceneBars.activeSelf);
+		Assert.False(CommandoControl.onCutsceneMode());
 	}
 }
