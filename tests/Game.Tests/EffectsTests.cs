@@ -371,8 +371,6 @@ public class EffectsTests
 	public void SelectedGamepadCommandoWalksWhereTheStickPointsFromTheCamera()
 	{
 		GamepadCommando mate = Field.Soldier<GamepadCommando>(Vector3.zero, false, 0);
-		mate.selectionSprite = Field.Child(mate.gameObject, "selection");
-		mate.selectionSprite.AddComponent<Animator>();
 		Host.Frame();
 		Input.SetAxis("Horizontal", 1);
 		Host.Run(0.5f);

@@ -14,6 +14,9 @@ static class Field
 		new GameObject("LayerData").AddComponent<LayerData>();
 		GameData.instance = null;
 		GameData.gameFullyLoaded = false;
+		MapPlayerVehicle.currentVehicle = null;
+		MapPlayerVehicle.worldMode = false;
+		PlayerBase.instance = null;
 		new GameObject("GameData").AddComponent<GameData>().playerData = new PlayerData();
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -114,6 +117,41 @@ static class Field
 		return p;
 	}
 
+	// The hud scene's parts that the squad's game states switch.
+	public static GameObject Huds()
+	{
+		GameObject hud = new GameObject("Huds");
+		hud.SetActive(false);
+		GeneralHud general = hud.AddComponent<GeneralHud>();
+		general.pausePopup = Child(hud, "pause").AddComponent<PausePopup>();
+		foreach (string part in new[] { "pausePopup", "menuPopup", "sureToMap", "sureToQuit", "sureToExit" })
+			typeof(PausePopup).GetField(part).SetValue(general.pausePopup, Child(hud, part));
+		general.pausePopup.firstToSelect = hud.AddComponent<Button>();
+		general.cutsceneBars = Child(hud, "bars");
+		GameHud game = hud.AddComponent<GameHud>();
+		game.charHud = Child(hud, "chars").AddComponent<RectTransform>();
+		foreach (string part in new[] { "objectiveRef", "itemFoundPopupRef", "objectivesTab", "realityCheckSign" })
+			typeof(GameHud).GetField(part).SetValue(game, Child(hud, part));
+		game.realityCheckButton = hud.AddComponent<RealityCheckPauseButton>();
+		game.realityCheckButton.image = hud.AddComponent<Image>();
+		game.healthBarLayer = Child(hud, "layer").AddComponent<RectTransform>();
+		GameObject icon = Host.Asset("icon");
+		icon.AddComponent<RectTransform>();
+		Resources.Add("HUD/mission/ScreenOpIcon", icon);
+		ManagementHud management = hud.AddComponent<ManagementHud>();
+		management.inventoryWindow = Child(hud, "inventory");
+		management.mainManagementWindow = Child(hud, "management");
+		management.garageWindow = Child(hud, "garage").AddComponent<SS_GarageWindow>();
+		management.squadManagWindow = Child(hud, "squad").AddComponent<SS_SquadSetup>();
+		management.generalShopWindow = Child(hud, "shop").AddComponent<DDMainShop>();
+		management.generalShopWindow.areYouSureToBuyScreen = management.generalShopWindow.notEnoughMoneyScreen = Child(hud, "sure");
+		GeneralHud.instance = null;
+		GameHud.instance = null;
+		ManagementHud.instance = null;
+		hud.SetActive(true);
+		return hud;
+	}
+
 	public static GameObject Wall(Vector3 pos, Vector3 size)
 	{
 		GameObject w = new GameObject("Wall");
@@ -137,21 +175,22 @@ static class Field
 	}
 
 	// A soldier as its prefab holds it: box, boid, shooter with a weapon child, a sprite child with an animator.
-	public static T Soldier<T>(Vector3 pos, bool enemy, float damage = 1) where T : BaseSoldier
+	public static T Soldier<T>(Vector3 pos, bool enemy, float damage = 1, GameObject prefab = null) where T : BaseSoldier
 	{
-		GameObject go = new GameObject(typeof(T).Name);
-		go.SetActive(false);
-		go.transform.position = pos;
-		go.transform.parent = ground.transform;
+		GameObject go = prefab ?? new GameObject(typeof(T).Name);
+		if (prefab == null)
+		{
+			go.SetActive(false);
+			go.transform.position = pos;
+			go.transform.parent = ground.transform;
+		}
 		go.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<AudioSource>();
-		GameObject sprite = new GameObject("sprite");
-		sprite.transform.SetParent(go.transform, false);
+		GameObject sprite = Child(go, "sprite");
 		sprite.AddComponent<Animator>();
 		sprite.AddComponent<SpriteRenderer>();
-		GameObject wep = new GameObject("weapon");
-		wep.transform.SetParent(go.transform, false);
+		GameObject wep = Child(go, "weapon");
 		wep.transform.localPosition = Vector3.up;
 		BaseWeapon w = wep.AddComponent<BaseWeapon>();
 		w.bullet = damage > 0 ? Bullet(damage) : null;
@@ -161,13 +200,21 @@ static class Field
 		boid.separationRadius = 0.5f;
 		go.AddComponent<BaseShooter>();
 		go.AddComponent<PerksSystem>();
+		CommandoSoundBox voice = go.AddComponent<CommandoSoundBox>();
+		voice.yes = voice.go = voice.attack = voice.charge = voice.medic = new[] { new AudioClip() };
 		T s = go.AddComponent<T>();
 		s.isEnemy = enemy;
 		s.spriteType = BaseSoldier.SpriteType.UnitySprite;
 		s.spriteGameObject = sprite;
 		s.maxEnergy = s.currentEnergy = 10;
+		if (s is DutyCommando)
+			(s as DutyCommando).selectionSprite = Child(go, "selection");
+		if (s is DutyCommando)
+			(s as DutyCommando).selectionSprite.AddComponent<Animator>();
 		if (s is Enemy_BasePatrol)
 			(s as Enemy_BasePatrol).objPath = new List<GameObject>();
+		if (prefab != null)
+			return s;
 		go.SetActive(true);
 		if (!(s is Enemy_BasePatrol))
 			ground.plantSoldierOnBoid(s);
@@ -581,35 +628,10 @@ public class EnemyTests
 	[Fact]
 	public void PauseInventoryRealityCheckAndCutscenesStopOrSlowThePlay()
 	{
-		GameObject hud = new GameObject("Huds");
-		hud.SetActive(false);
-		GeneralHud general = hud.AddComponent<GeneralHud>();
-		general.pausePopup = Field.Child(hud, "pause").AddComponent<PausePopup>();
-		foreach (string part in new[] { "pausePopup", "menuPopup", "sureToMap", "sureToQuit", "sureToExit" })
-			typeof(PausePopup).GetField(part).SetValue(general.pausePopup, Field.Child(hud, part));
-		general.pausePopup.firstToSelect = hud.AddComponent<Button>();
-		general.cutsceneBars = Field.Child(hud, "bars");
-		GameHud game = hud.AddComponent<GameHud>();
-		game.charHud = Field.Child(hud, "chars").AddComponent<RectTransform>();
-		foreach (string part in new[] { "objectiveRef", "itemFoundPopupRef", "objectivesTab", "realityCheckSign" })
-			typeof(GameHud).GetField(part).SetValue(game, Field.Child(hud, part));
-		game.realityCheckButton = hud.AddComponent<RealityCheckPauseButton>();
-		game.realityCheckButton.image = hud.AddComponent<Image>();
-		game.healthBarLayer = Field.Child(hud, "layer").AddComponent<RectTransform>();
-		GameObject icon = Host.Asset("icon");
-		icon.AddComponent<RectTransform>();
-		Resources.Add("HUD/mission/ScreenOpIcon", icon);
-		ManagementHud management = hud.AddComponent<ManagementHud>();
-		management.inventoryWindow = Field.Child(hud, "inventory");
-		management.mainManagementWindow = Field.Child(hud, "management");
-		management.garageWindow = Field.Child(hud, "garage").AddComponent<SS_GarageWindow>();
-		management.squadManagWindow = Field.Child(hud, "squad").AddComponent<SS_SquadSetup>();
-		management.generalShopWindow = Field.Child(hud, "shop").AddComponent<DDMainShop>();
-		management.generalShopWindow.areYouSureToBuyScreen = management.generalShopWindow.notEnoughMoneyScreen = Field.Child(hud, "sure");
-		GeneralHud.instance = null;
-		GameHud.instance = null;
-		ManagementHud.instance = null;
-		hud.SetActive(true);
+		Field.Huds();
+		GeneralHud general = GeneralHud.instance;
+		GameHud game = GameHud.instance;
+		ManagementHud management = ManagementHud.instance;
 		Camera.main.gameObject.AddComponent<GameCamera>();
 		CommandoControl control = InPlay(Field.Soldier<DutyCommando>(Vector3.zero, false, 0));
 
@@ -644,5 +666,55 @@ public class EnemyTests
 
 		Assert.False(scene.gameObject.activeSelf || general.cutsceneBars.activeSelf);
 		Assert.False(CommandoControl.onCutsceneMode());
+	}
+
+	[Fact]
+	public void SquadDeploysFromTheVehicleToItsPostsThenGoesBackInside()
+	{
+		GameObject rookie = Host.Asset("Rookie");
+		Field.Soldier<DutyCommando>(Vector3.zero, false, 0, rookie);
+		GameObject rifle = Host.Asset("Rifle");
+		rifle.AddComponent<BaseWeapon>();
+		GameData.instance.currentSquad = new List<GameObject> { rookie, rookie };
+		GameData.instance.currentWeapons = new[] { rifle, rifle };
+		new GameObject("CombatHud").AddComponent<CombatHud>().charPanels = new CharPanelScript[0];
+		Field.Huds();
+		CommandoControl control = Field.Control();
+		GameObject baseGo = new GameObject("PlayerBase");
+		baseGo.SetActive(false);
+		PlayerBase playerBase = baseGo.AddComponent<PlayerBase>();
+		CommandoInOutRoutines routines = baseGo.AddComponent<CommandoInOutRoutines>();
+		playerBase.tilemap = Field.ground;
+		playerBase.commandoSpawnPoint = Field.Child(Field.ground.gameObject, "spawn");
+		playerBase.commandoSpawnPoint.transform.localPosition = new Vector3(-8, 0, -8);
+		playerBase.commandoDropPoint = new GameObject[4];
+		for (int i = 0; i < 4; i++)
+		{
+			playerBase.commandoDropPoint[i] = new GameObject("drop");
+			playerBase.commandoDropPoint[i].transform.position = new Vector3(3 * i - 3, 0, 4);
+		}
+		baseGo.SetActive(true);
+		MapPlayerVehicle vehicle = new GameObject("Truck").AddComponent<MapPlayerVehicle>();
+		vehicle.playerBase = playerBase;
+		MapPlayerVehicle.initializeMainVehicle(vehicle);
+
+		vehicle.enableCombatMode();
+		Host.Run(4);
+
+		Assert.True(routines.commandosAreIddleAndReady());
+		Assert.Null(CommandoControl.getComando(2));
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(Vector3.Distance(CommandoControl.getComando(i).transform.position, new Vector3(3 * i - 3, 0, 4)) < 1);
+			Assert.True(CommandoControl.getComando(i).isSelected);
+		}
+		Assert.True(control.PlayerInputConditions());
+		PlayerBase.sendSoldiersToEnterVehicle();
+		Host.Run(5);
+
+		Assert.True(routines.commandosAreInside());
+		Assert.True(CommandoControl.getComando(0) == null && CommandoControl.getComando(1) == null);
+		Assert.False(vehicle.onRoadCombat());
+		Assert.True(MapPlayerVehicle.onWorldMode());
 	}
 }
