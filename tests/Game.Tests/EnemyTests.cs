@@ -717,4 +717,55 @@ public class EnemyTests
 		Assert.False(vehicle.onRoadCombat());
 		Assert.True(MapPlayerVehicle.onWorldMode());
 	}
+
+	[Fact]
+	public void BombBikeNearThePlayerVehicleThrowsATimedBombOnItsDeckThatBlows()
+	{
+		DutyCommando mate = Field.Soldier<DutyCommando>(Vector3.zero, false, 0);
+		GameObject truck = new GameObject("Truck");
+		GameObject baseGo = Field.Child(truck, "PlayerBase");
+		baseGo.SetActive(false);
+		PlayerBase playerBase = baseGo.AddComponent<PlayerBase>();
+		playerBase.tilemap = Field.ground;
+		playerBase.vehicleObject = truck;
+		playerBase.aboardSections = new[] { Field.Child(truck, "side").AddComponent<AboardSection>() };
+		playerBase.aboardSections[0].point2ref = new GameObject("point");
+		baseGo.SetActive(true);
+		MapPlayerVehicle vehicle = truck.AddComponent<MapPlayerVehicle>();
+		MapPlayerVehicle.initializeMainVehicle(vehicle);
+		vehicle.enableCombatMode();
+
+		GameObject go = new GameObject("Bike");
+		go.SetActive(false);
+		go.transform.position = new Vector3(0, 0, 12);
+		go.AddComponent<Vehicle>().motor = go.AddComponent<Motor>();
+		PC_BikeBomb bike = go.AddComponent<PC_BikeBomb>();
+		bike.flyingDriver = Field.Child(go, "driver");
+		bike.killRegister = go.AddComponent<KillRegister>();
+		bike.bomb = Field.Child(go, "bomb");
+		bike.bomb.AddComponent<BoxCollider>().enabled = false;
+		PC_TimedBomb bomb = bike.bomb.AddComponent<PC_TimedBomb>();
+		bomb.explosion = Field.Explosion(3);
+		bomb.sonar = Field.Child(bike.bomb, "sonar");
+		bomb.timer = Field.Child(bike.bomb, "timer");
+		bomb.timerText = bomb.timer.AddComponent<TextMesh>();
+		bomb.animator = bike.bomb.AddComponent<Animator>();
+		bomb.timeLeftToBlow = 2;
+		go.SetActive(true);
+		bike.enterRoadCombatMode();
+		Host.Run(2);
+
+		Assert.Same(truck.transform, bomb.transform.parent);
+		Assert.True(bomb.transform.position.y > 1);
+		Assert.Contains(bomb.gameObject, PlayerBase.getPlantedBombList());
+		Host.Run(1.5f);
+		Assert.True(bomb.released && bomb.sonar.activeSelf);
+		Assert.Equal("1", bomb.timerText.text);
+		Assert.Equal(10, mate.currentEnergy);
+
+		Host.Run(2);
+
+		Assert.True(bomb == null);
+		Assert.Equal(7, mate.currentEnergy, 1);
+	}
 }
