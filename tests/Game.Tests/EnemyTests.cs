@@ -768,4 +768,39 @@ public class EnemyTests
 		Assert.True(bomb == null);
 		Assert.Equal(7, mate.currentEnergy, 1);
 	}
+
+	[Fact]
+	public void PursuingPatrolBoardsTheSlowPlayerVehicleInWorldMode()
+	{
+		GameObject truck = new GameObject("Truck");
+		truck.SetActive(false);
+		truck.transform.position = new Vector3(0, 0, 6);
+		GameObject deckGo = Field.Child(truck, "Deck");
+		deckGo.transform.localPosition = Vector3.up;
+		TilemapData deck = deckGo.AddComponent<TilemapData>();
+		deck.mapWidth = deck.mapHeight = 4;
+		GameObject slab = Field.Child(deckGo, "slab");
+		slab.layer = LayerData.layerTerrain;
+		slab.AddComponent<BoxCollider>().size = new Vector3(4, 0.2f, 4);
+		PlayerBase playerBase = truck.AddComponent<PlayerBase>();
+		playerBase.tilemap = deck;
+		AboardSection side = Field.Child(deckGo, "side").AddComponent<AboardSection>();
+		side.path = new[] { Field.Child(truck, "entry"), Field.Child(deckGo, "end") };
+		side.path[0].transform.localPosition = new Vector3(0, 0, -3);
+		side.path[1].transform.localPosition = new Vector3(0.5f, 0.1f, 0.5f);
+		playerBase.aboardSections = new[] { side };
+		MapPlayerVehicle vehicle = truck.AddComponent<MapPlayerVehicle>();
+		truck.SetActive(true);
+		MapPlayerVehicle.initializeMainVehicle(vehicle);
+		MapPlayerVehicle.worldMode = true;
+		Enemy_BasePatrol patrol = Field.Soldier<Enemy_BasePatrol>(new Vector3(-4, 0, -6), true, 0);
+		Host.Run(0.2f);
+
+		patrol.getAttackPos(new Vector3(0, 0, 2));
+		Host.Run(5);
+
+		Assert.Same(deck, patrol.tilemapData);
+		Assert.Same(deckGo.transform, patrol.transform.parent);
+		Assert.True(Vector3.Distance(side.path[1].transform.position, patrol.transform.position) < 1);
+	}
 }
