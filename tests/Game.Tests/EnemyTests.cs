@@ -803,4 +803,39 @@ public class EnemyTests
 		Assert.Same(deckGo.transform, patrol.transform.parent);
 		Assert.True(Vector3.Distance(side.path[1].transform.position, patrol.transform.position) < 1);
 	}
+
+	[Fact]
+	public void HQSendsAPursuingPatrolToManTheFreeTurretNearItWhichThenFires()
+	{
+		GameObject go = new GameObject("Turret");
+		go.SetActive(false);
+		go.transform.parent = Field.ground.transform;
+		go.transform.position = new Vector3(-4, 0, 0);
+		go.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		BaseTurret turret = go.AddComponent<BaseTurret>();
+		turret.isAlive = true;
+		turret.maxEnergy = turret.currentEnergy = 100;
+		turret.smokeObj = Host.Asset("smoke");
+		turret.healthBar = go.AddComponent<BaseBar>();
+		turret.weapon = Field.Child(go, "mount");
+		turret.weapon.transform.localPosition = Vector3.up;
+		turret.weapon.AddComponent<BaseWeapon>().isTurret = true;
+		turret.mountPoint = turret.weapon;
+		BaseWeapon gun = Field.Child(turret.weapon, "gun").AddComponent<BaseWeapon>();
+		gun.bullet = Field.Bullet(1);
+		gun.range = 15;
+		turret.GoWeapons = new List<GameObject> { gun.gameObject };
+		turret.guns1 = new[] { gun.gameObject };
+		go.SetActive(true);
+		Enemy_BasePatrol patrol = Field.Soldier<Enemy_BasePatrol>(new Vector3(-8, 0, 3), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(8, 0, 0), false, 0);
+		Host.Run(0.2f);
+
+		patrol.getAttackPos(mate.transform.position);
+		Host.Run(6);
+
+		Assert.Same(patrol, turret.mountedSoldier);
+		Assert.True(patrol.isOnTurret());
+		Assert.True(mate.currentEnergy < 10);
+	}
 }
