@@ -838,4 +838,20 @@ public class EnemyTests
 		Assert.True(patrol.isOnTurret());
 		Assert.True(mate.currentEnergy < 10);
 	}
+
+	[Fact]
+	public void PatrolShotFromBeyondItsSightTurnsOnTheShooter()
+	{
+		Enemy_BasePatrol patrol = Field.Soldier<Enemy_BasePatrol>(new Vector3(-8, 0, 0), true, 0);
+		DutyCommando sniper = Field.Soldier<DutyCommando>(new Vector3(8, 0, 0), false, 0.5f);
+		sniper.GetComponentInChildren<BaseWeapon>().range = 20;
+		Host.Run(0.2f);
+		Assert.False(patrol.busy);
+
+		Host.Run(6);
+
+		Assert.True(patrol.currentEnergy < 10);
+		Assert.True(patrol.busy);
+		Assert.True(patrol.transform.position.x > -4);
+	}
 }
