@@ -242,6 +242,9 @@ public class EnemyTests
 		bomb.explosion = Field.Explosion(4);
 		bomb.layerKind = LayerData.Layer.PlayerBullet;
 		bomb.timeLeftToExplosionVar = new Vector2(0.5f, 0.5f);
+		bomb.petal = Host.Asset("Petal");
+		bomb.petal.AddComponent<ExplosionPetal>().particle = Host.Asset("Smoke");
+		bomb.numParticles = 3;
 		Host.Run(0.4f);
 		Vector3 matePos = mate.transform.position;
 		Assert.Equal(10, near.currentEnergy);
@@ -254,6 +257,10 @@ public class EnemyTests
 		Assert.Equal(10, hidden.currentEnergy);
 		Assert.Equal(10, mate.currentEnergy);
 		Assert.True(mate.transform.position.x < matePos.x - 0.01f);
+		Assert.Equal(3, Object.FindObjectsOfType<ExplosionPetal>().Length);
+		Assert.NotNull(GameObject.Find("Smoke(Clone)"));
+		Host.Run(2);
+		Assert.Empty(Object.FindObjectsOfType<ExplosionPetal>());
 	}
 
 	static ExplosiveBarrelCharLayer Barrel(Vector3 pos)
@@ -718,6 +725,28 @@ public class EnemyTests
 		Assert.True(MapPlayerVehicle.onWorldMode());
 	}
 
+	static PC_BikeBomb Bike(Vector3 pos)
+	{
+		GameObject go = new GameObject("Bike");
+		go.SetActive(false);
+		go.transform.position = pos;
+		go.AddComponent<Vehicle>().motor = go.AddComponent<Motor>();
+		PC_BikeBomb bike = go.AddComponent<PC_BikeBomb>();
+		bike.flyingDriver = Field.Child(go, "driver");
+		bike.killRegister = go.AddComponent<KillRegister>();
+		bike.bomb = Field.Child(go, "bomb");
+		bike.bomb.AddComponent<BoxCollider>().enabled = false;
+		PC_TimedBomb bomb = bike.bomb.AddComponent<PC_TimedBomb>();
+		bomb.explosion = Field.Explosion(3);
+		bomb.sonar = Field.Child(bike.bomb, "sonar");
+		bomb.timer = Field.Child(bike.bomb, "timer");
+		bomb.timerText = bomb.timer.AddComponent<TextMesh>();
+		bomb.animator = bike.bomb.AddComponent<Animator>();
+		bomb.timeLeftToBlow = 2;
+		go.SetActive(true);
+		return bike;
+	}
+
 	[Fact]
 	public void BombBikeNearThePlayerVehicleThrowsATimedBombOnItsDeckThatBlows()
 	{
@@ -735,23 +764,8 @@ public class EnemyTests
 		MapPlayerVehicle.initializeMainVehicle(vehicle);
 		vehicle.enableCombatMode();
 
-		GameObject go = new GameObject("Bike");
-		go.SetActive(false);
-		go.transform.position = new Vector3(0, 0, 12);
-		go.AddComponent<Vehicle>().motor = go.AddComponent<Motor>();
-		PC_BikeBomb bike = go.AddComponent<PC_BikeBomb>();
-		bike.flyingDriver = Field.Child(go, "driver");
-		bike.killRegister = go.AddComponent<KillRegister>();
-		bike.bomb = Field.Child(go, "bomb");
-		bike.bomb.AddComponent<BoxCollider>().enabled = false;
-		PC_TimedBomb bomb = bike.bomb.AddComponent<PC_TimedBomb>();
-		bomb.explosion = Field.Explosion(3);
-		bomb.sonar = Field.Child(bike.bomb, "sonar");
-		bomb.timer = Field.Child(bike.bomb, "timer");
-		bomb.timerText = bomb.timer.AddComponent<TextMesh>();
-		bomb.animator = bike.bomb.AddComponent<Animator>();
-		bomb.timeLeftToBlow = 2;
-		go.SetActive(true);
+		PC_BikeBomb bike = Bike(new Vector3(0, 0, 12));
+		PC_TimedBomb bomb = bike.bomb.GetComponent<PC_TimedBomb>();
 		bike.enterRoadCombatMode();
 		Host.Run(2);
 
@@ -853,5 +867,23 @@ public class EnemyTests
 		Assert.True(patrol.currentEnergy < 10);
 		Assert.True(patrol.busy);
 		Assert.True(patrol.transform.position.x > -4);
+	}
+
+	[Fact]
+	public void BombBikeKilledBeforeItThrowsBlowsItsBombAmongItsOwn()
+	{
+		Enemy_BasePatrol rider = Field.Soldier<Enemy_BasePatrol>(new Vector3(4, 0, 0), true, 0);
+		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(-4, 0, 0), false, 0);
+		PC_BikeBomb bike = Bike(new Vector3(4, 0, 3));
+		bike.gameObject.AddComponent<BoxCollider>();
+		Host.Run(0.5f);
+
+		bike.damageHardCoded(10);
+		Host.Run(0.5f);
+
+		Assert.True(bike.bomb == null);
+		Assert.True(bike.flyingDriver.activeSelf);
+		Assert.Equal(7, rider.currentEnergy, 1);
+		Assert.Equal(10, mate.currentEnergy);
 	}
 }
