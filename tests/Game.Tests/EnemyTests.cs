@@ -17,6 +17,7 @@ static class Field
 		MapPlayerVehicle.currentVehicle = null;
 		MapPlayerVehicle.worldMode = false;
 		PlayerBase.instance = null;
+		ScreenOp.clickables.Clear();
 		new GameObject("GameData").AddComponent<GameData>().playerData = new PlayerData();
 		GameObject cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -29,6 +30,7 @@ static class Field
 		Resources.Add("HUD/player signs/NwHealthBar", bar);
 		GameObject watch = Host.Asset("WatchArea");
 		watch.AddComponent<SphereWatch>();
+		// a body of its own: bullets crossing the watch sphere are not sent to the soldier that carries it
 		watch.AddComponent<Rigidbody>().isKinematic = true;
 		Resources.Add("_misc/WatchArea", watch);
 		foreach (string path in new[] { "interface/warningHelpNeeded", "_effects/Effect_Flesh Hit", "bulletSparkOnHit", "_effects/Effect_HealUp" })
