@@ -990,8 +990,9 @@ public class DutyCommando : BaseSoldier {
     private void updateMissionFix() {
 
         if (!targetTurret.fixMore()) {
+            BaseTurret fixedTurret = targetTurret;
             checkCurrentMission();
-            mountOnGivenTurret(targetTurret);
+            mountOnGivenTurret(fixedTurret);
             Debug.Log("Turret Fixed!");
         }
         else {

@@ -514,6 +514,7 @@ public class CommandoTests
 		Assert.False(f.commando.isOnTurret());
 		Host.Run(8);
 		Assert.True(broken.isAlive);
+		Assert.Same(f.commando, broken.mountedSoldier);
 	}
 
 	[Fact]

@@ -374,7 +374,8 @@ public class RiverTrainTurretTests
 		Host.Run(1);
 		Assert.True(turret.isFixing());
 		Host.Run(5);
-		Assert.True(turret.isAlive && turret.isAvailable);
+		Assert.True(turret.isAlive);
+		Assert.Same(gunner, turret.mountedSoldier);
 		Assert.Equal(turret.maxEnergy, turret.currentEnergy);
 	}
 
