@@ -60,14 +60,4 @@ public class DrawOps : MonoBehaviour {
 		l.position = position;
 		labels.Add(l);
 	}
-
-	internal static List<Circle> getFrameCircles(){
-		startFrame();
-		return circles;
-	}
-
-	internal static List<Label> getFrameLabels(){
-		startFrame();
-		return labels;
-	}
 }

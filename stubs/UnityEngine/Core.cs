@@ -113,15 +113,6 @@ namespace UnityEngine
 			return Range(min, max);
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float a = Range(0f, Mathf.PI * 2f), r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r);
-			}
-		}
-
 		public static Vector3 onUnitSphere
 		{
 			get

@@ -36,7 +36,6 @@ namespace Vectrosity
 		public bool continuousTexture;
 		public float textureScale;
 		public int layer;
-		public int drawCount;
 
 		public VectorLine(string name, List<Vector3> points, float width) : this(name, points, width, LineType.Discrete) { }
 
@@ -53,15 +52,9 @@ namespace Vectrosity
 			lineWidth = width;
 		}
 
-		public void Draw()
-		{
-			drawCount++;
-		}
+		public void Draw() { }
 
-		public void Draw3DAuto()
-		{
-			drawCount++;
-		}
+		public void Draw3DAuto() { }
 
 		public static void Destroy(ref VectorLine line)
 		{
