@@ -522,6 +522,8 @@ namespace UnityEngine
 			Engine.MakeLive(root);
 			if (Engine.loadingScene == null)
 				Engine.AwakeAll(root);
+			else
+				Engine.loadingScene.built.Add(root);
 			return (Object)map[original];
 		}
 

@@ -97,7 +97,9 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.ownerObject = this;
 			components.Add(c);
-			if (activeInHierarchy && Engine.loadingScene == null)
+			if (Engine.loadingScene != null)
+				Engine.loadingScene.built.Add(this);
+			else if (activeInHierarchy)
 				Engine.Activate(c);
 			return c;
 		}

@@ -150,6 +150,8 @@ namespace UnityEngine
 		public static float GetAxis(string axisName)
 		{
 			float v;
+			if (buttons.Held(axisName))
+				return 1f;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: colliders tested by their world bounds, rigidbodies moved by velocity and forces
-// (no gravity, no collision response), the ray and overlap queries, and trigger/collision messages each fixed step.
+// and gravity (no collision response), the ray and overlap queries, and trigger/collision messages each fixed step.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -276,7 +276,7 @@ namespace UnityEngine
 			moveTo = null;
 			if (isKinematic)
 				return;
-			m_Velocity += force * dt;
+			m_Velocity += (useGravity ? force + Physics.gravity : force) * dt;
 			force = Vector3.zero;
 			m_Velocity *= Mathf.Clamp01(1f - drag * dt);
 			transform.position += m_Velocity * dt;
@@ -327,6 +327,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 		public static bool queriesHitTriggers = true;
+		internal static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static HashSet<Tuple<Collider, Collider>> triggers = new HashSet<Tuple<Collider, Collider>>();
 		static HashSet<Tuple<Collider, Collider>> collisions = new HashSet<Tuple<Collider, Collider>>();
 

@@ -38,6 +38,8 @@ namespace UnityEngine.SceneManagement
 		internal bool isLoaded;
 		internal LoadSceneMode mode;
 		internal AsyncOperation operation;
+		// objects given components during the scene-loaded callback: they wake after it, wherever they stand by then
+		internal List<GameObject> built = new List<GameObject>();
 
 		internal SceneData(string name, string path, int buildIndex)
 		{
@@ -250,6 +252,10 @@ namespace UnityEngine.SceneManagement
 				}
 				foreach (GameObject root in new Scene(d.handle).GetRootGameObjects())
 					Engine.AwakeAll(root);
+				foreach (GameObject go in d.built)
+					if (!go.destroyed)
+						Engine.AwakeAll(go);
+				d.built.Clear();
 			}
 		}
 

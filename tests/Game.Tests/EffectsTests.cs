@@ -160,10 +160,10 @@ public class EffectsTests
 		kick.rigid = debris.AddComponent<Rigidbody>();
 		kick.forceY = 300;
 		debris.SetActive(true);
-		Host.Run(1);
+		Host.Run(0.5f);
 		Assert.True(debris.transform.position.y > 1);
 
-		Host.Run(3.1f);
+		Host.Run(3.6f);
 
 		Assert.True(debris == null);
 	}

@@ -144,7 +144,7 @@ public class WorldTests
 		if (playerBase != null)
 			playerBase.transform.SetParent(go.transform, false);
 		go.AddComponent<BoxCollider>();
-		go.AddComponent<Rigidbody>();
+		go.AddComponent<Rigidbody>().useGravity = false; // the stand-in has no ground for it to rest on
 		MapPlayerVehicle car = go.AddComponent<MapPlayerVehicle>();
 		MapPlayerVehicle.initializeMainVehicle(car);
 		MapPlayerVehicle.worldMode = true;
