@@ -256,6 +256,7 @@ public class BaseDuty : MonoBehaviour {
         {
 			damageEnergy *= bullet.criticalRatio;
 			MainGame.criticalHappenedAt(lastBullet.transform.position);
+			if(bullet.owner != null){ bullet.owner.perkCriticalScored(); }
 		}
 		
 		if(!isAlive){

@@ -435,7 +435,7 @@ public class CommandoControl : MonoBehaviour {
 			return;
 		}
 
- 	 	if(ZLInput.pressedInventory() && ! manageMode ){ initInventory(); }
+ 	 	if(ZLInput.pressedInventory() && ! manageMode ){ initInventory(); return; }
 
 		updateTimeScaleOps();
 		
@@ -3101,6 +3101,8 @@ public class CommandoControl : MonoBehaviour {
  	 			instance.specialEffect = go.GetComponent<ZLSprite43>();
  	 		
  	 			instance.specialIsExtra = true;
+				instance.firstLock = 1;
+				setOnSpecialMode();
 			
 				return true;
  	 		}

@@ -61,6 +61,11 @@ public class LocalEnemyHardware : MonoBehaviour
 			{
 				bodyArmor.applyEquipment(soldier);
 			}
+			else if (armorObj.GetComponent<ItemBase>() != null)
+			{
+				armorObj.transform.SetParent(soldier.transform, false);
+				armorObj.GetComponent<ItemBase>().equipByEnemy();
+			}
 			else
 			{
 				Destroy(armorObj);

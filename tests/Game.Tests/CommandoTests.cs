@@ -771,7 +771,11 @@ public class CommandoTests
 		item.GetComponent<FreezeGrenade>().grenadeEffect.AddComponent<FreezeEffect>();
 		f.commando.equipItem(item);
 
-		f.commando.throwAt(new Vector3(5, 0, 4), f.map.transform.Find("floor").gameObject, f.commando.extraItemID.gameObject);
+		f.commando.astToReleaseExtraItem();
+		Host.Run(1);
+		f.Click(new Vector3(5, 0, 4));
+		Assert.Equal(1, f.commando.numSpecialExtras);
+		Assert.False(CommandoControl.isOnSpecial());
 		Host.Run(1);
 
 		Assert.Equal(10f, f.enemy.currentEnergy, 1);

@@ -661,7 +661,8 @@ public class EnemyTests
 		Input.SetAxis("Inventory", 1);
 		Host.Frame();
 		Input.SetAxis("Inventory", 0);
-		Assert.True(Time.timeScale < 0.01f && CommandoControl.onManageMode());
+		Host.Frame();
+		Assert.True(Time.timeScale == 0 && CommandoControl.onManageMode());
 		Assert.True(management.inventoryWindow.activeSelf);
 		control.endJustManageMode();
 

@@ -917,6 +917,15 @@ public class HudAndShopTests
 		Assert.Equal(rambo.maxEnergy, rambo.currentEnergy);
 		Assert.Equal(1, rambo.numSpecialExtras);
 		Assert.Equal(2, rambo.GetComponentsInChildren<Transform>().Count(t => t.name == "_effects/Effect_HealUp(Clone)"));
+
+		Make<EnemyHardware>().soldierSupportEquipment = stim;
+		Enemy_BasePatrol guard = Object.Instantiate(Commando("Guard", typeof(Enemy_BasePatrol))).GetComponent<Enemy_BasePatrol>();
+		guard.enemySoldierCategory = Enemy_BasePatrol.EnemySoldierCategory.support;
+		Make<LocalEnemyHardware>().armSoldier(guard);
+		Host.Frame();
+		guard.currentEnergy = 1;
+		Host.Frame();
+		Assert.Equal(guard.maxEnergy, guard.currentEnergy);
 	}
 
 	[Fact]
@@ -925,6 +934,7 @@ public class HudAndShopTests
 		GameObject prefab = Commando("Rambo");
 		prefab.AddComponent<PerksSystem>();
 		new GameObject().AddComponent<KillBonus>().transform.SetParent(prefab.transform, false);
+		new GameObject().AddComponent<CriticalBonus>().transform.SetParent(prefab.transform, false);
 		Squad(prefab);
 		DutyCommando rambo = control.comandos[0];
 		Host.Frame();
@@ -937,6 +947,8 @@ public class HudAndShopTests
 
 		bullet.registerLastKill(1);
 		Assert.Equal(2f, rambo.edc, 1);
+		Make<BaseDuty>().getDamage(bullet, true);
+		Assert.Equal(4.5f, rambo.edc, 1);
 		rambo.equipItem(mountain);
 		Assert.Equal(25f, rambo.maxEnergy);
 		Assert.Equal(25f, rambo.currentEnergy);
