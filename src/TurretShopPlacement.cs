@@ -95,7 +95,7 @@ public class TurretShopPlacement : MonoBehaviour {
 			soldat.GetComponent<Enemy_BasePatrol> ().invokeMarch ();
 			soldat.GetComponent<TilemapBoid> ().minlDistToFinalPath = 0.5f;
 			if (usingTurret) {
-				soldat.goToMount (tilemap.getPathFromWorldPos (soldat.getInitPos (), turret.transform.position), turret.transform.GetComponent<BaseTurret> ());
+				soldat.GetComponent<Enemy_BasePatrol> ().getTurretOrder (new EnemyTurretData (turret.transform.GetComponent<BaseTurret> (), null));
 			} else {
 				soldat.goToPath (tilemap.getPathFromWorldPos (soldat.getInitPos (), turret.transform.position));
 			}			

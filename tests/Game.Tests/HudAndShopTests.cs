@@ -188,13 +188,14 @@ public class HudAndShopTests
 	}
 
 	// the player's vehicle with its deck: a 4x4 tile map on the terrain layer
-	static PlayerBase Vehicle()
+	static PlayerBase Vehicle(int w = 4, int h = 4)
 	{
 		GameObject deck = Off();
 		TilemapData tilemap = deck.AddComponent<TilemapData>();
-		tilemap.mapWidth = tilemap.mapHeight = 4;
+		tilemap.mapWidth = w;
+		tilemap.mapHeight = h;
 		BoxCollider floor = Make<BoxCollider>("", deck.transform);
-		floor.size = new Vector3(4, 1, 4);
+		floor.size = new Vector3(w, 1, h);
 		floor.gameObject.layer = LayerData.layerTerrain;
 		deck.SetActive(true);
 		var vehicle = Make<MapPlayerVehicle>();
@@ -952,8 +953,8 @@ public class HudAndShopTests
 	public void TurretCrewmanMountsTheTurretAndIsReplacedWhenKilled()
 	{
 		Squad();
-		TilemapData tilemap = Vehicle().getMainTilemap();
-		BaseTurret turret = Object.Instantiate(Turret("Gun"), tilemap.transform.TransformPoint(tilemap.tilemap[5].vector3), Quaternion.identity).GetComponent<BaseTurret>();
+		TilemapData tilemap = Vehicle(16, 8).getMainTilemap();
+		BaseTurret turret = Object.Instantiate(Turret("Gun"), tilemap.transform.TransformPoint(tilemap.tilemap[77].vector3), Quaternion.identity).GetComponent<BaseTurret>();
 		turret.transform.SetParent(tilemap.transform, true);
 		GameObject go = Off();
 		var placement = go.AddComponent<TurretShopPlacement>();
@@ -961,18 +962,19 @@ public class HudAndShopTests
 		placement.soldierPrefab = Commando("Gunner", typeof(Enemy_BasePatrol));
 		placement.soldierPrefab.GetComponent<Enemy_BasePatrol>().objPath = new List<GameObject>();
 		placement.spawnPoint = new GameObject();
-		placement.spawnPoint.transform.position = turret.transform.position;
+		placement.spawnPoint.transform.position = tilemap.transform.TransformPoint(tilemap.tilemap[66].vector3);
 		placement.tilemap = tilemap;
+		placement.numSoldiersLeft = 1;
 		go.SetActive(true);
 
-		Host.Run(1.5f);
+		Host.Run(13);
 		DutyCommando gunner = turret.mountedSoldier;
 		Assert.Equal("Gunner(Clone)", gunner.name);
 		Object.Destroy(gunner.gameObject);
-		Host.Run(4);
+		Host.Run(15);
 		Assert.NotNull(turret.mountedSoldier);
 		Assert.NotSame(gunner, turret.mountedSoldier);
-		Assert.Equal(19, placement.numSoldiersLeft);
+		Assert.Equal(0, placement.numSoldiersLeft);
 	}
 
 	[Fact]
