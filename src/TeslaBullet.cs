@@ -45,7 +45,10 @@ public class TeslaBullet:BaseBullet {
 	}
 	void drawShock(){
 		loops=0;
+		teslaCadence-=Time.deltaTime;
 		drawTesla(firstTarget);
+		if(teslaCadence<0)
+			teslaCadence=continousCadence;
 		if(usesVectrosity){
 			for(int pi=points.Count-1;pi>=0;pi--){
 				if(currpoint<pi){
@@ -61,13 +64,11 @@ public class TeslaBullet:BaseBullet {
 	void drawTesla(TeslaTargetData firstTarget){
 		loops++;
 		if(firstTarget.target!=null){
-			teslaCadence-=Time.deltaTime;
 			if(teslaCadence<0){
 				firstTarget.target.getDamage(this);
 				if(!firstTarget.target.isTank){
 					firstTarget.target.getFreeze(freezeEffect);
 				}
-				teslaCadence=continousCadence;
 			}
 			generateRay(firstTarget.previous.transform.position, firstTarget.target.transform.position);
 			drawTeslaRay(new Vector3(0,0,0),c1);

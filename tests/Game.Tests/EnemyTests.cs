@@ -369,7 +369,9 @@ public class EnemyTests
 		GameObject go = new GameObject("ShockGrenade");
 		go.SetActive(false);
 		go.layer = LayerData.layerBulletsPlayer;
-		Field.Tesla(go, 0.5f).AddComponent<ShockGrenadeActive>().sparks = 3;
+		ShockGrenadeActive shock = Field.Tesla(go, 0.5f).AddComponent<ShockGrenadeActive>();
+		shock.sparks = 3;
+		shock.sparkIntervals = 0.5f;
 		go.SetActive(true);
 		Host.Run(2.5f);
 
