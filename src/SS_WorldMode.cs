@@ -31,7 +31,7 @@ public class SS_WorldMode : StageScript
 			return;
 		}
 		instance.onRoadCombat = true;
-		MapPlayerVehicle.worldMode = false;
+		MapPlayerVehicle.currentVehicle.enableCombatMode();
 		instance.roadCombat.init();
 	}
 

@@ -708,8 +708,9 @@ public class EnemyTests
 		MapPlayerVehicle vehicle = new GameObject("Truck").AddComponent<MapPlayerVehicle>();
 		vehicle.playerBase = playerBase;
 		MapPlayerVehicle.initializeMainVehicle(vehicle);
+		new GameObject("WorldMode").AddComponent<SS_WorldMode>().roadCombat = new GameObject().AddComponent<SS_RoadCombat>();
 
-		vehicle.enableCombatMode();
+		SS_WorldMode.enterRoadCombat();
 		Host.Run(4);
 
 		Assert.True(routines.commandosAreIddleAndReady());
