@@ -369,7 +369,9 @@ public class EnemyTests
 		GameObject go = new GameObject("ShockGrenade");
 		go.SetActive(false);
 		go.layer = LayerData.layerBulletsPlayer;
-		Field.Tesla(go, 0.5f).AddComponent<ShockGrenadeActive>().sparks = 3;
+		ShockGrenadeActive shock = Field.Tesla(go, 0.5f).AddComponent<ShockGrenadeActive>();
+		shock.sparks = 3;
+		shock.sparkIntervals = 0.5f;
 		go.SetActive(true);
 		Host.Run(2.5f);
 
@@ -707,8 +709,9 @@ public class EnemyTests
 		MapPlayerVehicle vehicle = new GameObject("Truck").AddComponent<MapPlayerVehicle>();
 		vehicle.playerBase = playerBase;
 		MapPlayerVehicle.initializeMainVehicle(vehicle);
+		new GameObject("WorldMode").AddComponent<SS_WorldMode>().roadCombat = new GameObject().AddComponent<SS_RoadCombat>();
 
-		vehicle.enableCombatMode();
+		SS_WorldMode.enterRoadCombat();
 		Host.Run(4);
 
 		Assert.True(routines.commandosAreIddleAndReady());
