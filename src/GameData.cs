@@ -154,7 +154,7 @@ public class GameData : MonoBehaviour {
 			instance.playerData.startLocationName = WorldSection.currentSection.getStartingSceneName ();
 		}
 		Location loc;
-		if (unloadPrevious && playerData.lastVehicle != null && playerData.lastVehicle.name!=string.Empty && playerData.lastVehicle.name!=null) {
+		if (initPlayerOnLocation && playerData.lastVehicle != null && playerData.lastVehicle.name!=string.Empty && playerData.lastVehicle.name!=null) {
 			Debug.Log ("we're creating a new player vehicle, "+playerData.lastVehicle.name+" from savedata info");
 			loc = WorldSection.currentSection.getLocation (playerData.startLocationName);
 			GameObject initVeh = Instantiate (Resources.Load ("GameData/vehicles/"+playerData.lastVehicle.name, typeof(GameObject))) as GameObject;
@@ -563,15 +563,16 @@ public class GameData : MonoBehaviour {
 			playerEquipment.Add ( Resources.Load("GameData/Equipment/"+instance.playerData.equipment[i]) as GameObject);
 		}
 		for (int i = 0; i < currentPickupItems.Length; i++) {
-			if (playerData.currentConsumables [i] != string.Empty && playerData.currentConsumables [i] != "null") {
-				currentPickupItems [i] = Resources.Load("GameData/Consumables/"+instance.playerData.currentConsumables[i]) as GameObject;
+			if (playerData.currentConsumables [i] != null && playerData.currentConsumables [i] != string.Empty && playerData.currentConsumables [i] != "null") {
+				currentPickupItems [i] = getObjInstance (Resources.Load("GameData/Consumables/"+instance.playerData.currentConsumables[i]) as GameObject);
 			} else {
 				currentPickupItems [i] = null;
 			}
 		}
 		playerConsumables.Clear ();
 		for (int i = 0; i < playerData.consumables.Count; i++) {
-			playerConsumables.Add ( Resources.Load("GameData/Consumables/"+instance.playerData.consumables[i].name) as GameObject);
+			playerConsumables.Add (getObjInstance (Resources.Load("GameData/Consumables/"+instance.playerData.consumables[i].name) as GameObject));
+			playerConsumables [i].GetComponent<ItemID> ().quantity = playerData.consumables [i].quantity;
 		}
 		instance.playerTurrets.Clear ();
 		for (int i = 0; i < playerData.turrets.Count; i++) {

@@ -26,8 +26,7 @@ public class GeneralValues : MonoBehaviour {
 		SceneManager.LoadScene(mainMenuSceneIndex);
 	}
 
+	//the "are you sure?" step of the pause menu's exit calls this: the game goes on until PausePopup.commitExitApp quits
 	public static void exitApp(){
-		Time.timeScale = 1;
-		Application.Quit();
 	}
 }

@@ -31,7 +31,7 @@ public class PausePopup : MonoBehaviour {
 	public void setPause(bool isPausing) {
 		menuPopup.SetActive(isPausing);
 		if (isPausing) { firstToSelect.Select(); }
-		if (!isPausing) { CommandoControl.unpauseGame(); }
+		if (!isPausing) { if (state == STATE_MANAGEMENT) { ms.returnFromOptions(); } else { CommandoControl.unpauseGame(); } }
 		sureToMap.SetActive(false);
 		sureToQuit.SetActive(false);
 		sureToExit.SetActive(false);

@@ -68,7 +68,7 @@ public class SquadManagementSystem : ManagementWindow {
 
         for (int i = 0; i < charTabs.Length; i++)
         {
-            charTabs[i].reinitialize(gameData.getCurrentRooster(i).GetComponent<DutyCommando>());
+            charTabs[i].fillInfo(gameData.getCurrentRooster(i).GetComponent<DutyCommando>(), GameData.getCurrentWeapon(i), GameData.getCurrentEquipment(i));
 
             if (charTabs[i].dragWeapon != null)
             {
@@ -83,6 +83,12 @@ public class SquadManagementSystem : ManagementWindow {
                 charTabs[i].dragItem.transform.SetParent(null, false);
                 charTabs[i].dragItem.SetActive(false);
                 charTabs[i].dragItem = null;
+            }
+            if (GameData.getCurrentWeapon(i) != null)
+            {
+                GameObject itemDrag = newItemDrag();
+                itemDrag.GetComponent<ItemDrag>().getWeaponData(GameData.getCurrentWeapon(i));
+                charTabs[i].setWeapon(itemDrag);
             }
         }
 
@@ -162,6 +168,10 @@ public class SquadManagementSystem : ManagementWindow {
                 returnToWeaponsShelf(i);//colocando o item de volta no inventario
             }
             }
+            else if(toDrag.GetComponent<ItemDrag>().lastCharTab != null)
+            {
+                toDrag.GetComponent<ItemDrag>().lastCharTab.dragWeapon = null;
+            }
             placeWeaponAtChar(toDrag.gameObject, charTab);
         }
         else
@@ -196,6 +206,10 @@ public class SquadManagementSystem : ManagementWindow {
         for(;i < inventoryWeapons.Count;i++)
         {
             GameData.getPlayerWeaponList().Add(inventoryWeapons[i].GetComponent<ItemDrag>().item);
+        }
+        for (i = 0; i < charTabs.Length; i++)
+        {
+            GameData.getCurrentWeaponList()[i] = charTabs[i].dragWeapon != null ? charTabs[i].dragWeapon.GetComponent<ItemDrag>().item : null;
         }
         Debug.Log("Essa parte requer atenção");
     }

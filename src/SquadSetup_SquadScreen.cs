@@ -37,8 +37,13 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
         currentsoldier = GameData.getCurrentSquad()[charIndex];
         currentIndex = charIndex;
         updateButtonsAt(charIndex, charPanelIndex);
-        ItemID iid = GameData.getCurrentWeapon(charIndex).GetComponent<ItemID>();
-        weaponSlot.updateValues(iid, iid.name, iid.icon);
+        if (GameData.getCurrentWeapon(charIndex) != null) {
+            ItemID iid = GameData.getCurrentWeapon(charIndex).GetComponent<ItemID>();
+            weaponSlot.updateValues(iid, iid.name, iid.icon);
+        }
+        else {
+            weaponSlot.updateNoValues("Weapon slot", "");
+        }
 
         GameObject equipmentObj = GameData.getCurrentEquipment(charIndex);
         if (equipmentObj != null) {
@@ -54,8 +59,6 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
             equipmentSlot.updateNoValues("Equipment slot", "");
         }
 
-
-        weaponSlot.updateValues(iid, iid.name, iid.icon);
 
         fixCameraPos(charIndex);
     }

@@ -256,16 +256,28 @@ public class FrontEndManagementTests
 		PausePopup pause = GeneralHud.instance.pausePopup;
 		Assert.True(pause.gameObject.activeSelf && pause.pausePopup.activeSelf && pause.menuPopup.activeSelf);
 		Assert.False(map.activated);
-		hub.returnFromOptions();
+		pause.setPause(false);
 		Assert.True(map.activated);
+
+		System.IO.TextWriter stdout = System.Console.Out, log = new System.IO.StringWriter();
+		System.Console.SetOut(log);
+		pause.selectOnConfirmToExit = pause.firstToSelect;
+		pause.confirmExitApp();
+		string confirmed = log.ToString();
+		pause.commitExitApp();
+		System.Console.SetOut(stdout);
+		Assert.True(pause.sureToExit.activeSelf);
+		Assert.DoesNotContain("Application.Quit", confirmed);
+		Assert.Contains("Application.Quit", log.ToString());
 	}
 
-	// the squad tab opened on a squad of two and two spare weapons, seen by an orthographic camera
+	// the squad tab opened on a squad of two (the first carrying an M16) and two spare weapons, seen by an orthographic camera
 	static SquadManagementSystem Squad()
 	{
 		FrontEndTests.Data(data =>
 		{
 			data.currentSquad = new List<GameObject> { FrontEndTests.Hero("Ranger"), FrontEndTests.Hero("Medic") };
+			data.currentWeapons[0] = Item("Weapons", "M16", ItemID.ItemType.weapon);
 			data.playerWeapons = new List<GameObject> {
 				Item("Weapons", "Pistol", ItemID.ItemType.weapon), Item("Weapons", "Rifle", ItemID.ItemType.weapon) };
 		});
@@ -311,7 +323,9 @@ public class FrontEndManagementTests
 	public void AWeaponDroppedOnAnArmedSoldierSwapsAndOneDroppedNowhereGoesBack()
 	{
 		SquadManagementSystem squad = Squad();
-		ManagementCharTab medic = squad.charTabs[1];
+		ManagementCharTab ranger = squad.charTabs[0], medic = squad.charTabs[1];
+		Drag(squad, Thumb(squad, "M16"), medic.transform.position);
+		Drag(squad, Thumb(squad, "M16"), ranger.transform.position);
 		Drag(squad, Thumb(squad, "Pistol"), medic.transform.position);
 
 		Drag(squad, Thumb(squad, "Rifle"), medic.transform.position);
@@ -324,6 +338,7 @@ public class FrontEndManagementTests
 		Assert.Same(squad.WeaponsInventoryTab.transform, pistol.transform.parent);
 		Assert.Equal(shelf, pistol.transform.position);
 		Assert.Equal(new[] { "Pistol" }, GameData.getPlayerWeaponList().Select(w => w.name));
+		Assert.Equal(new[] { "M16", "Rifle" }, GameData.getCurrentWeaponList().Take(2).Select(w => w.name));
 	}
 
 	static UpgradePack Pack(string name, params GameObject[] items)

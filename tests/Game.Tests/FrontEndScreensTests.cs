@@ -29,9 +29,11 @@ public class FrontEndScreensTests
 		menu.mainButtons = new GameObject("Buttons");
 		Button3D("buttonPlayGame", new Vector3(-2, 0, 10), menu.mainButtons);
 		Button3D("buttonCredits", new Vector3(2, 0, 10), menu.mainButtons);
+		Button3D("buttonFeedback", new Vector3(0, 3, 10), menu.mainButtons);
 		menu.creditsScreen = new GameObject("Credits");
 		menu.creditsScreen.AddComponent<CreditsScreen>();
 		menu.feedbackScreen = new GameObject("Feedback");
+		menu.feedbackScreen.AddComponent<FeedbackForm>();
 		manager.screens = new[] { menu.gameObject, new GameObject("Next").AddComponent<ScreenBase>().gameObject };
 		camera.SetActive(true);
 		return menu;
@@ -70,6 +72,12 @@ public class FrontEndScreensTests
 		Input.SetButton("Cancel", false);
 		Assert.True(menu.mainButtons.activeSelf);
 		Assert.False(menu.creditsScreen.activeSelf);
+		Click(new Vector3(0, 3, 10));
+		Assert.True(menu.feedbackScreen.activeSelf);
+		Input.SetButton("Submit", true);
+		Host.Frame();
+		Input.SetButton("Submit", false);
+		Assert.True(menu.mainButtons.activeSelf);
 
 		menu.goToManagement = true;
 		Click(new Vector3(-2, 0, 10));

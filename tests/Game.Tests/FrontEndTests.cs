@@ -252,6 +252,8 @@ public class FrontEndTests : IDisposable
 		Location outpost = WorldSection.currentSection.getLocation("Outpost");
 		WorldTravelSystem.enterLocation(outpost);
 		outpost.setLocationComplete(false);
+		GameData.getPlayerConsumablesList()[0].GetComponent<ItemID>().quantity = 7;
+		MapPlayerVehicle.currentVehicle.transform.position = new Vector3(5, 0, 2);
 		GameData.saveCurrentGame();
 
 		Restart();
@@ -275,6 +277,9 @@ public class FrontEndTests : IDisposable
 		Assert.Equal(new[] { "Stimpack" }, Names(data.playerEquipment));
 		Assert.Equal(new[] { "Grenade", "Mine" }, Names(data.currentPickupItems));
 		Assert.Equal(new[] { "Medkit" }, Names(data.playerConsumables));
+		Assert.Equal(7, data.playerConsumables[0].GetComponent<ItemID>().quantity);
+		Assert.NotSame(Load("Consumables/Grenade"), data.currentPickupItems[0]);
+		Assert.Equal(new Vector3(5, 0, 2), MapPlayerVehicle.currentVehicle.transform.position);
 	}
 
 	// the in-stage hud's money and save warning

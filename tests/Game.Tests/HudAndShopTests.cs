@@ -370,6 +370,7 @@ public class HudAndShopTests
 		window.init(false);
 		ClickSoldier(window, 1);
 		var screen = SquadSetup_SquadScreen.instance;
+		Assert.True(screen.tabs[0].activeSelf);
 		screen.openSelect(1);
 		Host.Frame();
 
