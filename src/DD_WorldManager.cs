@@ -122,6 +122,11 @@ public class DD_WorldManager : MonoBehaviour
 			unloadScene(currentLoadedSceneName);
 
 		currentLoadedSceneName = worldSectionToTravelName;
+		for (int i = 0; i < worldSections.Length; i++)
+		{
+			if (worldSections[i].name == worldSectionToTravelName)
+				currentSectionIndex = i;
+		}
 	}
 
 	public void loadSectionToTravel()

@@ -154,7 +154,7 @@ public class WorldTests
 	[Fact]
 	public void DrivingIntoATravelNodeLoadsTheNextSectionAndCarriesTheVehicleThere()
 	{
-		World(Data());
+		DD_WorldManager manager = World(Data());
 		MapPlayerVehicle car = Car(new Vector3(90, 0, 0));
 		SceneManager.MoveGameObjectToScene(car.gameObject, SceneManager.GetSceneByName("Desert"));
 
@@ -167,6 +167,10 @@ public class WorldTests
 		Assert.Equal("Swamp", DD_WorldManager.getCurrentWorldSection());
 		Assert.Equal("Swamp section", WorldSection.currentSection.name);
 		Assert.True(MapPlayerVehicle.onWorldMode());
+		Assert.Equal("Swamp", manager.getWorldSectionName());
+		manager.unloadCurrentScene();
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "", "Main" }, Scenes());
 	}
 
 	[Fact]
