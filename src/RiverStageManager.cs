@@ -92,6 +92,7 @@ public class RiverStageManager : BaseStageManager
 
 			if ( near != 9999999 )													{
 				riverSections.Add( arr[nearIdx] );
+				curr	= arr[nearIdx];
 				arr[nearIdx] = null;
 			}
 		} 

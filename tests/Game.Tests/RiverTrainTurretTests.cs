@@ -231,7 +231,9 @@ public class RiverTrainTurretTests
 	public void RiverManagerSailsTheBoatAlongTheSectionsAndStopsAtTheLastNode()
 	{
 		MainGame game = Game();
-		RiverSection second = Section(30, 5, 40);
+		RiverSection second = Section(30, 5, 25);
+		Section(0, 5, 30).transform.position = new Vector3(30, 0, 30); // the river doubles back
+		Section(0, 5, 40).transform.position = new Vector3(30, 0, 5);
 		RiverSection first = Section(0, 5, 10, 20);
 		RiverStageManager river = River(first);
 
