@@ -145,7 +145,7 @@ public class RiverTrainTurretTests
 	{
 		g.AddComponent<BoxCollider>();
 		g.AddComponent<Rigidbody>().isKinematic = true;
-		g.AddComponent<TilemapBoid>();
+		g.AddComponent<TilemapBoid>().separationRadius = 0.5f;
 		GameObject sprite = Child(g, "Sprite", 0, 0, 0);
 		sprite.AddComponent<Animator>();
 		Weapon<BaseWeapon>(g, "Rifle", 8, 1);
@@ -614,7 +614,9 @@ public class RiverTrainTurretTests
 		boat.aboardSections = new[] { side };
 		boat.initAsMain(null);
 		GameObject knife = Host.Asset("Knife");
-		knife.AddComponent<MeleeWeapon>();
+		MeleeWeapon stab = knife.AddComponent<MeleeWeapon>();
+		stab.bullet = Host.Asset("Stab");
+		stab.bullet.AddComponent<Damageable>();
 		new GameObject("Hardware").AddComponent<EnemyHardware>().soldierMeleeWeapon = knife;
 		GameObject cursor = new GameObject("MouseCursor");
 		cursor.AddComponent<RectTransform>();
@@ -635,6 +637,8 @@ public class RiverTrainTurretTests
 		Assert.All(divers.Take(2), d => Assert.True(d.meleeState == 3 && d.GetComponent<BoxCollider>().enabled && d.tilemapData == deck));
 		Assert.All(divers.Skip(2), d => Assert.True(d.meleeState == 9 && !d.GetComponent<BoxCollider>().enabled && d.transform.position.y == -2));
 		Assert.All(divers, d => Assert.NotNull(d.meleeWeapon));
+		Host.Run(7);
+		Assert.True(hero.currentEnergy < 10); // boarded swimmers walk to their idle spot, then pursue and stab
 	}
 
 	[Fact]
