@@ -74,9 +74,9 @@ public class StageSection : MonoBehaviour {
         sectionTravelPoint.parentSection.hide();
         GameObject startingSectionGO = GroundStageManager.getNextStageSection();
         StageSection startingSS = startingSectionGO.GetComponent<StageSection>();
-        startingSS.show();
         Vector3 vecTranslate = startingSectionGO.transform.position - startingSS.spawnPoint.transform.position;
         startingSectionGO.transform.position = sectionTravelPoint.transform.position + vecTranslate;
+        startingSS.show();
         Vector3 pos = new Vector3();
         int n = 0;
         for (int i = 0; i < CommandoControl.getNumActiveCommandos(); i++) {

@@ -723,7 +723,7 @@ public class RiverTrainTurretTests
 	{
 		MainGame game = Game();
 		StageSection first = GroundSection("First", 0, 0);
-		StageSection next = GroundSection("Next", 40, 3);
+		StageSection next = GroundSection("Next", 40, 45); // spawn 5 in: the section moves to put it on the exit
 		GameObject exit = Child(first.gameObject, "Exit", 3, 0, 3);
 		exit.AddComponent<BoxCollider>().isTrigger = true;
 		exit.AddComponent<SectionTravelPoint>();
