@@ -94,6 +94,7 @@ public class BaseStageManager : MonoBehaviour {
         else if (kind == "towner")
         {
             result = Instantiate(Resources.Load("_enemies/desert/dropcar_towner")) as GameObject;
+            result.transform.position = initialPos;
             CarMountedTowner cr = result.GetComponent<CarMountedTowner>();
             cr.initDrop(assaultPos);
             assaultPos.getGameObject(result);

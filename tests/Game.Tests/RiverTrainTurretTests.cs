@@ -569,6 +569,7 @@ public class RiverTrainTurretTests
 
 		Assert.Equal(10, quadrant.madeDrop("attack"));
 		Assert.Equal(10, quadrant.madeDrop("towner"));
+		Assert.Equal(quadrant.spawnPoint.transform.position, GameObject.Find("Towner(Clone)").transform.position);
 		Assert.Equal(0, quadrant.madeDrop("attack"));
 		Assert.Equal(2, MainGame.aliveEnemies);
 		Host.Run(6);
