@@ -145,7 +145,7 @@ public class RiverTrainTurretTests
 	{
 		g.AddComponent<BoxCollider>();
 		g.AddComponent<Rigidbody>().isKinematic = true;
-		g.AddComponent<TilemapBoid>();
+		g.AddComponent<TilemapBoid>().separationRadius = 0.5f;
 		GameObject sprite = Child(g, "Sprite", 0, 0, 0);
 		sprite.AddComponent<Animator>();
 		Weapon<BaseWeapon>(g, "Rifle", 8, 1);
@@ -231,7 +231,9 @@ public class RiverTrainTurretTests
 	public void RiverManagerSailsTheBoatAlongTheSectionsAndStopsAtTheLastNode()
 	{
 		MainGame game = Game();
-		RiverSection second = Section(30, 5, 40);
+		RiverSection second = Section(30, 5, 25);
+		Section(0, 5, 30).transform.position = new Vector3(30, 0, 30); // the river doubles back
+		Section(0, 5, 40).transform.position = new Vector3(30, 0, 5);
 		RiverSection first = Section(0, 5, 10, 20);
 		RiverStageManager river = River(first);
 
@@ -567,6 +569,7 @@ public class RiverTrainTurretTests
 
 		Assert.Equal(10, quadrant.madeDrop("attack"));
 		Assert.Equal(10, quadrant.madeDrop("towner"));
+		Assert.Equal(quadrant.spawnPoint.transform.position, GameObject.Find("Towner(Clone)").transform.position);
 		Assert.Equal(0, quadrant.madeDrop("attack"));
 		Assert.Equal(2, MainGame.aliveEnemies);
 		Host.Run(6);
@@ -612,7 +615,9 @@ public class RiverTrainTurretTests
 		boat.aboardSections = new[] { side };
 		boat.initAsMain(null);
 		GameObject knife = Host.Asset("Knife");
-		knife.AddComponent<MeleeWeapon>();
+		MeleeWeapon stab = knife.AddComponent<MeleeWeapon>();
+		stab.bullet = Host.Asset("Stab");
+		stab.bullet.AddComponent<Damageable>();
 		new GameObject("Hardware").AddComponent<EnemyHardware>().soldierMeleeWeapon = knife;
 		GameObject cursor = new GameObject("MouseCursor");
 		cursor.AddComponent<RectTransform>();
@@ -633,6 +638,8 @@ public class RiverTrainTurretTests
 		Assert.All(divers.Take(2), d => Assert.True(d.meleeState == 3 && d.GetComponent<BoxCollider>().enabled && d.tilemapData == deck));
 		Assert.All(divers.Skip(2), d => Assert.True(d.meleeState == 9 && !d.GetComponent<BoxCollider>().enabled && d.transform.position.y == -2));
 		Assert.All(divers, d => Assert.NotNull(d.meleeWeapon));
+		Host.Run(7);
+		Assert.True(hero.currentEnergy < 10); // boarded swimmers walk to their idle spot, then pursue and stab
 	}
 
 	[Fact]
@@ -717,7 +724,7 @@ public class RiverTrainTurretTests
 	{
 		MainGame game = Game();
 		StageSection first = GroundSection("First", 0, 0);
-		StageSection next = GroundSection("Next", 40, 3);
+		StageSection next = GroundSection("Next", 40, 45); // spawn 5 in: the section moves to put it on the exit
 		GameObject exit = Child(first.gameObject, "Exit", 3, 0, 3);
 		exit.AddComponent<BoxCollider>().isTrigger = true;
 		exit.AddComponent<SectionTravelPoint>();
