@@ -40,7 +40,7 @@ public class AniStrip {
 	
 	public void getFrames (int[] pFrames, int directions, bool reversed) {
 		frames = pFrames;
-		aniLength = pFrames.Length / directions;
+		aniLength = directions == 0 ? pFrames.Length : pFrames.Length / directions;
 		this.directions = directions;
 		
 	}

@@ -6,9 +6,9 @@ public class DropCarReg : PlatoonReg {
         Boid boid = GetComponent<Boid>();
         Vector3 b = Vector3.zero;
         float dista = Vector3.Distance(b, transform.position);
-        float t = boid.speed / dista;
+        float t = dista / boid.speed;
         
-        return dista;
+        return t;
     }
 
     public override float getETA(StageManag sm, Vector3 startPos) {

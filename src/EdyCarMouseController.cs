@@ -110,7 +110,7 @@ public class EdyCarMouseController : MonoBehaviour
             }
             else
             {
-                motor = -brake;
+                motor = -throttle;
                 brakes = 0;
             }
         }

@@ -50,7 +50,7 @@ public class EnemyCar_MortarBoat : VehicleBehaviour
         g.transform.position = vehicleWeapon.transform.position;
         g.transform.rotation = vehicleWeapon.transform.rotation;
         g.transform.parent = vehicleWeapon.transform.parent;
-        Destroy(vehicleWeapon);
+        Destroy(vehicleWeapon.gameObject);
         vehicleWeapon = g.GetComponent<VehicleWeapon>();
     }
 }

@@ -70,6 +70,10 @@ public class Enemy_RiverSwimmer : DutyCommando
         if (this.currentMeleeTarget == null)
         {
             getNearestTargetForMelee();
+            if (this.currentMeleeTarget == null)
+            {
+                return;
+            }
         }
 
         currentMeleeTilecode = tilemapData.getTileCode(currentMeleeTarget.transform.position);

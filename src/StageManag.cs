@@ -186,10 +186,11 @@ public class StageManag : MonoBehaviour {
         GameObject soldier = null;
         if (p == 0) {
             soldier = Instantiate(instance.soldierStandard);
+            instance.armSoldierBasic(soldier);
         }
         else if (p == 1) {
             soldier = Instantiate(instance.soldierSupport);
-
+            instance.armSoldierSupport(soldier);
         }
         else if (p == 2) {
             soldier = Instantiate(instance.soldierSniper);

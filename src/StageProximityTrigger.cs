@@ -20,7 +20,7 @@ public class StageProximityTrigger : MonoBehaviour {
 
         
 
-            if (minimunDistance >= (this.transform.position - boat.transform.position).magnitude) {
+            if (minimunDistance >= (target.transform.position - boat.transform.position).magnitude) {
 
                 triggered = true;
                 triggerObject.SetActive(true);

@@ -124,7 +124,7 @@ public class TroopTransport : VehicleBehaviour {
 			dc.troopTransport = this;
 			dc.dropParachuteItemOnly = true;
 			dc.transform.parent = transform;
-			dc.transform.position = rigPoints [i].transform.position;
+			dc.transform.position = rigPoints [i < rigPoints.Length ? i : 0].transform.position;
 			numSoldiers++;
 			soldiers.Add (dc);
 		}

@@ -36,7 +36,7 @@ public class VehicleDriverNav : Vehicle
 			timeSinceLastRequest += Time.deltaTime;
 
 			limite -= Time.deltaTime;
-			if (limite >0 || navAgent.pathStatus!= UnityEngine.AI.NavMeshPathStatus.PathComplete)
+			if (limite >0 || navAgent.pathPending)
 			{
                 RU.drawColumn(targetPos, Color.white, 5);
                 return;

@@ -19,7 +19,7 @@ public class ZLFrameStrip  {
 		float uSpriteScale = uScale / numFrames;
 		float vSpriteScale = vScale;
 		
-		startPoint.y += (textureHeight - spriteHeight);
+		startPoint.y = textureHeight - spriteHeight - startPoint.y;
 		
 		float _u = startPoint.x / textureWidth;
 		float _v = startPoint.y / textureHeight;

@@ -12,7 +12,7 @@ public class controlador2d : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         float x = Input.GetAxis("Horizontal");
-        transform.Translate(x * 0.1f * velocidade,0f,0f);  
+        transform.Translate(x * 6f * velocidade * Time.deltaTime,0f,0f);  
         if(Input.GetKeyDown(KeyCode.Space) && IsGrounded())      
             transform.GetComponent<Rigidbody>().velocity=new Vector3(0f,poderPulo,0f);
 	}

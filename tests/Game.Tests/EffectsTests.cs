@@ -56,6 +56,12 @@ public class EffectsTests
 		StageProximityTrigger trigger = new GameObject("Trigger").AddComponent<StageProximityTrigger>();
 		trigger.triggerObject = ambush;
 		trigger.minimunDistance = 6;
+		GameObject raid = new GameObject("Raid");
+		raid.SetActive(false);
+		StageProximityTrigger bridge = new GameObject("BridgeTrigger").AddComponent<StageProximityTrigger>();
+		bridge.target = new GameObject("Bridge");
+		bridge.target.transform.position = new Vector3(0, 0, -30);
+		bridge.triggerObject = raid;
 		Host.Run(0.5f);
 		Assert.False(ambush.activeSelf);
 
@@ -63,6 +69,10 @@ public class EffectsTests
 		Host.Frame();
 
 		Assert.True(ambush.activeSelf);
+		Assert.False(raid.activeSelf);
+		boat.transform.position = new Vector3(0, 0, -27);
+		Host.Frame();
+		Assert.True(raid.activeSelf);
 	}
 
 	[Fact]
@@ -323,6 +333,18 @@ public class EffectsTests
 		Uv(0.04f, 1, mesh.uv[0]);
 		Uv(0.08f, 0.5f, mesh.uv[3]);
 		Assert.True(Vector3.Dot(quad.transform.forward, Camera.main.transform.position - quad.transform.position) > 0);
+	}
+
+	[Fact]
+	public void FrameStripOfALowerRowSamplesThatRowAndAnUndirectedStripPlaysEveryFrame()
+	{
+		ZLFrameStrip lower = new ZLFrameStrip(new Vector2(0, 64), 32f, 64, 25, 800, 128);
+		Assert.Equal(0f, lower.frames[0].sy, 4);
+		Assert.Equal(0.5f, lower.frames[0].hy, 4);
+
+		AniStrip burn = new AniStrip();
+		burn.getFrames(new[] { 4, 5, 6 }, 0, false);
+		Assert.Equal(6, burn.getFrame(2, 0));
 	}
 
 	[Fact]

@@ -231,6 +231,10 @@ public class RiverSceneryAndDemoTests
 		Assert.Equal(7, hero.GetComponent<Rigidbody>().velocity.y);
 		Assert.Equal(0, flyer.GetComponent<Rigidbody>().velocity.y);
 		Assert.True(walker.GetComponent<Rigidbody>().velocity.y > 5);
+		Time.timeScale = 0.5f;
+		float x = hero.transform.position.x;
+		Host.Run(0.5f);
+		Assert.Equal(x + 1.5f, hero.transform.position.x, 1);
 	}
 
 	[Fact]

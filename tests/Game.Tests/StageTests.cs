@@ -378,7 +378,7 @@ public class StageTests
 		Input.SetMouseButton(0, true);
 		Input.SetKey(KeyCode.LeftControl, true);
 		Host.Frame();
-		Assert.Equal(0f, vc.throttleInput);
+		Assert.True(vc.throttleInput < 0);
 		Input.SetKey(KeyCode.LeftControl, false);
 		Host.Frame();
 		Assert.True(vc.throttleInput > 0);
@@ -514,6 +514,22 @@ public class StageTests
 	}
 
 	[Fact]
+	public void DropCarSeatsTroopsBeyondItsDropPointsOnTheFirstAndTimesItsRunByItsSpeed()
+	{
+		Services();
+		GameObject prefab = Transport();
+		prefab.GetComponent<TroopTransport>().soldier = Soldier();
+		TroopTransport tt = Object.Instantiate(prefab).GetComponent<TroopTransport>();
+		tt.gameObject.AddComponent<Boid>().speed = 5;
+		tt.transform.position = new Vector3(0, 0, 30);
+		tt.layDrops(6);
+
+		Assert.Equal(6, tt.soldiers.Count);
+		Assert.Equal(tt.rigPoints[0].transform.position, tt.soldiers[5].transform.position);
+		Assert.Equal(6f, tt.GetComponent<DropCarReg>().getETA(), 2);
+	}
+
+	[Fact]
 	public void MortarBoatLobsParaBombsOntoTheCommandosWhenTheTruckDrivesBy()
 	{
 		Services();
@@ -572,6 +588,33 @@ public class StageTests
 		Assert.Equal(0, Count("ParaBomb(Clone)"));
 		Assert.True(Count("Blast(Clone)") > 0);
 		Assert.Equal(Count("Muzzle(Clone)"), Count("Blast(Clone)"));
+	}
+
+	[Fact]
+	public void StageArmsTheStandardAndSupportSoldiersAndTheMortarBoatItSpawns()
+	{
+		Services();
+		Hud();
+		EnemyHardware hw = new GameObject("Hardware").AddComponent<EnemyHardware>();
+		hw.soldierBasicWeapon = Host.Asset("Rifle");
+		hw.soldierBasicWeapon.AddComponent<BaseWeapon>();
+		hw.soldierSupportWeapon = Host.Asset("Launcher");
+		hw.soldierSupportWeapon.AddComponent<BaseWeapon>();
+		hw.vehicleSupportWeapon = Host.Asset("HeavyMortar");
+		hw.vehicleSupportWeapon.AddComponent<VehicleWeapon>();
+		StageManag sm = Inactive<StageManag>("StageManag");
+		sm.stageScriptsRunning = false;
+		sm.soldierStandard = sm.soldierSupport = Soldier();
+		sm.TankSupportRef = Host.Asset("MortarBoat");
+		Car<EnemyCar_MortarBoat>(sm.TankSupportRef).vehicleWeapon = At("Mortar", sm.TankSupportRef.transform, 0, 0).AddComponent<VehicleWeapon>();
+		sm.gameObject.SetActive(true);
+
+		Assert.Equal("Rifle(Clone)", StageManag.getSoldier(0).GetComponent<BaseShooter>().weapon.name);
+		Assert.Equal("Launcher(Clone)", StageManag.getSoldier(1).GetComponent<BaseShooter>().weapon.name);
+		EnemyCar_MortarBoat boat = StageManag.getUnitRef(EnemyUnit.Type.TankSupport).GetComponent<EnemyCar_MortarBoat>();
+		Host.Frame();
+		Assert.DoesNotContain(boat.GetComponentsInChildren<Transform>(), t => t.name == "Mortar");
+		Assert.Equal("HeavyMortar(Clone)", boat.vehicleWeapon.name);
 	}
 
 	[Fact]
