@@ -330,7 +330,7 @@ public class Boid : MonoBehaviour
                     }
                     else
                     {
-                        return new Vector3();
+                        continue;
                     }
                 }
             }
@@ -340,7 +340,7 @@ public class Boid : MonoBehaviour
 
     Vector3 flee(Vector3 pos)
     {
-        Vector3 f = addToSteer(calcArrive(pos, 0, 0, 0, 1f));
+        Vector3 f = calcArrive(pos, 0, 0, 0, 1f);
         f *= -1;
         return f;
     }

@@ -121,12 +121,12 @@ public class BoidBase : MonoBehaviour {
 	}
 	
 	public void applyFinalSteer () {
-		steering = Vector3.ClampMagnitude(steering, maxForce);
-		steering /= mass;
-		velocity = Vector3.ClampMagnitude(velocity + steering, maxSpeed);
 		if (doQueue) {
 			steering += queueBraking();
 		}
+		steering = Vector3.ClampMagnitude(steering, maxForce);
+		steering /= mass;
+		velocity = Vector3.ClampMagnitude(velocity + steering, maxSpeed);
 		position += velocity * Time.deltaTime;//position at
 		transform.position = new Vector3(position.x, yPos, position.z);
 	}
@@ -156,12 +156,12 @@ public class BoidBase : MonoBehaviour {
 			}
 		}
 		
-		steering = Vector3.ClampMagnitude(steering, maxForce);
-		steering /= mass;
-		velocity = Vector3.ClampMagnitude(velocity + steering, maxSpeed);
 		if (doQueue) {
 			steering += queueBraking();
 		}
+		steering = Vector3.ClampMagnitude(steering, maxForce);
+		steering /= mass;
+		velocity = Vector3.ClampMagnitude(velocity + steering, maxSpeed);
 		pos += velocity * Time.deltaTime;//position at
 		transform.position = new Vector3(pos.x, 0, pos.z);
 	}
@@ -330,6 +330,7 @@ public class BoidBase : MonoBehaviour {
 		Vector3 ahead;
 		
 		ahead = new Vector3();
+		Vector3 neighbourAhead = new Vector3();
 		BoidBase neighbour = null;
 		float rh;
 		Vector3 velocity2 = velocity;
@@ -346,6 +347,7 @@ public class BoidBase : MonoBehaviour {
 				
 				if(rh < boids[i].radius) {
 					neighbour = boids[i];
+					neighbourAhead = ahead;
 					break;
 				}
 			}
@@ -354,8 +356,8 @@ public class BoidBase : MonoBehaviour {
 		Vector3 vv;
 		vv = new Vector3();
 		if(neighbour != null) {
-			vv.x = ahead.x - neighbour.transform.position.x;
-			vv.z = ahead.z - neighbour.transform.position.z;
+			vv.x = neighbourAhead.x - neighbour.transform.position.x;
+			vv.z = neighbourAhead.z - neighbour.transform.position.z;
 			vv.Normalize();
 			vv *= MAX_AVOID_FORCE;
 		}else{

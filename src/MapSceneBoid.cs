@@ -227,7 +227,7 @@ public class MapSceneBoid : MonoBehaviour
                     }
                     else
                     {
-                        return new Vector3();
+                        continue;
                     }
                 }
             }
@@ -237,7 +237,7 @@ public class MapSceneBoid : MonoBehaviour
 
     private Vector3 flee(Vector3 pos)
     {
-        Vector3 v3 = steer = steer + calcArrive(pos, 0f, 0, 0, 1f);
+        Vector3 v3 = calcArrive(pos, 0f, 0, 0, 1f);
         Vector3 r = v3*-1;
         return r;
     }

@@ -104,6 +104,36 @@ public class MapSceneTests
 	}
 
 	[Fact]
+	public void BoidsKeepTheirCourseAndSteerAwayFromAHigherPriorityBoidInRange()
+	{
+		new GameObject("Boids").AddComponent<BoidSystem>();
+		Boid car = Boid<Boid>(Vector3.zero);
+		Boid<Boid>(new Vector3(2, 0, 0)).priority = 2;
+		Boid<Boid>(new Vector3(50, 0, 0)).priority = 2;
+		for (int i = 0; i < 120; i++)
+		{
+			car.seek(new Vector3(0, 0, 50), 1);
+			Host.Frame();
+		}
+		Assert.True(car.transform.position.x < -0.5f && car.transform.position.z > 0);
+
+		Host.Reset();
+		GameObject go = new GameObject("Map boids");
+		go.SetActive(false);
+		go.AddComponent<MapSceneBoidSystem>().boids = new List<MapSceneBoid>();
+		go.SetActive(true);
+		MapSceneBoid truck = Boid<MapSceneBoid>(Vector3.zero);
+		Boid<MapSceneBoid>(new Vector3(2, 0, 0)).priority = 2;
+		Boid<MapSceneBoid>(new Vector3(50, 0, 0)).priority = 2;
+		for (int i = 0; i < 120; i++)
+		{
+			truck.seek(new Vector3(0, 0, 50), 1);
+			Host.Frame();
+		}
+		Assert.True(truck.transform.position.x < -0.5f && truck.transform.position.z > 0);
+	}
+
+	[Fact]
 	public void SteerWaveManagerSendsASoldierEveryIntervalAtTheBase()
 	{
 		GameObject soldat = Host.Asset("Soldat");
