@@ -91,5 +91,12 @@ public class TileCircularEffect : MonoBehaviour {
 				}
 			}
 		}
+		if(i3 >=0){
+			for (int i = 0; i < tiles3.Length; i++) {
+				if(tiles3[i] != null){
+					tilemap.drawGLTile(tiles3[i], colors[i3]);
+				}
+			}
+		}
 	}
 }

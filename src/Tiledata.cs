@@ -119,7 +119,7 @@ public class Tiledata {
 		y = ctd.y;
 		tilemapRef = ctd.tilemapRef;
 		tileZ = ctd.tileZ;
-		posY = ctd.tileZ;
+		posY = ctd.posY;
 		isLadder = ctd.isLadder;
 		tileNum = ctd.tileNum;
 		vector3.x = ctd.vector3.x;

@@ -801,7 +801,7 @@ public class TilemapBoid : MonoBehaviour
         }
         else if (movState == MOV_ROLLJUMP)
         {
-            if (currentTilemapNode > 0 && currentTilemapNode < currentTilemapPath.Count)
+            if (currentTilemapPath != null && currentTilemapNode > 0 && currentTilemapNode < currentTilemapPath.Count)
             {
                 Vector3 targetAgainst = currentTilemapPath[currentTilemapNode].vector3;
 
@@ -1048,7 +1048,7 @@ public class TilemapBoid : MonoBehaviour
             if (boidSoldiers[a].iddle)
             { continue; }
             float me = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
-            if (me < cohesionRadius)
+            if (me < alignmentRadius)
             {
                 vCloseGuys.x += boidSoldiers[a].direction.x;
                 vCloseGuys.z += boidSoldiers[a].direction.z;
@@ -1230,7 +1230,7 @@ public class TilemapBoid : MonoBehaviour
                 if (movState != MOV_LADDER)
                 {
                     Tiledata td = tilemap.getTileAtLocalPos(transform.localPosition);
-                    if (currentTilemapPath[currentTilemapNode].x == td.x && currentTilemapPath[currentTilemapNode].y == td.y && !currentTilemapPath[currentTilemapNode].isLadder && !currentTilemapPath[currentTilemapNode - 1].isLadder)
+                    if (currentTilemapPath[currentTilemapNode].x == td.x && currentTilemapPath[currentTilemapNode].y == td.y && !currentTilemapPath[currentTilemapNode].isLadder && currentTilemapNode > 0 && !currentTilemapPath[currentTilemapNode - 1].isLadder)
                     {
                         currentTilemapNode--;
                     }

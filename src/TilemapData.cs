@@ -601,6 +601,8 @@ public class TilemapData : MonoBehaviour {
     {
         Vector3     lpv3    =   globalToLocal(v);
         Tiledata    tseek   =   getTileByCoord(getTileX(lpv3.x), getTileY(lpv3.z));
+        if (tseek == null)
+            return lpv3;
         return tseek.vector3;
     }
 
@@ -752,14 +754,16 @@ public class TilemapData : MonoBehaviour {
     public Vector3 getNearestTilePosFromWorldPos(Vector3 position)
     {
         Vector3     cpos    =   transform.InverseTransformPoint(  position                     );
-        int         xx      =   getTileX(cpos.x);
-        int         yy      =   getTileY(cpos.z);
+        int         xx      =   Mathf.Clamp(getTileX(cpos.x), 0, mapWidth-1);
+        int         yy      =   Mathf.Clamp(getTileY(cpos.z), 0, mapHeight-1);
 
         Tiledata    TILE    =   new Tiledata(0,0);
         TILE.getPoint(xx,yy);
 
         int         p       =   TILE.y*mapWidth+TILE.x;
         
+        if (tilemap[p] == null)
+            return cpos;
         return tilemap[p].vector3;
     }
 
@@ -1612,6 +1616,8 @@ public class TilemapData : MonoBehaviour {
 
         int h   =   y*mapWidth+x;
 
+        if (tilemap[h] == null)
+            return cpos;
         return tilemap[h].vector3;
     }
 
@@ -1635,7 +1641,11 @@ public class TilemapData : MonoBehaviour {
 
     public Vector3 getTilemapTilePos(Vector3 pos)
     {
-        return getTileByCoord(getTileX(pos.x),getTileY(pos.z)).vector3;
+        Tiledata    td  =   getTileByCoord(getTileX(pos.x),getTileY(pos.z));
+
+        if (td == null)
+            return pos;
+        return td.vector3;
     }
     public float getTilemapTileY(Vector3 pos)
     {
@@ -2216,7 +2226,7 @@ public class TilemapData : MonoBehaviour {
                 
                 child   =   getTileByCoord(x2, y2);
 
-                if (child == null)
+                if (child == null || !child.isWalkable())
                     continue;
 
                 if (child.state == Tiledata.STATE_CLOSEDLIST)

@@ -19,7 +19,8 @@ public class TilemapResampler : MonoBehaviour
     public void resampleTilemapUnder()
     {
         TilemapData tilemapToReCheck= TilemapUtilities.getTilemapUnder(transform.position);
-        tilemapToReCheck.lateRefreshLocationGround();
+        if (tilemapToReCheck != null)
+            tilemapToReCheck.lateRefreshLocationGround();
         Debug.Log("resample asked");
     }
 }

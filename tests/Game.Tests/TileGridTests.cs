@@ -76,6 +76,20 @@ public class TileGridTests
 	}
 
 	[Fact]
+	public void PathKeepsOffARoadBetweenTwoLadders()
+	{
+		var cells = new List<(int, int, float, string)> { (1, 0, 0.1f, "ladder"), (2, 0, 0.05f, "RoadTerrain"), (3, 0, 0.1f, "ladder") };
+		for (int y = 1; y < 8; y++)
+			cells.Add((2, y, 8, "Untagged"));
+		TilemapData map = Grid(5, 9, cells.ToArray());
+
+		List<(int, int)> path = Cells(map.getPathFromWorldPos(Tile(map, 0, 0), Tile(map, 4, 0)));
+
+		Assert.Contains((2, 8), path);
+		Assert.DoesNotContain((2, 0), path);
+	}
+
+	[Fact]
 	public void SamplingReadsEachTerrainTagAndLooksThroughForeignTerrain()
 	{
 		GameObject roof = new GameObject("Other stage roof");
@@ -96,6 +110,18 @@ public class TileGridTests
 		lift.position += Vector3.up;
 		map.resampleTileGroupHeight(lift.name);
 		Assert.Equal(1.5f, map.getTileAt(Tile(map, 3, 0)).vector3.y);
+	}
+
+	[Fact]
+	public void TilePositionOverAnEmptyCellIsThePositionItselfAndOffTheMapTheEdgeTile()
+	{
+		TilemapData map = Grid(3, 1, (0, 0, 0.5f, "terrainNoTilemap"));
+		Vector3 empty = map.transform.InverseTransformPoint(Tile(map, 0, 0));
+
+		Assert.Equal(empty, map.getTilePosFromGlobal(Tile(map, 0, 0)));
+		Assert.Equal(empty, map.getNearestTilePosFromWorldPos(Tile(map, 0, 0)));
+		Assert.Equal(empty, map.getTilemapTilePos(empty));
+		Assert.Equal(map.getTileAt(Tile(map, 2, 0)).vector3, map.getNearestTilePosFromWorldPos(Tile(map, 9, 0)));
 	}
 
 	[Fact]
@@ -214,6 +240,20 @@ public class TileGridTests
 	}
 
 	[Fact]
+	public void CommandoRollsOnAfterThePathItWalkedIsDropped()
+	{
+		TilemapData map = Grid(5, 1);
+		DutyCommando commando = Commando(map, 0, 0);
+
+		Walk(commando, Tile(map, 4, 0), 1);
+		commando.boid.resetPath();
+		commando.boid.rollJumpToPos(Tile(map, 0, 0));
+		Assert.True(commando.boid.onRollJump());
+		Host.Run(1.5f);
+		Assert.False(commando.boid.onRollJump());
+	}
+
+	[Fact]
 	public void CommandoJumpsDownACliffAndRidesAZipline()
 	{
 		TilemapData cliff = Cliff(4, false);
@@ -295,7 +335,7 @@ public class TileGridTests
 	}
 
 	[Fact]
-	public void CircularEffectRipplesTwoRingsOfTilesAroundItsTileAndGoes()
+	public void CircularEffectRipplesRingsOfTilesAroundItsTileAndGoes()
 	{
 		TilemapData map = Grid(7, 7);
 		TileCircularEffect effect = new GameObject("TileCircularEffect").AddComponent<TileCircularEffect>();
