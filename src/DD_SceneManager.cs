@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using System.Collections;
 using System.Collections.Generic;
 
 public class DD_SceneManager : MonoBehaviour
@@ -43,7 +44,7 @@ public class DD_SceneManager : MonoBehaviour
 		}
 	}
 
-	void Start()
+	IEnumerator Start()
 	{
 		if(numberOfStartScene >= 0)
 		{
@@ -51,6 +52,8 @@ public class DD_SceneManager : MonoBehaviour
 			int slashCount = startScnFullPath.LastIndexOf('/')+1;
 			int dotCount = startScnFullPath.LastIndexOf('.') - slashCount;
 			startScnFullPath = startScnFullPath.Substring(slashCount, dotCount);
+			while (!SceneManager.GetSceneByName(startScnFullPath).isLoaded)
+				yield return null;
 			GameObject [] startSceneRootGos = SceneManager.GetSceneByName(startScnFullPath).GetRootGameObjects();
 			foreach(var root in startSceneRootGos)
 			{

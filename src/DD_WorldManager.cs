@@ -118,7 +118,7 @@ public class DD_WorldManager : MonoBehaviour
 				node.GetComponent<WorldSectionTravelNode>().travelTo(mapPlayerVehicle);
 			}
 		}
-		if (currentLoadedSceneName != string.Empty)
+		if (currentLoadedSceneName != string.Empty && currentLoadedSceneName != worldSectionToTravelName)
 			unloadScene(currentLoadedSceneName);
 
 		currentLoadedSceneName = worldSectionToTravelName;
@@ -258,11 +258,11 @@ public class DD_WorldManager : MonoBehaviour
 
 	public void loadScene(string name, bool rightNow)
 	{
-		int count = SceneManager.sceneCount;
+		int count = worldSections.Length;
 		bool loaded = false;
 		for (int i = 0; i < count; i++)
 		{
-			if (name == getNameFromPath(SceneManager.GetSceneAt(i).path))
+			if (name == worldSections[i].name)
 			{
 				loadScene(i, rightNow);
 				break;

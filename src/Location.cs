@@ -99,7 +99,7 @@ public class Location : MonoBehaviour
 			}
 		}
 		
-		return parkingAreas[index];
+		return index < 0 ? null : parkingAreas[index];
 	}
 
 	internal void getReinforcementSystem(ReinforcementSystem reinforcementSystem)
@@ -247,6 +247,10 @@ public class Location : MonoBehaviour
 			mfilter = GetComponent<MeshFilter>();
 		}
 
+		if (mesh != null)
+		{
+			DestroyImmediate(mesh);
+		}
 		mfilter.mesh = mesh = new Mesh();
 		mesh.name = "Procedural Grid";
 		int xSize = 1;

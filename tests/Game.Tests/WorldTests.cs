@@ -174,6 +174,25 @@ public class WorldTests
 	}
 
 	[Fact]
+	public void TravelWithinTheCurrentSectionKeepsItLoadedAndASectionLoadsByName()
+	{
+		DD_WorldManager manager = World(Data());
+		MapPlayerVehicle car = Car(Vector3.zero);
+		SceneManager.MoveGameObjectToScene(car.gameObject, SceneManager.GetSceneByName("Desert"));
+
+		DD_WorldManager.travelToSection("Desert", "To Swamp", car);
+		Host.Run(0.5f);
+
+		Assert.Equal(new[] { "", "Main", "Desert", "DesertOutpost" }, Scenes());
+		Assert.True(car != null);
+		Assert.Equal(new Vector3(100, 0, 0), car.transform.position);
+
+		manager.loadScene("Swamp", true);
+		Host.Frame();
+		Assert.Equal(new[] { "", "Main", "Desert", "DesertOutpost", "Swamp" }, Scenes());
+	}
+
+	[Fact]
 	public void GameOverUnloadsTheSectionAndItsLocationScenesAndLoadsTheSavePointBack()
 	{
 		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
@@ -218,6 +237,22 @@ public class WorldTests
 
 		Assert.Equal(new[] { "", "Outpost", "Roads" }, Scenes());
 		Assert.Equal("Outpost", Location.currentLocation.name);
+		Assert.Equal("Outpost", GameData.instance.currentMapNodeName);
+	}
+
+	[Fact]
+	public void SceneBootstrapStartsTheGameAtTheLocationOfTheStartSceneItLoads()
+	{
+		SceneManager.SetBuildScenes("Assets/Scenes/Outpost.unity");
+		SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "Outpost") Place("Outpost", Vector3.zero); };
+		Data();
+		GameObject go = new GameObject("Scenes");
+		go.SetActive(false);
+		go.AddComponent<DD_SceneManager>().scenes = new List<SceneData> { new SceneData("Assets/Scenes/Outpost.unity", false, false, null) };
+		go.SetActive(true);
+
+		Host.Run(0.1f);
+
 		Assert.Equal("Outpost", GameData.instance.currentMapNodeName);
 	}
 
@@ -275,6 +310,8 @@ public class WorldTests
 		Assert.False(dock.isParkable(new Vector3(64, 0, 2.1f)));
 		Assert.False(dock.isParkable(new Vector3(50, 0, -20)));
 		Assert.Equal(dock.parkingAreas[1], dock.getNearestParkingFrom(new Vector3(20, 0, 0)));
+		dock.parkingAreas = new PlayerParkingData[0];
+		Assert.Null(dock.getNearestParkingFrom(new Vector3(20, 0, 0)));
 	}
 
 	// A road node with its 16 tiles; roads between nodes are laid as the road editor lays them (tryToConnect).
