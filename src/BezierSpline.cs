@@ -306,7 +306,7 @@ public class BezierSpline : MonoBehaviour
 
         return
             Bezier.GetOrientation3D(
-                points[i], points[i + 1], points[i + 2], points[i + 3], t, transform.up);
+                points[i], points[i + 1], points[i + 2], points[i + 3], t, up);
     }
 
     public void SetControlPointMode(int index, BezierControlPointMode mode)

@@ -106,7 +106,7 @@ public class RoadNodeConnection : MonoBehaviour {
         bspline.scales[0] = this.exitNode.transform.localScale.x;
         bspline.scales[bspline.scales.Length - 1] = this.endNode.transform.localScale.x;
 
-        rBezier.updateMesh(exitNode.getRot(exitDir), endNode.getRot(exitDir), 1);
+        rBezier.updateMesh(exitNode.getRot(exitDir), endNode.getRot(endDir), 1);
     }
 
     [HideInInspector]

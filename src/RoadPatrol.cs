@@ -86,8 +86,11 @@ public class RoadPatrol : MonoBehaviour {
 
 	internal void addSoldiersToList (List<BaseDuty> soldiersToAboard) {
 		coundSoldiers (leadMember, soldiersToAboard);
-		soldiersToAboard.Add (leadMember.GetComponent<BaseDuty>());
+		if (leadMember != null) {
+			soldiersToAboard.Add (leadMember.GetComponent<BaseDuty>());
+		}
 		for (int i = 0; i < members.Count; i++) {
+			if(members[i] == null){continue;}
 			soldiersToAboard.Add (members [i].GetComponent<BaseDuty> ());
 			coundSoldiers (members [i], soldiersToAboard);
 		}
@@ -371,7 +374,9 @@ public class RoadPatrol : MonoBehaviour {
 	
 	void initPursuit(){
 		
-		hookline.active = true;
+		if(hookline != null){
+			hookline.active = true;
+		}
 		state = STATE_PURSUIT;
 		MapPlayerVehicle.currentVehicle.addAttacker(this);
 	}

@@ -73,6 +73,21 @@ public class WorldRoadTests
 
 		Near(new Vector3(45.17f, 0, 0), RoadNodeUtils.GetSeekPoint(a, b, new Vector3(25, 0, 0)));
 		Near(new Vector3(54.83f, 0, 0), RoadNodeUtils.GetSeekPoint(b, a, new Vector3(75, 0, 0)));
+		Near(Vector3.back, road.bspline.GetOrientation3D(0.5f, Vector3.back) * Vector3.up);
+	}
+
+	[Fact]
+	public void RefreshedRoadTurnsItsMeshEndAcrossTheEndNodesExit()
+	{
+		RoadNode a, b;
+		RoadNodeConnection road = Road(out a, out b);
+		road.endDir = 0;
+
+		road.refreshRoad();
+
+		Vector3[] strip = road.GetComponent<MeshFilter>().sharedMesh.vertices;
+		Near(new Vector3(98, 0, 4), strip[24]);
+		Near(new Vector3(102, 0, 4), strip[25]);
 	}
 
 	[Fact]
@@ -303,5 +318,29 @@ public class WorldRoadTests
 		Object.Destroy(member.gameObject);
 		Host.Run(0.1f);
 		Assert.True(patrol == null);
+	}
+
+	[Fact]
+	public void PatrolWhoseLeaderDiedCountsOnlyLiveVehiclesAndItsNewLeaderGivesChase()
+	{
+		Stage();
+		RoadNode a, b;
+		Road(out a, out b);
+		RoadPatrol patrol = Patrol(a, b);
+		Vehicle member = Object.Instantiate(EnemyCar("Truck"), new Vector3(10, 0, 0), Quaternion.Euler(0, 90, 0)).GetComponent<Vehicle>();
+		patrol.members.Add(member);
+		MapPlayerVehicle car = WorldTests.Car(new Vector3(-10, 0, 0));
+		Host.Frame();
+		Object.Destroy(patrol.leadMember.gameObject);
+		Host.Frame();
+
+		List<BaseDuty> soldiers = new List<BaseDuty>();
+		patrol.addSoldiersToList(soldiers);
+		Assert.Equal(new[] { member.GetComponent<BaseDuty>() }, soldiers);
+
+		car.transform.position = new Vector3(50, 0, 0);
+		Host.Frame();
+		Assert.Equal(member, patrol.leadMember);
+		Assert.Contains(patrol, car.currentAttackers());
 	}
 }
