@@ -226,7 +226,9 @@ public class GameCamera : MonoBehaviour {
 			transitionSwitched = false;
 			transitionState = TRANSITION_FADE_IN;
 			if(c != null){
-				normalSize = getSize(c);
+				if(normalSize <= 0){	//a camera that zoomed in (initTransition) keeps its size from before
+					normalSize = getSize(c);
+				}
 				setSize(c, normalSize * transitionZoom);
 			}
 		}

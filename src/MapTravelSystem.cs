@@ -246,6 +246,7 @@ public class MapTravelSystem : ManagementWindow
                         //if is a equipment like vehicles or weapons, give to the primary inventory
                         GameData.addToInventory(list[i].item.gameObject);
                     }
+                    break;
                 }
                 else
                 {

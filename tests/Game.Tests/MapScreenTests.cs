@@ -131,6 +131,40 @@ public class MapScreenTests
 	}
 
 	[Fact]
+	public void MapCameraBackFromAStageZoomsOutToItsSizeFromBeforeTheZoomIn()
+	{
+		Camera cam = new GameObject("Map Camera").AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = 10;
+		GameCamera map = cam.gameObject.AddComponent<GameCamera>();
+
+		map.initTransition(false);
+		Host.Run(1.5f);
+		Assert.Equal(2f, cam.orthographicSize, 3);
+		map.initExit(false);
+		Host.Run(2);
+
+		Assert.False(map.onTransition);
+		Assert.Equal(10f, cam.orthographicSize, 3);
+	}
+
+	[Fact]
+	public void RewardsScreenAwardsOneOfTheLocationsPossibleGifts()
+	{
+		ManagementWindowMap window;
+		MapLeafNode node;
+		MapTravelSystem travel = Travel(out window, out node);
+		travel.summaryScreenRef = travel.mapPopup;
+		List<MapEquipmentData> gifts = new List<MapEquipmentData>();
+		foreach (string item in new[] { "Medkit", "Grenade", "Ammo", "Fuel" })
+			gifts.AddRange(Chances(item, 10));
+
+		travel.SendMessage("showRewardsScreen", gifts);
+
+		Assert.Single(travel.mapPopup.descriptionText.text.Split('\n'), line => line.Contains(" x"));
+	}
+
+	[Fact]
 	public void PopupSkipsAnOfflineStageAndClosesWhenThePinDrivesOff()
 	{
 		ManagementWindowMap window;
