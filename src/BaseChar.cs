@@ -212,7 +212,7 @@ public class BaseChar : BaseDuty {
 
 	internal void getPoison(PoisonEffect poisonEffect)
     {
-		perksSystem.getPoison(poisonEffect);
+		if(perksSystem != null) perksSystem.getPoison(poisonEffect);
 	}
 
     internal override void getFreeze(FreezeEffect freezeEffect)

@@ -107,7 +107,7 @@ public class BaseShooter : MonoBehaviour {
         weapon = newWeapon.gameObject;
         currentWeapon = newWeapon;
         currentWeapon.gameObject.SetActive(true);
-        if (baseSoldier.weaponGripHolder != null)
+        if (baseSoldier != null && baseSoldier.weaponGripHolder != null)
         {
             currentWeapon.attachTo(baseSoldier.weaponGripHolder);
         }
@@ -148,6 +148,7 @@ public class BaseShooter : MonoBehaviour {
         if (edcDischarge)
         {
             equipWeaponByScript(dischargeInUse);
+            currentWeapon.enableOverdrive(true);
         }
         else
         {
@@ -746,6 +747,7 @@ public class BaseShooter : MonoBehaviour {
         {
             weaponOnHold = currentWeapon;
         }
+        dischargeInUse = currentWeapon;
         currentWeapon.enableOverdrive(true);
 		edcDischarge = true;
 		targetsAquired = 0;
@@ -756,6 +758,7 @@ public class BaseShooter : MonoBehaviour {
     private void endEDCDischarge()
     {
         edcDischarge = false;
+        dischargeInUse = null;
         equipWeaponByScript(weaponOnHold);
         currentWeapon.enableOverdrive(false);
 

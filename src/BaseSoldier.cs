@@ -711,7 +711,7 @@ public class BaseSoldier : BaseChar
 	{
 		if (this.tilemapData != null)
 		{
-			this.tilemapData.getAlarm(base.transform.position, base.transform.position, FIRE_SOUND_RADIUS);
+			this.tilemapData.getAlarm(position1, position2, FIRE_SOUND_RADIUS);
 		}
 		
 	}

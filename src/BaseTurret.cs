@@ -143,9 +143,11 @@ public class BaseTurret : BaseDuty {
 				generalRange += tempRange;
 			}
 		}
-		bwWeapon.generalBulletSpeed = accumulatedBulletSpeed / totalGuns;
-		generalRange = generalRange / totalGuns;
-		bwWeapon.range = generalRange;
+		if (totalGuns > 0) {
+			bwWeapon.generalBulletSpeed = accumulatedBulletSpeed / totalGuns;
+			bwWeapon.range = generalRange / totalGuns;
+		}
+		generalRange = bwWeapon.range;
 		if (totalGuns == 1) {
 			for (int i = 0; i < GoWeapons.Count; i++) {
 				GoWeapons [i].transform.position = guns1 [i].transform.position;
@@ -247,6 +249,7 @@ public class BaseTurret : BaseDuty {
 
 	public void exitFixer() {
 		fixerSoldier.getOutOfFixing ();
+		fixerSoldier = null;
 	}
 
 	public bool isFixing () {
@@ -257,6 +260,7 @@ public class BaseTurret : BaseDuty {
 		timeLeftToFix -= Time.deltaTime;
 		if (timeLeftToFix <= 0) {
 			ressurrectTurret ();
+			fixerSoldier = null;
 			return false;
 		}
 		return true;

@@ -625,7 +625,7 @@ public class CommandoControl : MonoBehaviour {
 			
 			comandos[index] = gso.GetComponent<DutyCommando>();
 
-			GameData.getCurrentSquad().Add(commando);
+			if(index < curSquad.Count){ curSquad[index] = commando; }else{ GameData.getCurrentSquad().Add(commando); }
 		
 		 	CombatHud.instance.registerNewSoldier(index);
 		}else{
@@ -1896,7 +1896,7 @@ public class CommandoControl : MonoBehaviour {
  	 	 					middist.Add(proximity[j]);
  	 	 				}
  	 	 				
- 	 	 				currentSoldier = getNearestSelectedSoldier(hit.collider.transform.gameObject.transform.position);
+ 	 	 				currentSoldier = getNearestSelectedSoldier(hit.point);
  	 					 	if(currentSoldier == null){ continue; }
  	 	 				
  	 	 					
@@ -1907,7 +1907,7 @@ public class CommandoControl : MonoBehaviour {
  	 	 					tempPath = TilemapUtilities.getPath( currentSoldier ,fixedHitPoint);
  	 	 				
  	 						if(tempPath != null ){ //check if can reach
- 	 							
+ 	 							showWalkPreview(hit,tempPath);
  	 							Vector3 gotoPos = tilemapData.transform.TransformPoint( tempPath[0].vector3 );
  	 							
  	 							

@@ -17,6 +17,8 @@ public class Duty {
 		
 		Debug.DrawLine(p1,p2,c);
 		
+		p1 = p;
+		p2 = p;
 		p1.x += size;
 		p1.z -= size;
 		p2.x -= size;

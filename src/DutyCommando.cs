@@ -145,7 +145,9 @@ public class DutyCommando : BaseSoldier {
 
     public void setUnselected() {
         isSelected = false;
-        selectedWepRange.SetActive(false);
+        if (selectedWepRange != null) {
+            selectedWepRange.SetActive(false);
+        }
         selectionSpriteAnimator.SetTrigger("unselect");
     }
 
@@ -1163,7 +1165,7 @@ public class DutyCommando : BaseSoldier {
     }
 
     public override void gotKilled() {
-        if (isIddle() && endpathMission == MISSION_TURRET) {
+        if (isOnTurret()) {
             unmountTurret();
         }
         base.gotKilled();
@@ -1410,8 +1412,8 @@ public class DutyCommando : BaseSoldier {
                 nextPos = tempData[0].tilemapRef.transform.TransformPoint(tempData[0].vector3) + wepPosDif;
                 Debug.DrawLine(nextPos, nextPos + Vector3.up * 5, Color.blue, 5);
 
-                mag = (nextPos - currentHuntTarget.transform.position).magnitude;
-                if(mag <= baseShooter.currentRange && baseShooter.checkTargetByRaycast(nextPos, (BaseDuty)currentHuntTarget, true)) {
+                float disToTarget = (nextPos - currentHuntTarget.transform.position).magnitude;
+                if(disToTarget <= baseShooter.currentRange && baseShooter.checkTargetByRaycast(nextPos, (BaseDuty)currentHuntTarget, true)) {
                     goToHunt(currentHuntTarget, tempData);
                     return;
                 }
@@ -1434,6 +1436,7 @@ public class DutyCommando : BaseSoldier {
         if (currentHuntTarget == null || !currentHuntTarget.isAlive || !currentHuntTarget.boxCollider.enabled) {
             endpathMission = MISSION_MARCH;
             setSoldierToStop();
+            return;
         }
 
         bool hasLOS = baseShooter.checkTargetByRaycast((BaseDuty)currentHuntTarget);

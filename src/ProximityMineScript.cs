@@ -40,6 +40,11 @@ public class ProximityMineScript : SpecialWeapon
         gameObject.layer = LayerData.layerStageTrigger;
     }
 
+    void FixedUpdate()
+    {
+        isDetecting = false;
+    }
+
     public virtual void OnTriggerStay(Collider other)
     {
         if (other.gameObject.layer == LayerData.layerSquadEnemy)
@@ -102,7 +107,6 @@ public class ProximityMineScript : SpecialWeapon
         if (isDetecting)
         {
             timeLimit -= Time.deltaTime;
-            isDetecting = false;
             if (timeLimit < 0)
             {
                 blowUp();

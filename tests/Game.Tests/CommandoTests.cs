@@ -353,12 +353,27 @@ public class CommandoTests
 	}
 
 	[Fact]
+	public void AShooterWithoutASoldierEquipsItsWeapon()
+	{
+		new Fight(false);
+		GameObject sentry = Fight.Inactive("Sentry");
+		BaseWeapon gun = Fight.Gun(sentry, "gun", false);
+		BaseShooter shooter = sentry.AddComponent<BaseShooter>();
+		sentry.SetActive(true);
+		Host.Frame();
+
+		Assert.Same(gun, shooter.currentWeapon);
+		Assert.Same(gun, shooter.primaryWeapon);
+	}
+
+	[Fact]
 	public void SelectionByHotkeyBoxAndPortraitMarksTheChosenCommandos()
 	{
 		Fight f = new Fight(false);
 		DutyCommando second = f.Soldier("Second", new Vector3(-3, 0, -5), false);
 		f.control.comandos[1] = second;
 		second.soldierIndex = 1;
+		f.commando.selectedWepRange = null;
 		Host.Frame();
 
 		Fight.Press("SelectMember2");
@@ -381,6 +396,29 @@ public class CommandoTests
 		CombatHud.instance.charPanels[0].clickedOnCommando();
 		Assert.True(f.commando.isSelected && !second.isSelected && !f.control.onMultiSelection);
 		Assert.True(f.commando.selectionSprite.GetComponent<Animator>().GetBool("select"));
+	}
+
+	[Fact]
+	public void AMultiSelectionMoveWithThePathPreviewOffSendsEachCommandoNearTheClick()
+	{
+		Fight f = new Fight(false);
+		DutyCommando second = f.Soldier("Second", new Vector3(-3, 0, -5), false);
+		f.control.comandos[1] = second;
+		Host.Frame();
+		f.control.dontCalculatePathToMouse = true;
+		Input.mousePosition = f.cam.WorldToScreenPoint(new Vector3(-7, 0, -7));
+		Input.SetMouseButton(0, true);
+		Host.Frame();
+		Input.mousePosition = f.cam.WorldToScreenPoint(new Vector3(-1, 0, -3));
+		Host.Frame();
+		Input.SetMouseButton(0, false);
+		Host.Frame();
+
+		f.Click(new Vector3(4, 0, 4));
+		Host.Run(5);
+
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 4), f.commando.transform.position) < 2.5f, f.commando.transform.position.ToString());
+		Assert.True(Vector3.Distance(new Vector3(4, 0, 4), second.transform.position) < 2.5f, second.transform.position.ToString());
 	}
 
 	[Fact]
@@ -487,6 +525,28 @@ public class CommandoTests
 		Assert.Same(f.commando, turret.mountedSoldier);
 		Assert.True(f.enemy.currentEnergy < 10);
 		Assert.Same(turret.weapon, f.commando.baseShooter.weapon);
+	}
+
+	[Fact]
+	public void AGunnerInADischargeWhoLeavesATurretGoesOnWithHisRifle()
+	{
+		Fight f = new Fight(false);
+		BaseTurret turret = f.Turret(new Vector3(-5, 0, -3), false);
+		BaseWeapon rifle = f.commando.baseShooter.currentWeapon;
+		f.commando.specialAttack = DutyCommando.SpecialAttack.gunnerCrazy;
+		f.commando.edc = f.commando.edcMax;
+		Fight.Press("SelectMember1");
+		Fight.Press("Special Skill");
+		Host.Run(1.5f);
+		Assert.True(f.commando.baseShooter.edcDischarge);
+		f.commando.mountOnGivenTurret(turret);
+		Host.Frame();
+
+		f.Click(new Vector3(-5, 0, 2));
+
+		Assert.False(f.commando.isOnTurret());
+		Assert.Same(rifle, f.commando.baseShooter.currentWeapon);
+		Assert.True(rifle.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -710,6 +770,7 @@ public class CommandoTests
 	public void MinePlacedFromTheHudBlowsUpOnAnEnemyThatStaysNear()
 	{
 		Fight f = new Fight();
+		Time.fixedDeltaTime = 0.05f; // frames come faster than physics steps
 		f.enemy.transform.position = new Vector3(5, 0, 5);
 		ProximityMineScript mine = Fight.Consumable<ProximityMineScript>(2);
 		mine.explosion = Fight.Blast(4);
@@ -783,6 +844,24 @@ public class CommandoTests
 		Assert.Equal(4 * 0.7f, f.enemy.boid.speed, 2);
 		Host.Run(4);
 		Assert.Equal(4, f.enemy.boid.speed, 2);
+	}
+
+	[Fact]
+	public void AFreezeGrenadeSentOnItsOwnArcLandsAndFreezesTheEnemy()
+	{
+		Fight f = new Fight();
+		f.enemy.transform.position = new Vector3(5, 0, 5);
+		GameObject prefab = Fight.Grenade<FreezeGrenade>(4);
+		prefab.GetComponent<FreezeGrenade>().grenadeEffect = Host.Asset("frost");
+		prefab.GetComponent<FreezeGrenade>().grenadeEffect.AddComponent<FreezeEffect>();
+		FreezeGrenade grenade = Object.Instantiate(prefab, f.commando.transform.position, Quaternion.identity).GetComponent<FreezeGrenade>();
+		grenade.initBullet(LayerData.layerBulletsPlayer, null, f.commando, null);
+
+		grenade.initArcBullet(new Vector3(5, 0, 4));
+		Host.Run(2.5f);
+
+		Assert.True(grenade == null);
+		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("isFrozen"));
 	}
 
 	[Fact]
@@ -887,6 +966,24 @@ public class CommandoTests
 		Assert.Equal(4, GameData.getCurrentSquad().Count);
 		Assert.Empty(GameData.getCharacterList());
 		Assert.Same(f.map, added.GetComponent<DutyCommando>().tilemapData);
+	}
+
+	[Fact]
+	public void ARecruitFillsTheSquadSlotLeftEmpty()
+	{
+		Fight f = new Fight(false);
+		GameData.instance.currentWeapons = new GameObject[4];
+		GameData.getCurrentSquad().AddRange(new[] { Host.Asset("member0"), null, Host.Asset("member2") });
+		DutyCommando recruit = f.Soldier("Recruit", Vector3.zero, false, true);
+		recruit.cameo = new Sprite[1];
+		recruit.specialItem = Host.Asset("special");
+		recruit.specialItem.AddComponent<SpecialWeapon>();
+
+		GameObject added = f.control.addCommandoToGame(recruit.gameObject, f.commando.baseShooter.currentWeapon.gameObject, new Vector3(2, 0, 2));
+
+		Assert.Same(added.GetComponent<DutyCommando>(), f.control.comandos[1]);
+		Assert.Equal(3, GameData.getCurrentSquad().Count);
+		Assert.Same(recruit.gameObject, GameData.getCurrentSquad()[1]);
 	}
 
 	[Fact]

@@ -379,6 +379,10 @@ public class RiverTrainTurretTests
 		Assert.True(turret.isAlive);
 		Assert.Same(gunner, turret.mountedSoldier);
 		Assert.Equal(turret.maxEnergy, turret.currentEnergy);
+		gunner.damageHardCoded(20);
+		Host.Frame();
+		Assert.Null(turret.mountedSoldier);
+		Assert.True(turret.isAvailable);
 	}
 
 	[Fact]
@@ -443,6 +447,9 @@ public class RiverTrainTurretTests
 		turret.removeModule(rocket);
 		Host.Frame();
 		Assert.Equal(1, turret.totalGuns);
+		turret.removeModule(turret.GoWeapons[0]);
+		Assert.Equal(20, gun.range);
+		Assert.Equal(20, turret.generalRange);
 
 		GameObject markII = Host.Asset("MarkII");
 		turret.markIIBullet = markII;
