@@ -13,6 +13,8 @@ public class DropMoneyIfKilled : MonoBehaviour {
 	
 	}
     void OnDestroy() {
-        GameData.addPlayerMoney(amount);
+        if (!character.isAlive) {
+            GameData.addPlayerMoney(amount);
+        }
     }
 }

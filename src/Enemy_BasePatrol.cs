@@ -549,7 +549,7 @@ public class Enemy_BasePatrol : DutyCommando
             {
                 return;
             }
-            else if (troopMainState == TMS_ATTACK)
+            else if (troopMainState == TMS_ATTACK || troopMainState == TMS_TURRET)
             {
                 return;
             }

@@ -96,7 +96,10 @@ public class ExplosiveBarrelCharLayer : BaseChar
 
         if (!lightUp)
         {
-            radiusWarning.SetActive(true);
+            if (radiusWarning != null)
+            {
+                radiusWarning.SetActive(true);
+            }
             animator.SetTrigger("initWhiteBlinking");
             animator.SetFloat("whiteBlinkRatio", 0);
         }

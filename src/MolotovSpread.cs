@@ -44,6 +44,7 @@ public class MolotovSpread : Damageable {
 		inc.Add(new Vector3(0, 0, -tileSize));
 
 		currentList.Add(transform.position);
+		closedList.Add(transform.position);
 
 		tryFireOnThis(transform.position, -1);
 
@@ -120,7 +121,7 @@ public class MolotovSpread : Damageable {
 			return;
 		}
 		if (interv < 0) {
-			for (int i = lastI; i < fireList.Count; i++) {
+			for (int i = fires.Count; i < fireList.Count; i++) {
 				if (fireList[i].w > lastI) {
 					lastI++; interv = .5f;
 					return;

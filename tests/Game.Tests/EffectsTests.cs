@@ -291,7 +291,12 @@ public class EffectsTests
 		GameData.instance.playerData.money = 100;
 		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(2, 0, 0), true, 0);
 		enemy.maxEnergy = 1;
-		enemy.gameObject.AddComponent<DropMoneyIfKilled>().amount = 25;
+		DropMoneyIfKilled drop = enemy.gameObject.AddComponent<DropMoneyIfKilled>();
+		drop.amount = 25;
+		drop.character = enemy;
+		Enemy_BasePatrol removed = Field.Soldier<Enemy_BasePatrol>(new Vector3(-6, 0, 6), true, 0);
+		removed.gameObject.AddComponent<DropMoneyIfKilled>().character = removed;
+		Object.Destroy(removed.gameObject);
 		Field.Soldier<DutyCommando>(Vector3.zero, false, 2);
 		Host.Run(1);
 		Assert.False(enemy.isAlive);

@@ -310,6 +310,21 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void ShotBarrelWithoutARadiusWarningStillBlows()
+	{
+		ExplosiveBarrelCharLayer barrel = Barrel(Vector3.zero);
+		barrel.radiusWarning = null;
+		Enemy_BasePatrol enemy = Field.Soldier<Enemy_BasePatrol>(new Vector3(3, 0, 0), true, 0);
+		GameObject shot = Object.Instantiate(Field.Bullet(0.5f), new Vector3(0, 1, 4), Quaternion.LookRotation(Vector3.back));
+		shot.GetComponent<BaseBullet>().initBullet(LayerData.layerBulletsPlayer, barrel, barrel.gameObject, null);
+		shot.GetComponent<BaseBullet>().setLifetime(10);
+		Host.Run(1.3f);
+
+		Assert.True(barrel == null);
+		Assert.Equal(6, enemy.currentEnergy, 1);
+	}
+
+	[Fact]
 	public void ParaBombArcsUpThenFallsOnTheSquadAndBlowsOnEnemyBullets()
 	{
 		DutyCommando mate = Field.Soldier<DutyCommando>(new Vector3(4, 0, 0), false, 0);
@@ -353,6 +368,7 @@ public class EnemyTests
 		FireTile[] fires = Object.FindObjectsOfType<FireTile>();
 		Assert.True(fires.Length > 8);
 		Assert.All(fires, f => Assert.True(f.transform.position.x > -2));
+		Assert.Equal(fires.Length, fires.Select(f => f.transform.position).Distinct().Count());
 		Assert.Equal(8, enemy.currentEnergy, 1);
 		Assert.Equal(10, mate.currentEnergy);
 		Host.Run(7);
@@ -857,6 +873,13 @@ public class EnemyTests
 		Assert.Same(patrol, turret.mountedSoldier);
 		Assert.True(patrol.isOnTurret());
 		Assert.True(mate.currentEnergy < 10);
+
+		GameObject shot = Object.Instantiate(Field.Bullet(0.5f), patrol.transform.position + new Vector3(2, 1, 0), Quaternion.LookRotation(Vector3.left));
+		shot.GetComponent<BaseBullet>().initBullet(LayerData.layerBulletsPlayer, patrol, patrol.gameObject, mate);
+		shot.GetComponent<BaseBullet>().setLifetime(10);
+		Host.Run(0.2f);
+		Assert.True(patrol.currentEnergy < 10);
+		Assert.True(patrol.isEngagedOnCombat());
 	}
 
 	[Fact]

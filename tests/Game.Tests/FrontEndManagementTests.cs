@@ -52,7 +52,9 @@ public class FrontEndManagementTests
 		Text label = Ui<Text>("Money", null);
 		label.gameObject.AddComponent<UpdatePlayerMoney>();
 		GameObject enemy = new GameObject("Enemy");
-		enemy.AddComponent<DropMoneyIfKilled>().amount = 250;
+		DropMoneyIfKilled drop = enemy.AddComponent<DropMoneyIfKilled>();
+		drop.amount = 250;
+		drop.character = enemy.AddComponent<BaseDuty>(); // killed: no longer alive
 		Host.Frame();
 
 		Object.Destroy(enemy);
