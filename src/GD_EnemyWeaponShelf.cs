@@ -37,9 +37,8 @@ public class GD_EnemyWeaponShelf
                 percentage.Add(100 - cumulativePercentage);
                 cumulativePercentage = 100;
             }
-
-            maxPercentageValue = cumulativePercentage;
         }
+        maxPercentageValue = cumulativePercentage;
     }
 
     public GameObject getSortedEquipment()
@@ -49,9 +48,16 @@ public class GD_EnemyWeaponShelf
             return null;
         }
 
-        int rand = Random.Range(0, currentShelf.Count);
-
-        return currentShelf[rand];
+        float rand = Random.Range(0, maxPercentageValue);
+        for (int i = 0; i < currentShelf.Count - 1; i++)
+        {
+            if (rand < percentage[i])
+            {
+                return currentShelf[i];
+            }
+            rand -= percentage[i];
+        }
+        return currentShelf[currentShelf.Count - 1];
     }
 
     internal void resetEquipmentList()

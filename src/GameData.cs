@@ -336,11 +336,11 @@ public class GameData : MonoBehaviour {
 		if (!newGame) {
 			int worldSectionIndex = DD_WorldManager.instance.getWorldSectionIndex();
 			Location lc = WorldSection.currentSection.getCurrentLocation ();
-			MissionList missionList = lc.getMissionList ();
+			MissionList missionList = lc != null ? lc.getMissionList () : null;
 
 			instance.playerData.startWorldIndex = worldSectionIndex;
 			instance.playerData.startWorldName = DD_WorldManager.instance.getWorldSectionName();
-			if (!MapPlayerVehicle.onWorldMode () && !lc.onLine) {	//if we are not in world format (mostly means we're in vehicle view) we save the vehicle position
+			if (!MapPlayerVehicle.onWorldMode () && (lc == null || !lc.onLine)) {	//if we are not in world format (mostly means we're in vehicle view) we save the vehicle position
 				instance.playerData.lastVehicle = null;
 				if (MapPlayerVehicle.currentVehicle != null) {
 					instance.playerData.lastVehicle = new VehicleData ();
@@ -360,7 +360,7 @@ public class GameData : MonoBehaviour {
 			} else {
 				Debug.Log ("Nota: não estamos salvando a posição deste caminhão, pois a location está online (ou está no modo WorldMode)");
 			}
-			if (!lc.onLine){		//dont save onlines. that'll avoid crashes when loading the game
+			if (lc != null && !lc.onLine){		//dont save onlines. that'll avoid crashes when loading the game
 				instance.playerData.startLocationName = lc.name;
 			}
 			WorldData wd = null;
@@ -374,34 +374,36 @@ public class GameData : MonoBehaviour {
 				wd.name = ""+instance.playerData.startWorldName;
 				instance.playerData.worldData.Add (wd);
 			}
-			LocationSaveData ld = null;
-			for (int i = 0; i < wd.locationData.Count; i++) {
-				if (wd.locationData [i].name == lc.name) {
-					ld = wd.locationData [i];
+			if (lc != null) {
+				LocationSaveData ld = null;
+				for (int i = 0; i < wd.locationData.Count; i++) {
+					if (wd.locationData [i].name == lc.name) {
+						ld = wd.locationData [i];
+					}
 				}
-			}
-			if (ld == null) {
-				ld = new LocationSaveData ();
-				ld.name = lc.name;
-				wd.locationData.Add (ld);
-			}
-			ld.onLine = lc.onLine;
-			ld.missionData.Clear ();
-			if (missionList!=null) {
-				for (int i = 0; i < missionList.missionGroup.Count; i++) {
-					for (int j = 0; j < missionList.missionGroup [i].missionNames.Count; j++) {
+				if (ld == null) {
+					ld = new LocationSaveData ();
+					ld.name = lc.name;
+					wd.locationData.Add (ld);
+				}
+				ld.onLine = lc.onLine;
+				ld.missionData.Clear ();
+				if (missionList!=null) {
+					for (int i = 0; i < missionList.missionGroup.Count; i++) {
+						for (int j = 0; j < missionList.missionGroup [i].missionNames.Count; j++) {
 
 
-						MissionData md = new MissionData ();
-						ld.missionData.Add (md);
-						md.missionName = missionList.missionGroup [i].missionNames [j];
-						md.missionGroupIndex = i;
-						if (missionList.missionGroup[i].missions[j] == null) {		//if we already loaded the game and, therefore, destroyed some missions
-							md.isCompleted = true;
-						} else if (missionList.missionGroup[i].missions[j].isComplete ()) {
-							md.isCompleted = true;
-						} else {
-							md.isCompleted = false;
+							MissionData md = new MissionData ();
+							ld.missionData.Add (md);
+							md.missionName = missionList.missionGroup [i].missionNames [j];
+							md.missionGroupIndex = i;
+							if (missionList.missionGroup[i].missions[j] == null) {		//if we already loaded the game and, therefore, destroyed some missions
+								md.isCompleted = true;
+							} else if (missionList.missionGroup[i].missions[j].isComplete ()) {
+								md.isCompleted = true;
+							} else {
+								md.isCompleted = false;
+							}
 						}
 					}
 				}
@@ -597,6 +599,7 @@ public class GameData : MonoBehaviour {
 			BinaryFormatter bf = new BinaryFormatter ();
 			FileStream file = File.Open (address, FileMode.Open);
 			PlayerData pd = (PlayerData)bf.Deserialize (file);
+			file.Close ();
 			string ret = "Rooster: ";
 			for (int i = 0; i < pd.currentRooster.Count; i++) {
 				ret+=pd.currentRooster [i];
@@ -955,7 +958,9 @@ public class GameData : MonoBehaviour {
 			}
 		}
 		if (isPickupItem || alreadyAdded) {
-			CombatHud.instance.refreshItemSlots ();
+			if (CombatHud.instance != null) {
+				CombatHud.instance.refreshItemSlots ();
+			}
 			return false;
 		}
 		shopItemRef = getObjInstance (shopItemRef);

@@ -57,7 +57,7 @@ public class MissionList : MonoBehaviour
             missionGroup[i].targetsToComplete = 0;
             for (int j = missionGroup[i].missions.Count - 1; j >= 0; j--)
             {
-                if (missionGroup[i].missions[j] != null || !missionGroup[i].missions[j].isComplete())
+                if (missionGroup[i].missions[j] != null && !missionGroup[i].missions[j].isComplete())
                 {
                     missionGroup[i].missions[j].showMissionIcon(show);
                 }

@@ -90,6 +90,12 @@ public class SquadManagementSystem : ManagementWindow {
                 itemDrag.GetComponent<ItemDrag>().getWeaponData(GameData.getCurrentWeapon(i));
                 charTabs[i].setWeapon(itemDrag);
             }
+            if (GameData.getCurrentEquipment(i) != null)
+            {
+                GameObject itemDrag = newItemDrag();
+                itemDrag.GetComponent<ItemDrag>().getItemData(GameData.getCurrentEquipment(i));
+                charTabs[i].setItem(itemDrag);
+            }
         }
 
         int initPosX = 0;
@@ -102,6 +108,13 @@ public class SquadManagementSystem : ManagementWindow {
             itemDrag.GetComponent<ItemDrag>().getWeaponData(GameData.getPlayerWeaponList()[i]);
             itemDrag.GetComponent<ItemDrag>().lastCharTab = null;
             inventoryWeapons.Add(itemDrag);
+        }
+        for (int i = 0; i < GameData.getPlayerEquipmentList().Count; i++)
+        {
+            GameObject itemDrag = newItemDrag();
+            itemDrag.GetComponent<ItemDrag>().getItemData(GameData.getPlayerEquipmentList()[i]);
+            itemDrag.GetComponent<ItemDrag>().lastCharTab = null;
+            inventoryItems.Add(itemDrag);
         }
         rearrangeInventory();
 
@@ -210,6 +223,15 @@ public class SquadManagementSystem : ManagementWindow {
         for (i = 0; i < charTabs.Length; i++)
         {
             GameData.getCurrentWeaponList()[i] = charTabs[i].dragWeapon != null ? charTabs[i].dragWeapon.GetComponent<ItemDrag>().item : null;
+        }
+        GameData.getPlayerEquipmentList().Clear();
+        for (i = 0; i < inventoryItems.Count; i++)
+        {
+            GameData.getPlayerEquipmentList().Add(inventoryItems[i].GetComponent<ItemDrag>().item);
+        }
+        for (i = 0; i < charTabs.Length; i++)
+        {
+            GameData.getCurrentEquipmentList()[i] = charTabs[i].dragItem != null ? charTabs[i].dragItem.GetComponent<ItemDrag>().item : null;
         }
         Debug.Log("Essa parte requer atenção");
     }

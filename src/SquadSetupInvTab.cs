@@ -58,7 +58,7 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<DutyCommando>().cameo[0]);
 
                 int index = j;
-                if (index >= 8)
+                while (index >= 8)
                     index -= 8;
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * index, (j / 8) * -move);
 
@@ -84,7 +84,7 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, itemId.itemDescription, itemId.icon);
 
                 int index = j;
-                if (index >= 8)
+                while (index >= 8)
                     index -= 8;
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * index, (j / 8) * -move);
 
@@ -108,7 +108,7 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().showText("" + (i + 1));
 
                 int index = j;
-                if (index >= 8)
+                while (index >= 8)
                     index -= 8;
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * index, (j / 8) * -move);
 
@@ -134,7 +134,7 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, itemId.itemDescription, itemId.icon);
 
                 int index = j;
-                if (index >= 8)
+                while (index >= 8)
                     index -= 8;
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * index, (j / 8) * -move);
 
@@ -158,7 +158,7 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().showText("" + (i + 1));
 
                 int index = j;
-                if (index >= 8)
+                while (index >= 8)
                     index -= 8;
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * index, (j / 8) * -move);
 

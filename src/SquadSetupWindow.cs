@@ -119,9 +119,9 @@ public class SquadSetupWindow : MonoBehaviour {
 
 
             int index = j;
-            if (index >= 8)
+            while (index >= 8)
                 index -= 8;
-            instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(0, move * index);
+            instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2((j / 8) * move, move * index);
 
             j++;
         }

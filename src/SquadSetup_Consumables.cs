@@ -55,7 +55,7 @@ public class SquadSetup_Consumables : MonoBehaviour {
             GameData.instance.playerConsumables.RemoveAt((slot.flag + 1) * -1);
         }
         CombatHud.instance.refreshItemSlots();
-        refresh(selected);
+        init(selected);
     }
     internal void init(int who)
     {
@@ -119,7 +119,7 @@ public class SquadSetup_Consumables : MonoBehaviour {
                 int index = j;
                 if (index >= 8)
                     index -= 8;
-                instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(0, move * index);
+                instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(0, move * (index + 1));
 
                 j++;
             }

@@ -92,6 +92,16 @@ public class FrontEndManagementTests
 	}
 
 	[Fact]
+	public void AConsumableFoundOutsideAStageStacksWithoutACombatHud()
+	{
+		FrontEndTests.Data();
+		GameObject grenade = Item("Consumables", "Grenade", ItemID.ItemType.consumable);
+		GameData.addToPlayerInventory(grenade);
+		GameData.addToPlayerInventory(grenade);
+		Assert.Equal(2, GameData.getPickups()[0].GetComponent<ItemID>().quantity);
+	}
+
+	[Fact]
 	public void StartingConsumablesBecomeCopiesAndLeaveTheirSlotWhenUsedUp()
 	{
 		GameObject grenade = Item("Consumables", "Grenade", ItemID.ItemType.consumable);
@@ -271,7 +281,7 @@ public class FrontEndManagementTests
 		Assert.Contains("Application.Quit", log.ToString());
 	}
 
-	// the squad tab opened on a squad of two (the first carrying an M16) and two spare weapons, seen by an orthographic camera
+	// the squad tab opened on a squad of two (the first carrying an M16 and an Armor) and two spare weapons and a Stimpack, seen by an orthographic camera
 	static SquadManagementSystem Squad()
 	{
 		FrontEndTests.Data(data =>
@@ -280,6 +290,8 @@ public class FrontEndManagementTests
 			data.currentWeapons[0] = Item("Weapons", "M16", ItemID.ItemType.weapon);
 			data.playerWeapons = new List<GameObject> {
 				Item("Weapons", "Pistol", ItemID.ItemType.weapon), Item("Weapons", "Rifle", ItemID.ItemType.weapon) };
+			data.currentEquipment[0] = Item("Equipment", "Armor", ItemID.ItemType.equipment);
+			data.playerEquipment = new List<GameObject> { Item("Equipment", "Stimpack", ItemID.ItemType.equipment) };
 		});
 		Camera cam = new GameObject("Camera").AddComponent<Camera>();
 		cam.orthographic = true;
@@ -317,6 +329,21 @@ public class FrontEndManagementTests
 		Assert.Equal("Pistol", medic.getWeapon().name);
 		Assert.Same(medic.slotWeapon.transform, pistol.transform.parent);
 		Assert.Equal(new[] { "Rifle" }, GameData.getPlayerWeaponList().Select(w => w.name));
+	}
+
+	[Fact]
+	public void EquipmentShowsOnItsShelfAndTabsAndWhatIsDraggedIsKept()
+	{
+		SquadManagementSystem squad = Squad();
+		ManagementCharTab medic = squad.charTabs[1];
+		Assert.Equal("Armor", squad.charTabs[0].getItem().name);
+		Assert.Same(squad.charTabs[0].slotItem.transform, Thumb(squad, "Armor").transform.parent);
+		Assert.Equal(new[] { "Stimpack" }, squad.ItemsInventoryTab.GetComponentsInChildren<ItemDrag>().Select(d => d.descText.text));
+
+		Drag(squad, Thumb(squad, "Stimpack"), medic.transform.position);
+		Drag(squad, Thumb(squad, "Armor"), medic.transform.position);
+		Assert.Equal(new[] { "Stimpack", "Armor" }, GameData.getCurrentEquipmentList().Take(2).Select(e => e.name));
+		Assert.Empty(GameData.getPlayerEquipmentList());
 	}
 
 	[Fact]

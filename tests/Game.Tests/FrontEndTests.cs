@@ -325,6 +325,18 @@ public class FrontEndTests : IDisposable
 	}
 
 	[Fact]
+	public void TheSummaryOfASaveLeavesTheFileFreeToBeSavedOver()
+	{
+		Data(data => data.totalRooster = new List<GameObject> { Hero("Ranger") });
+		GameData.saveDataAt("File", true);
+		Assert.StartsWith("Rooster: Ranger", GameData.getGameFileResumee(Path.Combine(Application.persistentDataPath, "File.dat")));
+
+		GameData.addPlayerMoney(500);
+		GameData.saveDataAt("File", true);
+		Assert.Equal(500, Saved("File.dat").money);
+	}
+
+	[Fact]
 	public void WhenThePlayerTruckIsDestroyedTheLastSaveLoadsAgain()
 	{
 		Game();

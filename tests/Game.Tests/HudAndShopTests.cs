@@ -384,6 +384,30 @@ public class HudAndShopTests
 	}
 
 	[Fact]
+	public void SquadSetupLaysItsInventoryAndTurretButtonsEightToALine()
+	{
+		Squad(Commando("Rambo"));
+		Vehicle();
+		Resources.Add("GameData/turrets/weaponModules/Tripod Base", Turret("Tripod Base"));
+		for (int i = 0; i < 17; i++)
+		{
+			data.playerWeapons.Add(Item("Gun" + i));
+			data.playerTurrets.Add(Module("Turret" + i));
+		}
+		var window = Setup();
+		SS_SquadSetup.instance.init();
+		var turrets = Thumbs(window.turretThumbRef.transform.parent.gameObject).Where(t => t.objRef != null);
+		Assert.Equal(17, turrets.Select(t => t.GetComponent<RectTransform>().anchoredPosition).Distinct().Count());
+
+		ClickSoldier(window, 0);
+		var screen = SquadSetup_SquadScreen.instance;
+		screen.openSelect(1);
+		Host.Frame();
+		var weapons = Thumbs(screen.tabs[1]).Select(t => t.GetComponent<RectTransform>().anchoredPosition).ToList();
+		Assert.Equal(weapons[0] + new Vector2(0, -252), weapons[16]);
+	}
+
+	[Fact]
 	public void ConsumableSetupPutsTheChosenItemInTheQuickSlotAndSwapsSlots()
 	{
 		Squad();
@@ -397,9 +421,11 @@ public class HudAndShopTests
 		window.initConsumableSelection(1);
 		var items = Thumbs(screen.gameObject);
 		Assert.Equal(new[] { "x3", "x1" }, items.Select(t => t.descriptionText.text));
+		Assert.NotEqual(items[0].GetComponent<RectTransform>().anchoredPosition, items[1].GetComponent<RectTransform>().anchoredPosition);
 		screen.selectConsumable(items[0]);
 		Assert.Equal("Medkit", screen.titleText.text);
 		screen.applyConsumable();
+		Assert.False(screen.descriptionTab.activeSelf);
 		Assert.Equal(new[] { "Grenade", "Medkit" }, data.currentPickupItems.Select(i => i.name));
 		Assert.Equal(new[] { "Mine" }, data.playerConsumables.Select(i => i.name));
 		Assert.Equal("x3", hud.itemSlots[1].quantityText.text);

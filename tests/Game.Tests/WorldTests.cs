@@ -168,6 +168,9 @@ public class WorldTests
 		Assert.Equal("Swamp section", WorldSection.currentSection.name);
 		Assert.True(MapPlayerVehicle.onWorldMode());
 		Assert.Equal("Swamp", manager.getWorldSectionName());
+		Application.persistentDataPath = System.IO.Directory.CreateTempSubdirectory().FullName;
+		GameData.saveDataAt("File", false);
+		Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/temp.dat"));
 		manager.unloadCurrentScene();
 		Host.Run(0.5f);
 		Assert.Equal(new[] { "", "Main" }, Scenes());
@@ -351,6 +354,22 @@ public class WorldTests
 		Assert.Equal(3, x.productionElements.Count);
 		Assert.Empty(c.receivingProduction);
 		Assert.Equal(1f, c.currentPower);
+	}
+
+	[Fact]
+	public void ImportedWeaponsArmSoldiersByTheirShareOfTheShelf()
+	{
+		new GameObject("Hardware").AddComponent<EnemyHardware>().soldierBasicWeapon = Host.Asset("Pistol");
+		GameObject rifle = Host.Asset("Rifle");
+		rifle.AddComponent<BaseWeapon>();
+		LocalEnemyHardware hardware = new GameObject("Outpost").AddComponent<LocalEnemyHardware>();
+		EnemyHardware.loadEnemyCurrentEquipment(hardware, new List<ItemID> { rifle.AddComponent<ItemID>() });
+
+		int rifles = 0;
+		for (int i = 0; i < 200; i++)
+			if (hardware.soldierWeapons.getSortedEquipment() == rifle)
+				rifles++;
+		Assert.InRange(rifles, 30, 70);
 	}
 
 	[Fact]
