@@ -94,7 +94,7 @@ public class ScreenOp : MonoBehaviour {
 	internal void forceCheckOnScreen()
 	{
 		madeCheck=false;
-		checkIfOnScreen ();
+		updateScreenHudPos ();
 	}
 	
 	internal bool updateScreenHudPos(){		
