@@ -64,6 +64,10 @@ public class ExplosiveGrenade : SpecialWeapon {
     }
     // Update is called once per frame
     void Update () {
+        if (jumpSeconds > 0)
+        {
+            updateArcMovement();
+        }
 	}
 
 
@@ -113,7 +117,7 @@ public class ExplosiveGrenade : SpecialWeapon {
         transform.position = tempVector;
         if (jumpRatio >= 1)
         {
-            //Complete
+            ArcComplete();
         }
 
 

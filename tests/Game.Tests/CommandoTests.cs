@@ -847,7 +847,7 @@ public class CommandoTests
 	}
 
 	[Fact]
-	public void AFreezeGrenadeSentOnItsOwnArcLandsAndFreezesTheEnemy()
+	public void FreezeAndExplosiveGrenadesSentOnTheirOwnArcLandAndHitTheEnemy()
 	{
 		Fight f = new Fight();
 		f.enemy.transform.position = new Vector3(5, 0, 5);
@@ -862,6 +862,14 @@ public class CommandoTests
 
 		Assert.True(grenade == null);
 		Assert.True(f.enemy.spriteGameObject.GetComponent<Animator>().GetBool("isFrozen"));
+
+		ExplosiveGrenade blast = Object.Instantiate(Fight.Grenade<ExplosiveGrenade>(4), f.commando.transform.position, Quaternion.identity).GetComponent<ExplosiveGrenade>();
+		blast.initBullet(LayerData.layerBulletsPlayer, null, f.commando, null);
+		float energy = f.enemy.currentEnergy;
+		blast.initArcBullet(new Vector3(5, 0, 4));
+		Host.Run(2.5f);
+		Assert.True(blast == null);
+		Assert.True(f.enemy.currentEnergy < energy);
 	}
 
 	[Fact]
