@@ -957,27 +957,7 @@ public class CommandoTests
 	}
 
 	[Fact]
-	public void ARecruitFillsTheFourthSquadSlot()
-	{
-		Fight f = new Fight(false);
-		GameData.instance.currentWeapons = new GameObject[4];
-		for (int i = 0; i < 3; i++)
-			GameData.getCurrentSquad().Add(Host.Asset("member" + i));
-		DutyCommando recruit = f.Soldier("Recruit", Vector3.zero, false, true);
-		recruit.cameo = new Sprite[1];
-		recruit.specialItem = Host.Asset("special");
-		recruit.specialItem.AddComponent<SpecialWeapon>();
-
-		GameObject added = f.control.addCommandoToGame(recruit.gameObject, f.commando.baseShooter.currentWeapon.gameObject, new Vector3(2, 0, 2));
-
-		Assert.Same(added.GetComponent<DutyCommando>(), f.control.comandos[3]);
-		Assert.Equal(4, GameData.getCurrentSquad().Count);
-		Assert.Empty(GameData.getCharacterList());
-		Assert.Same(f.map, added.GetComponent<DutyCommando>().tilemapData);
-	}
-
-	[Fact]
-	public void ARecruitFillsTheSquadSlotLeftEmpty()
+	public void RecruitsFillTheSquadSlotLeftEmptyThenTheFourth()
 	{
 		Fight f = new Fight(false);
 		GameData.instance.currentWeapons = new GameObject[4];
@@ -988,10 +968,15 @@ public class CommandoTests
 		recruit.specialItem.AddComponent<SpecialWeapon>();
 
 		GameObject added = f.control.addCommandoToGame(recruit.gameObject, f.commando.baseShooter.currentWeapon.gameObject, new Vector3(2, 0, 2));
-
 		Assert.Same(added.GetComponent<DutyCommando>(), f.control.comandos[1]);
 		Assert.Equal(3, GameData.getCurrentSquad().Count);
 		Assert.Same(recruit.gameObject, GameData.getCurrentSquad()[1]);
+
+		added = f.control.addCommandoToGame(recruit.gameObject, f.commando.baseShooter.currentWeapon.gameObject, new Vector3(2, 0, 2));
+		Assert.Same(added.GetComponent<DutyCommando>(), f.control.comandos[3]);
+		Assert.Equal(4, GameData.getCurrentSquad().Count);
+		Assert.Empty(GameData.getCharacterList());
+		Assert.Same(f.map, added.GetComponent<DutyCommando>().tilemapData);
 	}
 
 	[Fact]
