@@ -1908,7 +1908,7 @@ public class CommandoControl : MonoBehaviour {
  	 	 				
  	 						if(tempPath != null ){ //check if can reach
  	 							showWalkPreview(hit,tempPath);
- 	 							Vector3 gotoPos = tilemapData.transform.TransformPoint( tempPath[0].vector3 );
+ 	 							Vector3 gotoPos = tempPath[0].tilemapRef.transform.TransformPoint( tempPath[0].vector3 );
  	 							
  	 							
  	 	 						for( int j = 0 ; j < selectedSoldiers.Length ; j ++){
