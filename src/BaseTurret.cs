@@ -113,7 +113,7 @@ public class BaseTurret : BaseDuty {
 			for (int j = 0; j < circleDD.Length - 1; j++) {
 				for (int i = 0; i < 5; i++) {
 					Color customColor = Color.cyan;
-					float extVal = (float)i * (range / 5f) + ite;
+					float extVal = i * (range / 5f) + ite;
 					customColor.a = 1f - extVal / range;
 					GLCamera.drawLine (transform.position + circleDD[j] * extVal, transform.position + circleDD[j + 1] * extVal, customColor);
 				}

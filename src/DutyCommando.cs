@@ -371,7 +371,7 @@ public class DutyCommando : BaseSoldier {
     }
 
     public override TargetReport getAttackOrder(BaseChar newPossibleTarget, bool atOnce) {
-        bool hasSight = baseShooter.checkTargetByRaycast((BaseDuty)newPossibleTarget);
+        bool hasSight = baseShooter.checkTargetByRaycast(newPossibleTarget);
 
         if (hasSight && atOnce) {
             if (MISSION_RESCUE == endpathMission) {
@@ -380,7 +380,7 @@ public class DutyCommando : BaseSoldier {
             if (!isIddle()) {
                 setSoldierToStop();
             }
-            baseShooter.acquireTarget((BaseDuty)newPossibleTarget, true);
+            baseShooter.acquireTarget(newPossibleTarget, true);
             return baseShooter.targetReport;
         }
 
@@ -980,7 +980,7 @@ public class DutyCommando : BaseSoldier {
             }
         }
         else if (endpathMission == MISSION_HUNT) {
-            baseShooter.acquireTarget((BaseDuty)currentHuntTarget, true);
+            baseShooter.acquireTarget(currentHuntTarget, true);
         }
     }
 
@@ -1413,7 +1413,7 @@ public class DutyCommando : BaseSoldier {
                 Debug.DrawLine(nextPos, nextPos + Vector3.up * 5, Color.blue, 5);
 
                 float disToTarget = (nextPos - currentHuntTarget.transform.position).magnitude;
-                if(disToTarget <= baseShooter.currentRange && baseShooter.checkTargetByRaycast(nextPos, (BaseDuty)currentHuntTarget, true)) {
+                if(disToTarget <= baseShooter.currentRange && baseShooter.checkTargetByRaycast(nextPos, currentHuntTarget, true)) {
                     goToHunt(currentHuntTarget, tempData);
                     return;
                 }
@@ -1439,7 +1439,7 @@ public class DutyCommando : BaseSoldier {
             return;
         }
 
-        bool hasLOS = baseShooter.checkTargetByRaycast((BaseDuty)currentHuntTarget);
+        bool hasLOS = baseShooter.checkTargetByRaycast(currentHuntTarget);
 
         if (hasLOS) {
             setSoldierToStop();

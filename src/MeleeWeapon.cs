@@ -4,7 +4,7 @@ public class MeleeWeapon : BaseWeapon {
 
 	internal virtual void hits(BaseChar currentMeleeTarget, BaseSoldier owner)
 	{
-		GameObject bGo=(GameObject)Instantiate(bullet);
+		GameObject bGo=Instantiate(bullet);
 		bGo.transform.position=transform.position;
 		Damageable dmgbl=bGo.GetComponent<Damageable>();
 		dmgbl.damage=damage;

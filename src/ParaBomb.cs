@@ -77,7 +77,7 @@ public class ParaBomb : MonoBehaviour
     public virtual void detonateShell()
     {
         blewUp = true;
-        GameObject g = (GameObject)Instantiate(explosion, transform.position, Quaternion.identity);
+        GameObject g = Instantiate(explosion, transform.position, Quaternion.identity);
         Damageable d = g.GetComponent<Damageable>();
         d.initBullet(LayerData.layerBulletsEnemy);
         Destroy(gameObject);
