@@ -135,7 +135,7 @@ public class BaseChar : BaseDuty {
 		}
 	}
 	
-	public virtual void collectPickup(GameObject p)
+	public virtual void collectPickup(GameObject pickup)
     {
 	}
 

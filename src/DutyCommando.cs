@@ -519,10 +519,10 @@ public class DutyCommando : BaseSoldier {
     }
 
     public void setPositionTowardTarget(Vector3 pos) {
-        Vector3 _v = (pos - transform.position).normalized;
-        _v.y = 0;
-        Vector3 newPos = pos - _v;
-        updateSpriteDirection(_v);
+        Vector3 dir = (pos - transform.position).normalized;
+        dir.y = 0;
+        Vector3 newPos = pos - dir;
+        updateSpriteDirection(dir);
         boid.setHardPosition(newPos);
     }
 
@@ -725,7 +725,7 @@ public class DutyCommando : BaseSoldier {
         }
     }
 
-    public virtual void jumpTo(Vector3 go) {
+    public virtual void jumpTo(Vector3 destiny) {
 
     }
 
@@ -1247,12 +1247,12 @@ public class DutyCommando : BaseSoldier {
         edc = 0;
     }
 
-    public override void collectPickup(GameObject p) {
+    public override void collectPickup(GameObject pickup) {
         if (!isAlive) {
             return;
         }
 
-        Pickup pickupScript = p.GetComponent<Pickup>();
+        Pickup pickupScript = pickup.GetComponent<Pickup>();
         if (pickupScript.isCollectable) {
             if (pickupScript.pickupType == Pickup.PickupType.health) {
                 CommandoControl.instance.healthWasCollectedOn(transform.position);
@@ -1293,8 +1293,8 @@ public class DutyCommando : BaseSoldier {
         }
     }
 
-    internal void getNewItem(GameObject gowItem) {
-        equipItem(gowItem);
+    internal void getNewItem(GameObject item) {
+        equipItem(item);
     }
 
     public void throwAt(Vector3 point, GameObject target, GameObject specialItem) {
@@ -1399,11 +1399,11 @@ public class DutyCommando : BaseSoldier {
         float mag = dir.magnitude;
         float minMagToConsider = float.MaxValue;
         List<Tiledata> tempData;
-        float thisI = 0;
+        float step = 0;
         List<Tiledata> closestData = null;
         Vector3 wepPosDif = baseShooter.currentWeapon.gameObject.transform.position - transform.position;
-        for (; thisI < mag; thisI++) {
-            Vector3 nextPos = currentHuntTarget.transform.position + normDir * thisI;
+        for (; step < mag; step++) {
+            Vector3 nextPos = currentHuntTarget.transform.position + normDir * step;
             tempData = TilemapUtilities.getPath(gameObject, nextPos);
             if (tempData != null) {
                 if (closestData == null) {
@@ -1464,7 +1464,7 @@ public class DutyCommando : BaseSoldier {
         boid.rollJumpToPath(tempPath);
     }
 
-    internal void setInvencible(bool v) {
-        boxCollider.enabled = !v;
+    internal void setInvencible(bool invencible) {
+        boxCollider.enabled = !invencible;
     }
 }
