@@ -61,7 +61,7 @@ public class Enemy_BasePatrol : DutyCommando
     Vector3 gripLP;
     Quaternion gripLR;
 
-    internal void chooseArmorModel(bool v)
+    internal void chooseArmorModel(bool armored)
     {
         GameObject origModel = this.armoredModel;
         origModel = this.armoredModel;
@@ -73,7 +73,7 @@ public class Enemy_BasePatrol : DutyCommando
             this.gripLP = this.weaponGripHolder.transform.localPosition;
             this.gripLR = this.weaponGripHolder.transform.localRotation;
         }
-        if (v)
+        if (armored)
         {
             origModel = this.originalMesh;
             this.mainMesh = this.armoredModel;
@@ -673,8 +673,7 @@ public class Enemy_BasePatrol : DutyCommando
                 if (!boid.hasNoPath())
                 {
                     Vector3 goal = boid.globalPathPosZero();
-                    Vector3 wdirplus = goal - this.transform.position;
-                    baseShooter.currentWeapon.transform.rotation = Quaternion.LookRotation( wdirplus);
+                    baseShooter.currentWeapon.transform.rotation = Quaternion.LookRotation( goal - this.transform.position);
                 }
             }
         }
@@ -759,8 +758,8 @@ public class Enemy_BasePatrol : DutyCommando
         else
         {
             base.callRollAnimation(roll);
-            GameObject m = Instantiate(Resources.Load("_effects/effect Water Splash")) as GameObject;
-            m.transform.position = this.transform.position;
+            GameObject splash = Instantiate(Resources.Load("_effects/effect Water Splash")) as GameObject;
+            splash.transform.position = this.transform.position;
             this.transform.Translate(0, -100, 0);
         }
     }
@@ -865,23 +864,23 @@ public class Enemy_BasePatrol : DutyCommando
 
     private void sampleToBlockedPath()
     {
-        Vector3 vv = transform.position - targetPos;
+        Vector3 dir = transform.position - targetPos;
 
-        Vector3 norm = vv.normalized;
-        float dis = vv.magnitude;
+        Vector3 norm = dir.normalized;
+        float dis = dir.magnitude;
         float count = 0;
         List<Tiledata> res = null;
 
         List<Tiledata> finalTileList = null;
 
 
-        Vector3 origin = this.baseShooter.currentWeapon.gameObject.transform.position - this.transform.position;
+        Vector3 wepPosDif = this.baseShooter.currentWeapon.gameObject.transform.position - this.transform.position;
 
         while (count < dis)
         {
-            Vector3 vvv = (targetPos + norm * count);
+            Vector3 nextPos = (targetPos + norm * count);
 
-            res = TilemapUtilities.getPath(this.gameObject,vvv);
+            res = TilemapUtilities.getPath(this.gameObject,nextPos);
             if (res != null)
             {
                 if (finalTileList==null)
@@ -889,9 +888,9 @@ public class Enemy_BasePatrol : DutyCommando
                     finalTileList = res;  
                 }
                 
-                vvv = res[0].tilemapRef.transform.TransformPoint(res[0].vector3) + origin;
+                nextPos = res[0].tilemapRef.transform.TransformPoint(res[0].vector3) + wepPosDif;
 
-                dis = (vvv-targetPos).magnitude;
+                dis = (nextPos-targetPos).magnitude;
                 boid.getPath(res);
                 return;
             }
