@@ -122,16 +122,16 @@ public class BaseShooter : MonoBehaviour {
 
     }
 
-    public void getNewWeapon(GameObject gameObject)
+    public void getNewWeapon(GameObject newWeapon)
     {
         Vector3 oldPosition = weapon.transform.position;
 
         Destroy(weapon.gameObject);
-        gameObject.transform.position = oldPosition;
-        weapon = gameObject;
+        newWeapon.transform.position = oldPosition;
+        weapon = newWeapon;
 
         weapon.transform.parent = transform;
-        equipWeapon(gameObject);
+        equipWeapon(newWeapon);
         primaryWeapon = currentWeapon;
     }
 
@@ -244,7 +244,7 @@ public class BaseShooter : MonoBehaviour {
 
 	internal void equipWeaponByInventory(GameObject newweapon)
 	{
-		Vector3 temp = weapon.transform.position;
+		Vector3 oldPosition = weapon.transform.position;
 
         if (edcDischarge)
         {
@@ -256,7 +256,7 @@ public class BaseShooter : MonoBehaviour {
             Destroy(weapon.gameObject);
         }
 		
-		newweapon.transform.position = temp;
+		newweapon.transform.position = oldPosition;
 		weapon = newweapon;
 		weapon.transform.parent = transform;
 
@@ -378,9 +378,9 @@ public class BaseShooter : MonoBehaviour {
         }
     }
 
-    private void poolTarget(BaseChar baseChar)
+    private void poolTarget(BaseChar newTarget)
     {
-        targetList[targetListIndex] = baseChar;
+        targetList[targetListIndex] = newTarget;
         targetListIndex++;
 
         if (targetListIndex >= targetList.Length)
@@ -575,15 +575,12 @@ public class BaseShooter : MonoBehaviour {
             targetReport.targetAquired = true;
             targetReport.outOfSight = false;
 
-            Vector3 xx = shooterPos;
-            
-
             if (newTargetToCheck.targetPoints[i] == null)
             {
                 Debug.Log("i am: " + name + " he is: " + newTargetToCheck.name + " on check no: " + i);
                 Debug.Log(" to: " + newTargetToCheck.targetPoints.Count);
             }
-            Vector3 pp = newTargetToCheck.targetPoints[i].transform.position - xx;
+            Vector3 toTarget = newTargetToCheck.targetPoints[i].transform.position - shooterPos;
 			
 			
 
@@ -611,11 +608,11 @@ public class BaseShooter : MonoBehaviour {
 
 
             targetReport.playerRange = tmpRange;
-			targetDistance = pp.magnitude;
+			targetDistance = toTarget.magnitude;
             targetReport.targetDistance = targetDistance;
 
 
-            if (Physics.Raycast(xx, pp, out hit, tmpRange, mask))
+            if (Physics.Raycast(shooterPos, toTarget, out hit, tmpRange, mask))
             {
 
                 areaMaskHitted = 1 << hit.collider.transform.gameObject.layer;
@@ -641,7 +638,7 @@ public class BaseShooter : MonoBehaviour {
                 }
                 else
                 {
-                    targetReport.green0 = xx;
+                    targetReport.green0 = shooterPos;
                     targetReport.green1 = hit.point;
                     targetReport.red0 = hit.point;
                     targetReport.red1 = newTargetToCheck.targetPoints[i].transform.position;
@@ -653,10 +650,10 @@ public class BaseShooter : MonoBehaviour {
             }
             else //what it haven't seen.
             {
-                Vector3 dir = (Vector3.Normalize(pp)) * tmpRange + xx;
-                targetReport.green0 = xx;
-                targetReport.green1 = dir;
-                targetReport.red0 = dir;
+                Vector3 rayEnd = (Vector3.Normalize(toTarget)) * tmpRange + shooterPos;
+                targetReport.green0 = shooterPos;
+                targetReport.green1 = rayEnd;
+                targetReport.red0 = rayEnd;
                 targetReport.red1 = newTargetToCheck.targetPoints[i].transform.position;
                 targetReport.targetAquired = false;
                 targetReport.hitChance = 0;
@@ -692,23 +689,23 @@ public class BaseShooter : MonoBehaviour {
     }
 
 
-	private void addToKillList(BaseDuty baseSoldier)
+	private void addToKillList(BaseDuty newTarget)
 	{
-		if (baseSoldier != null && baseSoldier.isAlive == true)
+		if (newTarget != null && newTarget.isAlive == true)
 		{
 
-			if (checkTargetByRaycast(baseSoldier) == false)
+			if (checkTargetByRaycast(newTarget) == false)
 				return;
 
 			for (int i = 0; i <	targetsAquired; i++)
 			{
-				if (targetsForEdc[i] == baseSoldier) //if we have him already
+				if (targetsForEdc[i] == newTarget) //if we have him already
 				{
 					return;
 				}
 			}
 				
-			targetsForEdc[targetsAquired] = baseSoldier;
+			targetsForEdc[targetsAquired] = newTarget;
 			targetPointsForEdc[targetsAquired] = lastConfirmedGO;
 			targetsAquired++;
 		}
