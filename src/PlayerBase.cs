@@ -154,7 +154,7 @@ public class PlayerBase : MonoBehaviour
 
     public bool allCommandosAreHere()
     {
-        int ancl = 0;
+        int onBase = 0;
         int tot = 0;
         for (int a = 0; a < CommandoControl.instance.comandos.Length; a++)
         {
@@ -163,7 +163,7 @@ public class PlayerBase : MonoBehaviour
                 tot++;
                 if (CommandoControl.getComando(a).tilemapData == this.tilemap)
                 {
-                    ancl++;
+                    onBase++;
                 }
             }
         }
@@ -171,7 +171,7 @@ public class PlayerBase : MonoBehaviour
         {
             return false;
         }
-        return ancl>= tot;
+        return onBase>= tot;
     }
 
     internal static Vector3 getCurrentDirection()
@@ -186,36 +186,36 @@ public class PlayerBase : MonoBehaviour
 
     internal static Boid getNearestBoid(Vector3 position)
     {
-        int boid = -1;
-        float apt = 100000000f;
+        int index = -1;
+        float minDist = 100000000f;
         for (int a = 0; a < instance.baseBoids.Length; a++)
         {
-            float ti = Vector3.Distance(position, instance.baseBoids[a].transform.position);
-            ti -= instance.baseBoids[a].radius;
-            if(ti < apt)
+            float dis = Vector3.Distance(position, instance.baseBoids[a].transform.position);
+            dis -= instance.baseBoids[a].radius;
+            if(dis < minDist)
             {
-                apt = ti;
-                boid = a;
+                minDist = dis;
+                index = a;
             }
         }
-        return instance.baseBoids[boid];
+        return instance.baseBoids[index];
     }
 
     internal static float getNearestBoidDis(Vector3 position)
     {
-        int boid = -1;
-        float apt = 100000000f;
+        int index = -1;
+        float minDist = 100000000f;
         for (int a = 0; a < instance.baseBoids.Length; a++)
         {
-            float ti = Vector3.Distance(position, instance.baseBoids[a].transform.position);
-            ti -= instance.baseBoids[a].radius;
-            if (ti < apt)
+            float dis = Vector3.Distance(position, instance.baseBoids[a].transform.position);
+            dis -= instance.baseBoids[a].radius;
+            if (dis < minDist)
             {
-                apt = ti;
-                boid = a;
+                minDist = dis;
+                index = a;
             }
         }
-        return apt;
+        return minDist;
     }
 
     internal static void setCurrentSpeed(float value)
@@ -223,9 +223,9 @@ public class PlayerBase : MonoBehaviour
         instance.currentSpeed = value;
     }
 
-    internal static void enableCombatMode(bool v)
+    internal static void enableCombatMode(bool enable)
     {
-        if(v == false)
+        if(enable == false)
         {
             instance.tilemap.unlinkTilemaps();
             if(instance.stepAreaObject != null)
@@ -246,9 +246,9 @@ public class PlayerBase : MonoBehaviour
         return instance.GetComponent<GameCamera>();
     }
 
-    internal static void enableDrawOfFreeTiles(bool v)
+    internal static void enableDrawOfFreeTiles(bool enable)
     {
-        instance.drawFreeTiles = v;
+        instance.drawFreeTiles = enable;
     }
 
     internal static Vector3 getEscapeJumpCenter()
@@ -405,19 +405,19 @@ public class PlayerBase : MonoBehaviour
         return tilemap;
     }
 
-    internal static Vector3 aboardSoldierToNearestPoint(BaseSoldier s1)
+    internal static Vector3 aboardSoldierToNearestPoint(BaseSoldier soldier)
     {
-        instance.tilemap.plantSoldierOnBoid(s1);
-        GameObject place = StageManag.getNearestDropPoint(s1.transform.position);
+        instance.tilemap.plantSoldierOnBoid(soldier);
+        GameObject place = StageManag.getNearestDropPoint(soldier.transform.position);
         Vector3 pos = place.transform.position;
         pos.x += RU.Range(-place.transform.localScale.x / 2f, place.transform.localScale.x / 2f);
         pos.z += RU.Range(-place.transform.localScale.z / 2f, place.transform.localScale.z / 2f);
         return pos;
     }
 
-    internal void applyDamageToAboardedBoids(float v)
+    internal void applyDamageToAboardedBoids(float damage)
     {
-        tilemap.applyDamageToAboardedBoids(v);
+        tilemap.applyDamageToAboardedBoids(damage);
     }
 
     internal static void setBaseTilemapData(TilemapData tilemap)
@@ -427,11 +427,11 @@ public class PlayerBase : MonoBehaviour
 
     internal static Vector3 getRandomAvailablePlayerPos()
     {
-        int p = RU.Range(0, instance.playerMainTiles.Count);
-        return instance.tilemap.transform.TransformPoint(instance.playerMainTiles[p].vector3);
+        int index = RU.Range(0, instance.playerMainTiles.Count);
+        return instance.tilemap.transform.TransformPoint(instance.playerMainTiles[index].vector3);
     }
 
-    internal static Vector3 getNearestEscapeRoute(Vector3 vector3)
+    internal static Vector3 getNearestEscapeRoute(Vector3 position)
     {
         Debug.Log("get nearest escape route was called. this function is fucked up");
         return Vector3.zero;
