@@ -85,10 +85,10 @@ public class BaseTurret : BaseDuty {
 			range = 10f;
 		}
 			
-		Vector3 vec2 = new Vector3(faceDirection.x, 0, faceDirection.y);
+		Vector3 facing = new Vector3(faceDirection.x, 0, faceDirection.y);
 		float angL = angleLimit;
-		Vector3 vecAngL1 = Quaternion.Euler(0, angL, 0) * vec2;
-		Vector3 vecAngL2 = Quaternion.Euler(0, -angL, 0) * vec2;
+		Vector3 vecAngL1 = Quaternion.Euler(0, angL, 0) * facing;
+		Vector3 vecAngL2 = Quaternion.Euler(0, -angL, 0) * facing;
 		Gizmos.DrawLine(transform.position, transform.position + vecAngL1 * range);
 		Gizmos.DrawLine(transform.position, transform.position + vecAngL2 * range);
 	}
