@@ -469,8 +469,7 @@ public class BaseTurret : BaseDuty {
 
 
 	internal string getModuleName(int index) {
-		string moduleName = GoWeapons [index].name;
-		return moduleName;
+		return GoWeapons [index].name;
 	}
 
 	internal GameObject getModuleObj(int index) { 
