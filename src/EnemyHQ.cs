@@ -94,9 +94,9 @@ public class EnemyHQ : MonoBehaviour {
         }
     }
 
-    private void comissionTaunts(int v)
+    private void comissionTaunts(int amount)
     {
-        tauntsComissioned += v;
+        tauntsComissioned += amount;
     }
 
     private void updateTauntRoutines()
