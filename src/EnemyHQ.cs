@@ -39,8 +39,7 @@ public class EnemyHQ : MonoBehaviour {
 
     internal void registerTurret(BaseTurret bt)
     {
-        EnemyTurretData etd = new EnemyTurretData(bt, bt.mountedSoldier);
-        turrets.Add(etd);
+        turrets.Add(new EnemyTurretData(bt, bt.mountedSoldier));
     }
 
     public void registerSoldier(Enemy_BasePatrol ebp)
@@ -60,8 +59,7 @@ public class EnemyHQ : MonoBehaviour {
 
     private void getAlarmWarning(Vector3 pos, Vector3 targetPos, float radius)
     {
-        AlarmWarningData ala = new AlarmWarningData(pos, targetPos, radius);
-        alarmList.Add(ala);
+        alarmList.Add(new AlarmWarningData(pos, targetPos, radius));
     }
 
     internal static void applyPunch()
@@ -184,8 +182,7 @@ public class EnemyHQ : MonoBehaviour {
                 continue;
             if (Vector3.Distance(awd.pos, onDuty[i].transform.position) < awd.radius)
             {
-                PatrolOrder po = new PatrolOrder(awd.pos, awd.targetPos, awd.radius, PatrolOrder.OrderType.pursue, onDuty[i]);
-                patrolOrders.Add(po);
+                patrolOrders.Add(new PatrolOrder(awd.pos, awd.targetPos, awd.radius, PatrolOrder.OrderType.pursue, onDuty[i]));
             }
         }
 
