@@ -79,11 +79,11 @@ public class BaseChar : BaseDuty {
 			Vector3 hpPos;
 			hpPos = new Vector3();
 			
-			float m = 0;
+			float height = 0;
 			if(boxCollider != null){
-				m = (boxCollider.size.y*0.125f) + boxCollider.center.y;
+				height = (boxCollider.size.y*0.125f) + boxCollider.center.y;
 			}
-			hpPos.y += m;
+			hpPos.y += height;
 			
 			tp.transform.localPosition = hpPos;
 			targetPoints = new List<GameObject>();
