@@ -74,8 +74,8 @@ public class Squad : MonoBehaviour {
             float x = units[i].coord.x;
             float z = units[i].coord.y;
             
-            Vector3 s = bc.bounds.size * 0.5f;
-            Vector3 po = new Vector3(s.x * x, 0, s.z * z);
+            Vector3 halfSize = bc.bounds.size * 0.5f;
+            Vector3 localPos = new Vector3(halfSize.x * x, 0, halfSize.z * z);
             
 
             GameObject go = null;
@@ -108,10 +108,9 @@ public class Squad : MonoBehaviour {
 
 
             
-            Vector3 pos = bc.transform.TransformPoint(po);
+            Vector3 pos = bc.transform.TransformPoint(localPos);
             
-            GameObject play = MapPlayerVehicle.currentVehicle.gameObject;
-            Vector3 dir = (pos - play.transform.position).normalized;
+            Vector3 dir = (pos - MapPlayerVehicle.currentVehicle.transform.position).normalized;
             dir.y = 0;
             go.transform.position = pos + (dir * 25);
             Vector3 corValue = pos - bc.transform.position;
@@ -159,20 +158,19 @@ public class Squad : MonoBehaviour {
 
                 Vector3 s = bc.bounds.size;
 
-                Vector3 po =new  Vector3(transform.position.x + (units[i].coord.x),
+                Vector3 formationPos =new  Vector3(transform.position.x + (units[i].coord.x),
                     units[i].objRef.transform.position.y, transform.position.z + (units[i].coord.y));
-                Vector3 l = po;
 
                 if (units[i].lerpToPosition) {
-                    units[i].objRef.transform.position = Vector3.Lerp(units[i].objRef.transform.position, l, Time.deltaTime*2);
+                    units[i].objRef.transform.position = Vector3.Lerp(units[i].objRef.transform.position, formationPos, Time.deltaTime*2);
 
-                    float d = Vector3.Distance(units[i].objRef.transform.position, l);
+                    float d = Vector3.Distance(units[i].objRef.transform.position, formationPos);
                     if (d < 3.5f) {
                         units[i].lerpToPosition = false;
                     }
                 }
                 else {
-                    units[i].vehicle.Seek(l);
+                    units[i].vehicle.Seek(formationPos);
                 }
             }
             if(Vector3.Distance(transform.position, target.transform.position)< 25) {
