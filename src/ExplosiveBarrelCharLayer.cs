@@ -154,28 +154,28 @@ public class ExplosiveBarrelCharLayer : BaseChar
 
     private void blow()
     {
-        GameObject hurt = Instantiate(Explosion1, transform.position, Quaternion.identity) as GameObject;
+        GameObject explosionToPlayer = Instantiate(Explosion1, transform.position, Quaternion.identity) as GameObject;
 
 
-        hurt.transform.localScale = new Vector3(explosionScale, explosionScale, explosionScale);
-        Explosion explosionComponent = hurt.GetComponent<Explosion>();
-        explosionComponent.initBullet(LayerData.layerBulletsEnemy);
-        explosionComponent.damageAT = explosionComponent.damage = DamageToPlayer;
+        explosionToPlayer.transform.localScale = new Vector3(explosionScale, explosionScale, explosionScale);
+        Explosion blastToPlayer = explosionToPlayer.GetComponent<Explosion>();
+        blastToPlayer.initBullet(LayerData.layerBulletsEnemy);
+        blastToPlayer.damageAT = blastToPlayer.damage = DamageToPlayer;
 
-        explosionComponent.blastRadius = explosionRadius;
+        blastToPlayer.blastRadius = explosionRadius;
 
 
 
-        GameObject heal = Instantiate(Explosion2,
+        GameObject explosionToEnemy = Instantiate(Explosion2,
             transform.position, Quaternion.identity) as GameObject;
 
 
-        heal.transform.localScale = new Vector3(explosionScale, explosionScale, explosionScale);
-        Explosion explosionComponent2 = heal.GetComponent<Explosion>();
-        explosionComponent2.initBullet(LayerData.layerBulletsPlayer);
-        explosionComponent2.damageAT = explosionComponent2.damage = DamageToEnemy;
-        explosionComponent2.blastRadius = explosionRadius;
-        heal.transform.parent = hurt.transform;
+        explosionToEnemy.transform.localScale = new Vector3(explosionScale, explosionScale, explosionScale);
+        Explosion blastToEnemy = explosionToEnemy.GetComponent<Explosion>();
+        blastToEnemy.initBullet(LayerData.layerBulletsPlayer);
+        blastToEnemy.damageAT = blastToEnemy.damage = DamageToEnemy;
+        blastToEnemy.blastRadius = explosionRadius;
+        explosionToEnemy.transform.parent = explosionToPlayer.transform;
 
         Destroy(this.gameObject);
     }
