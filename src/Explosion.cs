@@ -96,15 +96,15 @@ public class Explosion : Damageable {
         counterEx = 3;
     }
 
-    private bool deepCheck(GameObject obj, Vector3 origin)
+    private bool deepCheck(GameObject target, Vector3 origin)
     {
-        return deepCheck(obj, origin, false);
+        return deepCheck(target, origin, false);
     }
 
-    private bool deepCheck(GameObject obj, Vector3 origin, bool pushOnly)
+    private bool deepCheck(GameObject target, Vector3 origin, bool pushOnly)
     {
 
-        Vector3 direction = obj.transform.position + Vector3.up - origin;
+        Vector3 direction = target.transform.position + Vector3.up - origin;
         float distance = direction.magnitude;
         direction.Normalize();
 
@@ -116,11 +116,11 @@ public class Explosion : Damageable {
         {
             if (pushOnly)
             {
-                obj.GetComponent<BaseChar>().getExplosionPush(this);
+                target.GetComponent<BaseChar>().getExplosionPush(this);
             }
             else
             {
-                obj.GetComponent<BaseChar>().getDamage(this);
+                target.GetComponent<BaseChar>().getDamage(this);
             }
 
             return true;
