@@ -26,8 +26,7 @@ public class MolotovSpread : Damageable {
 			if (hit.transform.tag == "RoadTerrain") {
 				return false;
 			}
-			Vector4 v = new Vector4(hit.point.x, hit.point.y, hit.point.z, i);
-			fireList.Add(v);
+			fireList.Add(new Vector4(hit.point.x, hit.point.y, hit.point.z, i));
 			pList.Add(hit.transform);
 			return true;
 		}
