@@ -61,9 +61,9 @@ public class ProximityMineScript : SpecialWeapon
             for (int a = 0; a < numExplosions; a++)
             {
                 Vector3 pos = new Vector3(Random.Range(-distVar, distVar) + transform.position.x, transform.position.y + 1, Random.Range(-distVar, distVar) + transform.position.z);
-                GameObject gg = Instantiate(explosion, pos, Quaternion.identity);
-                gg.GetComponent<AudioSource>().playOnAwake = false;
-                Damageable d = gg.GetComponent<Damageable>();
+                GameObject ex = Instantiate(explosion, pos, Quaternion.identity);
+                ex.GetComponent<AudioSource>().playOnAwake = false;
+                Damageable d = ex.GetComponent<Damageable>();
                 d.initBullet(layert);
                 d.owner = owner;
             }
@@ -74,8 +74,8 @@ public class ProximityMineScript : SpecialWeapon
     void Start()
     {
         timeMax = timeLimit;
-        float a = GetComponent<SphereCollider>().radius * 2f;
-        sonar.transform.localScale = new Vector3(a, a, a);
+        float diameter = GetComponent<SphereCollider>().radius * 2f;
+        sonar.transform.localScale = new Vector3(diameter, diameter, diameter);
     }
 
     // Update is called once per frame
