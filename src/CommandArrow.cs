@@ -36,8 +36,8 @@ public class CommandArrow : MonoBehaviour {
         }
 	}
 
-    internal void setAs(string p)
+    internal void setAs(string arrowName)
     {
-        spriteName = p;
+        spriteName = arrowName;
     }
 }
