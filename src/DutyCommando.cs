@@ -317,10 +317,9 @@ public class DutyCommando : BaseSoldier {
     }
 
     public void jumpOutOfTheChoppa(Vector3 offset) {
-        Vector3 aux = Vector3.down;
         RaycastHit hit;
         int mask = 1 << LayerData.layerTerrain;
-        if (Physics.Raycast(transform.position + offset, aux, out hit, 15, mask)) {
+        if (Physics.Raycast(transform.position + offset, Vector3.down, out hit, 15, mask)) {
             Vector3 endPointForPath = hit.point;
 
             List<Tiledata> tempPath = new List<Tiledata>();
