@@ -90,7 +90,7 @@ public class BaseBullet : Damageable {
 
 			if(toDestroyOnTerrain && breachInterval < 0){
 				if(explosion != null){
-					GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity) as GameObject;
+					GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity);
 					Damageable d = g.GetComponent<Damageable>();
 					d.initBullet(this.gameObject.layer , explosionDamage );
 					d.owner = this.owner;
@@ -121,7 +121,7 @@ public class BaseBullet : Damageable {
 		if( hitsLeft <= 0 && trajectory != Trajectory.stationary){
 			if(isActive){
 				if(explosion != null){
-					GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity) as GameObject;
+					GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity);
 					Damageable d = g.GetComponent<Damageable>();
 					d.initBullet(this.gameObject.layer , explosionDamage);
 					d.owner = this.owner;
@@ -196,7 +196,7 @@ public class BaseBullet : Damageable {
 		bulletLife -= distanceTraveled;
 		if( bulletLife < 0 && trajectory != Trajectory.stationary){
 			if(explosion != null){
-				GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity) as GameObject;
+				GameObject g = Instantiate(explosion , base.transform.position , Quaternion.identity);
 				Damageable d = g.GetComponent<Damageable>();
 				d.initBullet(this.gameObject.layer , explosionDamage);
 				d.owner = this.owner;

@@ -640,9 +640,9 @@ public class CommandoControl : MonoBehaviour {
 	}
 
 	internal GameObject createCommando(GameObject commandoRef, GameObject weaponRef,Vector3 spawnPoint, Vector3 downDir ){
-			GameObject newCommando = (GameObject) Instantiate(commandoRef, spawnPoint , Quaternion.identity );
+			GameObject newCommando = Instantiate(commandoRef, spawnPoint , Quaternion.identity );
 			
-			GameObject wpn = (GameObject) Instantiate(weaponRef);
+			GameObject wpn = Instantiate(weaponRef);
 			newCommando.GetComponent<DutyCommando>().baseShooter.getNewWeapon(wpn);
 
 			Vector3 testPos = (newCommando.transform.position + Vector3.up * 10);
@@ -677,16 +677,16 @@ public class CommandoControl : MonoBehaviour {
  	 	Tiledata tdt = tilemap.getNearestAvailableTileFromLocalPos(spawnPoint);
 
  	 	if(GameData.instance.getCurrentRooster(i) != null){
-	 	 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i), tilemap.transform.TransformPoint(tdt.vector3 ) , Quaternion.identity );
+	 	 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i), tilemap.transform.TransformPoint(tdt.vector3 ) , Quaternion.identity );
 	 	 	
 	 	 	comandos[i] = gso.GetComponent<DutyCommando>();
 	 	 		
-	 	 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+	 	 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 			comandos[i].baseShooter.getNewWeapon(wpn);
 
 
 			if(GameData.getCurrentEquipment(i) != null){
-				GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+				GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 				gs.transform.SetParent(gso.transform,false);
 				gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 			}
@@ -710,16 +710,16 @@ public class CommandoControl : MonoBehaviour {
  	 	}
 
  	 	if(GameData.instance.getCurrentRooster(i) != null){
-	 	 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i), spawnPoint , Quaternion.identity );
+	 	 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i), spawnPoint , Quaternion.identity );
 	 	 	
 	 	 	comandos[i] = gso.GetComponent<DutyCommando>();
 	 	 		
-	 	 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+	 	 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 			comandos[i].baseShooter.getNewWeapon(wpn);
 
 
 			if(GameData.getCurrentEquipment(i) != null){
-				GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+				GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 				gs.transform.SetParent(gso.transform,false);
 				gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 			}
@@ -751,15 +751,15 @@ public class CommandoControl : MonoBehaviour {
  	 		if(comandos[i] != null){
  	 		 	Vector3 currentPosition = comandos[i].transform.position;
  	 		 	Destroy(comandos[i].gameObject);
- 	 		 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i) , currentPosition , Quaternion.identity );
+ 	 		 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i) , currentPosition , Quaternion.identity );
  	 		 	
  	 		 	comandos[i] = gso.GetComponent<DutyCommando>();
  	 		 		
- 	 		 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+ 	 		 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 				comandos[i].baseShooter.getNewWeapon(wpn);
 												
 				if(GameData.getCurrentEquipment(i) != null){
-					GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+					GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 					gs.transform.SetParent(gso.transform,false);
 					gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 				}
@@ -860,7 +860,7 @@ public class CommandoControl : MonoBehaviour {
  	 	Vector3 currentPosition = originalPos.transform.position;
  	 	originalPos.SetActive(false);
  	 	Destroy(originalPos);
- 	 	GameObject gso = (GameObject)Instantiate( newComandoPrefab , currentPosition , Quaternion.identity );
+ 	 	GameObject gso = Instantiate( newComandoPrefab , currentPosition , Quaternion.identity );
  	 	instance.plantOnBase(gso.GetComponent<DutyCommando>());
 
  	}
@@ -2854,7 +2854,7 @@ public class CommandoControl : MonoBehaviour {
  	 	soldierToInstall = dutyCommando;
  	 	
  	 	if(dutyCommando != null){
- 	 		GameObject go = (GameObject)Instantiate(deviceToInstall);
+ 	 		GameObject go = Instantiate(deviceToInstall);
  	 		specialToInstall = go.GetComponent<SpecialWeapon>();
  	 		go.transform.SetParent( dutyCommando.transform );
  	 		

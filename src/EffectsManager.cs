@@ -10,7 +10,7 @@ public class EffectsManager : MonoBehaviour {
 		if(prefab == null){
 			return;
 		}
-		GameObject blood = Instantiate(prefab, position, rotation) as GameObject;
+		GameObject blood = Instantiate(prefab, position, rotation);
 		if(mirrored){
 			Vector3 scale = blood.transform.localScale;
 			scale.x = -scale.x;

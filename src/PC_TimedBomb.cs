@@ -73,7 +73,7 @@ public class PC_TimedBomb : ArcThrow
             timeLeftToBlow -= Time.deltaTime;
             if (timeLeftToBlow < 0)
             {
-                GameObject g = (GameObject)Instantiate(explosion);
+                GameObject g = Instantiate(explosion);
                 g.layer = LayerData.layerBulletsEnemy;
                 g.transform.position = transform.position;
                 Destroy(gameObject);
@@ -113,7 +113,7 @@ public class PC_TimedBomb : ArcThrow
 	public override void destroyOnEnemyHands(GameObject bombBarrier)
 	{
 		base.destroyOnEnemyHands(bombBarrier);
-		GameObject g = (GameObject)Instantiate(explosion);
+		GameObject g = Instantiate(explosion);
                 g.transform.position = transform.position+Vector3.up*2;
 				g.GetComponent<Explosion>().blastRadius = rad;
                 g.layer = LayerData.layerBulletsPlayer;

@@ -27,13 +27,13 @@ public class TimedExplosion : MonoBehaviour {
 		if(already) return;
 		if(useParticles) {
 			for(int i=0; i<numParticles; i++) {
-				GameObject go = Instantiate(petal, transform.position, Quaternion.identity ) as GameObject;
+				GameObject go = Instantiate(petal, transform.position, Quaternion.identity );
 			}
 		}
 		already = true;
 		GameCamera.shakeScreen( shakeScreenIntensity, shakeScreenTime );
 		if(destroyObject) Destroy (gameObject);
-		GameObject go2 = Instantiate(explosion, transform.position, Quaternion.identity )as GameObject;
+		GameObject go2 = Instantiate(explosion, transform.position, Quaternion.identity );
 		Damageable damageable = go2.GetComponent<Damageable>();
 		if(layerKind==LayerData.Layer.EnemyBullet) {
 			damageable.initBullet( LayerData.layerBulletsEnemy );

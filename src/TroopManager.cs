@@ -30,15 +30,15 @@ public class TroopManager : MonoBehaviour {
 		Debug.Log("instance: "+instance.name);
 		GameObject go = null;
 		if(type == EnemyUnit.Type.LightVehicle) {
-			go = Instantiate(instance.LightVehicleRef) as GameObject;
+			go = Instantiate(instance.LightVehicleRef);
 		} else if(type == EnemyUnit.Type.TankAttack) {
-			go = Instantiate(instance.TankAttackRef) as GameObject;
+			go = Instantiate(instance.TankAttackRef);
 		} else if(type == EnemyUnit.Type.TankSupport) {
-			go = Instantiate(instance.TankSupportRef) as GameObject;
+			go = Instantiate(instance.TankSupportRef);
 		} else if(type == EnemyUnit.Type.TroopTransport) {
-			go = Instantiate(instance.TroopTransportRef) as GameObject;
+			go = Instantiate(instance.TroopTransportRef);
 		} else if(type == EnemyUnit.Type.ScoutVehicle) {
-			go = Instantiate(instance.ScoutVehicleRef) as GameObject;
+			go = Instantiate(instance.ScoutVehicleRef);
 		}
 		return go;
 	}
@@ -46,13 +46,13 @@ public class TroopManager : MonoBehaviour {
 	internal static GameObject getSoldier(int p) {
 		GameObject go = null;
 		if(p==0) {
-			go = Instantiate( instance.soldierStandard) as GameObject;
+			go = Instantiate( instance.soldierStandard);
 		} else if(p==1) {
-			go = Instantiate( instance.soldierSupport) as GameObject;
+			go = Instantiate( instance.soldierSupport);
 		} else if(p==2) {
-			go = Instantiate( instance.soldierSniper) as GameObject;
+			go = Instantiate( instance.soldierSniper);
 		} else if(p==3) {
-			go = Instantiate( instance.soldierMelee) as GameObject;
+			go = Instantiate( instance.soldierMelee);
 		}
 		return go;
 	}

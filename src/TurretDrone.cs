@@ -46,7 +46,7 @@ public class TurretDrone : SpecialWeapon {
 		if (explosion != null)
 			for (int i = 0; i < numExplosions; i++) {
 				Vector3 aux = new Vector3 (Random.Range (-distVar, distVar) + transform.position.x, transform.position.y + 1, Random.Range (-distVar, distVar) + transform.position.z);
-				GameObject explode = (GameObject)Instantiate (explosion, aux, Quaternion.identity);
+				GameObject explode = Instantiate (explosion, aux, Quaternion.identity);
 				explode.GetComponent<AudioSource> ().playOnAwake = false;
 				Damageable dmg = explode.GetComponent<Damageable> ();
 				dmg.initBullet (layert);
