@@ -241,11 +241,11 @@ public class BaseSoldier : BaseChar
 		this.currentEnergy = -2f;
 		base.gameObject.transform.parent = null;
 		base.gameObject.layer = LayerData.layerDeadyBody;
-		Rigidbody component = base.gameObject.GetComponent<Rigidbody>();
-		BoxCollider component2 = base.GetComponent<BoxCollider>();
-		component2.isTrigger = false;
-		component.isKinematic = false;
-		component.useGravity = true;
+		Rigidbody rigidBody = base.gameObject.GetComponent<Rigidbody>();
+		BoxCollider boxCollider = base.GetComponent<BoxCollider>();
+		boxCollider.isTrigger = false;
+		rigidBody.isKinematic = false;
+		rigidBody.useGravity = true;
 		this.isAlive = false;
 		this.deadCount = MainCon.enemyDeadTime;
 		this.callDeathAnimation(null);
@@ -264,8 +264,8 @@ public class BaseSoldier : BaseChar
 		}
 		if (this.dropsItem)
 		{
-			float num = RU.Range(0f, 1f);
-			if (this.dropChance > num)
+			float dropRoll = RU.Range(0f, 1f);
+			if (this.dropChance > dropRoll)
 			{                
 				if (this.dropParachuteItemOnly)
 				{
@@ -288,27 +288,27 @@ public class BaseSoldier : BaseChar
 				base.gameObject.transform.parent = null;
 			}
 			base.gameObject.layer = LayerData.layerDeadyBody;
-			Rigidbody component = base.gameObject.GetComponent<Rigidbody>();
-			BoxCollider component2 = base.GetComponent<BoxCollider>();
-			component2.isTrigger = false;
-			component.isKinematic = false;
-			component.useGravity = true;
+			Rigidbody rigidBody = base.gameObject.GetComponent<Rigidbody>();
+			BoxCollider boxCollider = base.GetComponent<BoxCollider>();
+			boxCollider.isTrigger = false;
+			rigidBody.isKinematic = false;
+			rigidBody.useGravity = true;
 			if (this.lastBullet != null)
 			{
 				if (this.lastBullet.isExplosion || this.lastBullet.isExplosive)
 				{
-					float num2 = Vector3.Distance(base.transform.position, this.lastBullet.transform.position);
-					Vector3 vector = (base.transform.position - this.lastBullet.transform.position) / num2 / 3f;
-					component.AddForce(vector.x * num2 * 600f, 1300f, vector.z * num2 * 600f);
+					float distance = Vector3.Distance(base.transform.position, this.lastBullet.transform.position);
+					Vector3 pushDirection = (base.transform.position - this.lastBullet.transform.position) / distance / 3f;
+					rigidBody.AddForce(pushDirection.x * distance * 600f, 1300f, pushDirection.z * distance * 600f);
 					if (this.spriteType == BaseSoldier.SpriteType.UnitySprite || this.spriteType == BaseSoldier.SpriteType.HumanMesh)
 					{
-						this.updateSpriteDirection(vector);
+						this.updateSpriteDirection(pushDirection);
 					}
 				}
 				else if (this.spriteType == BaseSoldier.SpriteType.UnitySprite || this.spriteType == BaseSoldier.SpriteType.HumanMesh)
 				{
 					this.updateSpriteDirection(-this.lastBullet.transform.forward);
-					component.AddForce(this.lastBullet.transform.forward.x * this.lastBullet.damage * 500f, 1550f, this.lastBullet.transform.forward.z * this.lastBullet.damage * 500f);
+					rigidBody.AddForce(this.lastBullet.transform.forward.x * this.lastBullet.damage * 500f, 1550f, this.lastBullet.transform.forward.z * this.lastBullet.damage * 500f);
 				}
 			}
 		}
@@ -396,8 +396,8 @@ public class BaseSoldier : BaseChar
 		{
 			return;
 		}
-		Vector3 vector = base.transform.position - bullet.transform.position;
-		this.boid.getPush(vector.normalized * 0.1f * (bullet.damage * 0.4f));
+		Vector3 pushDirection = base.transform.position - bullet.transform.position;
+		this.boid.getPush(pushDirection.normalized * 0.1f * (bullet.damage * 0.4f));
 	}
 
 	public override void damageConsequence(Damageable bullet, float damageTaken)
@@ -409,8 +409,8 @@ public class BaseSoldier : BaseChar
 			{
 				if (bullet.isExplosion || bullet.isExplosive)
 				{
-					Vector3 vector = base.transform.position - bullet.transform.position;
-					this.boid.getPush(vector.normalized * 0.1f * bullet.damage);
+					Vector3 pushDirection = base.transform.position - bullet.transform.position;
+					this.boid.getPush(pushDirection.normalized * 0.1f * bullet.damage);
 					return;
 				}
 			}
@@ -438,8 +438,8 @@ public class BaseSoldier : BaseChar
 
 	public void updateAnimatorDirection(Animator an, Vector3 dir, GameObject go)
 	{
-		int dir2 = Duty.get8Dir(this.cam.transform.forward, dir);
-		an.SetFloat("direction", (float)dir2);
+		int dirIndex = Duty.get8Dir(this.cam.transform.forward, dir);
+		an.SetFloat("direction", (float)dirIndex);
 	}
 
 	public void updateSpriteDirection(Vector3 dir)
@@ -478,9 +478,9 @@ public class BaseSoldier : BaseChar
 		}
 		else if (this.spriteFlipped)
 		{
-			Vector3 localScale2 = go.transform.localScale;
-			localScale2.x *= -1f;
-			go.transform.localScale = localScale2;
+			Vector3 localScale = go.transform.localScale;
+			localScale.x *= -1f;
+			go.transform.localScale = localScale;
 			this.spriteFlipped = false;
 		}
 	}
@@ -510,13 +510,13 @@ public class BaseSoldier : BaseChar
 
 	public virtual TargetReport getAttackOrder(BaseChar newPossibleTarget, bool atOnce)
 	{
-		bool flag = this.baseShooter.checkTargetByRaycast(newPossibleTarget);
-		if (flag && atOnce)
+		bool validTarget = this.baseShooter.checkTargetByRaycast(newPossibleTarget);
+		if (validTarget && atOnce)
 		{
 			this.baseShooter.acquireTarget(newPossibleTarget, true);
 		}
-		Debug.Log("---" + flag);
-		if (!flag)
+		Debug.Log("---" + validTarget);
+		if (!validTarget)
 		{
 			Debug.Log("é");
 			this.getTargetPath(newPossibleTarget);
@@ -548,21 +548,21 @@ public class BaseSoldier : BaseChar
 
 	private void changeSpriteDirectionOnLadder()
 	{
-		Vector3 vector;
+		Vector3 ladderDir;
 		if (this.ladd1.y > this.ladd2.y)
 		{
-			vector = new Vector3(this.ladd1.x - this.ladd2.x, this.ladd1.y - this.ladd2.y, this.ladd1.z - this.ladd2.z);
+			ladderDir = new Vector3(this.ladd1.x - this.ladd2.x, this.ladd1.y - this.ladd2.y, this.ladd1.z - this.ladd2.z);
 		}
 		else
 		{
-			vector = this.ladd2 - this.ladd1;
+			ladderDir = this.ladd2 - this.ladd1;
 		}
 		if (this.spriteType == SpriteType.zlQuads)
 		{
 		}
 		else if (this.spriteType == SpriteType.UnitySprite || this.spriteType == BaseSoldier.SpriteType.HumanMesh)
 		{
-			this.updateSpriteDirection(base.transform.parent.TransformDirection(vector));
+			this.updateSpriteDirection(base.transform.parent.TransformDirection(ladderDir));
 		}
 	}
 
@@ -707,11 +707,11 @@ public class BaseSoldier : BaseChar
 		this.boid.performDash();
 	}
 	
-	internal void sendAlarm(Vector3 position1, Vector3 position2, float FIRE_SOUND_RADIUS)
+	internal void sendAlarm(Vector3 pos, Vector3 targetPos, float radius)
 	{
 		if (this.tilemapData != null)
 		{
-			this.tilemapData.getAlarm(position1, position2, FIRE_SOUND_RADIUS);
+			this.tilemapData.getAlarm(pos, targetPos, radius);
 		}
 		
 	}
