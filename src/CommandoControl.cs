@@ -1568,9 +1568,9 @@ public class CommandoControl : MonoBehaviour {
 				}
 			}
 			
-			int ljunglaCount = 12;
-			while(ljunglaCount > 0){
-				if(ljunglaCount == 12){
+			int passesLeft = 12;
+			while(passesLeft > 0){
+				if(passesLeft == 12){
 					for(int i = 0 ; i < divs ; i++ ){
 						
 						Vector3 tlast = previewBoids[i].position;
@@ -1579,34 +1579,34 @@ public class CommandoControl : MonoBehaviour {
 						previewBoids[i].position = td.separatePositionFromTilemap(previewBoids[i].lastPosition ,previewBoids[i].position , 1.0f);
 						
 						previewBoids[i].lastPosition = tlast;
-					}ljunglaCount--;
+					}passesLeft--;
 					
 				}else{
-					ljunglaCount --;
+					passesLeft --;
 					for(int j = 0 ; j < divs ; j++){
 						
-						Vector3 outp2 = new Vector3();
+						Vector3 separation = new Vector3();
 						
-						int tempa = 0;
+						int closeCount = 0;
 						for(int i = 0 ; i < divs ; i++){
 							if(previewBoids[i] == previewBoids[j]){ continue;}
 							float dis = (previewBoids[i].position - previewBoids[j].position).magnitude;
  	 						if(dis < minimunDistance ){
-								outp2.x += previewBoids[i].position.x - previewBoids[j].position.x;
-								outp2.z += previewBoids[i].position.z - previewBoids[j].position.z;
-								tempa++;
+								separation.x += previewBoids[i].position.x - previewBoids[j].position.x;
+								separation.z += previewBoids[i].position.z - previewBoids[j].position.z;
+								closeCount++;
 							}
 						}
-						outp2.x /= tempa;
-						outp2.z/= tempa;
+						separation.x /= closeCount;
+						separation.z/= closeCount;
 						
-						outp2.x *= -1;
-						outp2.z*= -1;
-						outp2.Normalize();
+						separation.x *= -1;
+						separation.z*= -1;
+						separation.Normalize();
 						
 						Vector3 tcurront = previewBoids[j].position;
 						
-						previewBoids[j].position += outp2 * .45f ;
+						previewBoids[j].position += separation * .45f ;
 						previewBoids[j].position = td.separatePositionFromTilemap(previewBoids[j].lastPosition,previewBoids[j].position , 1.5f);
 						
 						previewBoids[j].lastPosition = tcurront;
@@ -2367,37 +2367,37 @@ public class CommandoControl : MonoBehaviour {
 		}
  	}
 	
-	void showArrowAt(Vector3 vector3,string kind , Transform transformParent){
+	void showArrowAt(Vector3 position,string kind , Transform transformParent){
  	 	
- 	 	GameObject parForFiringAlerts = (GameObject)Instantiate(
+ 	 	GameObject arrow = (GameObject)Instantiate(
 				Resources.Load("commandArrow"));
 				
-				CommandArrow itemScript = parForFiringAlerts.GetComponent<CommandArrow>();
+				CommandArrow itemScript = arrow.GetComponent<CommandArrow>();
  	 			itemScript.setAs(kind);
 
-				 parForFiringAlerts.transform.SetParent(transformParent, true);
+				 arrow.transform.SetParent(transformParent, true);
 
-				 parForFiringAlerts.transform.position = vector3;
+				 arrow.transform.position = position;
 	}
 	
- 	void showArrowAt(Vector3 vector3,string kind ){
- 	 	showArrowAt(vector3, kind, this.transform);
+ 	void showArrowAt(Vector3 position,string kind ){
+ 	 	showArrowAt(position, kind, this.transform);
  	}
 
- 	void showCircularWalkArrowAt(Vector3 vector3, Transform transformParent){
- 	 		GameObject parForFiringAlerts = (GameObject)Instantiate(
+ 	void showCircularWalkArrowAt(Vector3 position, Transform transformParent){
+ 	 		GameObject circleEffect = (GameObject)Instantiate(
 				Resources.Load("_effects/tilemap/TileCircularEffect"));
 
 
-				 parForFiringAlerts.transform.SetParent(transformParent, true);
+				 circleEffect.transform.SetParent(transformParent, true);
 
 				 Debug.Log("temp sold show arrowwww");
  	 }
- 	void showWalkArrowAt(Vector3 vector3, Transform transformParent){
-		showArrowAt(vector3 , "walkArrow" , transformParent);
+ 	void showWalkArrowAt(Vector3 position, Transform transformParent){
+		showArrowAt(position , "walkArrow" , transformParent);
 	}
-	void showWalkArrowAt(Vector3 vector3){
-		showArrowAt(vector3 , "walkArrow" );
+	void showWalkArrowAt(Vector3 position){
+		showArrowAt(position , "walkArrow" );
 	}
 	
 	
@@ -2425,36 +2425,36 @@ public class CommandoControl : MonoBehaviour {
 	 
 	bool sendOrderToAttack(GameObject go,GameObject attacker){
  	 	
- 	 	BaseChar targetBuff = go.GetComponent<BaseChar>();
+ 	 	BaseChar targetChar = go.GetComponent<BaseChar>();
 		
-		BaseSoldier targetSoldier;
+		BaseSoldier attackerSoldier;
 		
 		if(attacker == null){
-			targetSoldier = currentSoldier.GetComponent<BaseSoldier>();
+			attackerSoldier = currentSoldier.GetComponent<BaseSoldier>();
 		}else{
-			targetSoldier = attacker.GetComponent<BaseSoldier>();
+			attackerSoldier = attacker.GetComponent<BaseSoldier>();
 		}
 		
 		if(lastClickTime < doubleClickTime ){
-			targetSoldier.SendMessage("DoABarrelRoll", targetBuff.transform.position);
+			attackerSoldier.SendMessage("DoABarrelRoll", targetChar.transform.position);
 		}
 		
 	
-		if(targetSoldier != null){
-			TargetReport tr = targetSoldier.getAttackOrder(targetBuff);
+		if(attackerSoldier != null){
+			TargetReport tr = attackerSoldier.getAttackOrder(targetChar);
 			if(tr.targetAquired ){
-					targetBuff.flagAsTarget();
-						playSoundAttack(targetSoldier.gameObject);
+					targetChar.flagAsTarget();
+						playSoundAttack(attackerSoldier.gameObject);
 						showArrowAt(go.transform.position,"targetArrow",go.transform);
 						return true;
 			}else if(tr.outOfSight){
 					GLCamera.addWorldDrawPoint(tr.green0,Color.green);
 					GLCamera.addWorldDrawPoint(tr.green1,Color.green);
-					playSoundVisib(targetSoldier.gameObject);
+					playSoundVisib(attackerSoldier.gameObject);
 			}else{
 					GLCamera.addWorldDrawPoint(tr.green0,Color.green);
 					GLCamera.addWorldDrawPoint(tr.green1,Color.green);
-					playSoundReach(targetSoldier.gameObject);
+					playSoundReach(attackerSoldier.gameObject);
 			}
 		}
 		return false;
@@ -2501,21 +2501,21 @@ public class CommandoControl : MonoBehaviour {
 		return true;
  	}
  	
- 	bool selectANewSoldier(GameObject gameObject){
+ 	bool selectANewSoldier(GameObject soldierObject){
  	 	
-		if(!gameObject.GetComponent<DutyCommando>().underControl){ return false; }
- 	 	if(!gameObject.GetComponent<DutyCommando>().isAlive){ return false; }
+		if(!soldierObject.GetComponent<DutyCommando>().underControl){ return false; }
+ 	 	if(!soldierObject.GetComponent<DutyCommando>().isAlive){ return false; }
 		
-		if(currentSoldier != null && currentSoldier != gameObject){
+		if(currentSoldier != null && currentSoldier != soldierObject){
  	 		currentSoldier.SendMessage("setUnselected");
  	 		CombatHud.instance.selectAt( currentSoldier.GetComponent<DutyCommando>().soldierIndex , false);
 		}
 		
 
  	 	
- 	 	if(currentSoldier != gameObject || onMultiSelection){ 
+ 	 	if(currentSoldier != soldierObject || onMultiSelection){ 
  	 		resetSelection();
-			currentSoldier = gameObject;
+			currentSoldier = soldierObject;
  	 		
  	 		playSoundYes(currentSoldier);
  	 		currentSoldier.SendMessage("setSelected");
