@@ -61,21 +61,21 @@ public class TeslaBullet:BaseBullet {
 	}
 	
 	
-	void drawTesla(TeslaTargetData firstTarget){
+	void drawTesla(TeslaTargetData targetData){
 		loops++;
-		if(firstTarget.target!=null){
+		if(targetData.target!=null){
 			if(teslaCadence<0){
-				firstTarget.target.getDamage(this);
-				if(!firstTarget.target.isTank){
-					firstTarget.target.getFreeze(freezeEffect);
+				targetData.target.getDamage(this);
+				if(!targetData.target.isTank){
+					targetData.target.getFreeze(freezeEffect);
 				}
 			}
-			generateRay(firstTarget.previous.transform.position, firstTarget.target.transform.position);
+			generateRay(targetData.previous.transform.position, targetData.target.transform.position);
 			drawTeslaRay(new Vector3(0,0,0),c1);
-				if(firstTarget.chain!=null)	
-				for(int i=0; i<firstTarget.chain.Count; i++){
-					if(firstTarget.chain[i]!=null)
-						drawTesla(firstTarget.chain[i]);
+				if(targetData.chain!=null)	
+				for(int i=0; i<targetData.chain.Count; i++){
+					if(targetData.chain[i]!=null)
+						drawTesla(targetData.chain[i]);
 				}
 		}
 	}
@@ -123,14 +123,14 @@ public class TeslaBullet:BaseBullet {
 		}
 		currpoint++;
 	}
-	Vector3 randomSparkPos(Vector3 vector3) {
-		return randomSparkPos(vector3,0);
+	Vector3 randomSparkPos(Vector3 pos) {
+		return randomSparkPos(pos,0);
 	}
-	Vector3 randomSparkPos(Vector3 vector3, float yadd) {
-		vector3.x+=Random.Range(-spikeH,spikeH);
-		vector3.y+=Random.Range(-spikeH,spikeH)+yadd;
-		vector3.z+=Random.Range(-spikeH,spikeH);
-		return vector3;
+	Vector3 randomSparkPos(Vector3 pos, float yadd) {
+		pos.x+=Random.Range(-spikeH,spikeH);
+		pos.y+=Random.Range(-spikeH,spikeH)+yadd;
+		pos.z+=Random.Range(-spikeH,spikeH);
+		return pos;
 	}
 	Vector3 getMid(Vector3 p1,Vector3 p2){
 		Vector3 e=p2-p1;
