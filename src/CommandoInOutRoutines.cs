@@ -43,32 +43,32 @@ public class CommandoInOutRoutines : MonoBehaviour
 		}
 		else if (commRoutstate == ST_ON)
 		{
-			int ind = 0;
+			int idleCount = 0;
 			for (int i = 0; i < 4; i++)
 			{
 				if (CommandoControl.getComando(i) == null || CommandoControl.getComando(i).isIddle())
-					ind++;
+					idleCount++;
 			}
-			if (ind >= 4)
+			if (idleCount >= 4)
 			{
 				commandosAreReadySir();
 			}
 		}
 		else if (commRoutstate == ST_CLOSING)
 		{
-			int ind = 0;
+			int goneCount = 0;
 			for (int i = 0; i < 4; i++)
 			{
 				if (CommandoControl.getComando(i) == null)
 				{
-					ind++;
+					goneCount++;
 				}
 				else if (CommandoControl.getComando(i).boid.reachedEndOfPath())
 				{
 					Destroy(CommandoControl.getComando(i).gameObject);
 				}
 			}
-			if (ind >= 4)
+			if (goneCount >= 4)
 			{
 				commRoutstate = ST_CLOSED;
 				MapPlayerVehicle.currentVehicle.disableCombatMode();
@@ -100,15 +100,15 @@ public class CommandoInOutRoutines : MonoBehaviour
 
 	internal bool commandosAreDown()
 	{
-		int ind = 0;
+		int downCount = 0;
 		if (commRoutstate != ST_INTRO && commRoutstate != ST_CLOSING)
 		{
 			for (int i = 0; i < 4; i++)
 			{
 				if (CommandoControl.getComando(i) == null || !CommandoControl.getComando(i).isAlive)
-					ind++;
+					downCount++;
 			}
-			return ind >= 4;
+			return downCount >= 4;
 		}
 		return false;
 	}
