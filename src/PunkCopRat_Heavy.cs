@@ -249,13 +249,13 @@ public class PunkCopRat_Heavy : DutyCommando
     {
         if (lastBullet == null)
         {
-            int randomAni2 = UnityEngine.Random.Range(0, 3);
+            int randomAni = UnityEngine.Random.Range(0, 3);
 
-            if (randomAni2 == 0)
+            if (randomAni == 0)
             {
                 playAni("setToDie");
             }
-            else if (randomAni2 == 1)
+            else if (randomAni == 1)
             {
                 playAni("setToDieAlt1");
             }
@@ -278,13 +278,13 @@ public class PunkCopRat_Heavy : DutyCommando
         }
         else
         {
-            int randomAni2 = UnityEngine.Random.Range(0, 3);
+            int randomAni = UnityEngine.Random.Range(0, 3);
 
-            if (randomAni2 == 0)
+            if (randomAni == 0)
             {
                 playAni("setToDie");
             }
-            else if (randomAni2 == 1)
+            else if (randomAni == 1)
             {
                 playAni("setToDieAlt1");
             }
