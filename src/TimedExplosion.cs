@@ -33,8 +33,8 @@ public class TimedExplosion : MonoBehaviour {
 		already = true;
 		GameCamera.shakeScreen( shakeScreenIntensity, shakeScreenTime );
 		if(destroyObject) Destroy (gameObject);
-		GameObject go2 = Instantiate(explosion, transform.position, Quaternion.identity );
-		Damageable damageable = go2.GetComponent<Damageable>();
+		GameObject blast = Instantiate(explosion, transform.position, Quaternion.identity );
+		Damageable damageable = blast.GetComponent<Damageable>();
 		if(layerKind==LayerData.Layer.EnemyBullet) {
 			damageable.initBullet( LayerData.layerBulletsEnemy );
 		} else if(layerKind==LayerData.Layer.PlayerBullet) {
