@@ -43,15 +43,15 @@ public class TroopManager : MonoBehaviour {
 		return go;
 	}
 
-	internal static GameObject getSoldier(int p) {
+	internal static GameObject getSoldier(int soldierType) {
 		GameObject go = null;
-		if(p==0) {
+		if(soldierType==0) {
 			go = Instantiate( instance.soldierStandard);
-		} else if(p==1) {
+		} else if(soldierType==1) {
 			go = Instantiate( instance.soldierSupport);
-		} else if(p==2) {
+		} else if(soldierType==2) {
 			go = Instantiate( instance.soldierSniper);
-		} else if(p==3) {
+		} else if(soldierType==3) {
 			go = Instantiate( instance.soldierMelee);
 		}
 		return go;
