@@ -149,9 +149,9 @@ public class BaseDuty : MonoBehaviour {
 	internal void resetEquipment () {
 
 		for (int p = addedEquipments.Count-1; p >= 0; p--) {
-			var c = addedEquipments[p];
-			if(c != null){
-				c.removeEquipment();
+			var equipment = addedEquipments[p];
+			if(equipment != null){
+				equipment.removeEquipment();
 			}
 		}
 
