@@ -253,8 +253,7 @@ public class BaseBullet : Damageable {
 
     internal void setContinous(float cadence, float cooldown, int burstAmmount)
     {
-        float range = (cadence ) * (burstAmmount);
-        bulletLife = range;
+        bulletLife = (cadence ) * (burstAmmount);
         continousCadence = cadence;
     }
 
