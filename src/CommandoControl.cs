@@ -241,19 +241,19 @@ public class CommandoControl : MonoBehaviour {
  	}
 
 
-	internal void showCommandosHealth(bool v)
+	internal void showCommandosHealth(bool show)
 	{
  	 	for(int i = 0 ; i < comandos.Length; i++){
 			if(comandos[i] != null){
-				comandos[i].healthBar.gameObject.SetActive(v);
-				comandos[i].healthBar.showOnLock = v;
+				comandos[i].healthBar.gameObject.SetActive(show);
+				comandos[i].healthBar.showOnLock = show;
  	 		}
  	 	}
  	}
 
- 	internal static void enableControl(bool v)
+ 	internal static void enableControl(bool enable)
  	{
- 	 	setPlayerControl(v);
+ 	 	setPlayerControl(enable);
  	}
 
 
@@ -938,10 +938,10 @@ public class CommandoControl : MonoBehaviour {
 	}
 	
 	int lastSelectedSoldierIndex = 0;
-	void selectNextChar(bool v){
+	void selectNextChar(bool forward){
  	 	int att = 5;
  	 	while(att > 0){
- 	 		if(v){
+ 	 		if(forward){
  	 			lastSelectedSoldierIndex++;
  	 		}else{
  	 			lastSelectedSoldierIndex--;
@@ -1255,13 +1255,13 @@ public class CommandoControl : MonoBehaviour {
 		}
 	}
 
- 	internal static void setPlayerControl(bool v){
- 		instance.playerControl = v;
-		if(v){
+ 	internal static void setPlayerControl(bool control){
+ 		instance.playerControl = control;
+		if(control){
 			instance.selectAll();
 		}
 		
-		GameHud.showCharHud(v);
+		GameHud.showCharHud(control);
  	}
  	
  	void selectAll(){
