@@ -57,8 +57,8 @@ public class TroopManager : MonoBehaviour {
 		return go;
 	}
 
-	internal static void setWaveLevel(float v) {
-		if(instance!=null) instance.waveLevel=v;
+	internal static void setWaveLevel(float level) {
+		if(instance!=null) instance.waveLevel=level;
 	}
 
 	internal static float getWaveLevel() {
