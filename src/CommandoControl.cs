@@ -241,19 +241,19 @@ public class CommandoControl : MonoBehaviour {
  	}
 
 
-	internal void showCommandosHealth(bool v)
+	internal void showCommandosHealth(bool show)
 	{
  	 	for(int i = 0 ; i < comandos.Length; i++){
 			if(comandos[i] != null){
-				comandos[i].healthBar.gameObject.SetActive(v);
-				comandos[i].healthBar.showOnLock = v;
+				comandos[i].healthBar.gameObject.SetActive(show);
+				comandos[i].healthBar.showOnLock = show;
  	 		}
  	 	}
  	}
 
- 	internal static void enableControl(bool v)
+ 	internal static void enableControl(bool enable)
  	{
- 	 	setPlayerControl(v);
+ 	 	setPlayerControl(enable);
  	}
 
 
@@ -640,9 +640,9 @@ public class CommandoControl : MonoBehaviour {
 	}
 
 	internal GameObject createCommando(GameObject commandoRef, GameObject weaponRef,Vector3 spawnPoint, Vector3 downDir ){
-			GameObject newCommando = (GameObject) Instantiate(commandoRef, spawnPoint , Quaternion.identity );
+			GameObject newCommando = Instantiate(commandoRef, spawnPoint , Quaternion.identity );
 			
-			GameObject wpn = (GameObject) Instantiate(weaponRef);
+			GameObject wpn = Instantiate(weaponRef);
 			newCommando.GetComponent<DutyCommando>().baseShooter.getNewWeapon(wpn);
 
 			Vector3 testPos = (newCommando.transform.position + Vector3.up * 10);
@@ -677,16 +677,16 @@ public class CommandoControl : MonoBehaviour {
  	 	Tiledata tdt = tilemap.getNearestAvailableTileFromLocalPos(spawnPoint);
 
  	 	if(GameData.instance.getCurrentRooster(i) != null){
-	 	 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i), tilemap.transform.TransformPoint(tdt.vector3 ) , Quaternion.identity );
+	 	 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i), tilemap.transform.TransformPoint(tdt.vector3 ) , Quaternion.identity );
 	 	 	
 	 	 	comandos[i] = gso.GetComponent<DutyCommando>();
 	 	 		
-	 	 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+	 	 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 			comandos[i].baseShooter.getNewWeapon(wpn);
 
 
 			if(GameData.getCurrentEquipment(i) != null){
-				GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+				GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 				gs.transform.SetParent(gso.transform,false);
 				gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 			}
@@ -710,16 +710,16 @@ public class CommandoControl : MonoBehaviour {
  	 	}
 
  	 	if(GameData.instance.getCurrentRooster(i) != null){
-	 	 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i), spawnPoint , Quaternion.identity );
+	 	 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i), spawnPoint , Quaternion.identity );
 	 	 	
 	 	 	comandos[i] = gso.GetComponent<DutyCommando>();
 	 	 		
-	 	 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+	 	 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 			comandos[i].baseShooter.getNewWeapon(wpn);
 
 
 			if(GameData.getCurrentEquipment(i) != null){
-				GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+				GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 				gs.transform.SetParent(gso.transform,false);
 				gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 			}
@@ -751,15 +751,15 @@ public class CommandoControl : MonoBehaviour {
  	 		if(comandos[i] != null){
  	 		 	Vector3 currentPosition = comandos[i].transform.position;
  	 		 	Destroy(comandos[i].gameObject);
- 	 		 	GameObject gso = (GameObject)Instantiate( GameData.instance.getCurrentRooster(i) , currentPosition , Quaternion.identity );
+ 	 		 	GameObject gso = Instantiate( GameData.instance.getCurrentRooster(i) , currentPosition , Quaternion.identity );
  	 		 	
  	 		 	comandos[i] = gso.GetComponent<DutyCommando>();
  	 		 		
- 	 		 	GameObject wpn = (GameObject) Instantiate(GameData.getCurrentWeapon(i));
+ 	 		 	GameObject wpn = Instantiate(GameData.getCurrentWeapon(i));
 				comandos[i].baseShooter.getNewWeapon(wpn);
 												
 				if(GameData.getCurrentEquipment(i) != null){
-					GameObject gs = (GameObject)Instantiate(GameData.getCurrentEquipment(i) );
+					GameObject gs = Instantiate(GameData.getCurrentEquipment(i) );
 					gs.transform.SetParent(gso.transform,false);
 					gs.GetComponent<ItemBase>().activateItem(comandos[i]);
 				}
@@ -860,7 +860,7 @@ public class CommandoControl : MonoBehaviour {
  	 	Vector3 currentPosition = originalPos.transform.position;
  	 	originalPos.SetActive(false);
  	 	Destroy(originalPos);
- 	 	GameObject gso = (GameObject)Instantiate( newComandoPrefab , currentPosition , Quaternion.identity );
+ 	 	GameObject gso = Instantiate( newComandoPrefab , currentPosition , Quaternion.identity );
  	 	instance.plantOnBase(gso.GetComponent<DutyCommando>());
 
  	}
@@ -938,10 +938,10 @@ public class CommandoControl : MonoBehaviour {
 	}
 	
 	int lastSelectedSoldierIndex = 0;
-	void selectNextChar(bool v){
+	void selectNextChar(bool forward){
  	 	int att = 5;
  	 	while(att > 0){
- 	 		if(v){
+ 	 		if(forward){
  	 			lastSelectedSoldierIndex++;
  	 		}else{
  	 			lastSelectedSoldierIndex--;
@@ -1255,13 +1255,13 @@ public class CommandoControl : MonoBehaviour {
 		}
 	}
 
- 	internal static void setPlayerControl(bool v){
- 		instance.playerControl = v;
-		if(v){
+ 	internal static void setPlayerControl(bool control){
+ 		instance.playerControl = control;
+		if(control){
 			instance.selectAll();
 		}
 		
-		GameHud.showCharHud(v);
+		GameHud.showCharHud(control);
  	}
  	
  	void selectAll(){
@@ -1568,9 +1568,9 @@ public class CommandoControl : MonoBehaviour {
 				}
 			}
 			
-			int ljunglaCount = 12;
-			while(ljunglaCount > 0){
-				if(ljunglaCount == 12){
+			int passesLeft = 12;
+			while(passesLeft > 0){
+				if(passesLeft == 12){
 					for(int i = 0 ; i < divs ; i++ ){
 						
 						Vector3 tlast = previewBoids[i].position;
@@ -1579,34 +1579,34 @@ public class CommandoControl : MonoBehaviour {
 						previewBoids[i].position = td.separatePositionFromTilemap(previewBoids[i].lastPosition ,previewBoids[i].position , 1.0f);
 						
 						previewBoids[i].lastPosition = tlast;
-					}ljunglaCount--;
+					}passesLeft--;
 					
 				}else{
-					ljunglaCount --;
+					passesLeft --;
 					for(int j = 0 ; j < divs ; j++){
 						
-						Vector3 outp2 = new Vector3();
+						Vector3 separation = new Vector3();
 						
-						int tempa = 0;
+						int closeCount = 0;
 						for(int i = 0 ; i < divs ; i++){
 							if(previewBoids[i] == previewBoids[j]){ continue;}
 							float dis = (previewBoids[i].position - previewBoids[j].position).magnitude;
  	 						if(dis < minimunDistance ){
-								outp2.x += previewBoids[i].position.x - previewBoids[j].position.x;
-								outp2.z += previewBoids[i].position.z - previewBoids[j].position.z;
-								tempa++;
+								separation.x += previewBoids[i].position.x - previewBoids[j].position.x;
+								separation.z += previewBoids[i].position.z - previewBoids[j].position.z;
+								closeCount++;
 							}
 						}
-						outp2.x /= tempa;
-						outp2.z/= tempa;
+						separation.x /= closeCount;
+						separation.z/= closeCount;
 						
-						outp2.x *= -1;
-						outp2.z*= -1;
-						outp2.Normalize();
+						separation.x *= -1;
+						separation.z*= -1;
+						separation.Normalize();
 						
 						Vector3 tcurront = previewBoids[j].position;
 						
-						previewBoids[j].position += outp2 * .45f ;
+						previewBoids[j].position += separation * .45f ;
 						previewBoids[j].position = td.separatePositionFromTilemap(previewBoids[j].lastPosition,previewBoids[j].position , 1.5f);
 						
 						previewBoids[j].lastPosition = tcurront;
@@ -2367,37 +2367,37 @@ public class CommandoControl : MonoBehaviour {
 		}
  	}
 	
-	void showArrowAt(Vector3 vector3,string kind , Transform transformParent){
+	void showArrowAt(Vector3 position,string kind , Transform transformParent){
  	 	
- 	 	GameObject parForFiringAlerts = (GameObject)Instantiate(
+ 	 	GameObject arrow = (GameObject)Instantiate(
 				Resources.Load("commandArrow"));
 				
-				CommandArrow itemScript = parForFiringAlerts.GetComponent<CommandArrow>();
+				CommandArrow itemScript = arrow.GetComponent<CommandArrow>();
  	 			itemScript.setAs(kind);
 
-				 parForFiringAlerts.transform.SetParent(transformParent, true);
+				 arrow.transform.SetParent(transformParent, true);
 
-				 parForFiringAlerts.transform.position = vector3;
+				 arrow.transform.position = position;
 	}
 	
- 	void showArrowAt(Vector3 vector3,string kind ){
- 	 	showArrowAt(vector3, kind, this.transform);
+ 	void showArrowAt(Vector3 position,string kind ){
+ 	 	showArrowAt(position, kind, this.transform);
  	}
 
- 	void showCircularWalkArrowAt(Vector3 vector3, Transform transformParent){
- 	 		GameObject parForFiringAlerts = (GameObject)Instantiate(
+ 	void showCircularWalkArrowAt(Vector3 position, Transform transformParent){
+ 	 		GameObject circleEffect = (GameObject)Instantiate(
 				Resources.Load("_effects/tilemap/TileCircularEffect"));
 
 
-				 parForFiringAlerts.transform.SetParent(transformParent, true);
+				 circleEffect.transform.SetParent(transformParent, true);
 
 				 Debug.Log("temp sold show arrowwww");
  	 }
- 	void showWalkArrowAt(Vector3 vector3, Transform transformParent){
-		showArrowAt(vector3 , "walkArrow" , transformParent);
+ 	void showWalkArrowAt(Vector3 position, Transform transformParent){
+		showArrowAt(position , "walkArrow" , transformParent);
 	}
-	void showWalkArrowAt(Vector3 vector3){
-		showArrowAt(vector3 , "walkArrow" );
+	void showWalkArrowAt(Vector3 position){
+		showArrowAt(position , "walkArrow" );
 	}
 	
 	
@@ -2425,36 +2425,36 @@ public class CommandoControl : MonoBehaviour {
 	 
 	bool sendOrderToAttack(GameObject go,GameObject attacker){
  	 	
- 	 	BaseChar targetBuff = go.GetComponent<BaseChar>();
+ 	 	BaseChar targetChar = go.GetComponent<BaseChar>();
 		
-		BaseSoldier targetSoldier;
+		BaseSoldier attackerSoldier;
 		
 		if(attacker == null){
-			targetSoldier = currentSoldier.GetComponent<BaseSoldier>();
+			attackerSoldier = currentSoldier.GetComponent<BaseSoldier>();
 		}else{
-			targetSoldier = attacker.GetComponent<BaseSoldier>();
+			attackerSoldier = attacker.GetComponent<BaseSoldier>();
 		}
 		
 		if(lastClickTime < doubleClickTime ){
-			targetSoldier.SendMessage("DoABarrelRoll", targetBuff.transform.position);
+			attackerSoldier.SendMessage("DoABarrelRoll", targetChar.transform.position);
 		}
 		
 	
-		if(targetSoldier != null){
-			TargetReport tr = targetSoldier.getAttackOrder(targetBuff);
+		if(attackerSoldier != null){
+			TargetReport tr = attackerSoldier.getAttackOrder(targetChar);
 			if(tr.targetAquired ){
-					targetBuff.flagAsTarget();
-						playSoundAttack(targetSoldier.gameObject);
+					targetChar.flagAsTarget();
+						playSoundAttack(attackerSoldier.gameObject);
 						showArrowAt(go.transform.position,"targetArrow",go.transform);
 						return true;
 			}else if(tr.outOfSight){
 					GLCamera.addWorldDrawPoint(tr.green0,Color.green);
 					GLCamera.addWorldDrawPoint(tr.green1,Color.green);
-					playSoundVisib(targetSoldier.gameObject);
+					playSoundVisib(attackerSoldier.gameObject);
 			}else{
 					GLCamera.addWorldDrawPoint(tr.green0,Color.green);
 					GLCamera.addWorldDrawPoint(tr.green1,Color.green);
-					playSoundReach(targetSoldier.gameObject);
+					playSoundReach(attackerSoldier.gameObject);
 			}
 		}
 		return false;
@@ -2501,21 +2501,21 @@ public class CommandoControl : MonoBehaviour {
 		return true;
  	}
  	
- 	bool selectANewSoldier(GameObject gameObject){
+ 	bool selectANewSoldier(GameObject soldierObject){
  	 	
-		if(!gameObject.GetComponent<DutyCommando>().underControl){ return false; }
- 	 	if(!gameObject.GetComponent<DutyCommando>().isAlive){ return false; }
+		if(!soldierObject.GetComponent<DutyCommando>().underControl){ return false; }
+ 	 	if(!soldierObject.GetComponent<DutyCommando>().isAlive){ return false; }
 		
-		if(currentSoldier != null && currentSoldier != gameObject){
+		if(currentSoldier != null && currentSoldier != soldierObject){
  	 		currentSoldier.SendMessage("setUnselected");
  	 		CombatHud.instance.selectAt( currentSoldier.GetComponent<DutyCommando>().soldierIndex , false);
 		}
 		
 
  	 	
- 	 	if(currentSoldier != gameObject || onMultiSelection){ 
+ 	 	if(currentSoldier != soldierObject || onMultiSelection){ 
  	 		resetSelection();
-			currentSoldier = gameObject;
+			currentSoldier = soldierObject;
  	 		
  	 		playSoundYes(currentSoldier);
  	 		currentSoldier.SendMessage("setSelected");
@@ -2854,7 +2854,7 @@ public class CommandoControl : MonoBehaviour {
  	 	soldierToInstall = dutyCommando;
  	 	
  	 	if(dutyCommando != null){
- 	 		GameObject go = (GameObject)Instantiate(deviceToInstall);
+ 	 		GameObject go = Instantiate(deviceToInstall);
  	 		specialToInstall = go.GetComponent<SpecialWeapon>();
  	 		go.transform.SetParent( dutyCommando.transform );
  	 		

@@ -27,14 +27,14 @@ public class TimedExplosion : MonoBehaviour {
 		if(already) return;
 		if(useParticles) {
 			for(int i=0; i<numParticles; i++) {
-				GameObject go = Instantiate(petal, transform.position, Quaternion.identity ) as GameObject;
+				GameObject go = Instantiate(petal, transform.position, Quaternion.identity );
 			}
 		}
 		already = true;
 		GameCamera.shakeScreen( shakeScreenIntensity, shakeScreenTime );
 		if(destroyObject) Destroy (gameObject);
-		GameObject go2 = Instantiate(explosion, transform.position, Quaternion.identity )as GameObject;
-		Damageable damageable = go2.GetComponent<Damageable>();
+		GameObject blast = Instantiate(explosion, transform.position, Quaternion.identity );
+		Damageable damageable = blast.GetComponent<Damageable>();
 		if(layerKind==LayerData.Layer.EnemyBullet) {
 			damageable.initBullet( LayerData.layerBulletsEnemy );
 		} else if(layerKind==LayerData.Layer.PlayerBullet) {
