@@ -48,11 +48,11 @@ public class PunkCopRat_Heavy : DutyCommando
 
         troopState = TS_ONBOAT;
     }
-    public override void jumpTo(Vector3 go)
+    public override void jumpTo(Vector3 destiny)
     {
         fromFarDistance = false;
 
-        p = go;
+        p = destiny;
         troopState = TS_JUMP;
         GetComponent<ArcMovement>().initArcMovement(tilemapData.transform.InverseTransformPoint(p), 25f, 2);
 
