@@ -162,7 +162,7 @@ public class BaseWeapon : MonoBehaviour {
 
 		int layer = getBulletLayer();
 		refreshBullet();
-		GameObject bGo = Instantiate(bullet, from, rot) as GameObject;
+		GameObject bGo = Instantiate(bullet, from, rot);
 		BaseBullet bb = bGo.GetComponent<BaseBullet>();
 		if (bb != null) {
 			if (owner != null) {

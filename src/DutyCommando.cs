@@ -1240,7 +1240,7 @@ public class DutyCommando : BaseSoldier {
     public void dischargeAt(Vector3 point, GameObject target) {
         SpecialSpawner sps = specialItem.GetComponent<SpecialSpawner>();
         if (sps != null) {
-            GameObject tempExplo = Instantiate(sps.spawnObj, transform.position, Quaternion.identity) as GameObject;
+            GameObject tempExplo = Instantiate(sps.spawnObj, transform.position, Quaternion.identity);
             tempExplo.GetComponent<ThrowableGrenade>().initArcBullet(point);
         }
         edc = 0;
@@ -1299,7 +1299,7 @@ public class DutyCommando : BaseSoldier {
     public void throwAt(Vector3 point, GameObject target, GameObject specialItem) {
 
         Debug.Log("troew!");
-        GameObject tempExplo = Instantiate(specialItem, transform.position, Quaternion.identity) as GameObject;
+        GameObject tempExplo = Instantiate(specialItem, transform.position, Quaternion.identity);
         ArcMovement aMovement = tempExplo.GetComponent<ArcMovement>();
         SpecialWeapon sw = tempExplo.GetComponent<SpecialWeapon>();
 
@@ -1351,7 +1351,7 @@ public class DutyCommando : BaseSoldier {
             Debug.Log("cancell install");
         }
         Debug.Log("instala filho da puta" + name);
-        deviceToInstall = Instantiate(di) as GameObject;
+        deviceToInstall = Instantiate(di);
         deviceToInstall.transform.parent = transform;
         deviceToInstall.GetComponent<SpecialWeapon>().prepareToInstall(this);
         endpathMission = MISSION_SKILL_INSTALL;

@@ -154,7 +154,7 @@ public class ExplosiveBarrelCharLayer : BaseChar
 
     private void blow()
     {
-        GameObject explosionToPlayer = Instantiate(Explosion1, transform.position, Quaternion.identity) as GameObject;
+        GameObject explosionToPlayer = Instantiate(Explosion1, transform.position, Quaternion.identity);
 
 
         explosionToPlayer.transform.localScale = new Vector3(explosionScale, explosionScale, explosionScale);

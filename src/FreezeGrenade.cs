@@ -49,7 +49,7 @@ public class FreezeGrenade : SpecialWeapon {
                 Vector3 newPos = new Vector3(Random.Range(-distVar, distVar) + transform.position.x, transform.position.y + 1,
                     Random.Range(-distVar, distVar) + transform.position.z);
 
-                GameObject ex = Instantiate(explosion, newPos, Quaternion.identity) as GameObject;
+                GameObject ex = Instantiate(explosion, newPos, Quaternion.identity);
                 ex.GetComponent<AudioSource>().playOnAwake = false;
                 Damageable exdmg = ex.GetComponent<Damageable>();
                 exdmg.initBullet(layert);

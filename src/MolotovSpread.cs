@@ -125,7 +125,7 @@ public class MolotovSpread : Damageable {
 					lastI++; interv = .5f;
 					return;
 				} else {
-					GameObject go = Instantiate(fireObject, new Vector3(fireList[i].x, fireList[i].y, fireList[i].z), Quaternion.identity) as GameObject;
+					GameObject go = Instantiate(fireObject, new Vector3(fireList[i].x, fireList[i].y, fireList[i].z), Quaternion.identity);
 					go.transform.parent = pList[i];
 					fires.Add(go);
 					go.GetComponent<FireTile>().getMain(this);

@@ -36,7 +36,7 @@ public class PerksSystem : MonoBehaviour {
 			}
 		}
 
-		GameObject go = Instantiate(perkObject, transform.position, transform.rotation) as GameObject;
+		GameObject go = Instantiate(perkObject, transform.position, transform.rotation);
 		go.transform.parent = transform;
 		go.name = perkObject.name;
 

@@ -41,7 +41,7 @@ public class ShockMine : ArcThrow {
 		}
 		Collider[] colliders = Physics.OverlapSphere(transform.position, radius,  1 << layerFoe);
 		if (colliders.Length > 0) {
-			GameObject go = Instantiate(teslaBullet.gameObject) as GameObject;
+			GameObject go = Instantiate(teslaBullet.gameObject);
 			go.transform.position = transform.position + Vector3.up * 2.5f;
 			go.transform.parent = transform.parent;
 			
@@ -56,7 +56,7 @@ public class ShockMine : ArcThrow {
 		int layerHit = LayerData.layerBulletsPlayer;
 		Collider[] colliders = Physics.OverlapSphere(transform.position, radius * 5,  1 << layerFoe);
 		if (colliders.Length > 0) {
-			GameObject go = Instantiate(teslaBullet.gameObject) as GameObject;
+			GameObject go = Instantiate(teslaBullet.gameObject);
 			go.transform.position = transform.position + Vector3.up * 2.5f;
 			
 			TeslaBullet tb = go.GetComponent<TeslaBullet>();

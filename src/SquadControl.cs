@@ -12,7 +12,7 @@ public class SquadControl {
 	public bool frontalAttack = true;
 
 	internal void initSquad() {
-		GameObject go = Object.Instantiate(squad) as GameObject;
+		GameObject go = Object.Instantiate(squad);
 		go.GetComponent<Squad>().initAttack(frontalAttack);
 	}
 }
