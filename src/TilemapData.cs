@@ -136,9 +136,9 @@ public class TilemapData : MonoBehaviour {
 
     internal List<TilemapJumpLink> linkedMapsLinkPoints     =   new List<TilemapJumpLink>();
 
-    Tiledata                tdaaa;
+    Tiledata                rectTile;
 
-    Tiledata[]              aqo     =   new Tiledata[4];
+    Tiledata[]              neighbourTiles     =   new Tiledata[4];
 
     Tiledata                dtdCheck;
 
@@ -175,17 +175,17 @@ public class TilemapData : MonoBehaviour {
         enemyHQ.signAsCurrentMainEnemyHQ();
     }
 
-    internal void registerSoldierToHQ(Enemy_BasePatrol enemy_BasePatrol)
+    internal void registerSoldierToHQ(Enemy_BasePatrol soldier)
     {
         if (enemyHQ != null)
-            enemyHQ.registerSoldier(enemy_BasePatrol);
+            enemyHQ.registerSoldier(soldier);
     }
 
-    internal void resampleTileGroupHeight(string v)
+    internal void resampleTileGroupHeight(string groupName)
     {
         for (int i = 0; i < tileGroups.Count; i++)
         {
-            if (tileGroups[i].name == v)
+            if (tileGroups[i].name == groupName)
             {
                 for (int j = 0; j < tileGroups[i].tiles.Count; j++)
                 {
@@ -483,7 +483,7 @@ public class TilemapData : MonoBehaviour {
     /// <summary>
     /// for earthquake purpose only.
     /// </summary>
-    internal void applyDamageToAboardedBoids(float v)
+    internal void applyDamageToAboardedBoids(float damage)
     {
         for (int i = boidSoldiers.Count - 1; i >= 0; i--)
         {
@@ -491,7 +491,7 @@ public class TilemapData : MonoBehaviour {
             {
                 if (boidSoldiers[i].soldier.isEnemy)
                 {
-                    boidSoldiers[i].soldier.getDamage(v);
+                    boidSoldiers[i].soldier.getDamage(damage);
 
                     if (!boidSoldiers[i].soldier.isAlive)
                     {
@@ -878,11 +878,11 @@ public class TilemapData : MonoBehaviour {
         drawTilemapGizmo();
     }
 
-    internal void getAlarm(Vector3 position1, Vector3 targetPos, float radius)
+    internal void getAlarm(Vector3 pos, Vector3 targetPos, float radius)
     {
         if ( enemyHQ != null)
         {
-            enemyHQ.getAlarm(position1,targetPos,radius);
+            enemyHQ.getAlarm(pos,targetPos,radius);
         }
     }
 
@@ -1455,9 +1455,9 @@ public class TilemapData : MonoBehaviour {
         }
     }
 
-    private bool tileNonWalkableCondition(Transform transform)
+    private bool tileNonWalkableCondition(Transform colliderTransform)
     {
-        if (transform.tag == "RoadTerrain" || transform.tag == "NotWalkableTile")
+        if (colliderTransform.tag == "RoadTerrain" || colliderTransform.tag == "NotWalkableTile")
             return true;
         return false;
     }
@@ -1869,7 +1869,7 @@ public class TilemapData : MonoBehaviour {
     {
         int     x    =   getTileX(p.x );
         int     y    =   getTileY(p.z );
-        tdaaa   =   getTileByCoord(x,y);
+        rectTile   =   getTileByCoord(x,y);
 
         bool    isOutside   =   false;
 
@@ -1892,7 +1892,7 @@ public class TilemapData : MonoBehaviour {
         }
 
 
-        if (isOutside || tdaaa==null)
+        if (isOutside || rectTile==null)
         {
             rt.x   =   x*tileSize - offsetX;
             rt.z   =   y*tileSize - offsetY;
@@ -1905,8 +1905,8 @@ public class TilemapData : MonoBehaviour {
         }
         else
         {
-            p.x     =   tdaaa.vector3.x;
-            p.z     =   tdaaa.vector3.z;
+            p.x     =   rectTile.vector3.x;
+            p.z     =   rectTile.vector3.z;
 
             rt.x   =   p.x;
             rt.y   =   p.y;
@@ -2338,9 +2338,9 @@ public class TilemapData : MonoBehaviour {
                 }
                 else
                 {
-                    int p           =   current.G  + adjG[i];
+                    int newG        =   current.G  + adjG[i];
                     int newH        =   (Mathf.Abs(child.x-tEnd.x)+Mathf.Abs(child.y-tEnd.y))*10;
-                    child.setAddedToOpenList(p,newH, current.x,current.y);
+                    child.setAddedToOpenList(newG,newH, current.x,current.y);
                     openList.Add(child);
                 }
             }
@@ -2408,9 +2408,9 @@ public class TilemapData : MonoBehaviour {
         drawPath(path);
     }
 
-    internal void pinDebugLocal(GameObject currentSoldier, Vector3 vector3)
+    internal void pinDebugLocal(GameObject currentSoldier, Vector3 pos)
     {
-        currentSoldier.transform.localPosition  =   transform.InverseTransformPoint(vector3);
+        currentSoldier.transform.localPosition  =   transform.InverseTransformPoint(pos);
     }
 
     void drawPath(List<Tiledata>  path)
@@ -2517,30 +2517,30 @@ public class TilemapData : MonoBehaviour {
         Vector3     localPoint   =   globalToLocal(glp);
 
         localPoint.x   ++;
-        aqo[0]           =   getTileAtLocalPos(localPoint);
+        neighbourTiles[0]           =   getTileAtLocalPos(localPoint);
         localPoint.x    -=  2;
-        aqo[1]           =   getTileAtLocalPos(localPoint);
+        neighbourTiles[1]           =   getTileAtLocalPos(localPoint);
         localPoint.x    +=  1;
         localPoint.z    +=  1;
-        aqo[2]           =   getTileAtLocalPos(localPoint);
+        neighbourTiles[2]           =   getTileAtLocalPos(localPoint);
         localPoint.z    -=  2;
-        aqo[3]           =   getTileAtLocalPos(localPoint);
+        neighbourTiles[3]           =   getTileAtLocalPos(localPoint);
 
         
         Vector3     final       =   Vector3.zero;
         float       closest     =   999;
         
-        for (int i = 0; i < aqo.Length; i++)
+        for (int i = 0; i < neighbourTiles.Length; i++)
         {
-            if (aqo[i] == null)
+            if (neighbourTiles[i] == null)
                 continue;
 
-            float   dis         =   Mathf.Abs(localPoint.y-aqo[i].vector3.y);
+            float   dis         =   Mathf.Abs(localPoint.y-neighbourTiles[i].vector3.y);
 
             if (dis < closest)
             {
                 closest         =   dis;
-                final           =   aqo[i].vector3;
+                final           =   neighbourTiles[i].vector3;
             }
         }
 
