@@ -161,8 +161,8 @@ public class TilemapBoid : MonoBehaviour
 
             if (boidSoldiers[a] == null)
                 continue;
-            float me = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
-            if (me < 1)
+            float dist = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
+            if (dist < 1)
             {
                 return false;
             }
@@ -929,19 +929,19 @@ public class TilemapBoid : MonoBehaviour
 
             if (jumpTilemap && tilemap.isBlock(tilemap.getTileAtLocalPos(lastPos), tilemap.getTileAtLocalPos(transform.localPosition)))
             {
-                bool test = false;
+                bool jumped = false;
                 for (int a = 0; a < 8; a++)
                 {
                     Vector3 newPos = transform.localPosition + direction * Time.deltaTime * speed *a;
                     if (!tilemap.isBlock(tilemap.getTileAtLocalPos(lastPos), tilemapToJump.getTileAtLocalPos(newPos)))
                     {
-                        test = true;
+                        jumped = true;
                         transform.localPosition = newPos;
                         tilemapToJump.plantSoldierOnBoid(soldier);
                         break;
                     }
                 }
-                if (!test)
+                if (!jumped)
                 {
                     transform.localPosition = lastPos;
                 }
@@ -966,15 +966,15 @@ public class TilemapBoid : MonoBehaviour
 
     }
 
-    internal void setHardPositionLocal(Vector3 vector3)
+    internal void setHardPositionLocal(Vector3 localPos)
     {
-        transform.localPosition = vector3;
-        lastPos = vector3;
+        transform.localPosition = localPos;
+        lastPos = localPos;
     }
 
-    internal void setHardPosition(Vector3 p)
+    internal void setHardPosition(Vector3 pos)
     {
-        transform.position = p;
+        transform.position = pos;
         lastPos = transform.localPosition;
     }
 
@@ -1009,8 +1009,8 @@ public class TilemapBoid : MonoBehaviour
                 continue;
             }
 
-            float me = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
-            if (me < (separationRadius+ boidSoldiers[a].separationRadius))
+            float dist = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
+            if (dist < (separationRadius+ boidSoldiers[a].separationRadius))
             {
                 vCloseGuys.x += boidSoldiers[a].transform.localPosition.x - transform.localPosition.x;
                 vCloseGuys.z += boidSoldiers[a].transform.localPosition.z - transform.localPosition.z;
@@ -1047,8 +1047,8 @@ public class TilemapBoid : MonoBehaviour
             { continue; }
             if (boidSoldiers[a].iddle)
             { continue; }
-            float me = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
-            if (me < alignmentRadius)
+            float dist = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
+            if (dist < alignmentRadius)
             {
                 vCloseGuys.x += boidSoldiers[a].direction.x;
                 vCloseGuys.z += boidSoldiers[a].direction.z;
@@ -1071,8 +1071,8 @@ public class TilemapBoid : MonoBehaviour
             { continue; }
             if (boidSoldiers[a].iddle)
             { continue; }
-            float me = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
-            if (me < cohesionRadius)
+            float dist = (boidSoldiers[a].transform.localPosition - transform.localPosition).magnitude;
+            if (dist < cohesionRadius)
             {
                 vCloseCenter.x += boidSoldiers[a].transform.localPosition.x;
                 vCloseCenter.z += boidSoldiers[a].transform.localPosition.z;
@@ -1283,7 +1283,7 @@ public class TilemapBoid : MonoBehaviour
     }
 
     Vector3 jumpStartPos;
-    Tiledata jumptile2;
+    Tiledata jumpEndTile;
 
     private void aboardZipLine(Zipline zipline)
     {
@@ -1316,11 +1316,11 @@ public class TilemapBoid : MonoBehaviour
         float height = 14;
         float seconds = 1;
 
-        jumptile2 = endPos;
-        lastSafePos = jumptile2.vector3;
+        jumpEndTile = endPos;
+        lastSafePos = jumpEndTile.vector3;
         changeState(MOV_JUMP);
 
-        Vector3 endVector = jumptile2.vector3;
+        Vector3 endVector = jumpEndTile.vector3;
         Vector3 newWalkDir = tilemap.transform.TransformPoint(endVector) - tilemap.transform.TransformPoint(transform.localPosition);
         jumpStartPos = tilemap.transform.InverseTransformPoint(transform.position);
 
@@ -1351,7 +1351,7 @@ public class TilemapBoid : MonoBehaviour
         Vector3 newWalkDir = tilemap.transform.TransformPoint(endVector )- tilemap.transform.TransformPoint(transform.localPosition);
         jumpStartPos = tilemap.transform.InverseTransformPoint(transform.position);
 
-        jumptile2 = currentTilemapPath[currentTilemapNode - 1];
+        jumpEndTile = currentTilemapPath[currentTilemapNode - 1];
 
         if (soldier == null)
         {
@@ -1421,7 +1421,7 @@ public class TilemapBoid : MonoBehaviour
             jumpRatio = 1;
 
         }
-        Vector3 newPos = Vector3.Lerp(jumpStartPos, jumptile2.vector3, jumpRatio);
+        Vector3 newPos = Vector3.Lerp(jumpStartPos, jumpEndTile.vector3, jumpRatio);
 
         newPos.y += jumpRatio * jumpRatio * jumpA + jumpB*jumpRatio;
 
@@ -1433,7 +1433,7 @@ public class TilemapBoid : MonoBehaviour
         {
             soldier.dropParachuteItemOnly = false;
             jumpIsDone = true;
-            transform.localPosition = jumptile2.vector3;
+            transform.localPosition = jumpEndTile.vector3;
 
             setStandard();
             reachedTiledata();
