@@ -175,8 +175,8 @@ public class Boid : MonoBehaviour
             {
                 continue;
             }
-            float things = (b.transform.position - transform.position).magnitude;
-            if (things < radius + b.radius)
+            float dist = (b.transform.position - transform.position).magnitude;
+            if (dist < radius + b.radius)
             {
                 closeMass.x += b.transform.position.x - transform.position.x;
                 closeMass.z += b.transform.position.z - transform.position.z;
@@ -389,12 +389,12 @@ public class Boid : MonoBehaviour
         Gizmos.DrawWireSphere(transform.position, radius);
     }
 
-    internal void flee(Vector3 vector3, float p)
+    internal void flee(Vector3 pos, float strength)
     {
-        Debug.DrawLine(transform.position, vector3, Color.yellow);
-        Vector3 seek = vector3 - transform.position;
+        Debug.DrawLine(transform.position, pos, Color.yellow);
+        Vector3 seek = pos - transform.position;
         seek.Normalize();
-        addToSteer(seek * p *-1);
+        addToSteer(seek * strength *-1);
     }
     
     public virtual void setBouncy()

@@ -102,9 +102,9 @@ public class BoidBase : MonoBehaviour {
 		if(distance.magnitude < R) {
 			BoidBase intruder = t;
 			
-			float t2 = distance.magnitude / maxVelocity;
+			float time = distance.magnitude / maxVelocity;
 			float factor = 1 - distance.magnitude / R;
-			Vector3 pPos = (intruder.transform.position + intruder.velocity * t2);
+			Vector3 pPos = (intruder.transform.position + intruder.velocity * time);
 			steering += flee(pPos, 0, 0, 0) * (factor*6);
 			
 			if(distance.magnitude < R/scaryRatio) {
@@ -333,7 +333,7 @@ public class BoidBase : MonoBehaviour {
 		Vector3 neighbourAhead = new Vector3();
 		BoidBase neighbour = null;
 		float rh;
-		Vector3 velocity2 = velocity;
+		Vector3 heading = velocity;
 		float agetimeDistance = 0.5f;
 		for (int i = 0; i < boids.Count; i++) {			
 			if(boids[i] == this)
@@ -341,8 +341,8 @@ public class BoidBase : MonoBehaviour {
 			
 
 			for(int j = 0; j < 3; j++) {
-				velocity2.Normalize();
-				ahead = transform.position + velocity2 * (j * agetimeDistance);
+				heading.Normalize();
+				ahead = transform.position + heading * (j * agetimeDistance);
 				rh = (boids[i].transform.position - ahead).magnitude;
 				
 				if(rh < boids[i].radius) {
@@ -353,17 +353,17 @@ public class BoidBase : MonoBehaviour {
 			}
 		}
 		
-		Vector3 vv;
-		vv = new Vector3();
+		Vector3 avoidance;
+		avoidance = new Vector3();
 		if(neighbour != null) {
-			vv.x = neighbourAhead.x - neighbour.transform.position.x;
-			vv.z = neighbourAhead.z - neighbour.transform.position.z;
-			vv.Normalize();
-			vv *= MAX_AVOID_FORCE;
+			avoidance.x = neighbourAhead.x - neighbour.transform.position.x;
+			avoidance.z = neighbourAhead.z - neighbour.transform.position.z;
+			avoidance.Normalize();
+			avoidance *= MAX_AVOID_FORCE;
 		}else{
-			vv *= 0;
+			avoidance *= 0;
 		}
-		return vv;
+		return avoidance;
 	}
 	
 	Vector3 seek(Vector3 targetPos) {

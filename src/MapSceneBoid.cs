@@ -98,7 +98,7 @@ public class MapSceneBoid : MonoBehaviour
     public void separation(float strength)
     {
         if (dontMove) return;
-        var north = new Vector3();
+        var force = new Vector3();
         int boidsInRadius = 0;
         float priorityAvg = 0;
         for (int i = 0; i < boids.Count; i++)
@@ -108,21 +108,21 @@ public class MapSceneBoid : MonoBehaviour
             float dist = (boids[i].transform.position - transform.position).magnitude;
             if (dist < radius + boids[i].radius)
             {
-                north.x += boids[i].transform.position.x - transform.position.x;
-                north.z += boids[i].transform.position.z - transform.position.z;
+                force.x += boids[i].transform.position.x - transform.position.x;
+                force.z += boids[i].transform.position.z - transform.position.z;
 
                 boidsInRadius++;
                 priorityAvg += boids[i].priority;
             }
         }
 
-        north.x /= boidsInRadius;
-        north.z /= boidsInRadius;
+        force.x /= boidsInRadius;
+        force.z /= boidsInRadius;
         priorityAvg /= boidsInRadius;
 
-        north.x *= -1;
-        north.z *= -1;
-        north.Normalize();
+        force.x *= -1;
+        force.z *= -1;
+        force.Normalize();
 
         var tempStrength = strength;
         if (priorityAvg < priority)
@@ -133,22 +133,22 @@ public class MapSceneBoid : MonoBehaviour
         {
             tempStrength *= 1.25f;
         }
-        steer += north * tempStrength;
+        steer += force * tempStrength;
     }
 
     public void seek(Vector3 targetPos, float strength)
     {
         if (!freeSeekMov) return;
-        Vector3 north = targetPos - transform.position;
-        north.Normalize();
-        steer += north * strength;
+        Vector3 force = targetPos - transform.position;
+        force.Normalize();
+        steer += force * strength;
     }
 
     public void seekFormation(Vector3 targetPos, float strength)
     {
-        Vector3 north = targetPos - transform.position;
-        north.Normalize();
-        steer += north * strength;
+        Vector3 force = targetPos - transform.position;
+        force.Normalize();
+        steer += force * strength;
     }
 
     internal void freeSeek()
@@ -170,10 +170,10 @@ public class MapSceneBoid : MonoBehaviour
     {
         float distance;
 
-        Vector3 north = targetPos - transform.position;
-        distance = north.magnitude;
+        Vector3 force = targetPos - transform.position;
+        distance = force.magnitude;
 
-        north.Normalize();
+        force.Normalize();
 
         if (distance <= slowingRadius)
         {
@@ -181,18 +181,18 @@ public class MapSceneBoid : MonoBehaviour
             {
                 float sub = stopRadius - stopRadius * stopRadiusFactor;
                 float factor = ((distance - (stopRadius * stopRadiusFactor)) / sub) * stopRadiusFactor;
-                north *= strength * (factor);
+                force *= strength * (factor);
             }
             else
             {
-                north *= strength * (distance / slowingRadius);
+                force *= strength * (distance / slowingRadius);
             }
         }
         else
         {
-            north *= strength;
+            force *= strength;
         }
-        return north;
+        return force;
     }
 
     Vector3 quickEvade()
@@ -246,10 +246,10 @@ public class MapSceneBoid : MonoBehaviour
     {
         float distance;
 
-        Vector3 north = targetPos - transform.position;
-        distance = north.magnitude;
+        Vector3 force = targetPos - transform.position;
+        distance = force.magnitude;
 
-        north.Normalize();
+        force.Normalize();
 
         if (distance <= slowingRadius)
         {
@@ -258,22 +258,22 @@ public class MapSceneBoid : MonoBehaviour
                 float sub = stopRadius;
                 float factor = ((stopRadius - distance) / stopRadius);
 
-                Vector3 finish = targetPos + north * -1 * stopRadius;
+                Vector3 finish = targetPos + force * -1 * stopRadius;
                 finish.y = transform.position.y;
                 transform.position = finish;
 
-                north *= strength * (factor);
+                force *= strength * (factor);
             }
             else
             {
-                north *= strength * (distance / slowingRadius);
+                force *= strength * (distance / slowingRadius);
             }
         }
         else
         {
-            north = new Vector3();
+            force = new Vector3();
         }
-        steer += -north;
+        steer += -force;
     }
 
     void OnDrawGizmosSelected()
@@ -282,9 +282,9 @@ public class MapSceneBoid : MonoBehaviour
         Gizmos.DrawWireSphere(transform.position, radius);
     }
 
-    internal void flee(Vector3 vector3, float p)
+    internal void flee(Vector3 pos, float strength)
     {
-        steer += flee(vector3) * p;
+        steer += flee(pos) * strength;
     }
 
     public virtual void setBouncy()
