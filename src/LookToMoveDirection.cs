@@ -3,7 +3,7 @@ using UnityEngine;
 public class LookToMoveDirection : MonoBehaviour 
 {
 	Vector3 lastPos;
-	internal Vector3 ddd;
+	internal Vector3 moveDirection;
 	// Use this for initialization
 	void Start ()
 	{
@@ -17,7 +17,7 @@ public class LookToMoveDirection : MonoBehaviour
 		d.y = 0;
 		if(d.magnitude > 0.01f)
 		{
-			ddd = d;
+			moveDirection = d;
 			transform.LookAt(transform.position + d, Vector3.up);
 		}
 		lastPos = transform.position;

@@ -48,16 +48,16 @@ public class Tiledata {
 		return true;
 	}
 
-	internal void init(float p){
-		tileZ = p;
+	internal void init(float height){
+		tileZ = height;
 		posY = tileZ*-1;
 		isLadder = false;
-		tileNum = p;
+		tileNum = height;
 	}
-	internal void reinit(float p){
-		tileZ = p;
+	internal void reinit(float height){
+		tileZ = height;
 		posY = tileZ*-1;
-		tileNum = p;
+		tileNum = height;
 	}
 	internal void disableHeight(){
 		tileZ = 999;
@@ -65,9 +65,9 @@ public class Tiledata {
 		tileNum = 9999;
 		vector3.y = 999;
 	}
-	internal void getPoint(int p1, int p2){
-		x = p1;
-		y = p2;
+	internal void getPoint(int tileX, int tileY){
+		x = tileX;
+		y = tileY;
 	}
 	internal void resetTileToPathFind(){
 		state = STATE_NOTCHECKED;
@@ -100,10 +100,10 @@ public class Tiledata {
 		isLadder = true;
 	}
 
-	internal void getWorldCoord(Vector3 vector3){
-		this.vector3.x = vector3.x ;
-		this.vector3.z = vector3.z;
-		this.vector3.y = vector3.y;
+	internal void getWorldCoord(Vector3 localPos){
+		this.vector3.x = localPos.x ;
+		this.vector3.z = localPos.z;
+		this.vector3.y = localPos.y;
 	}
 	
 	public bool goForward;
@@ -151,8 +151,8 @@ public class Tiledata {
 	internal void unassignZipLine(){
 		hasZiplineLock = false;
 	}
-	internal void setLadderDir(Transform forward){
-		ladderTransform =  forward;
+	internal void setLadderDir(Transform ladder){
+		ladderTransform =  ladder;
 	}
 	internal Vector3 getLadderDir(){
 		return ladderTransform.forward;

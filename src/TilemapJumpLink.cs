@@ -8,11 +8,11 @@ public class TilemapJumpLink {
 	public Collider jumpLink1;
 	public Collider jumpLink2;
 	
-	public TilemapJumpLink(TilemapData tilemapData, Collider gameObject1, TilemapData tm2, Collider gameObject2) {
+	public TilemapJumpLink(TilemapData tilemapData, Collider link1, TilemapData tm2, Collider link2) {
 		tilemap1 = tilemapData;
-		jumpLink1 = gameObject1;
+		jumpLink1 = link1;
 		tilemap2 = tm2;
-		jumpLink2 = gameObject2;
+		jumpLink2 = link2;
 	}
 
 	internal bool hasLinkWith(TilemapData tilemap2) {

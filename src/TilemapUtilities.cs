@@ -41,10 +41,10 @@ public class TilemapUtilities : MonoBehaviour {
 		return tv3;
 	}
 
-	internal static TilemapData getTilemapUnder(Vector3 vector3) {
+	internal static TilemapData getTilemapUnder(Vector3 pos) {
 		RaycastHit hit;
 		TilemapData tm = null;
-		if( Physics.Raycast( vector3+Vector3.up*4, Vector3.down, out hit, 80, 1<<LayerData.layerTerrain ) ) {
+		if( Physics.Raycast( pos+Vector3.up*4, Vector3.down, out hit, 80, 1<<LayerData.layerTerrain ) ) {
 			TilemapdataPointer tdp = hit.collider.transform.gameObject.GetComponent<TilemapdataPointer>();
 			if(tdp!=null) {
 				return tdp.tilemapRef;
