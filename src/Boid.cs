@@ -144,8 +144,7 @@ public class Boid : MonoBehaviour
 
             tempVec = steer * Time.deltaTime * speed;
             tempVec.y = 0;
-            Vector3 newPosition = this.transform.position + tempVec;
-            this.transform.position = newPosition;
+            this.transform.position = this.transform.position + tempVec;
             lastSteer = steer;
 
             steer = new Vector3();

@@ -84,8 +84,7 @@ public class MapSceneBoid : MonoBehaviour
 
         tempVec = steer * Time.deltaTime * speed;
 
-        Vector3 newPos = transform.position + tempVec;
-        transform.position = newPos;
+        transform.position = transform.position + tempVec;
         lastSteer = steer;
         steer = new Vector3();
     }
@@ -237,9 +236,7 @@ public class MapSceneBoid : MonoBehaviour
 
     private Vector3 flee(Vector3 pos)
     {
-        Vector3 v3 = calcArrive(pos, 0f, 0, 0, 1f);
-        Vector3 r = v3*-1;
-        return r;
+        return calcArrive(pos, 0f, 0, 0, 1f)*-1;
     }
 
     public void evadeAtAllCosts(Vector3 targetPos, float slowingRadius, float stopRadius, float stopRadiusFactor, float strength)

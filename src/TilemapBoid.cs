@@ -592,14 +592,12 @@ public class TilemapBoid : MonoBehaviour
     {
         if (ladderModeUp)
         {
-            Vector3 target = tilemap.transform.TransformPoint(ladderTileUp);
-            transform.position = target;
+            transform.position = tilemap.transform.TransformPoint(ladderTileUp);
         }
         else
         {
 
-            Vector3 target = tilemap.transform.TransformPoint(ladderTileDown);
-            transform.position = target;
+            transform.position = tilemap.transform.TransformPoint(ladderTileDown);
         }
 
         changeState(MOV_NORMAL);
@@ -824,8 +822,7 @@ public class TilemapBoid : MonoBehaviour
             rollJumpTime -= Time.deltaTime;
             if (rollJumpTime > 0)
             {
-                Vector3 jumpiF = rollJumpDir;
-                direction = jumpiF;
+                direction = rollJumpDir;
                 lateUpdateMovement();
             }
             else if (rollJumpTime < -recoverRollJumpTime)
@@ -918,8 +915,7 @@ public class TilemapBoid : MonoBehaviour
             }
             magnitude -= (halfSize - 0.1f);
 
-            Vector3 value = transform.localPosition + extraSep;
-            transform.localPosition = value;
+            transform.localPosition = transform.localPosition + extraSep;
 
             if (separateFromTilemap)
             {
@@ -1146,8 +1142,7 @@ public class TilemapBoid : MonoBehaviour
 
         if (onAboardSection() || isBusy())
             return;
-        List<Tiledata> v = TilemapUtilities.getPath(gameObject, targetPos);
-        getPath(v, true);
+        getPath(TilemapUtilities.getPath(gameObject, targetPos), true);
     }
 
     internal void getPath(List<Tiledata> path)
@@ -1393,8 +1388,7 @@ public class TilemapBoid : MonoBehaviour
 
         }
 
-        Vector3 newPos = currentZipline.getPos(ziplineRatio, zipforward);
-        transform.position = newPos;
+        transform.position = currentZipline.getPos(ziplineRatio, zipforward);
 
         if (ziplineRatio >= 1)
         {

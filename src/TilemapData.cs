@@ -2032,8 +2032,7 @@ public class TilemapData : MonoBehaviour {
 
     public bool isBlock (Tiledata    tile1,Tiledata    tile2)
     {
-        float   num1       =   tile1.tileNum;
-        float   ttd         =   tile2.tileNum - num1;
+        float   ttd         =   tile2.tileNum - tile1.tileNum;
 
         if (tile1.tileKind == Tiledata.WP_NON_WALKABLE || tile2.tileKind == Tiledata.WP_NON_WALKABLE)
             return true;
@@ -2128,8 +2127,7 @@ public class TilemapData : MonoBehaviour {
 
     public Tiledata getTileAt(Vector3 globalPos)
     {
-        Vector3 localPos    =   globalToLocal(globalPos);
-        return getTileAtLocalPos(localPos);
+        return getTileAtLocalPos(globalToLocal(globalPos));
     }
     public Tiledata getTileAtLocalPos(Vector3 localPos)
     {

@@ -205,8 +205,7 @@ public class TilemapUtilities : MonoBehaviour {
 	
 	public static List<Tiledata> getPath(Vector3 from, Vector3 to, TilemapData tilemap1, TilemapData tilemap2)  { 
 		if(tilemap1==tilemap2) {
-			List<Tiledata> ans = tilemap1.getPathFromWorldPos(from, to);
-			return ans;
+			return tilemap1.getPathFromWorldPos(from, to);
 		}
 		if(getLinkedMapsList(tilemap1, tilemap2)) {
 			Tiledata finalTile = tilemap2.getTileAt( to);
