@@ -230,18 +230,18 @@ public class TilemapUtilities : MonoBehaviour {
 		return tm.getNearestAvailableTile(worldPos);
 	}
 
-	internal static List<Tiledata> getTilemapJumpPath(DutyCommando s1, Vector3 dir) {
-		Tiledata t = getTiledataFromWorldPos( s1.transform.position + dir );
+	internal static List<Tiledata> getTilemapJumpPath(DutyCommando soldier, Vector3 dir) {
+		Tiledata t = getTiledataFromWorldPos( soldier.transform.position + dir );
 		if(t!=null) {
-			t.tilemapRef.plantSoldierOnBoid(s1);
-			List<Tiledata> path= t.tilemapRef.getPathFromWorldPos( s1.transform.position, s1.transform.position + dir );
-			Tiledata t2 = new Tiledata(0,0);
+			t.tilemapRef.plantSoldierOnBoid(soldier);
+			List<Tiledata> path= t.tilemapRef.getPathFromWorldPos( soldier.transform.position, soldier.transform.position + dir );
+			Tiledata jumpTile = new Tiledata(0,0);
 			if(path==null) {
 				return null;
 			}
-			t2.copyFrom(path[path.Count-1]);
-			path[path.Count-1] = t2;
-			t2.markAsTilemapJump(t.tilemapRef);
+			jumpTile.copyFrom(path[path.Count-1]);
+			path[path.Count-1] = jumpTile;
+			jumpTile.markAsTilemapJump(t.tilemapRef);
 			return path;
 		}
 		return null;
