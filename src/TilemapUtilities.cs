@@ -41,10 +41,10 @@ public class TilemapUtilities : MonoBehaviour {
 		return tv3;
 	}
 
-	internal static TilemapData getTilemapUnder(Vector3 vector3) {
+	internal static TilemapData getTilemapUnder(Vector3 pos) {
 		RaycastHit hit;
 		TilemapData tm = null;
-		if( Physics.Raycast( vector3+Vector3.up*4, Vector3.down, out hit, 80, 1<<LayerData.layerTerrain ) ) {
+		if( Physics.Raycast( pos+Vector3.up*4, Vector3.down, out hit, 80, 1<<LayerData.layerTerrain ) ) {
 			TilemapdataPointer tdp = hit.collider.transform.gameObject.GetComponent<TilemapdataPointer>();
 			if(tdp!=null) {
 				return tdp.tilemapRef;
@@ -205,8 +205,7 @@ public class TilemapUtilities : MonoBehaviour {
 	
 	public static List<Tiledata> getPath(Vector3 from, Vector3 to, TilemapData tilemap1, TilemapData tilemap2)  { 
 		if(tilemap1==tilemap2) {
-			List<Tiledata> ans = tilemap1.getPathFromWorldPos(from, to);
-			return ans;
+			return tilemap1.getPathFromWorldPos(from, to);
 		}
 		if(getLinkedMapsList(tilemap1, tilemap2)) {
 			Tiledata finalTile = tilemap2.getTileAt( to);
@@ -231,18 +230,18 @@ public class TilemapUtilities : MonoBehaviour {
 		return tm.getNearestAvailableTile(worldPos);
 	}
 
-	internal static List<Tiledata> getTilemapJumpPath(DutyCommando s1, Vector3 dir) {
-		Tiledata t = getTiledataFromWorldPos( s1.transform.position + dir );
+	internal static List<Tiledata> getTilemapJumpPath(DutyCommando soldier, Vector3 dir) {
+		Tiledata t = getTiledataFromWorldPos( soldier.transform.position + dir );
 		if(t!=null) {
-			t.tilemapRef.plantSoldierOnBoid(s1);
-			List<Tiledata> path= t.tilemapRef.getPathFromWorldPos( s1.transform.position, s1.transform.position + dir );
-			Tiledata t2 = new Tiledata(0,0);
+			t.tilemapRef.plantSoldierOnBoid(soldier);
+			List<Tiledata> path= t.tilemapRef.getPathFromWorldPos( soldier.transform.position, soldier.transform.position + dir );
+			Tiledata jumpTile = new Tiledata(0,0);
 			if(path==null) {
 				return null;
 			}
-			t2.copyFrom(path[path.Count-1]);
-			path[path.Count-1] = t2;
-			t2.markAsTilemapJump(t.tilemapRef);
+			jumpTile.copyFrom(path[path.Count-1]);
+			path[path.Count-1] = jumpTile;
+			jumpTile.markAsTilemapJump(t.tilemapRef);
 			return path;
 		}
 		return null;
