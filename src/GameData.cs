@@ -415,7 +415,7 @@ public class GameData : MonoBehaviour {
 		}
 		instance.currentSaveName = fileCode;
 		BinaryFormatter bf = new BinaryFormatter ();
-		string saveCode = (string)fileCode;
+		string saveCode = fileCode;
 		if (instance.tempSaveConditions ()) {
 			saveCode = "temp.dat";
 		} else {
@@ -877,7 +877,7 @@ public class GameData : MonoBehaviour {
 	}
 
 	public static GameObject getObjInstance(GameObject go){
-		GameObject obj = (GameObject)GameObject.Instantiate (go);
+		GameObject obj = GameObject.Instantiate (go);
 		obj.transform.parent = instance.transform;
 		obj.name = go.name;
 		return obj;

@@ -35,7 +35,7 @@ public class HudItemSlot : MonoBehaviour {
 		if (specialWeapon == null || specialWeapon.count <= 0 || CommandoControl.isOnSpecial()) {
 			return;
 		}
-		GameObject go = (GameObject)Instantiate(specialWeapon.gameObject);
+		GameObject go = Instantiate(specialWeapon.gameObject);
 		go.SetActive(true);
 		SpecialWeapon sw = go.GetComponent<SpecialWeapon>();
 		sw.standaloneInstallMode = true;

@@ -102,7 +102,7 @@ public class LoadGameButton : MonoBehaviour {
 
 			for (i=0; i < playerData.currentSquad.Count;i++ )
 			{
-				GameObject obj = (GameObject)Instantiate(charThumbRef.gameObject);
+				GameObject obj = Instantiate(charThumbRef.gameObject);
 				obj.transform.SetParent(charThumbRef.transform.parent, false);
 				obj.SetActive(true);
 
@@ -131,7 +131,7 @@ public class LoadGameButton : MonoBehaviour {
 
 				if (!found)
 				{
-					GameObject obj = (GameObject)Instantiate(charThumbRef.gameObject);
+					GameObject obj = Instantiate(charThumbRef.gameObject);
 				obj.transform.SetParent(charThumbRef.transform.parent, false);
 				obj.SetActive(true);
 

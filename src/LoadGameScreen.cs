@@ -103,7 +103,7 @@ public class LoadGameScreen : ScreenBehavior {
 			if (f.Name.Contains(".dat"))
 			{
 				
-				GameObject gob = (GameObject)Instantiate(loadGameRef.gameObject);
+				GameObject gob = Instantiate(loadGameRef.gameObject);
 				gob.transform.SetParent(loadGameRef.transform.parent, false);
 				LoadGameButton lgr = gob.GetComponent<LoadGameButton>();
 				lgr.getData(i, f.Name);
@@ -128,7 +128,7 @@ public class LoadGameScreen : ScreenBehavior {
 
 	void addNewGameButton(int index)
 	{
-		GameObject gob = (GameObject)Instantiate(loadGameRef.gameObject);
+		GameObject gob = Instantiate(loadGameRef.gameObject);
 		gob.transform.SetParent(loadGameRef.transform.parent, false);
 		LoadGameButton lgr = gob.GetComponent<LoadGameButton>();
 		lgr.getData(index, string.Empty);

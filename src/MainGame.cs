@@ -142,7 +142,7 @@ public class MainGame : MonoBehaviour
 		{
 			return null;
 		}
-		return Instantiate(instance.pickupRef, position, Quaternion.identity) as GameObject;
+		return Instantiate(instance.pickupRef, position, Quaternion.identity);
 	}
 
 	public static GameObject callNewBalloon(string spriteName, string text, bool moveLips, Vector3 screenPos)

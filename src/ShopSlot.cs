@@ -45,7 +45,7 @@ public class ShopSlot : MonoBehaviour {
 			doTurret.transform.position=turretObject.transform.position;
 			doTurret.transform.rotation=turretObject.transform.rotation;
 		}else{
-			doTurret =		Instantiate(turretPrefabRef,turretObject.transform.position,turretObject.transform.rotation) as GameObject;
+			doTurret =		Instantiate(turretPrefabRef,turretObject.transform.position,turretObject.transform.rotation);
 		}
 		
 		SetLayerRecursively(doTurret,LayerData.layerHud);

@@ -115,7 +115,7 @@ public class ShopTabWindow : MonoBehaviour {
 		
 		for(int i=0;i<sellItens.Count;i++)
 		{		
-			GameObject thumbClon =  Instantiate(thumbRef) as GameObject;
+			GameObject thumbClon =  Instantiate(thumbRef);
 			thumbClon.transform.SetParent(thumbRef.transform.parent,false);
 			thumbClon.SetActive(true);			
 			buttons.Add(thumbClon);			

@@ -31,7 +31,7 @@ public class TurretShopPlacement : MonoBehaviour {
 	private DutyCommando soldat;
 
 	void Awake(){
-		turretSoldier = (GameObject)Instantiate (soldierPrefab);
+		turretSoldier = Instantiate (soldierPrefab);
 		soldat = turretSoldier.GetComponent<DutyCommando>();
 	}
 
@@ -72,7 +72,7 @@ public class TurretShopPlacement : MonoBehaviour {
 					}
 					numSoldiersLeft--;					
 					issuedReplacement = false;
-					turretSoldier = (GameObject)Instantiate (soldierPrefab);
+					turretSoldier = Instantiate (soldierPrefab);
 					soldat = turretSoldier.GetComponent<DutyCommando>();
 					tilemap.plantSoldierOnBoid(soldat);					
 					turretSoldier.transform.position = spawnPoint.transform.position;
