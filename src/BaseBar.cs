@@ -50,8 +50,7 @@ public class BaseBar : MonoBehaviour
     {
         if (Camera.main != null)
         {
-            Vector2 newOff = new Vector2(0, 0.0785f);
-            offsetPos = newOff;
+            offsetPos = new Vector2(0, 0.0785f);
         }
     }
 

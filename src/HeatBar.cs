@@ -17,8 +17,6 @@ public class HeatBar : BaseBar {
 		} else if (current < 0) {
 			current = 0;
 		}
-		float temp = 1f - current/max;
-		
-		verticalBar.fillAmount = temp;
+		verticalBar.fillAmount = 1f - current/max;
 	}
 }

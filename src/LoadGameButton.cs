@@ -166,8 +166,7 @@ public class LoadGameButton : MonoBehaviour {
 
 	float floatToHours(float totalPlayTime)
 	{
-		float val = floatToMinutes(totalPlayTime);
-		float val2 = val / 60;
-		return Mathf.Floor(val2);
+		float minutes = floatToMinutes(totalPlayTime);
+		return Mathf.Floor(minutes / 60);
 	}
 }

@@ -132,8 +132,7 @@ public class RewardsScreen : MonoBehaviour
 		interval-= Time.deltaTime;
 
 		if ( reportState == reportEnters )																	{
-			Vector3 v		= Vector3.Lerp( transform.position, originalPos, Time.deltaTime * 3.5f );
-			transform.position = v;
+			transform.position = Vector3.Lerp( transform.position, originalPos, Time.deltaTime * 3.5f );
 			if ( Vector3.Distance( transform.position, originalPos ) < 0.2f )								{ 
 				transform.position = originalPos; 
 				initKillCount();
