@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class BaseBar : MonoBehaviour
 {
-    RectTransform rts;
+    RectTransform canvasRect;
     Vector2 halfScreen;
     internal Vector2 screenPos;
     public bool rectTransformMode = false;
@@ -39,9 +39,9 @@ public class BaseBar : MonoBehaviour
 
     private void updateHealthbarScreenPos()
     {
-        halfScreen = rts.sizeDelta * 0.5f;
+        halfScreen = canvasRect.sizeDelta * 0.5f;
 
-        Vector2 newPos = new Vector2((screenPos.x + offsetPos.x) * rts.sizeDelta.x - halfScreen.x, (screenPos.y + offsetPos.y) * rts.sizeDelta.y - halfScreen.y);
+        Vector2 newPos = new Vector2((screenPos.x + offsetPos.x) * canvasRect.sizeDelta.x - halfScreen.x, (screenPos.y + offsetPos.y) * canvasRect.sizeDelta.y - halfScreen.y);
 
         rectTransform.anchoredPosition = newPos;
     }
@@ -69,7 +69,7 @@ public class BaseBar : MonoBehaviour
     internal void addToLayer(RectTransform rectTransform)
     {
         rectTransformMode = true;
-        rts = MainCanvas.getRectTransform();
+        canvasRect = MainCanvas.getRectTransform();
         addedToLayer = true;
 
         this.rectTransform = GetComponent<RectTransform>();

@@ -73,12 +73,12 @@ public class CharPanelScript : MonoBehaviour {
 			}
 		}
 		healthBar.fillAmount = ZLUtils.getRatio(soldier.currentEnergy, soldier.maxEnergy);
-		float ratioh = soldier.currentEnergy /soldier.maxEnergy;
-        if (ratioh > MainCon.ratioHealthFull)
+		float healthRatio = soldier.currentEnergy /soldier.maxEnergy;
+        if (healthRatio > MainCon.ratioHealthFull)
         {
             healthBar.color = MainCon.colorHealthFull;
         }
-        else if (ratioh > MainCon.ratioHealthMedium)
+        else if (healthRatio > MainCon.ratioHealthMedium)
         {
             healthBar.color = MainCon.colorHealthMedium;
         }

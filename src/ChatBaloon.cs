@@ -36,17 +36,17 @@ public class ChatBaloon : MonoBehaviour {
         GetComponent<Image>().enabled = false;
         this.useLetterSound = useLetterSound;
     }
-    public void followThisObject(GameObject obj, Camera objectCamera, Camera cam, RectTransform canvasRect) {
-        followThisObject(obj, objectCamera, cam, canvasRect, null);
+    public void followThisObject(GameObject target, Camera objectCamera, Camera cam, RectTransform canvasRect) {
+        followThisObject(target, objectCamera, cam, canvasRect, null);
     }
-    public void followThisObject(GameObject obj, Camera objectCamera, Camera cam , RectTransform canvasRect,DutyCommando soldier) {
+    public void followThisObject(GameObject target, Camera objectCamera, Camera cam , RectTransform canvasRect,DutyCommando soldier) {
         if (soldier != null) {
             this.followSoldier = true;
             this.soldier = soldier;
         }
         toFollowCamera = objectCamera;
         chatType = ChatType.followCommando;
-        objectToFollow = obj;
+        objectToFollow = target;
         this.cam = cam;
         CanvasRect = canvasRect;
         UI_Element = GetComponent<RectTransform>();

@@ -21,15 +21,15 @@ public class ChatSequence : MonoBehaviour {
         showBaloon( target,  text,  useLetterSound, null);
     }
     public static void showBaloon(GameObject target, string text, bool useLetterSound, DutyCommando soldier) {
-        GameObject b = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
-        b.SetActive(false);
-        b.GetComponent<ChatBaloon>().showText(text);
+        GameObject balloon = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
+        balloon.SetActive(false);
+        balloon.GetComponent<ChatBaloon>().showText(text);
         //add to hud layer
-        GameHud.getChat(b);
-        b.GetComponent<ChatBaloon>().followThisObject(target, Camera.main, GameHud.getCamera(), GameHud.getCanvasRect(), soldier);
-        b.GetComponent<ChatBaloon>().initTalkConfig(useLetterSound);
+        GameHud.getChat(balloon);
+        balloon.GetComponent<ChatBaloon>().followThisObject(target, Camera.main, GameHud.getCamera(), GameHud.getCanvasRect(), soldier);
+        balloon.GetComponent<ChatBaloon>().initTalkConfig(useLetterSound);
 
-        b.SetActive(true);
+        balloon.SetActive(true);
     }
 
     void showNextBaloon() {
@@ -37,22 +37,22 @@ public class ChatSequence : MonoBehaviour {
         currentIndex++;
         int originalBaloonIndex = currentIndex;
 
-        GameObject b = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
-        b.SetActive(false);
-        b.GetComponent<ChatBaloon>().showText(chat[originalBaloonIndex].thumbImage, chat[originalBaloonIndex].text, chat[originalBaloonIndex].charName);
+        GameObject balloon = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
+        balloon.SetActive(false);
+        balloon.GetComponent<ChatBaloon>().showText(chat[originalBaloonIndex].thumbImage, chat[originalBaloonIndex].text, chat[originalBaloonIndex].charName);
         //add to hud layer
-        GameHud.getChat(b);
+        GameHud.getChat(balloon);
         if (chat[originalBaloonIndex].chatType == ChatBaloonScript.ChatType.fixedPos) {
-            b.transform.localPosition = chat[originalBaloonIndex].screenPos;
+            balloon.transform.localPosition = chat[originalBaloonIndex].screenPos;
         } else if (chat[originalBaloonIndex].chatType == ChatBaloonScript.ChatType.followCommando) {
             DutyCommando soldier = CommandoControl.getComando(chat[originalBaloonIndex].comandoIndexToFollow);
 
-            b.GetComponent<ChatBaloon>().followThis(soldier, GameHud.getCamera(), GameHud.getCanvasRect());
-            b.GetComponent<ChatBaloon>().initTalkConfig();
+            balloon.GetComponent<ChatBaloon>().followThis(soldier, GameHud.getCamera(), GameHud.getCanvasRect());
+            balloon.GetComponent<ChatBaloon>().initTalkConfig();
         }
-        currentBaloon = b;
+        currentBaloon = balloon;
 
-        b.SetActive(true);
+        balloon.SetActive(true);
     }
 	
 	// Update is called once per frame

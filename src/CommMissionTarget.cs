@@ -80,10 +80,10 @@ public class CommMissionTarget : MissionTarget {
     Vector3 screenPos;
     internal bool updateScreenHudPos()
     {
-        Vector3 posT = Camera.main.WorldToViewportPoint(transform.position);
+        Vector3 viewportPos = Camera.main.WorldToViewportPoint(transform.position);
 
-        screenPos = posT;
-        onScreen =  (posT.x >= 0f && posT.x <= 1f && posT.y >= -.05f && posT.y <= 1f);
+        screenPos = viewportPos;
+        onScreen =  (viewportPos.x >= 0f && viewportPos.x <= 1f && viewportPos.y >= -.05f && viewportPos.y <= 1f);
         if (onScreen)
         {
             if (progressBar != null)

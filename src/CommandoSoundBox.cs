@@ -49,7 +49,7 @@ public class CommandoSoundBox : MonoBehaviour
 			return;
 		voiceState = 1;
 		int i = Random.Range(0, yesLeft.Count);
-		int val = yesLeft[i];
+		int clipIndex = yesLeft[i];
 		yesLeft.RemoveAt(i);
 		if (yesLeft.Count <= 0)
 		{
@@ -58,7 +58,7 @@ public class CommandoSoundBox : MonoBehaviour
 				yesLeft.Add(j);
 			}
 		}
-		GetComponent<AudioSource>().clip = yes[val];
+		GetComponent<AudioSource>().clip = yes[clipIndex];
 		GetComponent<AudioSource>().Play();
 	}
 
@@ -68,7 +68,7 @@ public class CommandoSoundBox : MonoBehaviour
 			return;
 		voiceState = 2;
 		int i = Random.Range(0, goLeft.Count);
-		int val = goLeft[i];
+		int clipIndex = goLeft[i];
 		goLeft.RemoveAt(i);
 		if (goLeft.Count <= 0)
 		{
@@ -77,7 +77,7 @@ public class CommandoSoundBox : MonoBehaviour
 				goLeft.Add(j);
 			}
 		}
-		GetComponent<AudioSource>().clip = go[val];
+		GetComponent<AudioSource>().clip = go[clipIndex];
 		GetComponent<AudioSource>().Play();
 	}
 
@@ -87,7 +87,7 @@ public class CommandoSoundBox : MonoBehaviour
 			return;
 		voiceState = 3;
 		int i = Random.Range(0, attackLeft.Count);
-		int val = attackLeft[i];
+		int clipIndex = attackLeft[i];
 		attackLeft.RemoveAt(i);
 		if (attackLeft.Count <= 0)
 		{
@@ -97,7 +97,7 @@ public class CommandoSoundBox : MonoBehaviour
 			}
 		}
 		GetComponent<AudioSource>().Stop();
-		GetComponent<AudioSource>().PlayOneShot(attack[val], SoundPlayer.instance.volumeVoz * volume);
+		GetComponent<AudioSource>().PlayOneShot(attack[clipIndex], SoundPlayer.instance.volumeVoz * volume);
 	}
 
 	public void playSoundVisib()
@@ -124,7 +124,7 @@ public class CommandoSoundBox : MonoBehaviour
 			return;
 		voiceState = 6;
 		int i = Random.Range(0, chargeLeft.Count);
-		int val = chargeLeft[i];
+		int clipIndex = chargeLeft[i];
 		chargeLeft.RemoveAt(i);
 		if (chargeLeft.Count <= 0)
 		{
@@ -134,7 +134,7 @@ public class CommandoSoundBox : MonoBehaviour
 			}
 		}
 		GetComponent<AudioSource>().Stop();
-		GetComponent<AudioSource>().PlayOneShot(charge[val], SoundPlayer.instance.volumeVoz * volume);
+		GetComponent<AudioSource>().PlayOneShot(charge[clipIndex], SoundPlayer.instance.volumeVoz * volume);
 	}
 
 	public void playSoundMedic()
@@ -143,7 +143,7 @@ public class CommandoSoundBox : MonoBehaviour
 			return;
 		voiceState = 7;
 		int i = Random.Range(0, medicLeft.Count);
-		int val = medicLeft[i];
+		int clipIndex = medicLeft[i];
 		medicLeft.RemoveAt(i);
 		if (medicLeft.Count <= 0)
 		{
@@ -153,7 +153,7 @@ public class CommandoSoundBox : MonoBehaviour
 			}
 		}
 		GetComponent<AudioSource>().Stop();
-		GetComponent<AudioSource>().PlayOneShot(medic[val], SoundPlayer.instance.volumeVoz * volume);
+		GetComponent<AudioSource>().PlayOneShot(medic[clipIndex], SoundPlayer.instance.volumeVoz * volume);
 	}
 
 	// Update is called once per frame

@@ -5,11 +5,11 @@ class EnemyTurretData
     internal BaseTurret baseTurret;
     internal DutyCommando soldier;
    
-    public EnemyTurretData(BaseTurret bt, DutyCommando p)
+    public EnemyTurretData(BaseTurret turret, DutyCommando soldier)
     {
-        this.baseTurret = bt;
-        this.soldier = p;
-        onUse = (p!=null);
+        this.baseTurret = turret;
+        this.soldier = soldier;
+        onUse = (soldier!=null);
     }
 
     bool onUse = false;

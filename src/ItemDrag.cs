@@ -36,9 +36,9 @@ public class ItemDrag : MonoBehaviour
     {
     }
 
-	internal void getWeaponData(GameObject gameObject)
+	internal void getWeaponData(GameObject weapon)
 	{
-		item=gameObject;
+		item=weapon;
 		item.GetComponent<ItemID>().forceAwake();
 		descText.text=item.GetComponent<ItemID>().itemName;
 		icon.sprite=item.GetComponent<ItemID>().icon;
@@ -46,9 +46,9 @@ public class ItemDrag : MonoBehaviour
 		isWeapon=true;
 	}
 	
-	internal void getItemData(GameObject gameObject)
+	internal void getItemData(GameObject newItem)
 	{
-		item=gameObject;
+		item=newItem;
 		item.GetComponent<ItemID>().forceAwake();
 		descText.text=item.GetComponent<ItemID>().itemName;
 		icon.sprite=item.GetComponent<ItemID>().icon;

@@ -5,7 +5,7 @@ public class KillRegister : MonoBehaviour {
 	public Sprite icon;
 	public float killValue;
 	BaseDuty dude;
-	bool flag;
+	bool bodyCounted;
 	bool mgDeadCount;
 
 	private void OnDestroy()
@@ -31,12 +31,12 @@ public class KillRegister : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (!flag)
+		if (!bodyCounted)
 		{
 			if (dude == null) Debug.Log("name: " + gameObject.name);
 			if (!dude.isAlive)
 			{
-				flag = true;
+				bodyCounted = true;
 				BodyCounter.registerKill(registerName, icon, killValue);
 				countMGDead();
 			}
@@ -45,9 +45,9 @@ public class KillRegister : MonoBehaviour {
 
 	public void forceBodyCount()
 	{
-		if (!flag)
+		if (!bodyCounted)
 		{
-			flag = true;
+			bodyCounted = true;
 			BodyCounter.registerKill(registerName, icon, killValue);
 			countMGDead();
 		}

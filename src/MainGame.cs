@@ -147,27 +147,27 @@ public class MainGame : MonoBehaviour
 
 	public static GameObject callNewBalloon(string spriteName, string text, bool moveLips, Vector3 screenPos)
 	{
-		GameObject b = newBalloon(screenPos);
-		b.GetComponent<ChatBaloon>().showText(spriteName, text, moveLips);
-		b.SetActive(true);
-		return b;
+		GameObject balloon = newBalloon(screenPos);
+		balloon.GetComponent<ChatBaloon>().showText(spriteName, text, moveLips);
+		balloon.SetActive(true);
+		return balloon;
 	}
 
 	public static void callNewChatBalloon(Sprite[] faces, string text, bool moveLips, Vector3 screenPos, string charName)
 	{
-		GameObject b = newBalloon(screenPos);
-		b.GetComponent<ChatBaloon>().showText(faces, text, moveLips, charName);
-		b.SetActive(true);
+		GameObject balloon = newBalloon(screenPos);
+		balloon.GetComponent<ChatBaloon>().showText(faces, text, moveLips, charName);
+		balloon.SetActive(true);
 	}
 
 	static GameObject newBalloon(Vector3 screenPos)
 	{
-		GameObject b = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
-		b.SetActive(false);
+		GameObject balloon = (GameObject)Instantiate(Resources.Load("HUD/chat/chat_balloon"));
+		balloon.SetActive(false);
 		//add to hud layer
-		GameHud.getChat(b);
-		b.transform.localPosition = screenPos;
-		return b;
+		GameHud.getChat(balloon);
+		balloon.transform.localPosition = screenPos;
+		return balloon;
 	}
 
 	public static void askCamFollow(GameObject target, Vector3 offset, float size)

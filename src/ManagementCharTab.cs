@@ -13,13 +13,13 @@ public class ManagementCharTab : MonoBehaviour {
 
     void Start () {}
     void Update () {}
-	internal void fillInfo(DutyCommando dutyCommando, GameObject gameObject1, GameObject gameObject2)
+	internal void fillInfo(DutyCommando dutyCommando, GameObject weapon, GameObject item)
 	{
 		cameo.sprite=dutyCommando.cameo[0];
-		if(gameObject1!=null)
-			currentWeapon=gameObject1.GetComponent<ItemID>();
-		if(gameObject2!=null)
-			currentItem=gameObject2.GetComponent<ItemID>();
+		if(weapon!=null)
+			currentWeapon=weapon.GetComponent<ItemID>();
+		if(item!=null)
+			currentItem=item.GetComponent<ItemID>();
 	}
 
 	public ItemID getWeapon()

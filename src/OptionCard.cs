@@ -6,8 +6,8 @@ public class OptionCard : MonoBehaviour {
 	public Text txt;
 	public Image img;
 	
-	public void updateas(string txtt, Sprite spr){
-		this.txt.text = txtt;
+	public void updateas(string text, Sprite spr){
+		this.txt.text = text;
 		this.img.sprite = spr;
 	}
 }

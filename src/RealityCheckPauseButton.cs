@@ -18,8 +18,8 @@ public class RealityCheckPauseButton : MonoBehaviour {
     }
 
 
-    internal void setOnRealityCheck(bool p) {
-        if (p) {
+    internal void setOnRealityCheck(bool onRealityCheck) {
+        if (onRealityCheck) {
             image.color = dnColor;
         } else {
             image.color = upColor;

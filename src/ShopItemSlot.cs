@@ -6,8 +6,8 @@ public class ShopItemSlot : MonoBehaviour {
 	GameObject shopItemRef;
 	ShopTabWindow tab;
 
-	internal void getObjRef(GameObject gameObject ,ShopTabWindow shopTabWindow,List<GameObject> sellItens){
-		shopItemRef=gameObject;
+	internal void getObjRef(GameObject shopItem ,ShopTabWindow shopTabWindow,List<GameObject> sellItens){
+		shopItemRef=shopItem;
 		tab=shopTabWindow;
 		sellList=sellItens;
 	}

@@ -31,14 +31,14 @@ public class ShopThumb : MonoBehaviour {
 	}
 
 	
-	internal void initData(string name, float price, GameObject gameObject)
+	internal void initData(string name, float price, GameObject item)
 	{		
 		itemName=name;
 		descText.text = name;		
 		this.price = price;
 		priceText.text="$: "+price;
-		itemForSale=gameObject;
-		imagePlace.sprite=gameObject.GetComponent<ItemID>().icon;
+		itemForSale=item;
+		imagePlace.sprite=item.GetComponent<ItemID>().icon;
 	}
 
 	internal void markAsPlayerPurchased(){		 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class Tooltip : MonoBehaviour {
 	public Camera actualCamera;
 	public static Tooltip instance;
-	private RectTransform rts;
+	private RectTransform parentRect;
 	private RectTransform rectTransform;
 	
 	private Vector2 halfScreen;
@@ -24,14 +24,14 @@ public class Tooltip : MonoBehaviour {
 			instance = this;
 			gameObject.SetActive(false);
 			rectTransform = gameObject.GetComponent<RectTransform>();
-			rts = transform.parent.GetComponent<RectTransform>();
+			parentRect = transform.parent.GetComponent<RectTransform>();
 		} 
 
 	}
 
 	void setScreenPos() {
-		halfScreen = rts.sizeDelta*0.5f;
-		Vector2 pos= new Vector2( (screenPos.x+offsetPos.x)*rts.sizeDelta.x - halfScreen.x, (screenPos.y+offsetPos.y)*rts.sizeDelta.y - halfScreen.y);
+		halfScreen = parentRect.sizeDelta*0.5f;
+		Vector2 pos= new Vector2( (screenPos.x+offsetPos.x)*parentRect.sizeDelta.x - halfScreen.x, (screenPos.y+offsetPos.y)*parentRect.sizeDelta.y - halfScreen.y);
 		rectTransform.anchoredPosition = pos;
 	}
 
@@ -39,8 +39,8 @@ public class Tooltip : MonoBehaviour {
 		instance.showFrom(screenpos);
 	}
 	
-	public void showFrom(Vector3 p) {
-		screenPos = p;
+	public void showFrom(Vector3 pos) {
+		screenPos = pos;
 		setScreenPos();
 		instance.gameObject.SetActive (true);
 		intv = 0.15f;

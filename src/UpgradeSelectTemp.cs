@@ -10,7 +10,7 @@ public class UpgradeSelectTemp : ManagementWindow {
 
 	public OptionCard bt1, bt2;
 
-	private ManagementSystem mss;
+	private ManagementSystem managementSystem;
 
 	public GameObject sii;
 
@@ -20,7 +20,7 @@ public class UpgradeSelectTemp : ManagementWindow {
 		if(GameData.playerInvTray ().Count > 0){
 			ms.openMap ();
 		}
-		mss = ms;
+		managementSystem = ms;
 	}
 
 	public void PurchaseUpgrade(int code){
@@ -43,7 +43,7 @@ public class UpgradeSelectTemp : ManagementWindow {
 		}
 
 		arrangePickupItems ();
-		mss.openMap ();
+		managementSystem.openMap ();
 
 	}
 
