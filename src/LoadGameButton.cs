@@ -102,17 +102,17 @@ public class LoadGameButton : MonoBehaviour {
 
 			for (i=0; i < playerData.currentSquad.Count;i++ )
 			{
-				GameObject obj = Instantiate(charThumbRef.gameObject);
-				obj.transform.SetParent(charThumbRef.transform.parent, false);
-				obj.SetActive(true);
+				GameObject thumb = Instantiate(charThumbRef.gameObject);
+				thumb.transform.SetParent(charThumbRef.transform.parent, false);
+				thumb.SetActive(true);
 
-				RectTransform rect = obj.GetComponent<RectTransform>();
+				RectTransform rect = thumb.GetComponent<RectTransform>();
 				Vector2 anchoredPos = rect.anchoredPosition;
 				anchoredPos.x += i * rect.sizeDelta.x * rect.localScale.x;
 				rect.anchoredPosition = anchoredPos;
 
-				GameObject gameobj = Resources.Load("GameData/Heroes/" + playerData.currentSquad[i]) as GameObject;
-				obj.GetComponent<Image>().sprite = gameobj.GetComponent<DutyCommando>().cameo[0];
+				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentSquad[i]) as GameObject;
+				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 			}
 
 			for (int rooster = 0; rooster < playerData.currentRooster.Count;rooster++ )
@@ -121,9 +121,9 @@ public class LoadGameButton : MonoBehaviour {
 				bool found = false;
 				if (playerData.currentRooster[rooster] == null || playerData.currentRooster[rooster] == string.Empty) continue;
 
-				for (int rooster2 = 0; rooster2 < playerData.currentSquad.Count; rooster2++)
+				for (int squadIndex = 0; squadIndex < playerData.currentSquad.Count; squadIndex++)
 				{
-					if (playerData.currentRooster[rooster] == playerData.currentSquad[rooster2])
+					if (playerData.currentRooster[rooster] == playerData.currentSquad[squadIndex])
 					{
 						found = true;
 					}
@@ -131,18 +131,18 @@ public class LoadGameButton : MonoBehaviour {
 
 				if (!found)
 				{
-					GameObject obj = Instantiate(charThumbRef.gameObject);
-				obj.transform.SetParent(charThumbRef.transform.parent, false);
-				obj.SetActive(true);
+					GameObject thumb = Instantiate(charThumbRef.gameObject);
+				thumb.transform.SetParent(charThumbRef.transform.parent, false);
+				thumb.SetActive(true);
 
-				RectTransform rect = obj.GetComponent<RectTransform>();
+				RectTransform rect = thumb.GetComponent<RectTransform>();
 				Vector2 anchoredPos = rect.anchoredPosition;
 				anchoredPos.x += i * rect.sizeDelta.x * rect.localScale.x;
 				rect.anchoredPosition = anchoredPos;
 
 				Debug.Log("r: " + playerData.currentRooster[rooster]);
-				GameObject gameobj = Resources.Load("GameData/Heroes/" + playerData.currentRooster[rooster]) as GameObject;
-				obj.GetComponent<Image>().sprite = gameobj.GetComponent<DutyCommando>().cameo[0];
+				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentRooster[rooster]) as GameObject;
+				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 				i++;
 				}
 

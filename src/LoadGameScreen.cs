@@ -103,21 +103,21 @@ public class LoadGameScreen : ScreenBehavior {
 			if (f.Name.Contains(".dat"))
 			{
 				
-				GameObject gob = Instantiate(loadGameRef.gameObject);
-				gob.transform.SetParent(loadGameRef.transform.parent, false);
-				LoadGameButton lgr = gob.GetComponent<LoadGameButton>();
-				lgr.getData(i, f.Name);
+				GameObject buttonObject = Instantiate(loadGameRef.gameObject);
+				buttonObject.transform.SetParent(loadGameRef.transform.parent, false);
+				LoadGameButton loadButton = buttonObject.GetComponent<LoadGameButton>();
+				loadButton.getData(i, f.Name);
 
-				gob.SetActive(true);
+				buttonObject.SetActive(true);
 
-				Vector2 posi = lgr.rectT.anchoredPosition;
-				posi.y -= (lgr.rectT.sizeDelta.y) * i;
+				Vector2 pos = loadButton.rectT.anchoredPosition;
+				pos.y -= (loadButton.rectT.sizeDelta.y) * i;
 				Vector2 size = rectHolder.sizeDelta;
-				size.y += lgr.rectT.sizeDelta.y * lgr.rectT.localScale.y;
+				size.y += loadButton.rectT.sizeDelta.y * loadButton.rectT.localScale.y;
 				rectHolder.sizeDelta = size;
 
-				lgr.rectT.anchoredPosition = posi;
-				gameLoadButtons.Add(lgr);
+				loadButton.rectT.anchoredPosition = pos;
+				gameLoadButtons.Add(loadButton);
 				i++;
 			}
 		}
@@ -128,17 +128,17 @@ public class LoadGameScreen : ScreenBehavior {
 
 	void addNewGameButton(int index)
 	{
-		GameObject gob = Instantiate(loadGameRef.gameObject);
-		gob.transform.SetParent(loadGameRef.transform.parent, false);
-		LoadGameButton lgr = gob.GetComponent<LoadGameButton>();
-		lgr.getData(index, string.Empty);
+		GameObject buttonObject = Instantiate(loadGameRef.gameObject);
+		buttonObject.transform.SetParent(loadGameRef.transform.parent, false);
+		LoadGameButton loadButton = buttonObject.GetComponent<LoadGameButton>();
+		loadButton.getData(index, string.Empty);
 
-		gob.SetActive(true);
+		buttonObject.SetActive(true);
 
-		Vector2 posi = lgr.rectT.anchoredPosition;
-		posi.y += (lgr.rectT.sizeDelta.y) * index;
-		lgr.rectT.anchoredPosition = posi;
-		gameLoadButtons.Add(lgr);
+		Vector2 pos = loadButton.rectT.anchoredPosition;
+		pos.y += (loadButton.rectT.sizeDelta.y) * index;
+		loadButton.rectT.anchoredPosition = pos;
+		gameLoadButtons.Add(loadButton);
 
 	}
 

@@ -35,28 +35,28 @@ public class ManagementSystem : MonoBehaviour
 	private void Awake()
 	{
 		Time.timeScale=1;
-		GameObject f1=GameObject.Find("GeneralHud(Clone)");
-		GameObject f2=GameObject.Find("GeneralHud");
-		if( f1!=null && f2!=null){
-			if(f1.GetComponent<GeneralHud>().veteran){
-				generalHud=f1;
-				Destroy(f2.gameObject);
-			}else if(f2.GetComponent<GeneralHud>().veteran){    
-				generalHud=f2;
-				Destroy(f1.gameObject);
+		GameObject hudClone=GameObject.Find("GeneralHud(Clone)");
+		GameObject hudInScene=GameObject.Find("GeneralHud");
+		if( hudClone!=null && hudInScene!=null){
+			if(hudClone.GetComponent<GeneralHud>().veteran){
+				generalHud=hudClone;
+				Destroy(hudInScene.gameObject);
+			}else if(hudInScene.GetComponent<GeneralHud>().veteran){    
+				generalHud=hudInScene;
+				Destroy(hudClone.gameObject);
 			}
-		}else if(f1!=null){
-			generalHud=f1;
-		}else if(f2!=null){
-			generalHud=f2;
+		}else if(hudClone!=null){
+			generalHud=hudClone;
+		}else if(hudInScene!=null){
+			generalHud=hudInScene;
 		}else{
 			generalHud=Instantiate(Resources.Load("HUD/GeneralHud")) as GameObject;
 		}
 		loadingButton.SetActive(false);
-		int a=-1;
+		int firstActive=-1;
 		for(int i=0 ; i<windows.Length ; i++){
-			if(a<0 && windows[i].activeSelf){
-				a=i;
+			if(firstActive<0 && windows[i].activeSelf){
+				firstActive=i;
 			}else{
 				windows[i].SetActive(false);
 			}
@@ -68,7 +68,7 @@ public class ManagementSystem : MonoBehaviour
 			if(windows[i].GetComponent<MainShopSystem>())windowShop=windows[i];
         }
 
-		enableWindow(windows[a]);
+		enableWindow(windows[firstActive]);
 		stageLoadPopup.SetActive(false);
 	}
 

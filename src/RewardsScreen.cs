@@ -30,9 +30,9 @@ public class RewardsScreen : MonoBehaviour
 			float			finalRewardCurrent		;
 
 
-	void		bodyCountRefsAdd				( int num, string nam )											{
-		bodyCountNums.Add( num );
-		bodyCountNames.Add( nam );
+	void		bodyCountRefsAdd				( int bodyCount, string title )											{
+		bodyCountNums.Add( bodyCount );
+		bodyCountNames.Add( title );
 	}
 
 	void Awake () 																								{

@@ -40,18 +40,18 @@ public class ScreenManager : MonoBehaviour {
 		initScreen(currentIndex);
 	}
 	
-	public static void fadeInToNewScreen(int i)
+	public static void fadeInToNewScreen(int screenIndex)
 	{
 		instance.screens[instance.currentIndex].GetComponent<ScreenBase>().disable();
-		instance.targetScreen = i;
+		instance.targetScreen = screenIndex;
 		instance.initFadeIn();
 	}
 
-	public static void fadeInToNewScreen(int i, string loadNewSceneName)
+	public static void fadeInToNewScreen(int screenIndex, string loadNewSceneName)
 	{
 		instance.newSceneName = loadNewSceneName;
 		instance.screens[instance.currentIndex].GetComponent<ScreenBase>().disable();
-		instance.targetScreen = i;
+		instance.targetScreen = screenIndex;
 		instance.initFadeIn();
 	}
 
@@ -97,9 +97,9 @@ public class ScreenManager : MonoBehaviour {
 		else Application.LoadLevel(instance.targetScene);	
 	}
 
-	void initScreen(int number)
+	void initScreen(int screenIndex)
 	{
-		currentIndex = number;
+		currentIndex = screenIndex;
 		screens[currentIndex].SetActive(true);
 		screens[currentIndex].GetComponent<ScreenBase>().initScreen(cam);
 		initFadeOut();

@@ -37,20 +37,20 @@ public class ShopSlot : MonoBehaviour {
 		textName.text=turretPrefabRef.name;
 		this.price=price;
 		
-		GameObject doTurret;
+		GameObject turret;
 		
 		if(dontInstantiate)
 		{
-			doTurret=turretPrefabRef;
-			doTurret.transform.position=turretObject.transform.position;
-			doTurret.transform.rotation=turretObject.transform.rotation;
+			turret=turretPrefabRef;
+			turret.transform.position=turretObject.transform.position;
+			turret.transform.rotation=turretObject.transform.rotation;
 		}else{
-			doTurret =		Instantiate(turretPrefabRef,turretObject.transform.position,turretObject.transform.rotation);
+			turret =		Instantiate(turretPrefabRef,turretObject.transform.position,turretObject.transform.rotation);
 		}
 		
-		SetLayerRecursively(doTurret,LayerData.layerHud);
-		doTurret.transform.parent=transform;
-		doTurret.transform.localScale=turretObject.transform.localScale;
+		SetLayerRecursively(turret,LayerData.layerHud);
+		turret.transform.parent=transform;
+		turret.transform.localScale=turretObject.transform.localScale;
 		
 		Destroy(turretObject.gameObject);
 		

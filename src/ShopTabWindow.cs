@@ -121,16 +121,16 @@ public class ShopTabWindow : MonoBehaviour {
 			buttons.Add(thumbClon);			
 			
 
-			ItemID aItemID =  sellItens[i].GetComponent<ItemID>();
+			ItemID itemID =  sellItens[i].GetComponent<ItemID>();
 
-			thumbClon.GetComponent<ItemSlot>().updateValues(aItemID,"$"+aItemID.price, aItemID.icon);
+			thumbClon.GetComponent<ItemSlot>().updateValues(itemID,"$"+itemID.price, itemID.icon);
 
 
 			thumbClon.GetComponent<ShopItemSlot> ().getObjRef (sellItens [i],this,sellItens);
 			
-			int plus=i;
-			while(plus>=8)plus-=8;
-			thumbClon.transform.GetComponent<RectTransform>().anchoredPosition+=new Vector2(dx*plus,i/8*-dx);
+			int column=i;
+			while(column>=8)column-=8;
+			thumbClon.transform.GetComponent<RectTransform>().anchoredPosition+=new Vector2(dx*column,i/8*-dx);
 		}
 	}
 

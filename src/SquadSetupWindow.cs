@@ -62,9 +62,9 @@ public class SquadSetupWindow : MonoBehaviour {
     }
 
 
-    internal void SSCall(SS_SquadSetup p)
+    internal void SSCall(SS_SquadSetup squadSetup)
     {
-        squadSetupSS = p;
+        squadSetupSS = squadSetup;
     }
 
     public void endSetup()
@@ -193,11 +193,11 @@ public class SquadSetupWindow : MonoBehaviour {
         }
     }
 
-    private void initSoldierEdit(GameObject gameObject)
+    private void initSoldierEdit(GameObject panelBg)
     {
         resetScreens();
-        openSquadWindow(gameObject.GetComponent<SoldierRef>().index);
-        DutyCommando soldier = gameObject.GetComponent<SoldierRef>().soldier;
+        openSquadWindow(panelBg.GetComponent<SoldierRef>().index);
+        DutyCommando soldier = panelBg.GetComponent<SoldierRef>().soldier;
 
         state = STATE_SQUAD;
     }
@@ -235,12 +235,12 @@ public class SquadSetupWindow : MonoBehaviour {
     }
 
 
-    public void initConsumableSelection(int who)
+    public void initConsumableSelection(int slotIndex)
     {
         initConsumableEdit();
         highlight.SetActive(true);
-        highlight.transform.position = consumableButtons[who].transform.position;
-        consumableScreen.GetComponent<SquadSetup_Consumables>().init(who);
+        highlight.transform.position = consumableButtons[slotIndex].transform.position;
+        consumableScreen.GetComponent<SquadSetup_Consumables>().init(slotIndex);
 
     }
 

@@ -57,15 +57,15 @@ public class SquadSetup_Consumables : MonoBehaviour {
         CombatHud.instance.refreshItemSlots();
         init(selected);
     }
-    internal void init(int who)
+    internal void init(int slotIndex)
     {
         descriptionTab.SetActive(false);
-        refresh(who);
+        refresh(slotIndex);
     }
 
-    private void refresh(int who)
+    private void refresh(int slotIndex)
     {
-        selected = who;
+        selected = slotIndex;
         for (int i = buttons.Count - 1; i >= 0; i--)
         {
             Destroy(buttons[i]);
@@ -80,7 +80,7 @@ public class SquadSetup_Consumables : MonoBehaviour {
             {
                 sellItens.Add(GameData.getPlayerConsumablesList()[i]);
             }
-            int xx = 0, yy = 0;
+            int column = 0, row = 0;
             for (int i = 0; i < sellItens.Count; i++)
             {
                 GameObject instantiation = Instantiate<GameObject>(thumbRef);
@@ -91,20 +91,20 @@ public class SquadSetup_Consumables : MonoBehaviour {
                 instantiation.GetComponent<ItemSlot>().flag = i * -1 - 1;
                 instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<ItemID>().icon);
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, "x" + itemId.quantity, itemId.icon);
-                instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * xx, yy * -move);
+                instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * column, row * -move);
 
-                xx++;
-                if (xx >= 7)
+                column++;
+                if (column >= 7)
                 {
-                    xx = 0;
-                    yy++;
+                    column = 0;
+                    row++;
                 }
             }
         }
 
         for (int i = 0; i < GameData.instance.currentPickupItems.Length; i++)
         {
-            if (i == who)
+            if (i == slotIndex)
                 continue;
             if (GameData.instance.currentPickupItems[i] != null)
             {

@@ -121,10 +121,10 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
         tabs[2].GetComponent<SquadSetupInvTab>().refresh();
     }
 
-    public void selectSoldier(ItemSlot iss) {
+    public void selectSoldier(ItemSlot clickedSlot) {
         // Find out where is the Targeted Commando
         List<GameObject> squadGOs = GameData.getCurrentSquad();
-        GameObject targetCommando = iss.objRef;
+        GameObject targetCommando = clickedSlot.objRef;
         int targetIndexFound = -1;
         for (int i = 0; i < squadGOs.Count; i++) {
             if (squadGOs[i] == targetCommando) {
@@ -134,7 +134,7 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
         }
 
         // Then put the current soldier on the targeted commando place and vice-versa
-        Debug.Log("iss: " + iss);
+        Debug.Log("iss: " + clickedSlot);
         applySoldierAt(currentIndex, targetCommando);
 
         // if it is swapping with someone else, do weapons calculations
@@ -163,13 +163,13 @@ public class SquadSetup_SquadScreen : MonoBehaviour {
 
     }
 
-    public void openSelect(int v) {
-        state = v;
+    public void openSelect(int tabIndex) {
+        state = tabIndex;
         for (int i = 0; i < tabs.Length; i++) {
             tabs[i].SetActive(false);
         }
-        tabs[v].SetActive(true);
-        tabs[v].GetComponent<SquadSetupInvTab>().refresh();
+        tabs[tabIndex].SetActive(true);
+        tabs[tabIndex].GetComponent<SquadSetupInvTab>().refresh();
     }
 
     internal static int getCurrentIndex() {
