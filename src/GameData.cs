@@ -227,18 +227,18 @@ public class GameData : MonoBehaviour {
 		}
 
 		if (instance == this) {
-			GameObject gameObject = null;
+			GameObject firstPickup = null;
 			GameObject oldPickup = null;
 			if (currentPickupItems [0] != null) {
-				gameObject = currentPickupItems [0];//this flux is needed because we'll need to re-instantiane those objects
+				firstPickup = currentPickupItems [0];//this flux is needed because we'll need to re-instantiane those objects
 				currentPickupItems [0] = null;
 			}
 			if (currentPickupItems [1] != null) {
 				oldPickup = currentPickupItems [1];//this flux is needed because we'll need to re-instantiane those objects
 				currentPickupItems [1] = null;
 			}
-			if (gameObject != null) {
-				addToPlayerConsumablesTray (gameObject);
+			if (firstPickup != null) {
+				addToPlayerConsumablesTray (firstPickup);
 			}
 			if (oldPickup != null) {
 				addToPlayerConsumablesTray (oldPickup);
@@ -633,19 +633,19 @@ public class GameData : MonoBehaviour {
 		loadData (Application.persistentDataPath + "/" + instance.currentSaveName);
 	}
 
-	internal static void addToPlayerInventory(GameObject gameObject){
-		ItemID iid = gameObject.GetComponent<ItemID> ();
+	internal static void addToPlayerInventory(GameObject item){
+		ItemID iid = item.GetComponent<ItemID> ();
 		if (iid.itemType == ItemID.ItemType.consumable) {
-			if (addToPlayerConsumablesTray (gameObject)) {
+			if (addToPlayerConsumablesTray (item)) {
 				instance.newConsumableAdded = true;
 			}
 		} else if (iid.itemType == ItemID.ItemType.equipment) {
-			addToPlayerEquipmentTray (gameObject);
+			addToPlayerEquipmentTray (item);
 		} else if (iid.itemType == ItemID.ItemType.turretUnlock) {
-			addToPlayerTurretsTray (gameObject);
+			addToPlayerTurretsTray (item);
 			instance.newTurretAdded = true;
 		} else if (iid.itemType == ItemID.ItemType.weapon) {
-			addToPlayerWeaponTray (gameObject);
+			addToPlayerWeaponTray (item);
 			instance.newWeaponAdded = true;
 		}
 	}
@@ -675,15 +675,15 @@ public class GameData : MonoBehaviour {
 		
 	}
 
-	internal GameObject getCurrentRooster(int v){
-		if (v >= instance.currentSquad.Count) {
+	internal GameObject getCurrentRooster(int index){
+		if (index >= instance.currentSquad.Count) {
 			return null;
 		}
-		return instance.currentSquad[v];
+		return instance.currentSquad[index];
 	}
 
-	internal static GameObject getCurrentWeapon(int v){
-		return instance.currentWeapons [v];
+	internal static GameObject getCurrentWeapon(int index){
+		return instance.currentWeapons [index];
 	}
 
 	internal static GameObject[] getCurrentWeaponList() {
@@ -694,8 +694,8 @@ public class GameData : MonoBehaviour {
 		return instance.currentEquipment;
 	}
 
-	internal static GameObject getCurrentEquipment(int v) {
-		return instance.currentEquipment[v];
+	internal static GameObject getCurrentEquipment(int index) {
+		return instance.currentEquipment[index];
 	}
 
 	//needed for player turrets
@@ -738,21 +738,21 @@ public class GameData : MonoBehaviour {
 		return instance.playerData.money;
 	}
 
-	internal static void setPlayerMoney(float v){
-		instance.playerData.money = v;
+	internal static void setPlayerMoney(float money){
+		instance.playerData.money = money;
 	}
 
-	internal static void addPlayerMoney(float p){
-		instance.playerData.money += p;
+	internal static void addPlayerMoney(float amount){
+		instance.playerData.money += amount;
 		GameHud.showMoney (instance.playerData.money);
 	}
 
-	internal static void decreasePlayerMoney(float p){
-		instance.playerData.money -= p;
+	internal static void decreasePlayerMoney(float amount){
+		instance.playerData.money -= amount;
 	}
 
-	internal static void addToInventory(GameObject gameObject){
-		Debug.Log ("FORA DE USO! "+gameObject.name);
+	internal static void addToInventory(GameObject item){
+		Debug.Log ("FORA DE USO! "+item.name);
 	}
 
 	public static List<MapLocationSaveData> getSavedMapLocations(){
@@ -877,10 +877,10 @@ public class GameData : MonoBehaviour {
 	}
 
 	public static GameObject getObjInstance(GameObject go){
-		GameObject obj = GameObject.Instantiate (go);
-		obj.transform.parent = instance.transform;
-		obj.name = go.name;
-		return obj;
+		GameObject copy = GameObject.Instantiate (go);
+		copy.transform.parent = instance.transform;
+		copy.name = go.name;
+		return copy;
 	}
 
 	internal static bool addToPlayerConsumablesTray(GameObject shopItemRef){

@@ -108,25 +108,25 @@ public class MissionList : MonoBehaviour
         }
         missionDataMade = true;
         List<MissionData> allMissions = new List<MissionData>();
-        List<MissionData> location1 = GameData.instance.getCurrentMissionData(location.name);
+        List<MissionData> savedMissions = GameData.instance.getCurrentMissionData(location.name);
 
-        if (location1 != null)
+        if (savedMissions != null)
         {
-            for (int i = 0; i < location1.Count; i++)
+            for (int i = 0; i < savedMissions.Count; i++)
             {
-                allMissions.Add(location1[i]);
+                allMissions.Add(savedMissions[i]);
             }
         }
 
         missionGroup = new List<MissionGroup>();
-        MissionObjective[] objs = GetComponentsInChildren<MissionObjective>();
+        MissionObjective[] objectives = GetComponentsInChildren<MissionObjective>();
         List<MissionObjective> refs = new List<MissionObjective>();
 
-        for (int i = 0; i < objs.Length; i++)
+        for (int i = 0; i < objectives.Length; i++)
         {
-            objs[i].signOnMissionList(this);
-            refs.Add(objs[i]);
-            checkIfComplete(objs[i], allMissions);
+            objectives[i].signOnMissionList(this);
+            refs.Add(objectives[i]);
+            checkIfComplete(objectives[i], allMissions);
         }
 
         while (refs.Count > 0)
@@ -154,10 +154,10 @@ public class MissionList : MonoBehaviour
             mg.maxSize = mg.missions.Count;
             mg.targetsLeft = mg.missions.Count;
 
-            string mistext = StringMap.getText(mo.objectiveType.ToString());
-            mistext = mistext.Replace("{target}", StringMap.getText(mo.gameObject.name));
+            string missionText = StringMap.getText(mo.objectiveType.ToString());
+            missionText = missionText.Replace("{target}", StringMap.getText(mo.gameObject.name));
 
-            mg.text = mistext;
+            mg.text = missionText;
         }
 
         if (checkForMissionsComplete())
@@ -185,17 +185,17 @@ public class MissionList : MonoBehaviour
         updateMissionText();
     }
 
-    void checkIfComplete(MissionObjective missionObjective, List<MissionData> vsf)
+    void checkIfComplete(MissionObjective missionObjective, List<MissionData> savedMissions)
     {
-        for (int i = 0; i < vsf.Count; i++)
+        for (int i = 0; i < savedMissions.Count; i++)
         {
-            if (missionObjective.name == vsf[i].missionName)
+            if (missionObjective.name == savedMissions[i].missionName)
             {
-                if (vsf[i].isCompleted)
+                if (savedMissions[i].isCompleted)
                 {
                     missionObjective.setAsCompleteByGameFile();
                 }
-                vsf.RemoveAt(i);
+                savedMissions.RemoveAt(i);
                 return;
             }
         }
@@ -279,7 +279,7 @@ public class MissionList : MonoBehaviour
     private bool checkForMissionsComplete()
     {
 
-        int missionComplete = 0;
+        int completedGroups = 0;
         alarmsLeft = 0;
 
 
@@ -320,14 +320,14 @@ public class MissionList : MonoBehaviour
 
             if (missionGroup[i].missions[0].objectiveType == MissionObjective.ObjectiveType.ID_NO_MISSION)
             {
-                missionComplete++;
+                completedGroups++;
                 continue;
             }
 
             if (missionGroup[i].targetsLeft == 0)
             {
                 objtxt += "<color=green>";
-                missionComplete++;
+                completedGroups++;
             }
             else
             {
@@ -365,7 +365,7 @@ public class MissionList : MonoBehaviour
         }
         location.setNumAlarms(alarmsLeft);
 
-        return missionComplete >= missionGroup.Count;
+        return completedGroups >= missionGroup.Count;
     }
 
     private void triggerMissionComplete()

@@ -5,7 +5,7 @@ public class ScreenOp : MonoBehaviour {
 
 	public GameObject sprite;
 	public static List<ScreenOp> clickables = new List<ScreenOp>();
-	int htl;
+	int rollOverFramesLeft;
 
 	public enum Kind{commando,enemy,mission,none,turret}
 	public Kind kind;
@@ -26,7 +26,7 @@ public class ScreenOp : MonoBehaviour {
 
 	RectTransform screenIcon;
 	bool showingIcon;
-	RectTransform rts;
+	RectTransform hudLayerRect;
 
 	public static void showIcons(bool showIt,Kind kind)
 	{
@@ -67,7 +67,7 @@ public class ScreenOp : MonoBehaviour {
 			screenIcon = temp.GetComponent<RectTransform>();
 
 			
-			rts=GameHud.addToHlLayer(screenIcon);
+			hudLayerRect=GameHud.addToHlLayer(screenIcon);
 		}
 
 		screenIcon.gameObject.SetActive(showIt);
@@ -100,17 +100,17 @@ public class ScreenOp : MonoBehaviour {
 	internal bool updateScreenHudPos(){		
 		if(madeCheck==false)			
 		{						
-			Vector3 p;
+			Vector3 viewportPos;
 			
 			if(gotCamera){				
-				p = cameraRef.WorldToViewportPoint(transform.position);
+				viewportPos = cameraRef.WorldToViewportPoint(transform.position);
 			}else{
-				p = Camera.main.WorldToViewportPoint(transform.position);
+				viewportPos = Camera.main.WorldToViewportPoint(transform.position);
 			}
 			
-			screenPos = p;
+			screenPos = viewportPos;
 
-			onScreen=p.x>=0f && p.x<=1f && p.y>=-0.05f && p.y<=1f;									
+			onScreen=viewportPos.x>=0f && viewportPos.x<=1f && viewportPos.y>=-0.05f && viewportPos.y<=1f;									
 			madeCheck=true;
 		}	
 		return onScreen;
@@ -138,8 +138,8 @@ public class ScreenOp : MonoBehaviour {
 		if(working==false)return;
 		
 		if(onRollOver==true){
-			htl--;
-			if(htl<0){
+			rollOverFramesLeft--;
+			if(rollOverFramesLeft<0){
 				showOutlines(0);
 				onRollOver=false;
 			}
@@ -159,11 +159,11 @@ public class ScreenOp : MonoBehaviour {
 		if(showingIcon==true)
 		{
 			rollOver();
-			Vector2 part=rts.sizeDelta*0.5f;
+			Vector2 halfLayerSize=hudLayerRect.sizeDelta*0.5f;
 
-			Vector2 p = new Vector2(screenPos.x*rts.sizeDelta.x-part.x, screenPos.y*rts.sizeDelta.y-part.y);
+			Vector2 iconPos = new Vector2(screenPos.x*hudLayerRect.sizeDelta.x-halfLayerSize.x, screenPos.y*hudLayerRect.sizeDelta.y-halfLayerSize.y);
 
-			screenIcon.anchoredPosition=p;
+			screenIcon.anchoredPosition=iconPos;
 
 
 		}
@@ -218,7 +218,7 @@ public class ScreenOp : MonoBehaviour {
 		}
 		
 		onRollOver=true;
-		htl=4;
+		rollOverFramesLeft=4;
 	}
 
 	public void rollOverExtra()
@@ -231,7 +231,7 @@ public class ScreenOp : MonoBehaviour {
 		}
 		
 		onRollOver=true;
-		htl=4;
+		rollOverFramesLeft=4;
 	}
 	
 	public void rollOut()

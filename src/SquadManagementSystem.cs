@@ -170,15 +170,15 @@ public class SquadManagementSystem : ManagementWindow {
         {
             if (charTabs[index].dragWeapon != null)
             {
-            ItemDrag i = charTabs[index].dragWeapon.GetComponent<ItemDrag>();
+            ItemDrag placedDrag = charTabs[index].dragWeapon.GetComponent<ItemDrag>();
             if (toDrag.GetComponent<ItemDrag>().lastCharTab != null)//apenas verificando se o item arrastado vem de uma tab ou do inventario
             {
                 ManagementCharTab thisOwner = toDrag.GetComponent<ItemDrag>().lastCharTab;
-                placeWeaponAtChar(i.gameObject,thisOwner);//colocando a arma que esta na tab de destino na tab de origem do item arrastado
+                placeWeaponAtChar(placedDrag.gameObject,thisOwner);//colocando a arma que esta na tab de destino na tab de origem do item arrastado
             }
             else
             {
-                returnToWeaponsShelf(i);//colocando o item de volta no inventario
+                returnToWeaponsShelf(placedDrag);//colocando o item de volta no inventario
             }
             }
             else if(toDrag.GetComponent<ItemDrag>().lastCharTab != null)
@@ -191,15 +191,15 @@ public class SquadManagementSystem : ManagementWindow {
         {
             if (charTabs[index].dragItem != null)
             {
-                ItemDrag i = charTabs[index].dragItem.GetComponent<ItemDrag>();
+                ItemDrag placedDrag = charTabs[index].dragItem.GetComponent<ItemDrag>();
                 if (toDrag.GetComponent<ItemDrag>().lastCharTab != null)//apenas verificando se o item arrastado vem de uma tab ou do inventario
                 {
                     ManagementCharTab thisOwner = toDrag.GetComponent<ItemDrag>().lastCharTab;
-                    placeItemAtChar(i.gameObject, thisOwner);//colocando o item que esta na tab de destino na tab de origem do item arrastado
+                    placeItemAtChar(placedDrag.gameObject, thisOwner);//colocando o item que esta na tab de destino na tab de origem do item arrastado
                 }
                 else
                 {
-                    returnToItensShelf(i);//colocando o item de volta no inventario
+                    returnToItensShelf(placedDrag);//colocando o item de volta no inventario
                 }
             }
             else if(toDrag.GetComponent<ItemDrag>().lastCharTab != null)
@@ -236,24 +236,24 @@ public class SquadManagementSystem : ManagementWindow {
         Debug.Log("Essa parte requer atenção");
     }
 
-    private void placeWeaponAtChar(GameObject go, ManagementCharTab mct)
+    private void placeWeaponAtChar(GameObject go, ManagementCharTab charTab)
     {
         if (go.GetComponent<ItemDrag>().lastCharTab == null)
         {
             inventoryWeapons.Remove(go);
             rearrangeInventory();
         }
-        mct.setWeapon(go);
+        charTab.setWeapon(go);
     }
 
-    private void placeItemAtChar(GameObject go, ManagementCharTab mct)
+    private void placeItemAtChar(GameObject go, ManagementCharTab charTab)
     {
         if (go.GetComponent<ItemDrag>().lastCharTab == null)
         {
             inventoryItems.Remove(go);
             rearrangeInventory();
         }
-        mct.setItem(go);
+        charTab.setItem(go);
     }
 
     private void returnToItensShelf(ItemDrag oldItem)

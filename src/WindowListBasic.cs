@@ -71,21 +71,21 @@ public class WindowListBasic : MonoBehaviour {
     {
         addThumbsFromList(list, -1);
     }
-    public virtual void addThumbsFromList(List<ItemID> list, int idc)
+    public virtual void addThumbsFromList(List<ItemID> list, int slotIndex)
     {
         for (int i = 0; i < list.Count; i++)
-            addThumb(list[i], idc);
+            addThumb(list[i], slotIndex);
     }
     public virtual void addThumbsFromList(List<GameObject> list)
     {
         addThumbsFromList(list, -1);
     }
-    public virtual void addThumbsFromList(List<GameObject> list, int idc)
+    public virtual void addThumbsFromList(List<GameObject> list, int slotIndex)
     {
         for (int i = 0; i < list.Count; i++)
-            addThumb(list[i].GetComponent<ItemID>(), idc);
+            addThumb(list[i].GetComponent<ItemID>(), slotIndex);
     }
-    public virtual GameObject addThumb(ItemID itemid, int idc)
+    public virtual GameObject addThumb(ItemID itemid, int slotIndex)
     {
         GameObject thumb = Instantiate(thumbRef);
         thumb.name = thumbRef.name;
@@ -93,7 +93,7 @@ public class WindowListBasic : MonoBehaviour {
         thumb.SetActive(true);
         thumbs.Add(thumb);
 
-        if (idc < 0)
+        if (slotIndex < 0)
         {
             thumb.GetComponent<ItemSlot>().flag = indexC;
             thumb.GetComponent<ItemSlot>().index = indexC;
@@ -101,8 +101,8 @@ public class WindowListBasic : MonoBehaviour {
         }
         else
         {
-            thumb.GetComponent<ItemSlot>().flag = idc;
-            thumb.GetComponent<ItemSlot>().index = idc;
+            thumb.GetComponent<ItemSlot>().flag = slotIndex;
+            thumb.GetComponent<ItemSlot>().index = slotIndex;
         }
         thumb.GetComponent<ItemSlot>().updateValues(itemid.gameObject, itemid.name, itemid.icon);
         thumb.GetComponent<ItemSlot>().updateNoValues(itemid.name, itemid.itemDescription, itemid.icon);
@@ -118,9 +118,9 @@ public class WindowListBasic : MonoBehaviour {
                 y++;
                 if (maskRect != null)
                 {
-                    Vector2 vx = maskRect.sizeDelta;
-                    vx.y += rr.sizeDelta.y * rr.localScale.y;
-                    maskRect.sizeDelta = vx;
+                    Vector2 maskSizeDelta = maskRect.sizeDelta;
+                    maskSizeDelta.y += rr.sizeDelta.y * rr.localScale.y;
+                    maskRect.sizeDelta = maskSizeDelta;
                 }
             }
         }
@@ -132,9 +132,9 @@ public class WindowListBasic : MonoBehaviour {
                 x++;
                 if (maskRect != null)
                 {
-                    Vector2 vx = maskRect.sizeDelta;
-                    vx.x += rr.sizeDelta.x * rr.localScale.x;
-                    maskRect.sizeDelta = vx;
+                    Vector2 maskSizeDelta = maskRect.sizeDelta;
+                    maskSizeDelta.x += rr.sizeDelta.x * rr.localScale.x;
+                    maskRect.sizeDelta = maskSizeDelta;
                 }
             }
         }
@@ -160,9 +160,9 @@ public class WindowListBasic : MonoBehaviour {
 
     }
 
-    internal void hoverOn(Vector3 v, RectTransform UI_Element, RectTransform CanvasRect)
+    internal void hoverOn(Vector3 screenPos, RectTransform UI_Element, RectTransform CanvasRect)
     {
-        Vector2 ViewportPosition = Camera.main.ScreenToViewportPoint(v);
+        Vector2 ViewportPosition = Camera.main.ScreenToViewportPoint(screenPos);
 
 		Vector2 WorldObject_ScreenPosition = new Vector2(
 		((ViewportPosition.x * CanvasRect.sizeDelta.x) - (CanvasRect.sizeDelta.x * 0.5f)) - (UI_Element.sizeDelta.x * 0.5f),
