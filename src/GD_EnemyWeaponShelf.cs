@@ -73,12 +73,12 @@ public class GD_EnemyWeaponShelf
 
     }
 
-    internal void addDefaultEquipment(GD_EnemyWeaponShelf ews)
+    internal void addDefaultEquipment(GD_EnemyWeaponShelf defaultShelf)
     {
-        for (int i = 0; i < ews.currentShelf.Count; i++)
+        for (int i = 0; i < defaultShelf.currentShelf.Count; i++)
         {
-            currentShelf.Add(ews.currentShelf[i]);
-            percentage.Add(ews.percentage[i]);
+            currentShelf.Add(defaultShelf.currentShelf[i]);
+            percentage.Add(defaultShelf.percentage[i]);
         }
     }
 }

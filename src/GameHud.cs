@@ -135,8 +135,8 @@ public class GameHud : MonoBehaviour {
 		GameObject entry = Instantiate(instance.objectiveRef);
 		entry.transform.SetParent(instance.objectiveRef.transform.parent, false);
 		entry.SetActive(true);
-		RectTransform rr = entry.GetComponent<RectTransform>();
-		rr.anchoredPosition = rr.anchoredPosition + new Vector2(0f, -rr.sizeDelta.y * instance.objectives.Count);
+		RectTransform entryRect = entry.GetComponent<RectTransform>();
+		entryRect.anchoredPosition = entryRect.anchoredPosition + new Vector2(0f, -entryRect.sizeDelta.y * instance.objectives.Count);
 		entry.GetComponent<MapSmallIcon>().getData(icon, text);
 		instance.objectives.Add(entry);
 	}

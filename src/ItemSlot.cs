@@ -16,9 +16,9 @@ public class ItemSlot : MonoBehaviour {
 
 	internal Vector2 originPos;
 
-	public void updateValues (GameObject obj, string text, Sprite sprite) {
-		objRef = obj;
-		currentItem = obj != null ? obj.GetComponent<ItemID>() : null;
+	public void updateValues (GameObject itemObject, string text, Sprite sprite) {
+		objRef = itemObject;
+		currentItem = itemObject != null ? itemObject.GetComponent<ItemID>() : null;
 		setText(nameText, text);
 		setIcon(sprite);
 	}

@@ -115,15 +115,15 @@ public class LoadGameButton : MonoBehaviour {
 				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 			}
 
-			for (int rooster = 0; rooster < playerData.currentRooster.Count;rooster++ )
+			for (int roosterIndex = 0; roosterIndex < playerData.currentRooster.Count;roosterIndex++ )
 			{
 				
 				bool found = false;
-				if (playerData.currentRooster[rooster] == null || playerData.currentRooster[rooster] == string.Empty) continue;
+				if (playerData.currentRooster[roosterIndex] == null || playerData.currentRooster[roosterIndex] == string.Empty) continue;
 
 				for (int squadIndex = 0; squadIndex < playerData.currentSquad.Count; squadIndex++)
 				{
-					if (playerData.currentRooster[rooster] == playerData.currentSquad[squadIndex])
+					if (playerData.currentRooster[roosterIndex] == playerData.currentSquad[squadIndex])
 					{
 						found = true;
 					}
@@ -140,8 +140,8 @@ public class LoadGameButton : MonoBehaviour {
 				anchoredPos.x += i * rect.sizeDelta.x * rect.localScale.x;
 				rect.anchoredPosition = anchoredPos;
 
-				Debug.Log("r: " + playerData.currentRooster[rooster]);
-				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentRooster[rooster]) as GameObject;
+				Debug.Log("r: " + playerData.currentRooster[roosterIndex]);
+				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentRooster[roosterIndex]) as GameObject;
 				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 				i++;
 				}

@@ -33,22 +33,22 @@ public class ManagementCharTab : MonoBehaviour {
 
 	}
 
-	public void setWeapon(GameObject di)
+	public void setWeapon(GameObject itemDrag)
 	{
-		dragWeapon=di;
-		ItemDrag id=di.GetComponent<ItemDrag>();
-		currentWeapon=id.item.GetComponent<ItemID>();
-		id.updatePosAndParent(slotWeapon.transform.position,slotWeapon.transform);
-		id.registerCharTab(this);
+		dragWeapon=itemDrag;
+		ItemDrag drag=itemDrag.GetComponent<ItemDrag>();
+		currentWeapon=drag.item.GetComponent<ItemID>();
+		drag.updatePosAndParent(slotWeapon.transform.position,slotWeapon.transform);
+		drag.registerCharTab(this);
 	}
 	
-	public void setItem(GameObject di)
+	public void setItem(GameObject itemDrag)
 	{
-		dragItem=di;
-		ItemDrag id=di.GetComponent<ItemDrag>();
-		currentItem=id.item.GetComponent<ItemID>();
-		id.updatePosAndParent(slotItem.transform.position,slotItem.transform);
-		id.registerCharTab(this);
+		dragItem=itemDrag;
+		ItemDrag drag=itemDrag.GetComponent<ItemDrag>();
+		currentItem=drag.item.GetComponent<ItemID>();
+		drag.updatePosAndParent(slotItem.transform.position,slotItem.transform);
+		drag.registerCharTab(this);
 	}
 
 	internal void reinitialize(DutyCommando dutyCommando)

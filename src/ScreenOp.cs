@@ -63,8 +63,8 @@ public class ScreenOp : MonoBehaviour {
 		
 
 		if(screenIcon==null) {
-			GameObject temp = Instantiate(Resources.Load("HUD/mission/ScreenOpIcon")) as GameObject;
-			screenIcon = temp.GetComponent<RectTransform>();
+			GameObject iconObject = Instantiate(Resources.Load("HUD/mission/ScreenOpIcon")) as GameObject;
+			screenIcon = iconObject.GetComponent<RectTransform>();
 
 			
 			hudLayerRect=GameHud.addToHlLayer(screenIcon);

@@ -26,8 +26,8 @@ public UnityEngine.UI.Image image;
 		}
 	}
 
-	public void init(HudItemSlot iss){
-		itemSlot = iss;
+	public void init(HudItemSlot slot){
+		itemSlot = slot;
 		updateValues();
 	}
 

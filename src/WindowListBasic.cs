@@ -109,7 +109,7 @@ public class WindowListBasic : MonoBehaviour {
         thumb.GetComponent<ItemSlot>().isWeapon = true;
         thumb.GetComponent<ItemSlot>().currentItem = itemid;
 
-        RectTransform rr = thumb.GetComponent<RectTransform>();
+        RectTransform thumbRect = thumb.GetComponent<RectTransform>();
         if (horizonalLines)
         {
             if (x >= maxElementsPerLine)
@@ -119,7 +119,7 @@ public class WindowListBasic : MonoBehaviour {
                 if (maskRect != null)
                 {
                     Vector2 maskSizeDelta = maskRect.sizeDelta;
-                    maskSizeDelta.y += rr.sizeDelta.y * rr.localScale.y;
+                    maskSizeDelta.y += thumbRect.sizeDelta.y * thumbRect.localScale.y;
                     maskRect.sizeDelta = maskSizeDelta;
                 }
             }
@@ -133,13 +133,13 @@ public class WindowListBasic : MonoBehaviour {
                 if (maskRect != null)
                 {
                     Vector2 maskSizeDelta = maskRect.sizeDelta;
-                    maskSizeDelta.x += rr.sizeDelta.x * rr.localScale.x;
+                    maskSizeDelta.x += thumbRect.sizeDelta.x * thumbRect.localScale.x;
                     maskRect.sizeDelta = maskSizeDelta;
                 }
             }
         }
         RectTransform rt = thumb.GetComponent<RectTransform>();
-        rt.anchoredPosition = rt.anchoredPosition + new Vector2(rr.sizeDelta.x * x, y * -rr.sizeDelta.y);
+        rt.anchoredPosition = rt.anchoredPosition + new Vector2(thumbRect.sizeDelta.x * x, y * -thumbRect.sizeDelta.y);
         thumb.GetComponent<ItemSlot>().saveOriginPos();
         if (horizonalLines)
             x++;
