@@ -23,13 +23,13 @@ public class DDMainShop : MonoBehaviour
 		gameObject.SetActive(true);
 	}
 
-	public void showTab(int i)
+	public void showTab(int tabIndex)
 	{
 		for (int n = 0; n < tabs.Length; n++)
-			if (n != i)
+			if (n != tabIndex)
 				tabs[n].SetActive(false);
-		tabs[i].GetComponent<ShopTabWindow>().onInit();
-		tabs[i].SetActive(true);
+		tabs[tabIndex].GetComponent<ShopTabWindow>().onInit();
+		tabs[tabIndex].SetActive(true);
 	}
 
 	public void buyItem(GameObject slotClicked)

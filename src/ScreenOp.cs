@@ -180,14 +180,14 @@ public class ScreenOp : MonoBehaviour {
 		}		
 	}
 
-	void showOutlines(float f)
+	void showOutlines(float width)
 	{
 		for(int i=0;i<renderers.Length;i++)
 		{
-			renderers[i].material.SetFloat("_outlineWidthh",f);
+			renderers[i].material.SetFloat("_outlineWidthh",width);
 		}		
 		
-		if(f!=0)
+		if(width!=0)
 		{
 			if(kind==Kind.enemy)
 			{

@@ -12,7 +12,7 @@ public class SquadSetupInvTab : MonoBehaviour {
         consumable,
         none
     }
-    private List<GameObject> sellItens;
+    private List<GameObject> listedItems;
     private List<GameObject> buttons = new List<GameObject>();
     public GameObject thumbRef;
     public TabCategory tabCategory;
@@ -35,18 +35,18 @@ public class SquadSetupInvTab : MonoBehaviour {
         int j = 0;
         if (tabCategory == TabCategory.character)
         {
-            sellItens = GameData.getCharacterList();
-            if (sellItens == null)
+            listedItems = GameData.getCharacterList();
+            if (listedItems == null)
             {
                 return;
             }
-            for (int i = 0; i < sellItens.Count; i++)
+            for (int i = 0; i < listedItems.Count; i++)
             {
-                if (sellItens[i] == SquadSetup_SquadScreen.getCurrentSoldier())
+                if (listedItems[i] == SquadSetup_SquadScreen.getCurrentSoldier())
                 {
                     continue;
                 }
-                if (sellItens[i] == null)
+                if (listedItems[i] == null)
                 {
                     continue;
                 }
@@ -54,8 +54,8 @@ public class SquadSetupInvTab : MonoBehaviour {
                 instantiation.transform.SetParent(thumbRef.transform.parent, false);
                 instantiation.SetActive(true);
                 buttons.Add(instantiation);
-                ItemID itemId = sellItens[i].GetComponent<ItemID>();
-                instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<DutyCommando>().cameo[0]);
+                ItemID itemId = listedItems[i].GetComponent<ItemID>();
+                instantiation.GetComponent<ItemSlot>().updateValues(listedItems[i], listedItems[i].name, listedItems[i].GetComponent<DutyCommando>().cameo[0]);
 
                 int index = j;
                 while (index >= 8)
@@ -67,20 +67,20 @@ public class SquadSetupInvTab : MonoBehaviour {
         }
         else if (tabCategory == TabCategory.weapon)
         {
-            sellItens = new List<GameObject>();
+            listedItems = new List<GameObject>();
             for (int i = 0; i < GameData.getPlayerWeaponList().Count; i++)
             {
-                sellItens.Add(GameData.getPlayerWeaponList()[i]);
+                listedItems.Add(GameData.getPlayerWeaponList()[i]);
             }
-            for (int i = 0; i < sellItens.Count; i++)
+            for (int i = 0; i < listedItems.Count; i++)
             {
                 GameObject instantiation = Instantiate<GameObject>(thumbRef);
                 instantiation.transform.SetParent(thumbRef.transform.parent, false);
                 instantiation.SetActive(true);
                 buttons.Add(instantiation);
-                ItemID itemId = sellItens[i].GetComponent<ItemID>();
+                ItemID itemId = listedItems[i].GetComponent<ItemID>();
                 instantiation.GetComponent<ItemSlot>().flag = i * -1 - 1;
-                instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<ItemID>().icon);
+                instantiation.GetComponent<ItemSlot>().updateValues(listedItems[i], listedItems[i].name, listedItems[i].GetComponent<ItemID>().icon);
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, itemId.itemDescription, itemId.icon);
 
                 int index = j;
@@ -117,20 +117,20 @@ public class SquadSetupInvTab : MonoBehaviour {
         }
         else if (tabCategory == TabCategory.equipment)
         {
-            sellItens = new List<GameObject>();
+            listedItems = new List<GameObject>();
             for (int i = 0; i < GameData.getPlayerEquipmentList().Count; i++)
             {
-                sellItens.Add(GameData.getPlayerEquipmentList()[i]);
+                listedItems.Add(GameData.getPlayerEquipmentList()[i]);
             }
-            for (int i = 0; i < sellItens.Count; i++)
+            for (int i = 0; i < listedItems.Count; i++)
             {
                 GameObject instantiation = Instantiate<GameObject>(thumbRef);
                 instantiation.transform.SetParent(thumbRef.transform.parent, false);
                 instantiation.SetActive(true);
                 buttons.Add(instantiation);
-                ItemID itemId = sellItens[i].GetComponent<ItemID>();
+                ItemID itemId = listedItems[i].GetComponent<ItemID>();
                 instantiation.GetComponent<ItemSlot>().flag = i * -1 - 1;
-                instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<ItemID>().icon);
+                instantiation.GetComponent<ItemSlot>().updateValues(listedItems[i], listedItems[i].name, listedItems[i].GetComponent<ItemID>().icon);
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, itemId.itemDescription, itemId.icon);
 
                 int index = j;
@@ -173,7 +173,7 @@ public class SquadSetupInvTab : MonoBehaviour {
         refreshList();
     }
 
-    public void getList(List<GameObject> sellItens)
+    public void getList(List<GameObject> listedItems)
     {
         for (int i = buttons.Count - 1;i>=0;i-- )
         {
@@ -184,10 +184,10 @@ public class SquadSetupInvTab : MonoBehaviour {
         thumbRef.SetActive(false);
 
 
-        showList(sellItens);
+        showList(listedItems);
     }
 
-    private void showList(List<GameObject> sellItens)
+    private void showList(List<GameObject> listedItems)
     {
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class SquadSetup_Consumables : MonoBehaviour {
     public GameObject thumbRef;
-    private List<GameObject> sellItens;
+    private List<GameObject> listedItems;
     private ItemSlot currentItemSlot;
     private List<GameObject> buttons = new List<GameObject>();
 
@@ -75,21 +75,21 @@ public class SquadSetup_Consumables : MonoBehaviour {
         float move = 112;
         int j = 0;
         {
-            sellItens = new List<GameObject>();
+            listedItems = new List<GameObject>();
             for (int i = 0; i < GameData.getPlayerConsumablesList().Count; i++)
             {
-                sellItens.Add(GameData.getPlayerConsumablesList()[i]);
+                listedItems.Add(GameData.getPlayerConsumablesList()[i]);
             }
             int column = 0, row = 0;
-            for (int i = 0; i < sellItens.Count; i++)
+            for (int i = 0; i < listedItems.Count; i++)
             {
                 GameObject instantiation = Instantiate<GameObject>(thumbRef);
                 instantiation.transform.SetParent(thumbRef.transform.parent, false);
                 instantiation.SetActive(true);
                 buttons.Add(instantiation);
-                ItemID itemId = sellItens[i].GetComponent<ItemID>();
+                ItemID itemId = listedItems[i].GetComponent<ItemID>();
                 instantiation.GetComponent<ItemSlot>().flag = i * -1 - 1;
-                instantiation.GetComponent<ItemSlot>().updateValues(sellItens[i], sellItens[i].name, sellItens[i].GetComponent<ItemID>().icon);
+                instantiation.GetComponent<ItemSlot>().updateValues(listedItems[i], listedItems[i].name, listedItems[i].GetComponent<ItemID>().icon);
                 instantiation.GetComponent<ItemSlot>().updateNoValues(itemId.name, "x" + itemId.quantity, itemId.icon);
                 instantiation.GetComponent<RectTransform>().anchoredPosition += new Vector2(move * column, row * -move);
 
