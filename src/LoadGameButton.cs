@@ -102,28 +102,28 @@ public class LoadGameButton : MonoBehaviour {
 
 			for (i=0; i < playerData.currentSquad.Count;i++ )
 			{
-				GameObject obj = (GameObject)Instantiate(charThumbRef.gameObject);
-				obj.transform.SetParent(charThumbRef.transform.parent, false);
-				obj.SetActive(true);
+				GameObject thumb = Instantiate(charThumbRef.gameObject);
+				thumb.transform.SetParent(charThumbRef.transform.parent, false);
+				thumb.SetActive(true);
 
-				RectTransform rect = obj.GetComponent<RectTransform>();
+				RectTransform rect = thumb.GetComponent<RectTransform>();
 				Vector2 anchoredPos = rect.anchoredPosition;
 				anchoredPos.x += i * rect.sizeDelta.x * rect.localScale.x;
 				rect.anchoredPosition = anchoredPos;
 
-				GameObject gameobj = Resources.Load("GameData/Heroes/" + playerData.currentSquad[i]) as GameObject;
-				obj.GetComponent<Image>().sprite = gameobj.GetComponent<DutyCommando>().cameo[0];
+				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentSquad[i]) as GameObject;
+				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 			}
 
-			for (int rooster = 0; rooster < playerData.currentRooster.Count;rooster++ )
+			for (int roosterIndex = 0; roosterIndex < playerData.currentRooster.Count;roosterIndex++ )
 			{
 				
 				bool found = false;
-				if (playerData.currentRooster[rooster] == null || playerData.currentRooster[rooster] == string.Empty) continue;
+				if (playerData.currentRooster[roosterIndex] == null || playerData.currentRooster[roosterIndex] == string.Empty) continue;
 
-				for (int rooster2 = 0; rooster2 < playerData.currentSquad.Count; rooster2++)
+				for (int squadIndex = 0; squadIndex < playerData.currentSquad.Count; squadIndex++)
 				{
-					if (playerData.currentRooster[rooster] == playerData.currentSquad[rooster2])
+					if (playerData.currentRooster[roosterIndex] == playerData.currentSquad[squadIndex])
 					{
 						found = true;
 					}
@@ -131,18 +131,18 @@ public class LoadGameButton : MonoBehaviour {
 
 				if (!found)
 				{
-					GameObject obj = (GameObject)Instantiate(charThumbRef.gameObject);
-				obj.transform.SetParent(charThumbRef.transform.parent, false);
-				obj.SetActive(true);
+					GameObject thumb = Instantiate(charThumbRef.gameObject);
+				thumb.transform.SetParent(charThumbRef.transform.parent, false);
+				thumb.SetActive(true);
 
-				RectTransform rect = obj.GetComponent<RectTransform>();
+				RectTransform rect = thumb.GetComponent<RectTransform>();
 				Vector2 anchoredPos = rect.anchoredPosition;
 				anchoredPos.x += i * rect.sizeDelta.x * rect.localScale.x;
 				rect.anchoredPosition = anchoredPos;
 
-				Debug.Log("r: " + playerData.currentRooster[rooster]);
-				GameObject gameobj = Resources.Load("GameData/Heroes/" + playerData.currentRooster[rooster]) as GameObject;
-				obj.GetComponent<Image>().sprite = gameobj.GetComponent<DutyCommando>().cameo[0];
+				Debug.Log("r: " + playerData.currentRooster[roosterIndex]);
+				GameObject hero = Resources.Load("GameData/Heroes/" + playerData.currentRooster[roosterIndex]) as GameObject;
+				thumb.GetComponent<Image>().sprite = hero.GetComponent<DutyCommando>().cameo[0];
 				i++;
 				}
 
@@ -166,8 +166,7 @@ public class LoadGameButton : MonoBehaviour {
 
 	float floatToHours(float totalPlayTime)
 	{
-		float val = floatToMinutes(totalPlayTime);
-		float val2 = val / 60;
-		return Mathf.Floor(val2);
+		float minutes = floatToMinutes(totalPlayTime);
+		return Mathf.Floor(minutes / 60);
 	}
 }

@@ -13,13 +13,13 @@ public class ManagementCharTab : MonoBehaviour {
 
     void Start () {}
     void Update () {}
-	internal void fillInfo(DutyCommando dutyCommando, GameObject gameObject1, GameObject gameObject2)
+	internal void fillInfo(DutyCommando dutyCommando, GameObject weapon, GameObject item)
 	{
 		cameo.sprite=dutyCommando.cameo[0];
-		if(gameObject1!=null)
-			currentWeapon=gameObject1.GetComponent<ItemID>();
-		if(gameObject2!=null)
-			currentItem=gameObject2.GetComponent<ItemID>();
+		if(weapon!=null)
+			currentWeapon=weapon.GetComponent<ItemID>();
+		if(item!=null)
+			currentItem=item.GetComponent<ItemID>();
 	}
 
 	public ItemID getWeapon()
@@ -33,22 +33,22 @@ public class ManagementCharTab : MonoBehaviour {
 
 	}
 
-	public void setWeapon(GameObject di)
+	public void setWeapon(GameObject itemDrag)
 	{
-		dragWeapon=di;
-		ItemDrag id=di.GetComponent<ItemDrag>();
-		currentWeapon=id.item.GetComponent<ItemID>();
-		id.updatePosAndParent(slotWeapon.transform.position,slotWeapon.transform);
-		id.registerCharTab(this);
+		dragWeapon=itemDrag;
+		ItemDrag drag=itemDrag.GetComponent<ItemDrag>();
+		currentWeapon=drag.item.GetComponent<ItemID>();
+		drag.updatePosAndParent(slotWeapon.transform.position,slotWeapon.transform);
+		drag.registerCharTab(this);
 	}
 	
-	public void setItem(GameObject di)
+	public void setItem(GameObject itemDrag)
 	{
-		dragItem=di;
-		ItemDrag id=di.GetComponent<ItemDrag>();
-		currentItem=id.item.GetComponent<ItemID>();
-		id.updatePosAndParent(slotItem.transform.position,slotItem.transform);
-		id.registerCharTab(this);
+		dragItem=itemDrag;
+		ItemDrag drag=itemDrag.GetComponent<ItemDrag>();
+		currentItem=drag.item.GetComponent<ItemID>();
+		drag.updatePosAndParent(slotItem.transform.position,slotItem.transform);
+		drag.registerCharTab(this);
 	}
 
 	internal void reinitialize(DutyCommando dutyCommando)

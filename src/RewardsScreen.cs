@@ -30,9 +30,9 @@ public class RewardsScreen : MonoBehaviour
 			float			finalRewardCurrent		;
 
 
-	void		bodyCountRefsAdd				( int num, string nam )											{
-		bodyCountNums.Add( num );
-		bodyCountNames.Add( nam );
+	void		bodyCountRefsAdd				( int bodyCount, string title )											{
+		bodyCountNums.Add( bodyCount );
+		bodyCountNames.Add( title );
 	}
 
 	void Awake () 																								{
@@ -132,8 +132,7 @@ public class RewardsScreen : MonoBehaviour
 		interval-= Time.deltaTime;
 
 		if ( reportState == reportEnters )																	{
-			Vector3 v		= Vector3.Lerp( transform.position, originalPos, Time.deltaTime * 3.5f );
-			transform.position = v;
+			transform.position = Vector3.Lerp( transform.position, originalPos, Time.deltaTime * 3.5f );
 			if ( Vector3.Distance( transform.position, originalPos ) < 0.2f )								{ 
 				transform.position = originalPos; 
 				initKillCount();

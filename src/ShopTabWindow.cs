@@ -115,22 +115,22 @@ public class ShopTabWindow : MonoBehaviour {
 		
 		for(int i=0;i<sellItens.Count;i++)
 		{		
-			GameObject thumbClon =  Instantiate(thumbRef) as GameObject;
+			GameObject thumbClon =  Instantiate(thumbRef);
 			thumbClon.transform.SetParent(thumbRef.transform.parent,false);
 			thumbClon.SetActive(true);			
 			buttons.Add(thumbClon);			
 			
 
-			ItemID aItemID =  sellItens[i].GetComponent<ItemID>();
+			ItemID itemID =  sellItens[i].GetComponent<ItemID>();
 
-			thumbClon.GetComponent<ItemSlot>().updateValues(aItemID,"$"+aItemID.price, aItemID.icon);
+			thumbClon.GetComponent<ItemSlot>().updateValues(itemID,"$"+itemID.price, itemID.icon);
 
 
 			thumbClon.GetComponent<ShopItemSlot> ().getObjRef (sellItens [i],this,sellItens);
 			
-			int plus=i;
-			while(plus>=8)plus-=8;
-			thumbClon.transform.GetComponent<RectTransform>().anchoredPosition+=new Vector2(dx*plus,i/8*-dx);
+			int column=i;
+			while(column>=8)column-=8;
+			thumbClon.transform.GetComponent<RectTransform>().anchoredPosition+=new Vector2(dx*column,i/8*-dx);
 		}
 	}
 
