@@ -59,7 +59,7 @@ public class BossScript_Locomotive:StageScript{
 			Vector3 v3 = railSample.transform.position;
 			v3.x-=2.3f*i;
 
-			GameObject go = GameObject.Instantiate(railSample,v3,Quaternion.identity) as GameObject;
+			GameObject go = GameObject.Instantiate(railSample,v3,Quaternion.identity);
 			go.transform.parent = railParent.transform;
 		}
 		carpos1 = new Vector3(83.48f,-3f,17.1f);

@@ -114,7 +114,7 @@ public class BossTrain_EnemyDrop : MonoBehaviour
 
     private GameObject sendOneMoreToHell(Vector3 spawnp, Vector3 startPos, Vector3 endPos, string kind, GameObject turret)
     {
-        GameObject go = GameObject.Instantiate(enemyToDrop, spawnp, transform.rotation) as GameObject;
+        GameObject go = GameObject.Instantiate(enemyToDrop, spawnp, transform.rotation);
         go.transform.parent = this.transform;
 
         tilemapData.plantSoldierOnBoid(go.GetComponent<DutyCommando>());

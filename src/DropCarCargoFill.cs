@@ -13,7 +13,7 @@ public class DropCarCargoFill : MonoBehaviour {
 
         ttransport = GetComponent<TroopTransport>();
         for (int i = 0; i < cargo.Length; i++) {
-            GameObject go = ((GameObject)Instantiate(cargo[i]));
+            GameObject go = Instantiate(cargo[i]);
             ttransport.addTroop(go);
 
             if (localEnemyHardware != null) {

@@ -28,7 +28,7 @@ public class EnemyCar_AttackBoat : BaseSoldier {
     void attack() {
         DutyCommando dc = CommandoControl.getComando(Random.Range(0, 4));
         if (dc == null) return;
-        GameObject go = ((GameObject)Instantiate(paraBomb));
+        GameObject go = Instantiate(paraBomb);
         
         Vector3 t = dc.transform.position;
         t.y += 20;
@@ -39,7 +39,7 @@ public class EnemyCar_AttackBoat : BaseSoldier {
         di *= -1;
         
         WeaponTurret.transform.LookAt(WeaponTurret.transform.position + ((di * 2) + Vector3.up * 5));
-        GameObject gun = ((GameObject)Instantiate(gunMuzzle, WeaponTurret.transform.position+Vector3.up*2, WeaponTurret.transform.rotation));
+        GameObject gun = Instantiate(gunMuzzle, WeaponTurret.transform.position+Vector3.up*2, WeaponTurret.transform.rotation);
         gun.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
         go.GetComponent<ParaBomb>().init(t);
     }

@@ -93,7 +93,7 @@ public class Enemy_RiverSwimmer : DutyCommando
     {
         base.Awake();
 
-        GameObject tempWeapon = Instantiate(EnemyHardware.getSoldierMeleeWeapon()) as GameObject;
+        GameObject tempWeapon = Instantiate(EnemyHardware.getSoldierMeleeWeapon());
         tempWeapon.transform.parent = this.transform;
         if (meleeWeapon != null)
         {

@@ -145,7 +145,7 @@ public class Platoon : StageScript {
 
 
     void nextSquadWithList() {
-        GameObject go = Instantiate(squadsToSort[RU.Range(0, squadsToSort.Count)]) as GameObject;
+        GameObject go = Instantiate(squadsToSort[RU.Range(0, squadsToSort.Count)]);
         go.transform.parent = transform;
         Squad squ = go.GetComponent<Squad>();
 
@@ -155,7 +155,7 @@ public class Platoon : StageScript {
     }
 
     void nextSquadWithCredits() {
-        GameObject go = Instantiate(squadsToSort[RU.Range(0, squadsToSort.Count)]) as GameObject;
+        GameObject go = Instantiate(squadsToSort[RU.Range(0, squadsToSort.Count)]);
         go.transform.parent = transform;
         Squad squ = go.GetComponent<Squad>();
 

@@ -15,7 +15,7 @@ public class RandomRotateTest : MonoBehaviour {
         if (interval < 0)
         {
             interval = 0.1f;
-            GameObject o = Instantiate(bullet, transform.position, transform.rotation) as GameObject;
+            GameObject o = Instantiate(bullet, transform.position, transform.rotation);
             Vector3 v3 = new Vector3(0, 0, 0);
             v3.y = Random.RandomRange(-50.1f, 50.1f);
             o.transform.Rotate(v3);

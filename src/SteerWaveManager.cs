@@ -44,7 +44,7 @@ public class SteerWaveManager : MonoBehaviour {
 		pos.Normalize();
 		pos *= radius;
 		
-		GameObject go = Instantiate (soldat, pos, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (soldat, pos, Quaternion.identity);
 		BoidBase boid = go.GetComponent<BoidBase>();
 		boid.boidslink = boids;
 		boid.target = targetBase.GetComponent<BoidBase>();

@@ -19,7 +19,7 @@ public class SwimmerManager : MonoBehaviour {
 		intervalBetween = interval;
 	}
 	void sendNewOne(){
-		GameObject go = (GameObject) Instantiate (swimmerPrefab );
+		GameObject go = Instantiate (swimmerPrefab );
 		go.transform.position = swimmerSpawnPoint.transform.position;
 		soldato = go.GetComponent<Enemy_RiverSwimmer>();
 		

@@ -118,7 +118,7 @@ public class TroopTransport : VehicleBehaviour {
 		int base_invalid_idx = 0;
 		float distanceFromTruckPerDrop = 2;
 		for (int i = 0; i < numDrops; i++) {
-			GameObject sol = (GameObject)GameObject.Instantiate (soldier);
+			GameObject sol = GameObject.Instantiate (soldier);
 			DutyCommando dc = sol.GetComponent<DutyCommando> ();
 			dc.setStateNumb ();
 			dc.troopTransport = this;

@@ -30,7 +30,7 @@ public class UICoordTest : MonoBehaviour , IPointerDownHandler,  IPointerUpHandl
     {
         mouseDown = false;
 
-        GameObject newTest1 = Instantiate(itemPrefab) as GameObject;
+        GameObject newTest1 = Instantiate(itemPrefab);
 
         newTest1.transform.SetParent(ParentPanel, false);
         newTest1.transform.localScale = new Vector3(1, 1, 1);

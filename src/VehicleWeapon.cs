@@ -31,7 +31,7 @@ public class VehicleWeapon : MonoBehaviour {
 		if (dc == null) {
 			return;
 		}
-		GameObject go = Instantiate(paraBomb) as GameObject;
+		GameObject go = Instantiate(paraBomb);
 		Vector3 target = dc.transform.position;
 		target.y += 20;
 		go.transform.position = transform.position;
@@ -39,7 +39,7 @@ public class VehicleWeapon : MonoBehaviour {
 		diff.Normalize();		
 		diff *= -1;
 		transform.LookAt(transform.position + (diff * 2 + Vector3.up * 5));
-		GameObject cloneMuzzle = Instantiate(gunMuzzle, transform.position + Vector3.up * 2, transform.rotation) as GameObject;
+		GameObject cloneMuzzle = Instantiate(gunMuzzle, transform.position + Vector3.up * 2, transform.rotation);
 		cloneMuzzle.transform.localScale = new Vector3(.5f, .5f, .5f);
 		go.GetComponent<ParaBomb>().init(target);
 	}
