@@ -21,11 +21,11 @@ public class AssaultQuad {
 
 	internal int getNumBusy()
 	{
-		int num=0;
+		int busy=0;
 		for(int i=0;i<rects.Count;i++){
-			num+=rects[i].getNumBusy();
+			busy+=rects[i].getNumBusy();
 		}
-		return num;
+		return busy;
 	}
 
 }

@@ -18,10 +18,10 @@ public class AssaultQuadrantScriptTrain : MonoBehaviour {
 	}
 
 	public int getNumBusy() {
-		int num = 0;
+		int busy = 0;
 		for (int i = 0; i < rects.Count; i++) {
-			num += rects[i].getNumBusy();
+			busy += rects[i].getNumBusy();
 		}
-		return num;
+		return busy;
 	}
 }

@@ -13,12 +13,12 @@ public class AssaultRect {
 	}
 	public int numFree()
 	{
-		int num=0;
+		int free=0;
 		for(int i=positions.Count-1;i>=0;i--){
 			if(positions[i].available)
-				num++;
+				free++;
 		}
-		return num;
+		return free;
 	}
 	public bool available()
 	{
@@ -46,11 +46,11 @@ public class AssaultRect {
 
 	internal int getNumBusy()
 	{
-		int num=0;
+		int busy=0;
 		for(int i=0;i<positions.Count;i++){
 			if(!positions[i].available)
-				num++;
+				busy++;
 		}
-		return num;
+		return busy;
 	}
 }

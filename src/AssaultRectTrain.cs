@@ -26,12 +26,12 @@ public class AssaultRectTrain {
 	}
 
 	internal int getNumBusy() {
-		int num = 0;
+		int busy = 0;
 		for (int i = 0; i < positions.Count; i++) {
 			if (positions[i].gameObject != null) {
-				num++;
+				busy++;
 			}
 		}
-		return num;
+		return busy;
 	}
 }

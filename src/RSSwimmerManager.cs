@@ -16,13 +16,13 @@ public class RSSwimmerManager : MonoBehaviour {
 	}
 
 	public static void triggerSwimmers() {
-		int num = 3;
+		int numSwimmers = 3;
 		float interval = 1f;
 		if (instance != null) {
-			num = instance.numSwimmers;
+			numSwimmers = instance.numSwimmers;
 			interval = instance.swimInterval;
 		}
-		num *= (int)Mathf.Ceil(0.5f * GameData.difficultyLevel);
-		PlayerBase.getPlayerBase().GetComponent<SwimmerGroup>().requestRandomSwimmerAssault(num, interval);
+		numSwimmers *= (int)Mathf.Ceil(0.5f * GameData.difficultyLevel);
+		PlayerBase.getPlayerBase().GetComponent<SwimmerGroup>().requestRandomSwimmerAssault(numSwimmers, interval);
 	}
 }

@@ -54,11 +54,11 @@ public class RiverSectionStoneWall : MonoBehaviour
 	}
 
 	bool thereIsNoWall									()	{
-		int	num	= 0;
+		int	stonesLeft	= 0;
 		for( int i = 0; i < stones.Length; i++ )		{
 			if ( stones[i] == null )					{ continue; }
-			num++;
+			stonesLeft++;
 		}
-		return num <= 0;
+		return stonesLeft <= 0;
 	}
 }
