@@ -19,7 +19,7 @@ public class RandomSizeAndDir : MonoBehaviour {
         transform.position = transform.position + dir * Time.deltaTime;
     }
 
-    internal void getDir(Vector3 vector3) {
-        dir += vector3 * 35f;
+    internal void getDir(Vector3 direction) {
+        dir += direction * 35f;
     }
 }

@@ -182,21 +182,21 @@ public class StageManag : MonoBehaviour {
         return newUnit;
     }
 
-    internal static GameObject getSoldier(int p) {
+    internal static GameObject getSoldier(int kind) {
         GameObject soldier = null;
-        if (p == 0) {
+        if (kind == 0) {
             soldier = Instantiate(instance.soldierStandard);
             instance.armSoldierBasic(soldier);
         }
-        else if (p == 1) {
+        else if (kind == 1) {
             soldier = Instantiate(instance.soldierSupport);
             instance.armSoldierSupport(soldier);
         }
-        else if (p == 2) {
+        else if (kind == 2) {
             soldier = Instantiate(instance.soldierSniper);
             instance.armSoldierSniper(soldier);
         }
-        else if (p == 3) {
+        else if (kind == 3) {
             soldier = Instantiate(instance.soldierMelee);
 
         }
@@ -250,9 +250,9 @@ public class StageManag : MonoBehaviour {
         car.getNewWeapon(weaponObj);
     }
 
-    internal static void setWaveLevel(float v) {
+    internal static void setWaveLevel(float level) {
         if (instance == null) return;
-        instance.waveLevel = v;
+        instance.waveLevel = level;
     }
 
     internal static float getWaveLevel() {

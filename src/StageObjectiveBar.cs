@@ -12,8 +12,8 @@ public class StageObjectiveBar : MonoBehaviour {
 	void Update () {
     }
 
-    internal void updateData(float v1, string v2) {
-        text.text = v2;
-        imagebar.fillAmount = v1;
+    internal void updateData(float ratio, string label) {
+        text.text = label;
+        imagebar.fillAmount = ratio;
     }
 }

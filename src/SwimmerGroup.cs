@@ -11,8 +11,8 @@ public class SwimmerGroup : MonoBehaviour {
 	
 	}
 
-    public void requestRandomSwimmerAssault(int q, float i) {
+    public void requestRandomSwimmerAssault(int numSwimmers, float interval) {
     int index =Random.Range(0, sm.Length);
-        sm[index].dropSwimmers(q,i);
+        sm[index].dropSwimmers(numSwimmers,interval);
     }
 }

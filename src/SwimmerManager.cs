@@ -14,8 +14,8 @@ public class SwimmerManager : MonoBehaviour {
 	tilemap = GameObject.Find("_PlayerBase").GetComponent<TilemapData>();
 	}
 	public float DistanceRatioToGroup =7f;
-	public void dropSwimmers (int num, float interval){
-		NumSwimmersToRelease = num;
+	public void dropSwimmers (int numSwimmers, float interval){
+		NumSwimmersToRelease = numSwimmers;
 		intervalBetween = interval;
 	}
 	void sendNewOne(){

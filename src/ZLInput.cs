@@ -206,21 +206,21 @@ public class ZLInput : MonoBehaviour
         return Input.GetButtonDown("Enter/Exit Vehicle");
     }
 
-    internal static bool pressedSelectChar(int v)
+    internal static bool pressedSelectChar(int memberIndex)
     {
         if (isGamePad())
         {
-            if (v == 0)
+            if (memberIndex == 0)
                 return pressedSelect1();
-            else if (v == 1)
+            else if (memberIndex == 1)
                 return pressedSelect2();
-            else if (v == 2)
+            else if (memberIndex == 2)
                 return pressedSelect3();
-            else if (v == 3)
+            else if (memberIndex == 3)
                 return pressedSelect4();
         }
 
-        return Input.GetButtonDown("SelectMember" + (v + 1));
+        return Input.GetButtonDown("SelectMember" + (memberIndex + 1));
     }
 
 
