@@ -55,8 +55,8 @@ public class DropHely : MonoBehaviour {
         }
 
 	    if (state == 0) {
-            float f = Vector3.Distance(transform.position, endPos);
-            if (f >= 0.2f) {
+            float dist = Vector3.Distance(transform.position, endPos);
+            if (dist >= 0.2f) {
                 transform.position = Vector3.Lerp(transform.position, endPos, 2* Time.deltaTime);
             }
             else {
@@ -73,7 +73,7 @@ public class DropHely : MonoBehaviour {
             }
         }
         else if (state == 1) {
-            int count2 = 0;
+            int soldiersOut = 0;
             for (int i = 0; i < soldiers.Count; i++) {
                 if (soldiers[i] != null) {
                     //active but inside copa
@@ -83,10 +83,10 @@ public class DropHely : MonoBehaviour {
                 }
                 else {
                     //ok, we are not in there
-                    count2 += 1;
+                    soldiersOut += 1;
                 }
             }
-            if (count2 >= soldiers.Count) {
+            if (soldiersOut >= soldiers.Count) {
                 if (autoExit || exitAllowed) {
                     endPos.y += 30;
                     state = 2;
@@ -104,8 +104,8 @@ public class DropHely : MonoBehaviour {
             transform.position = Vector3.Lerp(initialPos, endPos, count *0.25f);
             count += Time.deltaTime;
 
-            float f = Vector3.Distance(transform.position, endPos);
-            if (f <= 0.2f) {
+            float dist = Vector3.Distance(transform.position, endPos);
+            if (dist <= 0.2f) {
                 Destroy(gameObject);
             }
 

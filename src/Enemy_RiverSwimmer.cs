@@ -367,8 +367,8 @@ public class Enemy_RiverSwimmer : DutyCommando
         {
             return;
         }
-        GameObject main = Instantiate(Resources.Load("_effects/effect Water Splash")) as GameObject;
-        main.transform.position = transform.position;
+        GameObject splash = Instantiate(Resources.Load("_effects/effect Water Splash")) as GameObject;
+        splash.transform.position = transform.position;
 
         this.transform.Translate(0, -50, 0);
         isRolling = true;

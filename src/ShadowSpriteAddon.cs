@@ -12,7 +12,7 @@ public class ShadowSpriteAddon : MonoBehaviour {
 
 	public float maxShadowHeight=20;
 
-	Vector3 tv2= new Vector3();
+	Vector3 shadowPos= new Vector3();
 	void Awake () {
 	}
 	void Start()
@@ -44,16 +44,16 @@ public class ShadowSpriteAddon : MonoBehaviour {
 		{
 			if(useShadowSprite)shadowSprite.SetActive(true);
 			
-			tv2.x = hit.point.x;
-			tv2.y = hit.point.y+offset;
-			tv2.z = hit.point.z;
+			shadowPos.x = hit.point.x;
+			shadowPos.y = hit.point.y+offset;
+			shadowPos.z = hit.point.z;
 
 
 			if(inside==true)
 			{
-			shadowSprite.transform.position = tv2;			
+			shadowSprite.transform.position = shadowPos;			
 			}else{
-			shadow.transform.position = tv2;			
+			shadow.transform.position = shadowPos;			
 			}
 		}else
 		{

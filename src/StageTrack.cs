@@ -40,10 +40,10 @@ public class StageTrack : MonoBehaviour {
         for (int i = 0; i < objects.Length; i++) {
             float prevMag = (endPos - objects[i].transform.localPosition).magnitude;
             objects[i].transform.Translate(dir * speed * Time.deltaTime);
-            float pos = (endPos - objects[i].transform.localPosition).magnitude;
+            float mag = (endPos - objects[i].transform.localPosition).magnitude;
 
-            if (pos > prevMag) {
-                objects[i].transform.localPosition = startPos + dir * pos;
+            if (mag > prevMag) {
+                objects[i].transform.localPosition = startPos + dir * mag;
             }
         }
 

@@ -11,7 +11,7 @@ public class WaveControl {
 	int currentStrength;
 	int currentPlatoon;
 	float waveInterval=4f;
-	public List<Platoon> myList=new List<Platoon>();
+	public List<Platoon> platoons=new List<Platoon>();
 	float justDropInterval=2f;
 	float justDropIntervalMin=1f;
 	float justDropIntervalMax=5f;

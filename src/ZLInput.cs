@@ -261,31 +261,31 @@ public class ZLInput : MonoBehaviour
 
     internal static bool pressedSelect1()
     {
-        bool w = select1Dt.pressed();
-        if (w)
+        bool pressed = select1Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[0] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect2()
     {
-        bool w = select2Dt.pressed();
-        if (w)
+        bool pressed = select2Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[1] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect3()
     {
-        bool w = select3Dt.pressed();
-        if (w)
+        bool pressed = select3Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[2] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect4()
     {
-        bool w = select4Dt.pressed();
-        if (w)
+        bool pressed = select4Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[3] = 0;
-        return w;
+        return pressed;
     }
 
     internal static bool pressedUseItem1()
