@@ -6,9 +6,7 @@ public class RS_RandomSwimmersTrigger : MonoBehaviour {
     public float swimInterval = 1f;
     void Start () {
 
-        float modd = 0.5f * GameData.difficultyLevel;
-        int modd2 = (int) Mathf.Ceil(modd);
-        numSwimmers = modd2 * numSwimmers;
+        numSwimmers = (int) Mathf.Ceil(0.5f * GameData.difficultyLevel) * numSwimmers;
 
         PlayerBase.getPlayerBase().GetComponent<SwimmerGroup>().requestRandomSwimmerAssault(numSwimmers, swimInterval);
     }

@@ -206,9 +206,7 @@ public class RiverStageManager : BaseStageManager
 
 	internal static Vector3 getFrontJetskyBait(Vector3 oposition) 
 	{
-		Vector3 o = frontBait.transform.position;
-
-		return o;
+		return frontBait.transform.position;
 	}
 
 	internal static Vector3 getBackJetskyBait(Vector3 oposition) 

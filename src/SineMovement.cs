@@ -38,8 +38,7 @@ public class SineMovement : MonoBehaviour {
 		if(val<=0)val=0.001f;
 		if(diff<=0)diff=0.001f;
 		
-		float res = val/diff;
-		return res;
+		return val/diff;
 	}
 	
 	void Awake () {

@@ -21,8 +21,7 @@ public class SteerWaveManager : MonoBehaviour {
 	
 	void Start () {
 		for (int i = 0; i < boids.Count; i++) {
-			BoidBase b = boids[i];
-			b.boidslink = boids;
+			boids[i].boidslink = boids;
 		}
 	}
 	

@@ -83,8 +83,7 @@ public class TroopTransport : VehicleBehaviour {
 
 	public void addTroop (GameObject soldier)
 	{
-		GameObject sol = soldier;
-		DutyCommando dc = sol.GetComponent<DutyCommando> ();
+		DutyCommando dc = soldier.GetComponent<DutyCommando> ();
 		dc.setStateNumb ();
 		dc.boid.working = false;
 		dc.troopTransport = this;

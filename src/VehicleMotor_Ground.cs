@@ -58,10 +58,8 @@ public class VehicleMotor_Ground : Motor
         if (rigidBodyState != RG_State_ON) return;
 
         Vector3 p = transform.InverseTransformDirection(targetDirection);
-        float v = p.z;
-        float steer = p.x;
-        currentDrive.x = v;
-        currentDrive.z = steer;
+        currentDrive.x = p.z;
+        currentDrive.z = p.x;
 
         base.LateUpdate();
         

@@ -226,10 +226,7 @@ public class ZLInput : MonoBehaviour
 
     internal static bool pressedDischarge()
     {
-        bool b = Input.GetButtonDown("Special Skill");
-
-
-        return b;
+        return Input.GetButtonDown("Special Skill");
     }
 
     internal static bool clickRelease()
