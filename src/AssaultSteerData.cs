@@ -15,7 +15,7 @@ public class AssaultSteerData{
 	public float dis = 45f;
 	public float chance = 100f;
 	public void iniciar () {
-		if(spawnAreaLocation == 0) {
+		if(spawnAreaLocation == SpawnAreaLocation.South) {
 			spawnArea = new Rect(-dis, 0, 15, 15);
 		}
 		else if(spawnAreaLocation == SpawnAreaLocation.Southwest) {
