@@ -8,7 +8,7 @@ public class EnemyCar_AttackBoat : BaseSoldier {
     public float minimunDistanceToFire = 21;
     public float shootInterval = 3.5f;
     CarBoidController carBoid;
-    float f = 2;
+    float shootTimer = 2;
     void Start() {
         carBoid = GetComponent<CarBoidController>();
         base.Start();
@@ -17,9 +17,9 @@ public class EnemyCar_AttackBoat : BaseSoldier {
     void Update() {
         if (carBoid.currentTargetDistance <= minimunDistanceToFire) {
             base.Update();
-            f -= Time.deltaTime;
-            if (f < 0) {
-                f = shootInterval;
+            shootTimer -= Time.deltaTime;
+            if (shootTimer < 0) {
+                shootTimer = shootInterval;
                 attack();
             }
         }

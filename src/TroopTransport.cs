@@ -38,7 +38,7 @@ public class TroopTransport : VehicleBehaviour {
 	/// Last result of the distance test against the player base.
 	/// </summary>
 	private bool lastclose;
-	private float altV = 0.2f;
+	private float dropCheckTime = 0.2f;
 	private float closeTestInterval = 1f;
 
 	/// <summary>
@@ -206,9 +206,9 @@ public class TroopTransport : VehicleBehaviour {
 		if (aliveSoldiers > 0) {
 			for (int i = 0; i < rDriveData.location.getParkedVehicles ().Count; i++) {
 				PlayerBase playerBase = rDriveData.location.getParkedVehicles () [i].playerBase;
-				altV -= Time.deltaTime;
-				if (altV < 0) {
-					altV = 0.25f;
+				dropCheckTime -= Time.deltaTime;
+				if (dropCheckTime < 0) {
+					dropCheckTime = 0.25f;
 					AboardSection aboardSection = playerBase.getNearestAboardSect (transform.position);
 					float distToTemp = RU.Dis (transform.position, aboardSection.point2ref.transform.position);
 					permitionToDrop = distToTemp < 12;

@@ -30,12 +30,12 @@ public class UICoordTest : MonoBehaviour , IPointerDownHandler,  IPointerUpHandl
     {
         mouseDown = false;
 
-        GameObject newTest1 = Instantiate(itemPrefab);
+        GameObject newItem = Instantiate(itemPrefab);
 
-        newTest1.transform.SetParent(ParentPanel, false);
-        newTest1.transform.localScale = new Vector3(1, 1, 1);
+        newItem.transform.SetParent(ParentPanel, false);
+        newItem.transform.localScale = new Vector3(1, 1, 1);
 
-        newTest1.transform.position = new Vector3(clickMousePos.x, clickMousePos.y, 0f);
+        newItem.transform.position = new Vector3(clickMousePos.x, clickMousePos.y, 0f);
     }
 
 }

@@ -7,7 +7,7 @@ public class VehicleWeapon : MonoBehaviour {
 	public GameObject paraBomb;
 	public GameObject gunMuzzle;
 	
-	float f = 2;
+	float shootTimer = 2;
 	Vehicle driver;
 
 	void Start () {
@@ -19,9 +19,9 @@ public class VehicleWeapon : MonoBehaviour {
 	}
 
 	public void updateFireAtWill() {
-		f -= Time.deltaTime;
-		if (f < 0) {
-			f = shootInterval;
+		shootTimer -= Time.deltaTime;
+		if (shootTimer < 0) {
+			shootTimer = shootInterval;
 			attack();
 		}
 	}
