@@ -21,8 +21,7 @@ public class SteerWaveManager : MonoBehaviour {
 	
 	void Start () {
 		for (int i = 0; i < boids.Count; i++) {
-			BoidBase b = boids[i];
-			b.boidslink = boids;
+			boids[i].boidslink = boids;
 		}
 	}
 	
@@ -44,7 +43,7 @@ public class SteerWaveManager : MonoBehaviour {
 		pos.Normalize();
 		pos *= radius;
 		
-		GameObject go = Instantiate (soldat, pos, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (soldat, pos, Quaternion.identity);
 		BoidBase boid = go.GetComponent<BoidBase>();
 		boid.boidslink = boids;
 		boid.target = targetBase.GetComponent<BoidBase>();

@@ -14,12 +14,12 @@ public class SwimmerManager : MonoBehaviour {
 	tilemap = GameObject.Find("_PlayerBase").GetComponent<TilemapData>();
 	}
 	public float DistanceRatioToGroup =7f;
-	public void dropSwimmers (int num, float interval){
-		NumSwimmersToRelease = num;
+	public void dropSwimmers (int numSwimmers, float interval){
+		NumSwimmersToRelease = numSwimmers;
 		intervalBetween = interval;
 	}
 	void sendNewOne(){
-		GameObject go = (GameObject) Instantiate (swimmerPrefab );
+		GameObject go = Instantiate (swimmerPrefab );
 		go.transform.position = swimmerSpawnPoint.transform.position;
 		soldato = go.GetComponent<Enemy_RiverSwimmer>();
 		

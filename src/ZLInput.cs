@@ -206,30 +206,27 @@ public class ZLInput : MonoBehaviour
         return Input.GetButtonDown("Enter/Exit Vehicle");
     }
 
-    internal static bool pressedSelectChar(int v)
+    internal static bool pressedSelectChar(int memberIndex)
     {
         if (isGamePad())
         {
-            if (v == 0)
+            if (memberIndex == 0)
                 return pressedSelect1();
-            else if (v == 1)
+            else if (memberIndex == 1)
                 return pressedSelect2();
-            else if (v == 2)
+            else if (memberIndex == 2)
                 return pressedSelect3();
-            else if (v == 3)
+            else if (memberIndex == 3)
                 return pressedSelect4();
         }
 
-        return Input.GetButtonDown("SelectMember" + (v + 1));
+        return Input.GetButtonDown("SelectMember" + (memberIndex + 1));
     }
 
 
     internal static bool pressedDischarge()
     {
-        bool b = Input.GetButtonDown("Special Skill");
-
-
-        return b;
+        return Input.GetButtonDown("Special Skill");
     }
 
     internal static bool clickRelease()
@@ -261,31 +258,31 @@ public class ZLInput : MonoBehaviour
 
     internal static bool pressedSelect1()
     {
-        bool w = select1Dt.pressed();
-        if (w)
+        bool pressed = select1Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[0] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect2()
     {
-        bool w = select2Dt.pressed();
-        if (w)
+        bool pressed = select2Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[1] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect3()
     {
-        bool w = select3Dt.pressed();
-        if (w)
+        bool pressed = select3Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[2] = 0;
-        return w;
+        return pressed;
     }
     internal static bool pressedSelect4()
     {
-        bool w = select4Dt.pressed();
-        if (w)
+        bool pressed = select4Dt.pressed();
+        if (pressed)
             instance.selectButtonTimer[3] = 0;
-        return w;
+        return pressed;
     }
 
     internal static bool pressedUseItem1()
