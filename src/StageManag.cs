@@ -182,21 +182,21 @@ public class StageManag : MonoBehaviour {
         return newUnit;
     }
 
-    internal static GameObject getSoldier(int kind) {
+    internal static GameObject getSoldier(int soldierType) {
         GameObject soldier = null;
-        if (kind == 0) {
+        if (soldierType == 0) {
             soldier = Instantiate(instance.soldierStandard);
             instance.armSoldierBasic(soldier);
         }
-        else if (kind == 1) {
+        else if (soldierType == 1) {
             soldier = Instantiate(instance.soldierSupport);
             instance.armSoldierSupport(soldier);
         }
-        else if (kind == 2) {
+        else if (soldierType == 2) {
             soldier = Instantiate(instance.soldierSniper);
             instance.armSoldierSniper(soldier);
         }
-        else if (kind == 3) {
+        else if (soldierType == 3) {
             soldier = Instantiate(instance.soldierMelee);
 
         }
