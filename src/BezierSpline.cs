@@ -140,16 +140,16 @@ public class BezierSpline : MonoBehaviour
         points[2] = p1 + dir * length * 0.7f;
     }
 
-    internal void fixScales(float v1, float v2)
+    internal void fixScales(float startSize, float endSize)
     {
-        v1 *= 0.5f;
-        v2 *= 0.5f;
+        startSize *= 0.5f;
+        endSize *= 0.5f;
 
-        scales[0] = v1;
-        scales[3] = v2;
+        scales[0] = startSize;
+        scales[3] = endSize;
 
-        scales[1] = v1;
-        scales[2] = v2;
+        scales[1] = startSize;
+        scales[2] = endSize;
     }
 
     internal void moveLine(Vector3 p1, Vector3 p2)

@@ -117,18 +117,18 @@ public class RoadNode : MonoBehaviour {
         return transform.forward;
     }
 
-    public Vector3 getDirPos(int D) {
-        return transform.position + getDir(D) * getNodeTileSize();
+    public Vector3 getDirPos(int exitDir) {
+        return transform.position + getDir(exitDir) * getNodeTileSize();
     }
 
 
-    public Vector3 getDirPosI(int D) {
-        return transform.position + getDir(D) * transform.localScale.x * 1.95f;
+    public Vector3 getDirPosI(int exitDir) {
+        return transform.position + getDir(exitDir) * transform.localScale.x * 1.95f;
     }
 
-    internal void AssignRoadLine(RoadNodeConnection roadNodeConnection, int v1) {
-        roadLines[v1] = roadNodeConnection;
-        hasLine[v1] = true;
+    internal void AssignRoadLine(RoadNodeConnection roadNodeConnection, int dir) {
+        roadLines[dir] = roadNodeConnection;
+        hasLine[dir] = true;
         updateNodeTile();
     }
 
@@ -168,10 +168,10 @@ public class RoadNode : MonoBehaviour {
         }
     }
 
-    void showTile(int v) {
-        usedTileIndex = v;
+    void showTile(int tileIndex) {
+        usedTileIndex = tileIndex;
         for (int i = 0; i < nodeTiles.Length; i++) {
-            nodeTiles[i].SetActive(i == v);
+            nodeTiles[i].SetActive(i == tileIndex);
         }
     }
 
@@ -216,12 +216,12 @@ public class RoadNode : MonoBehaviour {
 
     private Vector3 oldPos = Vector3.zero;
 
-    internal Quaternion getRot(int d) {
-        if (d == 1) {
+    internal Quaternion getRot(int exitDir) {
+        if (exitDir == 1) {
             return Quaternion.LookRotation(-transform.forward, transform.up);
-        } else if (d == 3) {
+        } else if (exitDir == 3) {
             return Quaternion.LookRotation(-transform.right, transform.up);
-        } else if (d == 2) {
+        } else if (exitDir == 2) {
             return Quaternion.LookRotation(transform.right, transform.up);
         } else {
             return Quaternion.LookRotation(transform.forward, transform.up);
@@ -323,8 +323,8 @@ public class RoadNode : MonoBehaviour {
         roadPatrols = new List<RoadPatrol>();
     }
 
-    private bool lineIsFree(int v) {
-        return roadsOut[v] == null && roadsIn[v] == null;
+    private bool lineIsFree(int dir) {
+        return roadsOut[dir] == null && roadsIn[dir] == null;
     }
 
     public List<ProductionElement> productionElements;

@@ -47,14 +47,14 @@ public class RoadNodeConnection : MonoBehaviour {
         }
     }
 
-    internal void getConn(RoadNode roadNode, int v1, RoadNode brotherNode, int v2) {
+    internal void getConn(RoadNode roadNode, int roadNodeDir, RoadNode brotherNode, int brotherNodeDir) {
         exitNode = roadNode;
-        exitDir = v1;
+        exitDir = roadNodeDir;
         endNode = brotherNode;
-        endDir = v2;
+        endDir = brotherNodeDir;
 
-        roadNode.AssignRoadLine(this, v1);
-        brotherNode.AssignRoadLine(this, v2);
+        roadNode.AssignRoadLine(this, roadNodeDir);
+        brotherNode.AssignRoadLine(this, brotherNodeDir);
 
         if (firstTime) {
             Vector3 dir = endNode.getDirPos(endDir) - exitNode.getDirPos(exitDir);

@@ -10,10 +10,10 @@ public class RoadNodeUtils : MonoBehaviour
 		bool shouldBeReverted		= false;
 		BezierSpline bezier			= nodeFrom.getRoadSplineTo(nodeTo, out shouldBeReverted );
 
-		float DIS					= Vector3.Distance( nodeFrom.transform.position, nodeTo.transform.position );
-		float dis					= Vector3.Distance( position, nodeTo.transform.position );
+		float roadLength					= Vector3.Distance( nodeFrom.transform.position, nodeTo.transform.position );
+		float distanceToEnd					= Vector3.Distance( position, nodeTo.transform.position );
 
-		float ratio					= dis / DIS;
+		float ratio					= distanceToEnd / roadLength;
 		float display				= ratio;
 		ratio						= Mathf.Clamp01(ratio);
 
@@ -82,26 +82,26 @@ public class RoadNodeUtils : MonoBehaviour
 		return bezier.GetPoint(ratio);
 	}
 
-	internal static void forceToStayOnRoad								( GameObject gameObject, RoadNode nodeFrom, RoadNode nodeTo )	{
+	internal static void forceToStayOnRoad								( GameObject element, RoadNode nodeFrom, RoadNode nodeTo )	{
 		bool shouldBeReverted		= false;
 		BezierSpline bezier			= nodeFrom.getRoadSplineTo(nodeTo, out shouldBeReverted );
 
-		float DIS					= Vector3.Distance( bezier.GetPoint(0,nodeTo.transform), bezier.GetPoint(1,nodeTo.transform) );
-		float dis					= Vector3.Distance( gameObject.transform.position, bezier.GetPoint(0,nodeTo.transform) );
+		float roadLength					= Vector3.Distance( bezier.GetPoint(0,nodeTo.transform), bezier.GetPoint(1,nodeTo.transform) );
+		float distanceFromStart					= Vector3.Distance( element.transform.position, bezier.GetPoint(0,nodeTo.transform) );
 
-		float ratio					= dis / DIS;
+		float ratio					= distanceFromStart / roadLength;
 		ratio						= Mathf.Clamp01(ratio);
 
 		float scaleFactor			= bezier.GetScalePoint(ratio);				// first and last more scaled
 
 		Vector3 p					= bezier.GetPoint(ratio, nodeTo.transform);
-		float d						= RU.Dis( p, gameObject.transform.position );
+		float d						= RU.Dis( p, element.transform.position );
 
 		if ( d > scaleFactor	)	{
-			Vector3 dir				= gameObject.transform.position - p;
+			Vector3 dir				= element.transform.position - p;
 			dir.Normalize();
 			dir							*= scaleFactor;
-			gameObject.transform.position = p + dir;
+			element.transform.position = p + dir;
 		}
 	}
 
@@ -109,10 +109,10 @@ public class RoadNodeUtils : MonoBehaviour
 		bool shouldBeReverted		= false;
 		BezierSpline bezier			= nodeFrom.getRoadSplineTo(nodeTo, out shouldBeReverted );
 
-		float DIS					= Vector3.Distance( nodeFrom.transform.position, nodeTo.transform.position );
-		float dis					= Vector3.Distance( position, nodeTo.transform.position );
+		float roadLength					= Vector3.Distance( nodeFrom.transform.position, nodeTo.transform.position );
+		float distanceToEnd					= Vector3.Distance( position, nodeTo.transform.position );
 
-		float ratio					= dis / DIS;
+		float ratio					= distanceToEnd / roadLength;
 		return						ratio;
 	}
 }

@@ -491,9 +491,9 @@ public class RoadPatrol : MonoBehaviour {
 					continue;
 				}
 				for(int j = 0;j<up.EnemyPack.Count;j++){
-					ItemID i3 = up.EnemyPack[j];
-					if(i3!= null){
-						hardPack.Add(i3);
+					ItemID item = up.EnemyPack[j];
+					if(item!= null){
+						hardPack.Add(item);
 					}
 				}
 			}
