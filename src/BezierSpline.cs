@@ -71,14 +71,13 @@ public class BezierSpline : MonoBehaviour
         List<Vector3> pointList = new List<Vector3>();
         for (int n = 0; n < nSegments; n++)
         {
-            float t = (float)n / (float)(nSegments - 1);
+            float t = (float)n / (nSegments - 1);
             pointList.Add(GetLocalPoint(t));
         }
 
         Vector3 point = points[points.Length - 1];
 
-        int arraySize = points.Length + 3;
-        Array.Resize(ref points, arraySize);
+        Array.Resize(ref points, points.Length + 3);
         point.x++;
         points[points.Length - 3] = point;
         point.x++;

@@ -164,10 +164,8 @@ public class DD_WorldManager : MonoBehaviour
 
 	public static string getNameFromPath(string path)
 	{
-		string tempString = path;
-		string[] namesList = tempString.Split('/');
-		tempString = namesList[namesList.Length - 1].Replace(".unity", string.Empty);
-		return tempString;
+		string[] namesList = path.Split('/');
+		return namesList[namesList.Length - 1].Replace(".unity", string.Empty);
 	}
 	// Use this for initialization
 	void Start()

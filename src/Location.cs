@@ -279,7 +279,7 @@ public class Location : MonoBehaviour
 					
 					vertices[i + (z *4  )] = new Vector3(x * parkingAreas[z].width + h1.x, h1.y, h1.z + (y * parkingAreas[z].height));
 					// defining the textcoord for each point in the array specified before
-					uv[i + (z *4  )] = new Vector2((float)x * parkingAreas[z].width/4, (float)y *parkingAreas[z].height/4);
+					uv[i + (z *4  )] = new Vector2(x * parkingAreas[z].width/4, y *parkingAreas[z].height/4);
 					// defining for each point, the tangent in the only direction that makes sense
 					tangents[i + (z *4  )] = tangent;
 				}

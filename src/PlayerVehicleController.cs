@@ -103,8 +103,7 @@ public class PlayerVehicleController : MonoBehaviour
 
     internal void getRoadSlowDown(float v)
     {
-        float clampedSpeed = v * 0.75f + 0.25f;
-        currWheelSpeed = clampedSpeed;
+        currWheelSpeed = v * 0.75f + 0.25f;
     }
 
     internal void setMaxSpeedForward(float v)

@@ -13,8 +13,7 @@ public class PlayerVehicleWorldDamager : BaseBullet
 
     public override void Update()
     {
-        float v = playerVehicle.getSpeed();
-        float a = v / 100f;
+        float a = playerVehicle.getSpeed() / 100f;
         a = Mathf.Abs(a);
         if (a < -0f)
         {

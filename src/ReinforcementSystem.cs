@@ -140,8 +140,7 @@ public class ReinforcementSystem : MonoBehaviour {
 
 
             for (int i = 0; i < memberAllowed; i++) {
-                GameObject g = createANewAmbusher();
-                transport.addTroop(g);
+                transport.addTroop(createANewAmbusher());
             }
         }
     }
@@ -235,8 +234,7 @@ public class ReinforcementSystem : MonoBehaviour {
 
         Vector3 addpos = tStartPos + tDirection;
 
-        ReinforcementDriveData data = new ReinforcementDriveData(roadNode2, roadNode1, goForward, roadNodeCon1, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
-        return data;
+        return new ReinforcementDriveData(roadNode2, roadNode1, goForward, roadNodeCon1, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
     }
 
     public bool hasOrigin() {

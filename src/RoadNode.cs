@@ -44,9 +44,7 @@ public class RoadNode : MonoBehaviour {
             }
         }
 
-        var rndIndex = RU.Range(0, list.Count);
-
-        return list[rndIndex];
+        return list[RU.Range(0, list.Count)];
     }
 
     internal void updateUvMovement(float mov) {

@@ -179,7 +179,7 @@ public class RoadPatrol : MonoBehaviour {
 		state = STATE_ON_COMBAT;
 		for(int i = 0;i<members.Count;i++){
 			if(members[i] == null){continue;}
-			BaseDuty bd = (BaseDuty)members[i].GetComponent<BaseDuty>();
+			BaseDuty bd = members[i].GetComponent<BaseDuty>();
 			combatValue+= (bd.currentEnergy/bd.maxEnergy)* bd.killValue;
 		}
 		if (leadMember != null) {

@@ -17,8 +17,7 @@ public class SceneData
 		this.loaded = loaded;
 		this.active = active;
 		this.sceneObj = sceneObj;
-		string tempString = path;
-		string[] namesList = tempString.Split('/');
+		string[] namesList = path.Split('/');
 		name = namesList[namesList.Length - 1].Replace(".unity", string.Empty);
 	}
 	public SceneData()
