@@ -49,9 +49,9 @@ public class DD_SceneManager : MonoBehaviour
 		if(numberOfStartScene >= 0)
 		{
 			string startScnFullPath = scenes[numberOfStartScene].path;
-			int slashCount = startScnFullPath.LastIndexOf('/')+1;
-			int dotCount = startScnFullPath.LastIndexOf('.') - slashCount;
-			startScnFullPath = startScnFullPath.Substring(slashCount, dotCount);
+			int nameStart = startScnFullPath.LastIndexOf('/')+1;
+			int nameLength = startScnFullPath.LastIndexOf('.') - nameStart;
+			startScnFullPath = startScnFullPath.Substring(nameStart, nameLength);
 			while (!SceneManager.GetSceneByName(startScnFullPath).isLoaded)
 				yield return null;
 			GameObject [] startSceneRootGos = SceneManager.GetSceneByName(startScnFullPath).GetRootGameObjects();

@@ -50,10 +50,10 @@ public class DD_WorldManager : MonoBehaviour
 		}
 	}
 
-	internal void moveToMain(GameObject gameObject)
+	internal void moveToMain(GameObject objectToMove)
 	{
 		Scene mainSc = SceneManager.GetSceneByName(MainSceneRefName);
-		SceneManager.MoveGameObjectToScene(gameObject, mainSc);
+		SceneManager.MoveGameObjectToScene(objectToMove, mainSc);
 	}
 
 	internal static string getCurrentWorldSection()
@@ -373,11 +373,11 @@ public class DD_WorldManager : MonoBehaviour
 						if (SceneManager.GetSceneAt(i).isLoaded)
 						{
 							GameObject[] roots = SceneManager.GetSceneAt(i).GetRootGameObjects();
-							foreach (GameObject m in roots)
+							foreach (GameObject root in roots)
 							{
-								if (m.GetComponent<WorldSection>() != null)
+								if (root.GetComponent<WorldSection>() != null)
 								{
-									m.GetComponent<WorldSection>().unload();
+									root.GetComponent<WorldSection>().unload();
 								}
 							}
 						}

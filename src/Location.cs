@@ -75,13 +75,13 @@ public class Location : MonoBehaviour
 	
 	internal RoadNode getRoadNode()
 	{
-		int a = RU.Range(0, roadNodes.Count);
+		int index = RU.Range(0, roadNodes.Count);
 		if (roadNodes == null || roadNodes.Count <= 0)
 		{
 			Debug.Log("esta location não tem road nodes para providenciar");
 			return null;
 		}
-		return roadNodes[a]; 
+		return roadNodes[index]; 
 	}
 	
 	internal PlayerParkingData getNearestParkingFrom(Vector3 position)
@@ -174,17 +174,17 @@ public class Location : MonoBehaviour
 		
 		foreach(string roadNodeName in roadNodesNames)
 		{
-			bool founded = true;
+			bool notFound = true;
 			for(int i = 0 ; i < orNodes.Count ; i++){
 				if(orNodes[i].name == roadNodeName)
 				{
 					roadNodes.Add(orNodes[i]);
 					orNodes[i].assignLocation(this);
-					founded = false;
+					notFound = false;
 				}	
 			}
 			
-			if(founded)
+			if(notFound)
 			{
 				Debug.Log("l " + name + " did not found |" + roadNodeName + "|");
 			}
@@ -398,8 +398,8 @@ public class Location : MonoBehaviour
 
 		for(int i = 0; i < parkingAreas.Length; i++)
 		{
-			Vector3 lTest = transform.InverseTransformPoint(position);
-			Vector2 p = new Vector2(lTest.x, lTest.z);
+			Vector3 localPos = transform.InverseTransformPoint(position);
+			Vector2 p = new Vector2(localPos.x, localPos.z);
 				
 			Rect parkArea = new Rect(parkingAreas[i].parkPos.x,parkingAreas[i].parkPos.z, parkingAreas[i].width,parkingAreas[i].height);
 
@@ -449,16 +449,16 @@ public class Location : MonoBehaviour
 
 	public float getLocationLevel()
 	{
-		float x = currentReinforcementPower;
+		float level = currentReinforcementPower;
 
-		x += numSoldiers * 0.25f;
-		x += numHeavySoldiers * 0.25f * ((numSoldierHardware + 1) * 3);
+		level += numSoldiers * 0.25f;
+		level += numHeavySoldiers * 0.25f * ((numSoldierHardware + 1) * 3);
 
-		x *= 0.5f;
+		level *= 0.5f;
 
-		x = Mathf.Round(x);
+		level = Mathf.Round(level);
 
-		return x;
+		return level;
 	}
 
 	List<ProductionElement> productsOnHold;
@@ -473,8 +473,8 @@ public class Location : MonoBehaviour
 		bool isParkable = false;
 		for( int i = 0; i < parkingAreas.Length; i++)
 		{
-			Vector3 lTest = transform.InverseTransformPoint(position);
-			Vector2 p = new Vector2(lTest.x, lTest.z);
+			Vector3 localPos = transform.InverseTransformPoint(position);
+			Vector2 p = new Vector2(localPos.x, localPos.z);
 
 			Rect parkArea = new Rect(parkingAreas[i].parkPos.x,parkingAreas[i].parkPos.z, parkingAreas[i].width,parkingAreas[i].height);
 			p.x += parkArea.width*0.5f;
@@ -510,14 +510,14 @@ public class Location : MonoBehaviour
 		}
 	}
 	
-	float inff = 0;
+	float soldiersListCounter = 0;
 	void Update ()
 	{
-		inff -= Time.deltaTime;
+		soldiersListCounter -= Time.deltaTime;
 
-		if(inff < 0)
+		if(soldiersListCounter < 0)
 		{
-			inff = 0.45f; updateSoldiersList();
+			soldiersListCounter = 0.45f; updateSoldiersList();
 		}
 
 		if (wasDrawind)
@@ -810,11 +810,11 @@ public class Location : MonoBehaviour
 	{
 		showLocationInfo();
 
-		Vector3 teste = spawnPos+transform.position;
-		RU.drawCross(teste + Vector3.right*1 + Vector3.up, Color.green);
-		RU.drawCross(teste + Vector3.right*2 + Vector3.up, Color.green);
-		RU.drawCross(teste + Vector3.right*3 + Vector3.up, Color.green);
-		RU.drawCross(teste + Vector3.right*0 + Vector3.up, Color.green);
+		Vector3 spawnWorldPos = spawnPos+transform.position;
+		RU.drawCross(spawnWorldPos + Vector3.right*1 + Vector3.up, Color.green);
+		RU.drawCross(spawnWorldPos + Vector3.right*2 + Vector3.up, Color.green);
+		RU.drawCross(spawnWorldPos + Vector3.right*3 + Vector3.up, Color.green);
+		RU.drawCross(spawnWorldPos + Vector3.right*0 + Vector3.up, Color.green);
 
 		for (int j = 0; j < parkingAreas.Length; j++)
 		{

@@ -26,16 +26,16 @@ public class MapPopup : MonoBehaviour
 
     }
 
-    internal void showText(string v1, string v2, string v3)
+    internal void showText(string description, string button1Label, string button2Label)
     {
-        descriptionText.text = v1;
-        button1Text.text = v2;
-        button2Text.text = v3;
+        descriptionText.text = description;
+        button1Text.text = button1Label;
+        button2Text.text = button2Label;
 
 
 
 
-        button2.SetActive(v3!=string.Empty);
+        button2.SetActive(button2Label!=string.Empty);
         gameObject.SetActive(true);
     }
 

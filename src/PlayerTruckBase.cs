@@ -4,10 +4,10 @@ public class PlayerTruckBase : PlayerVehicleBase
 {
     private bool onUp;
     private float timer = 2f;
-    private float timer2 = 1f;
+    private float trembleTimer = 1f;
     private float tremble = 0.11f;
     private float time = 0.05f;
-    private float gtime = 0.05f;
+    private float trembleStep = 0.05f;
 
     void Start()
     {
@@ -21,11 +21,11 @@ public class PlayerTruckBase : PlayerVehicleBase
             timer -= Time.deltaTime;
             if (timer <= 0)
             {
-                timer2 = Random.Range(0.25f, 1.5f);
+                trembleTimer = Random.Range(0.25f, 1.5f);
             }
         } else
         {
-            timer2 -= Time.deltaTime;
+            trembleTimer -= Time.deltaTime;
             time -= Time.deltaTime; 
             if(time< 0)
             {
@@ -37,9 +37,9 @@ public class PlayerTruckBase : PlayerVehicleBase
                     transform.Translate(0, -tremble, 0);
                 }
                 onUp = !onUp;
-                time = gtime;
+                time = trembleStep;
             }
-            if(timer2 <= 0)
+            if(trembleTimer <= 0)
             {
                 timer = Random.Range(1, 3);
             }

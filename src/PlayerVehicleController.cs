@@ -106,39 +106,39 @@ public class PlayerVehicleController : MonoBehaviour
         currWheelSpeed = v * 0.75f + 0.25f;
     }
 
-    internal void setMaxSpeedForward(float v)
+    internal void setMaxSpeedForward(float maxSpeed)
     {
         if (boidMode)
         {
             return;
         }
 
-        vehicleController.maxSpeedForward = v * currWheelSpeed;
+        vehicleController.maxSpeedForward = maxSpeed * currWheelSpeed;
     }
 
-    internal void setMaxSpeedReverse(float v)
+    internal void setMaxSpeedReverse(float maxSpeed)
     {
         if (boidMode)
         {
             return;
         }
-        vehicleController.maxSpeedReverse = v * currWheelSpeed;
+        vehicleController.maxSpeedReverse = maxSpeed * currWheelSpeed;
     }
 
-    internal void setSteerInput(float v)
+    internal void setSteerInput(float steerInput)
     {
         if (boidMode)
         {
-            boid.setSteer(v);
+            boid.setSteer(steerInput);
             return;
         }
 
-        vehicleController.steerInput = v;
+        vehicleController.steerInput = steerInput;
     }
 
-    public void overrideSteerWheels(float v)
+    public void overrideSteerWheels(float angle)
     {
-        vehicleController.overrideSteerWheels(v);
+        vehicleController.overrideSteerWheels(angle);
     }
 
     internal void throttleInput(float throttleInput)

@@ -13,13 +13,13 @@ public class PlayerVehicleWorldDamager : BaseBullet
 
     public override void Update()
     {
-        float a = playerVehicle.getSpeed() / 100f;
-        a = Mathf.Abs(a);
-        if (a < -0f)
+        float speedRatio = playerVehicle.getSpeed() / 100f;
+        speedRatio = Mathf.Abs(speedRatio);
+        if (speedRatio < -0f)
         {
-            a = 0;
+            speedRatio = 0;
         }
-        damageAT = damage = a * savedDamage;
+        damageAT = damage = speedRatio * savedDamage;
     }
 
    public override void hasHit()

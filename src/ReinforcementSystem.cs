@@ -42,12 +42,12 @@ public class ReinforcementSystem : MonoBehaviour {
         return ratio;
     }
 
-    internal void setRatio(float v) {
-        squadMax = Mathf.RoundToInt(squadSizeStart * v);
-        ratio = v;
-        maxAliveSoldiers = Mathf.RoundToInt(maxAliveSoldiersStart * v);
+    internal void setRatio(float newRatio) {
+        squadMax = Mathf.RoundToInt(squadSizeStart * newRatio);
+        ratio = newRatio;
+        maxAliveSoldiers = Mathf.RoundToInt(maxAliveSoldiersStart * newRatio);
         location.getReinforcementSystem(this);       
-        Debug.Log(location.name + "ratio: " + v + " squad max: " + squadMax+" max alive soldiers: "+maxAliveSoldiers);
+        Debug.Log(location.name + "ratio: " + newRatio + " squad max: " + squadMax+" max alive soldiers: "+maxAliveSoldiers);
 
     }
 
@@ -110,11 +110,11 @@ public class ReinforcementSystem : MonoBehaviour {
     private void createANewTransportVehicle() {
         ReinforcementDriveData path = getNodeAndPath();
 
-        GameObject o = null;
+        GameObject transportPrefab = null;
         if (path.roadNodeEnd.terrainKind == RoadNode.TerrainKind.Ground) {
-            o = EnemyHardware.instance.reiforcementVehicle_ground;
+            transportPrefab = EnemyHardware.instance.reiforcementVehicle_ground;
         } else if (path.roadNodeEnd.terrainKind == RoadNode.TerrainKind.Water) {
-            o = EnemyHardware.instance.reiforcementVehicle_water;
+            transportPrefab = EnemyHardware.instance.reiforcementVehicle_water;
         }
         
         int memberCount = maxAliveSoldiers - soldiers.Count;
@@ -129,7 +129,7 @@ public class ReinforcementSystem : MonoBehaviour {
                 memberAllowed = memberCount;
             }
             memberCount -= memberAllowed;
-            GameObject go = Instantiate(o);
+            GameObject go = Instantiate(transportPrefab);
 
             TroopTransport transport = go.GetComponent<TroopTransport>();
             transport.getRDriveData(path);
@@ -147,31 +147,31 @@ public class ReinforcementSystem : MonoBehaviour {
    
 
     private GameObject createANewAmbusher() {
-        GameObject main = Instantiate(ambushers[ambusherIndex]);
-        soldiers.Add(main);
+        GameObject ambusher = Instantiate(ambushers[ambusherIndex]);
+        soldiers.Add(ambusher);
 
-        Enemy_BasePatrol main2 = main.GetComponent<Enemy_BasePatrol>();
-        main2.dropParachuteItemOnly = false;
-        location.armSoldier(main2);
+        Enemy_BasePatrol patrol = ambusher.GetComponent<Enemy_BasePatrol>();
+        patrol.dropParachuteItemOnly = false;
+        location.armSoldier(patrol);
         
         if (!usesTransportVehicle) {
-            tilemapToPlantOn.plantSoldierOnBoid(main2);
-            main.transform.position = ambushSpawnPoint.transform.position;
+            tilemapToPlantOn.plantSoldierOnBoid(patrol);
+            ambusher.transform.position = ambushSpawnPoint.transform.position;
             if (aboardSection != null) {
-                aboardSection.aboardThis(main2, false);
+                aboardSection.aboardThis(patrol, false);
             }
         }
 
         
 
-        main2.getPatrolPoints(waypoints); //gets its orders
+        patrol.getPatrolPoints(waypoints); //gets its orders
 
         ambusherIndex++;
         if (ambusherIndex >= ambushers.Length) {
             ambusherIndex = 0;
         }
         
-        return main;
+        return ambusher;
     }
 
     float interval;

@@ -57,12 +57,12 @@ public class RoadPatrolMember : MonoBehaviour {
 		Gizmos.DrawLine (transform.position + lookDir2 * frustumRange, transform.position + frustDir3 * frustumRange);
 	}	
 
-	internal void seek(Vector3 position,float v){
-		vehicleBoid.seek (position,v);
-		vehicleBoid.seekFormation (position,v);
+	internal void seek(Vector3 position,float strength){
+		vehicleBoid.seek (position,strength);
+		vehicleBoid.seekFormation (position,strength);
 	}
 	
-	internal void flee(Vector3 position,float v){
-		vehicleBoid.flee (position,v);
+	internal void flee(Vector3 position,float strength){
+		vehicleBoid.flee (position,strength);
 	}
 }
