@@ -20,14 +20,14 @@ public class MapIcon : MonoBehaviour {
 	WorldMap worldMap;
 	RectTransform rectTransform;
 
-	public void showIcon(GameObject obj, Sprite sprite, Camera cam, int index, WorldMap worldMap, IconType iconType)
+	public void showIcon(GameObject target, Sprite sprite, Camera cam, int index, WorldMap worldMap, IconType iconType)
 	{
-		showIcon(obj, new Sprite[] { sprite }, cam, index, worldMap, iconType);
+		showIcon(target, new Sprite[] { sprite }, cam, index, worldMap, iconType);
 	}
 
-	public void showIcon(GameObject obj, Sprite[] sprites, Camera cam, int index, WorldMap worldMap, IconType iconType)
+	public void showIcon(GameObject target, Sprite[] sprites, Camera cam, int index, WorldMap worldMap, IconType iconType)
 	{
-		objectToFollow = obj;
+		objectToFollow = target;
 		frames = sprites;
 		mapCamera = cam;
 		this.index = index;

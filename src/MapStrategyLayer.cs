@@ -212,13 +212,13 @@ public class MapStrategyLayer : MonoBehaviour
     private MapLocation createExtraSatellite()
     {
 
-        GameObject ml = Instantiate(mapLocationPrefab);
-        MapLocation mlc = ml.GetComponent<MapLocation>();
-        mlc.setRandomSatelliteLocation();
-        addLocationToMap(mlc);
-        ml.SetActive(true);
-        ml.transform.SetParent(enemyBases[0].transform.parent, false);
-        return mlc;
+        GameObject satelliteObject = Instantiate(mapLocationPrefab);
+        MapLocation satellite = satelliteObject.GetComponent<MapLocation>();
+        satellite.setRandomSatelliteLocation();
+        addLocationToMap(satellite);
+        satelliteObject.SetActive(true);
+        satelliteObject.transform.SetParent(enemyBases[0].transform.parent, false);
+        return satellite;
     }
 
     void addLocationToMap(MapLocation ml)
@@ -237,13 +237,13 @@ public class MapStrategyLayer : MonoBehaviour
             MapLocation ml = createExtraSatellite();
             float x = UnityEngine.Random.Range(-1f, 1f);
             float z = UnityEngine.Random.Range(-1f, 1f);
-            Vector3 v3 = new Vector3(x, 0, z);
-            v3.Normalize();
+            Vector3 dir = new Vector3(x, 0, z);
+            dir.Normalize();
 
             motherBase.getNeighbour(ml);
 
             ml.transform.position = motherBase.transform.position;
-            ml.goToDir(v3);
+            ml.goToDir(dir);
         }
     }
 

@@ -194,9 +194,9 @@ public class MapTravelSystem : ManagementWindow
         }
     }
 
-    private void initRandonEncounter(string v)
+    private void initRandonEncounter(string encounterType)
     {
-        if (v=="randomEnemy")
+        if (encounterType=="randomEnemy")
         {
             int isAmbushing = Random.Range(0, 101);
             if (isAmbushing > 75)
@@ -323,19 +323,19 @@ public class MapTravelSystem : ManagementWindow
             }
             //if player isn't in movement, check around for locations
             currentMission = 0;
-            Collider[] t = Physics.OverlapSphere(currentPlayerVehicle.transform.position, 1.5f);
+            Collider[] colliders = Physics.OverlapSphere(currentPlayerVehicle.transform.position, 1.5f);
             int i = 0;
             MapLeafNode map;
             bool nodeFound =false;
             if (showingMapWindow)
             {
-                for (; i < t.Length; i++)
+                for (; i < colliders.Length; i++)
                 {
-                    map = t[i].GetComponent<MapLeafNode>();
+                    map = colliders[i].GetComponent<MapLeafNode>();
                     if (map != null)
                     {
                         nodeFound = true;
-                        i = t.Length;
+                        i = colliders.Length;
                     }
                 }
                 if (nodeFound == false)
@@ -345,9 +345,9 @@ public class MapTravelSystem : ManagementWindow
             }
             else
             {
-                for (; i < t.Length; i++)
+                for (; i < colliders.Length; i++)
                 {
-                    map = t[i].GetComponent<MapLeafNode>();
+                    map = colliders[i].GetComponent<MapLeafNode>();
                     if (map != null)
                     {
                         currentMapNode = map;
@@ -355,7 +355,7 @@ public class MapTravelSystem : ManagementWindow
                             if (currentMapNode.onLine)
                                 showMapNodeWindow();
                         }
-                        i = t.Length;
+                        i = colliders.Length;
                     }
                 }
             }
@@ -398,42 +398,42 @@ public class MapTravelSystem : ManagementWindow
     private void showMapNodeWindow()
     {
         showingMapWindow = true;
-        string n = currentMapNode.name;
+        string info = currentMapNode.name;
 
         if (currentMapNode.currentPower > 0)
         {
-            n += "\nEnemy Power: " + (currentMapNode.currentPower) + " ";
+            info += "\nEnemy Power: " + (currentMapNode.currentPower) + " ";
             if (currentMapNode.currentPower <= 1)
             {
-                n += "(Normal)";
+                info += "(Normal)";
             }
             else if (currentMapNode.currentPower <= 2)
             {
-                n += "(Difficult)";
+                info += "(Difficult)";
             }
             else if (currentMapNode.currentPower <= 3)
             {
-                n += "(Hard)";
+                info += "(Hard)";
             }
             else
             {
-                n += "(Very hard)";
+                info += "(Very hard)";
             }
         }
 
-        n += "\n";
-        n += "Enemy hardware: \n";
+        info += "\n";
+        info += "Enemy hardware: \n";
         for (int j = 0; j < currentMapNode.enemyEquipment.Length; j++)
         {
-            n += currentMapNode.enemyEquipment[j].item.name + " - " + currentMapNode.enemyEquipment[j].percentage + "%\n";
+            info += currentMapNode.enemyEquipment[j].item.name + " - " + currentMapNode.enemyEquipment[j].percentage + "%\n";
         }
-        n += "Rewards: \n";
-        n += "$ "+currentMapNode.rewardMoney+"\n";
+        info += "Rewards: \n";
+        info += "$ "+currentMapNode.rewardMoney+"\n";
         for (int j = 0; j < currentMapNode.possibleGifts.Length; j++)
         {
-            n += currentMapNode.possibleGifts[j].item.name + " - " + currentMapNode.possibleGifts[j].percentage + "%\n";
+            info += currentMapNode.possibleGifts[j].item.name + " - " + currentMapNode.possibleGifts[j].percentage + "%\n";
         }
-        mapPopup.showText(n, "OK", "CANCEL");
+        mapPopup.showText(info, "OK", "CANCEL");
     }
 
     public void ConfirmOption2()

@@ -24,13 +24,13 @@ public class OosTag : MonoBehaviour {
 		if (cr2.enabled = (!bs.isOnGameScreen()) && (bs.currentEnergy > 0)){
 		halfScreen = rts.sizeDelta * 0.5f;
         // picking screen position
-        Vector2 viper = Camera.main.WorldToViewportPoint(ts.position);
-		Vector2 viscr = new Vector2(
-		viper.x * rts.sizeDelta.x - halfScreen.x,
-		viper.y * rts.sizeDelta.y - halfScreen.y
+        Vector2 viewportPos = Camera.main.WorldToViewportPoint(ts.position);
+		Vector2 canvasPos = new Vector2(
+		viewportPos.x * rts.sizeDelta.x - halfScreen.x,
+		viewportPos.y * rts.sizeDelta.y - halfScreen.y
 		);
 		
-		correctedPos = viscr;
+		correctedPos = canvasPos;
 		
         if (correctedPos.x > halfScreen.x) {
             correctedPos.x = halfScreen.x - UI_Element.sizeDelta.x;
@@ -57,10 +57,10 @@ public class OosTag : MonoBehaviour {
 		bs = baseDuty;
 		ts = bs.transform;
 	}
-	internal void initCam(RectTransform rectTransform, Camera camera)
+	internal void initCam(RectTransform canvasRect, Camera canvasCamera)
 	{
-		rts = rectTransform;
-		canvasCam = camera;
-		transform.SetParent(rectTransform,false);
+		rts = canvasRect;
+		canvasCam = canvasCamera;
+		transform.SetParent(canvasRect,false);
 	}
 }

@@ -133,14 +133,14 @@ public class WorldMap : MonoBehaviour
 
         infoTextField.transform.parent.gameObject.SetActive(onGameInfo);
         mapRect.gameObject.SetActive(!onGameInfo);
-        foreach (var v in infoButtonText)
+        foreach (var buttonText in infoButtonText)
         {
             if (onGameInfo)
             {
-                v.text = "MAP";
+                buttonText.text = "MAP";
             }
             else
-                v.text = "INFO";
+                buttonText.text = "INFO";
         }
     }
     void fillGameInfoData()
@@ -216,42 +216,42 @@ public class WorldMap : MonoBehaviour
 
                 for (int i = 0; i < location.exportingProduction.Length; i++)
                 {
-                    GameObject gg = Instantiate(exportRef);
-                    gg.transform.SetParent(exportRef.transform.parent, false);
-                    gg.SetActive(true);
-                    RectTransform rr = gg.GetComponent<RectTransform>();
+                    GameObject detailIcon = Instantiate(exportRef);
+                    detailIcon.transform.SetParent(exportRef.transform.parent, false);
+                    detailIcon.SetActive(true);
+                    RectTransform iconRect = detailIcon.GetComponent<RectTransform>();
 
-                    rr.anchoredPosition = rr.anchoredPosition + new Vector2(rr.localScale.x * rr.sizeDelta.x * missionDetailList.Count, 0f);
+                    iconRect.anchoredPosition = iconRect.anchoredPosition + new Vector2(iconRect.localScale.x * iconRect.sizeDelta.x * missionDetailList.Count, 0f);
                     if (location.exportingProduction[i].type == ProductionElement.Type.Item)
-                        gg.GetComponent<MapSmallIcon>().getData(
+                        detailIcon.GetComponent<MapSmallIcon>().getData(
                             location.exportingProduction[i].itemSlot.GetComponent<UpgradePack>().icon,
                         string.Empty);
                     else if (location.exportingProduction[i].type == ProductionElement.Type.Reinforcement)
-                        gg.GetComponent<MapSmallIcon>().getData(
+                        detailIcon.GetComponent<MapSmallIcon>().getData(
                             IconMap.instance.reinforcementIcon, string.Empty);
 
-                    missionDetailList.Add(gg);
+                    missionDetailList.Add(detailIcon);
                 }
 
                 reinforcementImport = 0f;
-                int xx = 0;
+                int iconCount = 0;
                 bool reinfRend = false;
                 for (int i = 0; i < location.receivingProduction.Count; i++)
                 {
                     if (location.receivingProduction[i].type == ProductionElement.Type.Item)
                     {
-                        GameObject gg = Instantiate(importRef);
-                        gg.transform.SetParent(importRef.transform.parent, false);
-                        gg.SetActive(true);
-                        RectTransform rr = gg.GetComponent<RectTransform>();
+                        GameObject detailIcon = Instantiate(importRef);
+                        detailIcon.transform.SetParent(importRef.transform.parent, false);
+                        detailIcon.SetActive(true);
+                        RectTransform iconRect = detailIcon.GetComponent<RectTransform>();
 
-                        rr.anchoredPosition = rr.anchoredPosition + new Vector2(rr.localScale.x * rr.sizeDelta.x * xx, 0f);
-                        gg.GetComponent<MapSmallIcon>().getData(
+                        iconRect.anchoredPosition = iconRect.anchoredPosition + new Vector2(iconRect.localScale.x * iconRect.sizeDelta.x * iconCount, 0f);
+                        detailIcon.GetComponent<MapSmallIcon>().getData(
                             location.receivingProduction[i].itemSlot.GetComponent<UpgradePack>().icon,
                         " ");
 
-                        missionDetailList.Add(gg);
-                        xx++;
+                        missionDetailList.Add(detailIcon);
+                        iconCount++;
                     }
                     else if (location.receivingProduction[i].type == ProductionElement.Type.Reinforcement)
                         reinforcementImport++;
@@ -260,32 +260,32 @@ public class WorldMap : MonoBehaviour
                 if (reinforcementImport > 0)
                 {
 
-                    GameObject gg = Instantiate(importRef);
-                    gg.transform.SetParent(importRef.transform.parent, false);
-                    gg.SetActive(true);
-                    RectTransform rr = gg.GetComponent<RectTransform>();
+                    GameObject detailIcon = Instantiate(importRef);
+                    detailIcon.transform.SetParent(importRef.transform.parent, false);
+                    detailIcon.SetActive(true);
+                    RectTransform iconRect = detailIcon.GetComponent<RectTransform>();
 
-                    rr.anchoredPosition = rr.anchoredPosition + new Vector2(rr.localScale.x * rr.sizeDelta.x * xx, 0f);
-                    gg.GetComponent<MapSmallIcon>().getData(
+                    iconRect.anchoredPosition = iconRect.anchoredPosition + new Vector2(iconRect.localScale.x * iconRect.sizeDelta.x * iconCount, 0f);
+                    detailIcon.GetComponent<MapSmallIcon>().getData(
                             IconMap.instance.reinforcementIcon,
                         "x" + reinforcementImport);
 
-                    missionDetailList.Add(gg);
+                    missionDetailList.Add(detailIcon);
                 }
 
                 List<MissionGroup> mg = location.getMissionList().missionGroup;
-                xx = 0;
+                iconCount = 0;
                 for (int i = 0; i < mg.Count; i++)
                 {
                     MissionObjective.ObjectiveType mgt = mg[i].missions[0].objectiveType;
                     if (mgt == MissionObjective.ObjectiveType.ID_NO_MISSION)
                         continue;
-                    GameObject gg = Instantiate(missionRef);
-                    gg.transform.SetParent(importRef.transform.parent, false);
-                    gg.SetActive(true);
-                    RectTransform rr = gg.GetComponent<RectTransform>();
-                    int posX = xx % 3;
-                    int posY = xx / 3;
+                    GameObject detailIcon = Instantiate(missionRef);
+                    detailIcon.transform.SetParent(importRef.transform.parent, false);
+                    detailIcon.SetActive(true);
+                    RectTransform iconRect = detailIcon.GetComponent<RectTransform>();
+                    int posX = iconCount % 3;
+                    int posY = iconCount / 3;
 
                     Sprite spr = null;
                     if (mgt == MissionObjective.ObjectiveType.ID_MISSION_DESTROY)
@@ -309,15 +309,15 @@ public class WorldMap : MonoBehaviour
                         spr = IconMap.instance.missionMisc;
                     }
 
-                    rr.anchoredPosition = rr.anchoredPosition + new Vector2(
-                                            rr.localScale.x * rr.sizeDelta.x * posX,
-                                            rr.localScale.x * rr.sizeDelta.y * -posY);
-                    gg.GetComponent<MapSmallIcon>().getData(
+                    iconRect.anchoredPosition = iconRect.anchoredPosition + new Vector2(
+                                            iconRect.localScale.x * iconRect.sizeDelta.x * posX,
+                                            iconRect.localScale.x * iconRect.sizeDelta.y * -posY);
+                    detailIcon.GetComponent<MapSmallIcon>().getData(
                             spr,
                         "x" + mg[i].targetsLeft);
 
-                    missionDetailList.Add(gg);
-                    xx++;
+                    missionDetailList.Add(detailIcon);
+                    iconCount++;
                 }
             }
             else
@@ -356,21 +356,21 @@ public class WorldMap : MonoBehaviour
     {
     }
 
-    MapIcon createIconOn(GameObject gameObject, Sprite[] mapIcon, MapIcon.IconType iconType)
+    MapIcon createIconOn(GameObject target, Sprite[] mapIcon, MapIcon.IconType iconType)
     {
         GameObject icon = Instantiate(mapIconRef);
         icon.transform.SetParent(mapRect, false);
         icon.SetActive(true);
-        icon.GetComponent<MapIcon>().showIcon(gameObject, mapIcon, mapCamera, iconList.Count, this, iconType);
+        icon.GetComponent<MapIcon>().showIcon(target, mapIcon, mapCamera, iconList.Count, this, iconType);
         iconList.Add(icon.GetComponent<MapIcon>());
         return icon.GetComponent<MapIcon>();
     }
-    MapIcon createIconOn(GameObject gameObject, Sprite mapIcon, MapIcon.IconType iconType)
+    MapIcon createIconOn(GameObject target, Sprite mapIcon, MapIcon.IconType iconType)
     {
         GameObject icon = Instantiate(mapIconRef);
         icon.transform.SetParent(mapRect, false);
         icon.SetActive(true);
-        icon.GetComponent<MapIcon>().showIcon(gameObject, mapIcon, mapCamera, iconList.Count, this, iconType);
+        icon.GetComponent<MapIcon>().showIcon(target, mapIcon, mapCamera, iconList.Count, this, iconType);
         iconList.Add(icon.GetComponent<MapIcon>());
         return icon.GetComponent<MapIcon>();
     }
