@@ -308,7 +308,7 @@ public class MapTravelSystem : ManagementWindow
             if (!currentPlayerVehicle.GetComponent<MouseCarControl>().isDriving())
             {
                 //vehicle (mission done), start to follow!
-                currentMission = 0;
+                currentMission = MISSION_IDDLE;
 
                 player = vehicleToChange;
                 currentPlayerVehicle = vehicleToChange;
@@ -322,7 +322,7 @@ public class MapTravelSystem : ManagementWindow
                 updateTravelVars();
             }
             //if player isn't in movement, check around for locations
-            currentMission = 0;
+            currentMission = MISSION_IDDLE;
             Collider[] colliders = Physics.OverlapSphere(currentPlayerVehicle.transform.position, 1.5f);
             int i = 0;
             MapLeafNode map;
