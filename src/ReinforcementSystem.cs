@@ -201,29 +201,29 @@ public class ReinforcementSystem : MonoBehaviour {
             LateStart();
         }
 
-        RoadNode roadNode1 = location.getRoadNode();
-        if (roadNode1 == null) {
+        RoadNode locationNode = location.getRoadNode();
+        if (locationNode == null) {
             Debug.Log("location " + location.name + " is not attached to any road node");
         }
 
-        RoadNodeConnection roadNodeCon1 = roadNode1.getRandomConnectedNode();
+        RoadNodeConnection roadConn = locationNode.getRandomConnectedNode();
         bool goForward= true;
-        if (roadNodeCon1.endNode == roadNode1) {
+        if (roadConn.endNode == locationNode) {
             goForward = false;
         }
         
-        RoadNode roadNode2;
+        RoadNode farNode;
 
         if (!goForward) {
-            roadNode2 = roadNodeCon1.exitNode;
+            farNode = roadConn.exitNode;
         } else {
-            roadNode2 = roadNodeCon1.endNode;
+            farNode = roadConn.endNode;
         }
         
-        PlayerParkingData parkingArea = location.getNearestParkingFrom(roadNode1.transform.position);
+        PlayerParkingData parkingArea = location.getNearestParkingFrom(locationNode.transform.position);
 
-        Vector3 tStartPos = roadNode1.transform.position;
-        Vector3 tEndPos = roadNode2.transform.position;
+        Vector3 tStartPos = locationNode.transform.position;
+        Vector3 tEndPos = farNode.transform.position;
 
 
 
@@ -234,7 +234,7 @@ public class ReinforcementSystem : MonoBehaviour {
 
         Vector3 addpos = tStartPos + tDirection;
 
-        return new ReinforcementDriveData(roadNode2, roadNode1, goForward, roadNodeCon1, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
+        return new ReinforcementDriveData(farNode, locationNode, goForward, roadConn, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
     }
 
     public bool hasOrigin() {

@@ -358,8 +358,8 @@ public class RoadPatrol : MonoBehaviour {
 				Vector3 playerPosition3 = MapPlayerVehicle.currentVehicle.transform.position;
 				Vector2 playerPosition = new Vector2 (	playerPosition3.x,playerPosition3.z);
 
-				Vector2 RSpos = new Vector2 (transform.position.x, transform.position.z);
-				Vector2 directionToPlayer = new Vector2 (playerPosition.x - RSpos.x,playerPosition.y - RSpos.y);
+				Vector2 patrolPos = new Vector2 (transform.position.x, transform.position.z);
+				Vector2 directionToPlayer = new Vector2 (playerPosition.x - patrolPos.x,playerPosition.y - patrolPos.y);
 				directionToPlayer.Normalize ();
 				
 				float angleOfView = Vector2.Angle (leadMember.frustumFacing, directionToPlayer);

@@ -273,12 +273,12 @@ public class WorldMap : MonoBehaviour
                     missionDetailList.Add(detailIcon);
                 }
 
-                List<MissionGroup> mg = location.getMissionList().missionGroup;
+                List<MissionGroup> missionGroups = location.getMissionList().missionGroup;
                 iconCount = 0;
-                for (int i = 0; i < mg.Count; i++)
+                for (int i = 0; i < missionGroups.Count; i++)
                 {
-                    MissionObjective.ObjectiveType mgt = mg[i].missions[0].objectiveType;
-                    if (mgt == MissionObjective.ObjectiveType.ID_NO_MISSION)
+                    MissionObjective.ObjectiveType objectiveType = missionGroups[i].missions[0].objectiveType;
+                    if (objectiveType == MissionObjective.ObjectiveType.ID_NO_MISSION)
                         continue;
                     GameObject detailIcon = Instantiate(missionRef);
                     detailIcon.transform.SetParent(importRef.transform.parent, false);
@@ -288,19 +288,19 @@ public class WorldMap : MonoBehaviour
                     int posY = iconCount / 3;
 
                     Sprite spr = null;
-                    if (mgt == MissionObjective.ObjectiveType.ID_MISSION_DESTROY)
+                    if (objectiveType == MissionObjective.ObjectiveType.ID_MISSION_DESTROY)
                     {
                         spr = IconMap.instance.missionDestroy;
                     }
-                    else if (mgt == MissionObjective.ObjectiveType.ID_MISSION_DISABLE_ALARM)
+                    else if (objectiveType == MissionObjective.ObjectiveType.ID_MISSION_DISABLE_ALARM)
                     {
                         spr = IconMap.instance.missionAlarm;
                     }
-                    else if (mgt == MissionObjective.ObjectiveType.ID_MISSION_LOOT)
+                    else if (objectiveType == MissionObjective.ObjectiveType.ID_MISSION_LOOT)
                     {
                         spr = IconMap.instance.missionLoot;
                     }
-                    else if (mgt == MissionObjective.ObjectiveType.ID_MISSION_RESCUE_ALLY)
+                    else if (objectiveType == MissionObjective.ObjectiveType.ID_MISSION_RESCUE_ALLY)
                     {
                         spr = IconMap.instance.missionRescue;
                     }
@@ -314,7 +314,7 @@ public class WorldMap : MonoBehaviour
                                             iconRect.localScale.x * iconRect.sizeDelta.y * -posY);
                     detailIcon.GetComponent<MapSmallIcon>().getData(
                             spr,
-                        "x" + mg[i].targetsLeft);
+                        "x" + missionGroups[i].targetsLeft);
 
                     missionDetailList.Add(detailIcon);
                     iconCount++;
@@ -330,9 +330,9 @@ public class WorldMap : MonoBehaviour
         else if (iconType == MapIcon.IconType.TravelNode)
         {
             locationSideIcon.sprite = evilFlahRef;
-            string tt = StringMap.getText(objectFrom.GetComponent<WorldSectionTravelNode>().worldSectionToTravelName);
-            title.text = tt;
-            descriptionText.text = tt;
+            string sectionName = StringMap.getText(objectFrom.GetComponent<WorldSectionTravelNode>().worldSectionToTravelName);
+            title.text = sectionName;
+            descriptionText.text = sectionName;
         }
     }
     public void showNextInfo(bool next)
