@@ -71,14 +71,13 @@ public class BezierSpline : MonoBehaviour
         List<Vector3> pointList = new List<Vector3>();
         for (int n = 0; n < nSegments; n++)
         {
-            float t = (float)n / (float)(nSegments - 1);
+            float t = (float)n / (nSegments - 1);
             pointList.Add(GetLocalPoint(t));
         }
 
         Vector3 point = points[points.Length - 1];
 
-        int arraySize = points.Length + 3;
-        Array.Resize(ref points, arraySize);
+        Array.Resize(ref points, points.Length + 3);
         point.x++;
         points[points.Length - 3] = point;
         point.x++;
@@ -140,16 +139,16 @@ public class BezierSpline : MonoBehaviour
         points[2] = p1 + dir * length * 0.7f;
     }
 
-    internal void fixScales(float v1, float v2)
+    internal void fixScales(float startSize, float endSize)
     {
-        v1 *= 0.5f;
-        v2 *= 0.5f;
+        startSize *= 0.5f;
+        endSize *= 0.5f;
 
-        scales[0] = v1;
-        scales[3] = v2;
+        scales[0] = startSize;
+        scales[3] = endSize;
 
-        scales[1] = v1;
-        scales[2] = v2;
+        scales[1] = startSize;
+        scales[2] = endSize;
     }
 
     internal void moveLine(Vector3 p1, Vector3 p2)

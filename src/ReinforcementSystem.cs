@@ -42,12 +42,12 @@ public class ReinforcementSystem : MonoBehaviour {
         return ratio;
     }
 
-    internal void setRatio(float v) {
-        squadMax = Mathf.RoundToInt(squadSizeStart * v);
-        ratio = v;
-        maxAliveSoldiers = Mathf.RoundToInt(maxAliveSoldiersStart * v);
+    internal void setRatio(float newRatio) {
+        squadMax = Mathf.RoundToInt(squadSizeStart * newRatio);
+        ratio = newRatio;
+        maxAliveSoldiers = Mathf.RoundToInt(maxAliveSoldiersStart * newRatio);
         location.getReinforcementSystem(this);       
-        Debug.Log(location.name + "ratio: " + v + " squad max: " + squadMax+" max alive soldiers: "+maxAliveSoldiers);
+        Debug.Log(location.name + "ratio: " + newRatio + " squad max: " + squadMax+" max alive soldiers: "+maxAliveSoldiers);
 
     }
 
@@ -110,11 +110,11 @@ public class ReinforcementSystem : MonoBehaviour {
     private void createANewTransportVehicle() {
         ReinforcementDriveData path = getNodeAndPath();
 
-        GameObject o = null;
+        GameObject transportPrefab = null;
         if (path.roadNodeEnd.terrainKind == RoadNode.TerrainKind.Ground) {
-            o = EnemyHardware.instance.reiforcementVehicle_ground;
+            transportPrefab = EnemyHardware.instance.reiforcementVehicle_ground;
         } else if (path.roadNodeEnd.terrainKind == RoadNode.TerrainKind.Water) {
-            o = EnemyHardware.instance.reiforcementVehicle_water;
+            transportPrefab = EnemyHardware.instance.reiforcementVehicle_water;
         }
         
         int memberCount = maxAliveSoldiers - soldiers.Count;
@@ -129,7 +129,7 @@ public class ReinforcementSystem : MonoBehaviour {
                 memberAllowed = memberCount;
             }
             memberCount -= memberAllowed;
-            GameObject go = Instantiate(o);
+            GameObject go = Instantiate(transportPrefab);
 
             TroopTransport transport = go.GetComponent<TroopTransport>();
             transport.getRDriveData(path);
@@ -140,39 +140,38 @@ public class ReinforcementSystem : MonoBehaviour {
 
 
             for (int i = 0; i < memberAllowed; i++) {
-                GameObject g = createANewAmbusher();
-                transport.addTroop(g);
+                transport.addTroop(createANewAmbusher());
             }
         }
     }
    
 
     private GameObject createANewAmbusher() {
-        GameObject main = Instantiate(ambushers[ambusherIndex]);
-        soldiers.Add(main);
+        GameObject ambusher = Instantiate(ambushers[ambusherIndex]);
+        soldiers.Add(ambusher);
 
-        Enemy_BasePatrol main2 = main.GetComponent<Enemy_BasePatrol>();
-        main2.dropParachuteItemOnly = false;
-        location.armSoldier(main2);
+        Enemy_BasePatrol patrol = ambusher.GetComponent<Enemy_BasePatrol>();
+        patrol.dropParachuteItemOnly = false;
+        location.armSoldier(patrol);
         
         if (!usesTransportVehicle) {
-            tilemapToPlantOn.plantSoldierOnBoid(main2);
-            main.transform.position = ambushSpawnPoint.transform.position;
+            tilemapToPlantOn.plantSoldierOnBoid(patrol);
+            ambusher.transform.position = ambushSpawnPoint.transform.position;
             if (aboardSection != null) {
-                aboardSection.aboardThis(main2, false);
+                aboardSection.aboardThis(patrol, false);
             }
         }
 
         
 
-        main2.getPatrolPoints(waypoints); //gets its orders
+        patrol.getPatrolPoints(waypoints); //gets its orders
 
         ambusherIndex++;
         if (ambusherIndex >= ambushers.Length) {
             ambusherIndex = 0;
         }
         
-        return main;
+        return ambusher;
     }
 
     float interval;
@@ -202,29 +201,29 @@ public class ReinforcementSystem : MonoBehaviour {
             LateStart();
         }
 
-        RoadNode roadNode1 = location.getRoadNode();
-        if (roadNode1 == null) {
+        RoadNode locationNode = location.getRoadNode();
+        if (locationNode == null) {
             Debug.Log("location " + location.name + " is not attached to any road node");
         }
 
-        RoadNodeConnection roadNodeCon1 = roadNode1.getRandomConnectedNode();
+        RoadNodeConnection roadConn = locationNode.getRandomConnectedNode();
         bool goForward= true;
-        if (roadNodeCon1.endNode == roadNode1) {
+        if (roadConn.endNode == locationNode) {
             goForward = false;
         }
         
-        RoadNode roadNode2;
+        RoadNode farNode;
 
         if (!goForward) {
-            roadNode2 = roadNodeCon1.exitNode;
+            farNode = roadConn.exitNode;
         } else {
-            roadNode2 = roadNodeCon1.endNode;
+            farNode = roadConn.endNode;
         }
         
-        PlayerParkingData parkingArea = location.getNearestParkingFrom(roadNode1.transform.position);
+        PlayerParkingData parkingArea = location.getNearestParkingFrom(locationNode.transform.position);
 
-        Vector3 tStartPos = roadNode1.transform.position;
-        Vector3 tEndPos = roadNode2.transform.position;
+        Vector3 tStartPos = locationNode.transform.position;
+        Vector3 tEndPos = farNode.transform.position;
 
 
 
@@ -235,8 +234,7 @@ public class ReinforcementSystem : MonoBehaviour {
 
         Vector3 addpos = tStartPos + tDirection;
 
-        ReinforcementDriveData data = new ReinforcementDriveData(roadNode2, roadNode1, goForward, roadNodeCon1, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
-        return data;
+        return new ReinforcementDriveData(farNode, locationNode, goForward, roadConn, parkingArea, location.transform.TransformPoint(parkingArea.parkPos),location);
     }
 
     public bool hasOrigin() {

@@ -179,7 +179,7 @@ public class RoadPatrol : MonoBehaviour {
 		state = STATE_ON_COMBAT;
 		for(int i = 0;i<members.Count;i++){
 			if(members[i] == null){continue;}
-			BaseDuty bd = (BaseDuty)members[i].GetComponent<BaseDuty>();
+			BaseDuty bd = members[i].GetComponent<BaseDuty>();
 			combatValue+= (bd.currentEnergy/bd.maxEnergy)* bd.killValue;
 		}
 		if (leadMember != null) {
@@ -358,8 +358,8 @@ public class RoadPatrol : MonoBehaviour {
 				Vector3 playerPosition3 = MapPlayerVehicle.currentVehicle.transform.position;
 				Vector2 playerPosition = new Vector2 (	playerPosition3.x,playerPosition3.z);
 
-				Vector2 RSpos = new Vector2 (transform.position.x, transform.position.z);
-				Vector2 directionToPlayer = new Vector2 (playerPosition.x - RSpos.x,playerPosition.y - RSpos.y);
+				Vector2 patrolPos = new Vector2 (transform.position.x, transform.position.z);
+				Vector2 directionToPlayer = new Vector2 (playerPosition.x - patrolPos.x,playerPosition.y - patrolPos.y);
 				directionToPlayer.Normalize ();
 				
 				float angleOfView = Vector2.Angle (leadMember.frustumFacing, directionToPlayer);
@@ -491,9 +491,9 @@ public class RoadPatrol : MonoBehaviour {
 					continue;
 				}
 				for(int j = 0;j<up.EnemyPack.Count;j++){
-					ItemID i3 = up.EnemyPack[j];
-					if(i3!= null){
-						hardPack.Add(i3);
+					ItemID item = up.EnemyPack[j];
+					if(item!= null){
+						hardPack.Add(item);
 					}
 				}
 			}
